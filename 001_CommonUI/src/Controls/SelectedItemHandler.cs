@@ -1,0 +1,6 @@
+namespace CommonUI.Controls
+{
+    using CommonUI.Interface;
+
+    public delegate void SelectedItemHandler(ISelectable selectedItem);
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace CommonUI.Effects
+{
+    public class SafeAreaBottomPaddingEffect : RoutingEffect
+    {
+        public SafeAreaBottomPaddingEffect() : base("App.SafeAreaBottomPaddingEffect")
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace CommonUI.Effects
+{
+    public class SafeAreaTopPaddingEffect : RoutingEffect
+    {
+        public SafeAreaTopPaddingEffect() : base("App.SafeAreaTopPaddingEffect")
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CommonUI.Interface
+{
+    public interface IMasterDetailPageActionBar
+    {
+        void SetActionBarVisible(bool visible);
+    }
+}

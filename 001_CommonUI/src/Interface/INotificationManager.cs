@@ -1,0 +1,9 @@
+namespace CommonUI.Interface
+{
+    public interface INotificationManager
+    {
+        void Initialize();
+
+        int ScheduleNotification(string title, string message);
+    }
+}

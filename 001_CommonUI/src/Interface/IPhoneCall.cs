@@ -1,0 +1,7 @@
+namespace CommonUI.Interface
+{
+	public interface IPhoneCall
+	{
+		void MakeCall(string PhoneNumber);
+	}
+}

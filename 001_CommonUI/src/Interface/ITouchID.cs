@@ -1,0 +1,10 @@
+namespace CommonUI.Interface
+{
+    using System.Threading.Tasks;
+
+    public interface ITouchID
+    {
+        bool HasTouchDevice();
+        Task<bool> AuthenticateUser();
+    }
+}

@@ -1,0 +1,8 @@
+namespace CommonUI.Models
+{
+    public class BlockItem
+    {
+        public string Title { get; set; }
+        public string Body { get; set; }
+    }
+}

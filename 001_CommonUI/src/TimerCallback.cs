@@ -1,0 +1,5 @@
+namespace CommonUI
+{
+    internal delegate void TimerCallback(object state);
+    public delegate void TimerCallback2(object state);
+}

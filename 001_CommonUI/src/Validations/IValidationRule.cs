@@ -1,0 +1,9 @@
+namespace CommonUI.Validations
+{
+    public interface IValidationRule<T>
+    {
+        string ValidationMessage { get; set; }
+
+        bool Check(T value);
+    }
+}

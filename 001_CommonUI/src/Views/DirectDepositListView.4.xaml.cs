@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CommonUI.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DirectDepositListView : MasterDetailPage
+	{
+		public DirectDepositListView()
+		{
+			InitializeComponent();
+		}
+	}
+}

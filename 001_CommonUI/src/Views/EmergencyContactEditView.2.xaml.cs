@@ -1,0 +1,18 @@
+/*
+ * Page code-behind whose only work is building its markup-defined controls on construction.
+ */
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CommonUI.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EmergencyContactEditView : ContentPage
+    {
+        public EmergencyContactEditView()
+        {
+            // Keep this first, since named controls do not exist until it runs.
+            InitializeComponent();
+        }
+    }
+}

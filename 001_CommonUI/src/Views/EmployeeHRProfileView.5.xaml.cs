@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CommonUI.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EmployeeHRProfileView : ContentPage
+    {
+    }
+}
