@@ -1,7 +1,5 @@
 // ##REPLACE_WATERMARK##
-using CommonUI.Helpers;
 using CommonUI.ViewModels;
-using FenteRio.Data.Helpers;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

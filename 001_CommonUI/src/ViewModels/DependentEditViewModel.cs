@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FenteRio.Data.Enumerations;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
 using System.Collections.ObjectModel;
 using DependentModel = FenteRio.Data.Models.DependentModel;

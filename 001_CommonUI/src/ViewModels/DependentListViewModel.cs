@@ -23,7 +23,7 @@ using CommonUI.Views;
 using DataModels = FenteRio.Data.Models;
 using System.Net.Http.Headers;
 using System.Runtime.ConstrainedExecution;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using System.Runtime.CompilerServices;
 
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using CommonUI;
 using CommonUI.ControlBases;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Views;
 using CommonUI.Validations;
 using FenteRio.Data.Models.PaycheckModel;

@@ -5,7 +5,7 @@
  * Filter raises FilterClicked and closes the screen, while Cancel only closes it. The tap command
  * sends "Hamburger" through MessagingCenter.
  */
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
 using System;
 using System.Collections.Generic;

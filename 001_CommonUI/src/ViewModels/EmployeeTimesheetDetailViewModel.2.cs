@@ -10,7 +10,7 @@ using FenteRio.Data.Models.Base;
 using FenteRio.Data.Models.WebApiModel;
 using FenteRio.DataAccess;
 using FenteRio.Data.Enumerations;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Models.ResponsiblityCodeModel;
 using FenteRio.Data.Models.AudtTransactionModel;
 using FenteRio.Data.Models.PayCodeModel;

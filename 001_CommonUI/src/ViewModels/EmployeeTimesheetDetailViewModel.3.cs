@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Xamarin.Forms;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using System.Collections.ObjectModel;
 
 using FenteRio.Data.Enumerations;

@@ -11,7 +11,7 @@ using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.ReasonModel;
 using FenteRio.Data.Models.GroupModel;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.Imple;
 using Plugin.Media;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonUI.Configurations;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Helper;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;

@@ -1,4 +1,4 @@
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.ViewModels;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.ReasonModel;

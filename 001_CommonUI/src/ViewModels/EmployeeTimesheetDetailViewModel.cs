@@ -1,5 +1,5 @@
 using System;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,4 +1,4 @@
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
 using System.Collections.ObjectModel;
 using System.Windows.Input;

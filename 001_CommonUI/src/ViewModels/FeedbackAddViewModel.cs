@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Models;
 using PortableResources.Resources;
 using FenteRio.Data.Models.EmployeeModel;

@@ -8,7 +8,7 @@
  * group. FilterAction raises FilterClicked before CloseScreen, so listeners read the values while
  * they are still set.
  */
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;

@@ -10,7 +10,7 @@ using FenteRio.Data.Models;
 using FenteRio.Data;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.Base;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Views;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.TimesheetModel;

@@ -6,7 +6,7 @@ using FenteRio.Data;
 using FenteRio.Data.Models.WebApiModel;
 using FenteRio.Data.Models.TimeOffRequestModel;
 using FenteRio.Data.Enumerations;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;

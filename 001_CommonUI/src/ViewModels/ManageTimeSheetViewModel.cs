@@ -17,7 +17,7 @@ using FenteRio.Data.Models.PayPeriodModel;
 using FenteRio.Data.Models.PayTypeModel;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.AccessModel;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Views;
 using FenteRio.DataAccess.Helpers;
 using PayPeriod = FenteRio.Data.Enumerations.PayPeriod;

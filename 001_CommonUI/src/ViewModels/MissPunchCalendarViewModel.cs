@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using FenteRio.Data.Managers;
 using FenteRio.Data.Models;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
 using CommonUI.Describer;
 using FenteRio.Data.Models.PayCodeModel;

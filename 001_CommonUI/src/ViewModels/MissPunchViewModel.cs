@@ -1,4 +1,4 @@
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Views;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.TimesheetModel;

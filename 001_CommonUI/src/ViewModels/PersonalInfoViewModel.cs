@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using FenteRio.Data.Models.PersonalInformationModel;
 using PortableResources.Resources;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 
 namespace CommonUI.ViewModels
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.TimeOffHRModel;
 using FenteRio.Data.Models.WebApiModel;

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using FenteRio.Data.Models.ScheduleModel;
 using CommonUI.Views;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
 using FenteRio.Data.Models.WebApiModel;
 using FenteRio.Data.Models.Base.WebApiModel;

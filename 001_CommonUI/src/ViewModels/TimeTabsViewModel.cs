@@ -1,4 +1,4 @@
-using CommonUI.Controls.NOVATab;
+using static CommonUI.Controls.NOVATab;
 using CommonUI.Data;
 using CommonUI.Views;
 using FenteRio.Data.Enumerations;

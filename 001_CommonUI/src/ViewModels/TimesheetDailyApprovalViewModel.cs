@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CommonUI.Common;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Views;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;

@@ -11,7 +11,7 @@ using FenteRio.Data.Models.Base.GroupModel;
 
 using Xamarin.Forms;
 
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
 
 namespace CommonUI.ViewModels

@@ -8,7 +8,7 @@ using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.DataAccess.IRepositories;
 using FenteRio.Data.Models.Base.ParameterModel;
 using PortableResources.Resources;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.RequestResult;
 using CommonUI.Utils;

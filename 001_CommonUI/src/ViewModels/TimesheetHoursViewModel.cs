@@ -1,4 +1,4 @@
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.Data.Models.WebApiModel;

@@ -11,7 +11,7 @@ using System.Windows.Input;
 using CommonUI.Views;
 using PortableResources.Resources;
 using FenteRio.Data.Models.FunctionKeyModel;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 
 namespace CommonUI.ViewModels
 {

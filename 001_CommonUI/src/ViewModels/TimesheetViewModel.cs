@@ -6,7 +6,7 @@ using PortableResources.Resources;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using System.Windows.Input;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Models;
 using FenteRio.DataAccess;
 using FenteRio.Data.Enumerations;

@@ -84,7 +84,7 @@ namespace CommonUI.Views
             EnrollmentPlans.SetBinding(BindableLayout.ItemsSourceProperty, "GroupedEnrollmentPlans");
             EnrollmentPlans.Spacing = 0;
 
-            var templateLoader = new EnrollmentPlanTemplate { root = this };
+            var templateLoader = new PlanTypeTemplate { root = this };
             var enrollmentPlanTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
             templateLoader.parentValues = new object[] { enrollmentPlanTemplate, EnrollmentPlans, contentStack, scrollView, mainGrid, this };
             BindableLayout.SetItemTemplate(EnrollmentPlans, enrollmentPlanTemplate);
@@ -179,7 +179,7 @@ namespace CommonUI.Views
             busyIndicator.HorizontalOptions = LayoutOptions.CenterAndExpand;
             RelativeLayout.SetXConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Width * 0.5 - 25));
             RelativeLayout.SetYConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Height * 0.5 - 25));
-            busyLayout.Children.Add(busyIndicator);
+            ((System.Collections.Generic.ICollection<View>)busyLayout.Children).Add(busyIndicator);
             mainGrid.Children.Add(busyLayout);
 
             Content = mainGrid;

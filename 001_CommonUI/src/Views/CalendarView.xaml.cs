@@ -11,6 +11,7 @@ using FenteRio.Data;
 
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
+using TimeOffRequestModel = FenteRio.Data.Models.TimeOffRequestModel;
 using PortableResources.Resources;
 namespace CommonUI.Views
 {

@@ -8,8 +8,6 @@
 using CommonUI.ViewModels;
 
 
-using FenteRio.Data.ServiceModels;
-using FenteRio.Data.ServiceModels.Time.TimeSheetReport;
 using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.Data.Enumerations;
 using Xamarin.Forms;

@@ -81,7 +81,7 @@ namespace CommonUI.Views
 
         private void SubscribeMessages()
         {
-            MessagingCenter.Subscribe<DependentEditViewModel>(this, nameof(DependentEditViewModel.SaveSuccess), async (sender) =>
+            MessagingCenter.Subscribe<DependentEditViewModel>(this, "SaveSuccess", async (sender) =>
             {
                 // Accept is null, so the only button is the cancel button, and DisplayAlert
                 // returns false for it. Tapping OK therefore pops the page.
@@ -91,7 +91,7 @@ namespace CommonUI.Views
                 };
             });
             
-            MessagingCenter.Subscribe<DependentEditViewModel>(this, nameof(DependentEditViewModel.SaveError), sender =>
+            MessagingCenter.Subscribe<DependentEditViewModel>(this, "SaveError", sender =>
             {
                 DisplayAlert(AppResources.Error, AppResources.SavedErrorAlert, AppResources.OK);
             });
@@ -99,8 +99,8 @@ namespace CommonUI.Views
 
         private void UnsubscribeMessages()
         {
-            MessagingCenter.Unsubscribe<DependentEditViewModel>(this, nameof(DependentEditViewModel.SaveSuccess));
-            MessagingCenter.Unsubscribe<DependentEditViewModel>(this, nameof(DependentEditViewModel.SaveError));
+            MessagingCenter.Unsubscribe<DependentEditViewModel>(this, "SaveSuccess");
+            MessagingCenter.Unsubscribe<DependentEditViewModel>(this, "SaveError");
         }
 
         private void NOVAEntryFieldValue_TextChanged(object sender, TextChangedEventArgs e)

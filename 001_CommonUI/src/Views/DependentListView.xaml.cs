@@ -9,7 +9,7 @@ using PortableResources.Resources;
 namespace CommonUI.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\DependentListView.xaml")]
+    //[XamlFilePath("Views\\DependentListView.xaml")] (XamlG writes it from the .xaml)
     public partial class DependentListView : ContentPage
     {
         #region -- Public Hooks --

@@ -4,6 +4,7 @@ using System.Text;
 
 using CommonUI.ViewModels;
 using FenteRio.Data.Models;
+using PaycheckModel = FenteRio.Data.Models.PaycheckModel;
 using FenteRio.Data.Models.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

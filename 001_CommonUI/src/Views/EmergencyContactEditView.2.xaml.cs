@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace CommonUI.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
     public partial class EmergencyContactEditView : ContentPage
     {
         public EmergencyContactEditView()

@@ -247,7 +247,7 @@ namespace CommonUI.Views
             busyIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "IsBusy");
             RelativeLayout.SetXConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Width * 0.5 - 25));
             RelativeLayout.SetYConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Height * 0.5 - 25));
-            busyLayout.Children.Add(busyIndicator);
+            ((System.Collections.Generic.ICollection<View>)busyLayout.Children).Add(busyIndicator);
 
             bodyGrid.Children.Add(busyLayout);
             rootGrid.Children.Add(bodyGrid);

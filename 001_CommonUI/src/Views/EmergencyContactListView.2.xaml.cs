@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace CommonUI.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
     public partial class EmergencyContactListView : ContentPage
     {
         private void InitializeComponent()

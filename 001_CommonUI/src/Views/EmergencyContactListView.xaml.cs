@@ -6,6 +6,7 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using PortableResources.Resources;
 using FenteRio.Data.Models;
+using EmergencyContactModel = FenteRio.Data.Models.EmergencyContactModel;
 
 using FenteRio.Data;
 

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace CommonUI.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
     public partial class EmployeeHRProfileView : ContentPage
     {
         private const string FieldConfigListPath = "BindingContext.EmploymentInformationFieldConfigList";

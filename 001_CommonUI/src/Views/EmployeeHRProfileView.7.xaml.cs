@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace CommonUI.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
+	//[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
 	public partial class EmployeeHRProfileView : ContentPage
 	{
             public void OnEmployeeAttendancesListViewItemAppearing(object sender, ItemVisibilityEventArgs e)

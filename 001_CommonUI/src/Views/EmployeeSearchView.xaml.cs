@@ -7,7 +7,7 @@ using FenteRio.Data;
 
 namespace CommonUI.Views
 {
-    [XamlFilePath("Views\\EmployeeSearchView.xaml")]
+    //[XamlFilePath("Views\\EmployeeSearchView.xaml")] (XamlG writes it from the .xaml)
     public partial class EmployeeSearchView : ContentPage
     {
         EmployeeSearchViewModel _viewModel;

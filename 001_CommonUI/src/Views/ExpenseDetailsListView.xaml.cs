@@ -14,9 +14,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CommonUI.ViewModels;
 using Syncfusion.SfChart.XForms;
-using FenteRio.Data.DataAccess.Common;
-using CommonUI.Class;
 using Plugin.Media;
+using ExpenseModel = FenteRio.Data.Models.ExpenseModel;
 
 namespace CommonUI.Views
 {

@@ -4,11 +4,9 @@
  * from its own view model or on a PopExpense message sent by an ExpenseDetailsListViewModel.
  */
 using System;
-using CommonUI.Class;
 
 using PortableResources;
 using FenteRio.Data.Models;
-using FenteRio.Data.DataAccess.Common;
 using FenteRio.Data.Enumerations;
 using FenteRio.DataAccess;
 using CommonUI.Controls;

@@ -6,10 +6,8 @@
  * message.
  */
 using System;
-using CommonUI.Class;
 using PortableResources;
 using FenteRio.Data.Models;
-using FenteRio.Data.DataAccess.Common;
 using FenteRio.Data.Enumerations;
 using CommonUI.Controls;
 using CommonUI.ViewModels;
@@ -21,11 +19,9 @@ using Xamarin.Forms.Xaml;
 using Commonui = CommonUI.Models;
 using Models = FenteRio.Data.Models;
 using ViewModels=CommonUI.ViewModels;
-using FenteRio.Data.Interfaces;
 using Plugin.Media;
 using shell = CommonUI.Models;
 using ExpensSheet = FenteRio.Data.Models.ExpenseModel.ExpenseSheet;
-using CommonFunc = CommonUI.Class.CommonFunctions;
 
 namespace CommonUI.Views
 {

@@ -7,7 +7,6 @@
  */
 using System;
 using FenteRio.Data.Models;
-using FenteRio.Data.DataAccess.Common;
 using FenteRio.Data.Enumerations;
 using CommonUI.Controls;
 using Xamarin.Essentials;

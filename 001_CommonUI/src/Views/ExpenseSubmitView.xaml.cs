@@ -7,7 +7,6 @@
  */
 using System;
 using FenteRio.Data.Models;
-using FenteRio.Data.DataAccess.Common;
 using FenteRio.Data.Enumerations;
 using CommonUI.Controls;
 using Xamarin.Essentials;
@@ -15,6 +14,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CommonUI.ViewModels;
 using PortableResources;
+using ExpenseModel = FenteRio.Data.Models.ExpenseModel;
 
 namespace CommonUI.Views
 {

@@ -10,7 +10,7 @@ using FenteRio.DataAccess;
 
 namespace CommonUI.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
     public partial class FederalTaxView : ContentPage
     {
         private void InitializeComponent()

@@ -75,14 +75,14 @@ namespace CommonUI.Views
         {
             MessagingCenter.Subscribe<FederalTaxViewModel, string>(this, "ErrorMessage", (sender, arg) =>
             {
-                DisplayAlert(Resources.AppResources.Error, arg, Resources.AppResources.OK);
+                DisplayAlert(PortableResources.Resources.AppResources.Error, arg, PortableResources.Resources.AppResources.OK);
             });
 
             MessagingCenter.Subscribe<FederalTaxViewModel>(this, "Hamburger", async (sender) =>
             {
                 if (_viewModel.CheckChanges())
                 {
-                    if (await DisplayAlert(Resources.AppResources.Confirm, Resources.AppResources.ConfirmCancelMsg, Resources.AppResources.Yes, Resources.AppResources.No))
+                    if (await DisplayAlert(PortableResources.Resources.AppResources.Confirm, PortableResources.Resources.AppResources.ConfirmCancelMsg, PortableResources.Resources.AppResources.Yes, PortableResources.Resources.AppResources.No))
                     {
                         _viewModel.FilingStatus = _viewModel.ogFilingStatus;
                         _viewModel.Allowances = _viewModel.ogAllowances;
@@ -112,7 +112,7 @@ namespace CommonUI.Views
             {
                 if (_viewModel.CheckChanges())
                 {
-                    if (await DisplayAlert(Resources.AppResources.Confirm, Resources.AppResources.ConfirmCancelMsg, Resources.AppResources.Yes, Resources.AppResources.No))
+                    if (await DisplayAlert(PortableResources.Resources.AppResources.Confirm, PortableResources.Resources.AppResources.ConfirmCancelMsg, PortableResources.Resources.AppResources.Yes, PortableResources.Resources.AppResources.No))
                     {
                         _viewModel.FilingStatus = _viewModel.ogFilingStatus;
                         _viewModel.Allowances = _viewModel.ogAllowances;

@@ -9,7 +9,7 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace CommonUI.Views {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
     public partial class FeedEditView :ContentPage {
         private const string TableLabelColorKey = "TableLabel";
 
@@ -266,7 +266,7 @@ namespace CommonUI.Views {
             busyIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "IsBusy");
             RelativeLayout.SetXConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Width * 0.5 - 25));
             RelativeLayout.SetYConstraint(busyIndicator, Constraint.RelativeToParent(parent => parent.Height * 0.5 - 25));
-            busyLayout.Children.Add(busyIndicator);
+            ((System.Collections.Generic.ICollection<View>)busyLayout.Children).Add(busyIndicator);
 
             contentGrid.Children.Add(busyLayout);
             pageGrid.Children.Add(contentGrid);

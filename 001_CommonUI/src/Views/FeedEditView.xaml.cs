@@ -4,17 +4,17 @@ using Xamarin.Forms.Xaml;
 
 using CommonUI.ViewModels;
 using FenteRio.Data;
-using PortableResources = PortableResources.Resources;
 using FenteRio.Data.Enumerations;
 
 namespace CommonUI.Views
 {
+    using PortableResources = PortableResources.Resources;
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FeedEditView : ContentPage
     {
         private FeedEditViewModel _viewModel;
 
-        public FeedEditView(int feedId)
+        public FeedEditView(int feedId = 0)
         {
             InitializeComponent();
 

@@ -1,6 +1,5 @@
 using System;
 
-using CommonUI.Ultility.CommonServices;
 using CommonUI.ViewModels;
 
 using FenteRio.Data.Enumerations;

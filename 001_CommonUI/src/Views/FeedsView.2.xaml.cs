@@ -13,7 +13,7 @@ namespace CommonUI.Views
     /// <summary>
     /// Displays the feeds page
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (one per class: the main piece has it)
     public partial class FeedsView : ContentPage
     {
         private FeedsView FeedsPage;

@@ -1,6 +1,7 @@
 using System;
 using FenteRio.Data.Models.Base;
 using PortableResources.Resources;
+using FeedPostModel = FenteRio.Data.Models.FeedPostModel;
 
 namespace CommonUI.Views
 {

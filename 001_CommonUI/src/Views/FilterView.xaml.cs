@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CommonUI.ViewModels;
 using PortableResources.Resources;
-using FenteRio.Data.Models.WidgetModel;
 
 namespace CommonUI.Views
 {

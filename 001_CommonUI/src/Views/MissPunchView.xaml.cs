@@ -4,7 +4,6 @@ using CommonUI.ViewModels;
 
 using PortableResources;
 using CommonUI.Controls;
-using CommonUI.OfflineData;
 using Xamarin.Forms;
 using FenteRio.Data.Enumerations;
 using Uid = PortableResources.Resources.AppResources;

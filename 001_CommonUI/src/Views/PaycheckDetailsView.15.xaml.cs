@@ -1,8 +1,4 @@
 using Xamarin.Forms;
-using DataAccess.Base;
-using Data.Classes;
-using CommonUI.LocalResources;
-using CommonUI.UserControls;
 using CommonUI.Controls;
 
 namespace CommonUI.Views 

@@ -2,10 +2,9 @@ namespace CommonUI.Views
 {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using CommonUI.Constants;
     using CommonUI.ContentViews;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (once per class: PaycheckDetailsView.xaml.cs holds it)
     public partial class PaycheckDetailsView : ContentPage
     {
         private DataTemplate CreateLegendItemTemplate()

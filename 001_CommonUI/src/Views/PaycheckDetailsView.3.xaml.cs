@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace CommonUI.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    //[XamlCompilation(XamlCompilationOptions.Compile)] (once per class: PaycheckDetailsView.xaml.cs holds it)
     public partial class PaycheckDetailsView : ContentPage
     {
         private static DataTemplate CreatePayAccountTemplate()

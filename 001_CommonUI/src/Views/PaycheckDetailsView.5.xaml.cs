@@ -7,7 +7,7 @@ using FenteRio.Data;
 
 namespace CommonUI.Views
 {
-	[XamlCompilation (XamlCompilationOptions.Compile)]
+	//[XamlCompilation (XamlCompilationOptions.Compile)] (once per class: PaycheckDetailsView.xaml.cs holds it)
 	public partial class PaycheckDetailsView : ContentPage
 	{
 		private DataTemplate CreateEarningDescriptionTemplate ()

@@ -4,7 +4,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Mobile_DataAccess;
 using CommonUI.ViewModels;
 using CommonUI.Controls;
 

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FenteRio.Data.Enumerations;
 using CommonUI.ViewModels;
-using FenteRio.Utilities;
 
 namespace CommonUI.Views
 {

@@ -17,7 +17,7 @@ using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.AdminConsoleModel;
 using static TalvaFen.ViewModels.AdminConsoleViewModel;
 using FenteRio.Data.Models.WebApiModel;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using System.Threading;
 using System.Threading.Tasks;
 using FenteRio.Data;

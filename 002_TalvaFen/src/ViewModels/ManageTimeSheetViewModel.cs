@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using CommonUI.Controls.RensaLio;
+using static CommonUI.Controls.RensaLio;
 using CommonUI.Models;
 using CommonUI.ViewModels;
 using FenteRio.Data.Models.TimesheetModel;

@@ -1,4 +1,5 @@
 using TalvaFen.ViewModels;
+using MainMenuViewModel = TalvaFen.ViewModels.MainMenuViewModel;
 using System;
 using Xamarin.Forms;
 using CommonUI.ViewModels;

@@ -1,5 +1,7 @@
 using CommonUI.ViewModels;
 using TalvaFen.ViewModels;
+using GroupFilterViewModel = TalvaFen.ViewModels.GroupFilterViewModel;
+using ManageTimeSheetViewModel = TalvaFen.ViewModels.ManageTimeSheetViewModel;
 using PortableResources.Resources;
 using System;
 using Xamarin.Forms;

@@ -1,5 +1,3 @@
-using CommonUI.Service;
-using TalvaFen.Common.Utils;
 using FenteRio.Data.Models.FunctionKeyModel;
 using Plugin.DeviceInfo;
 using System;

@@ -7,12 +7,10 @@ using FenteRio.Data;
 
 using PortableResources.Resources;
 using CommonUI.ViewModels;
-using FenteRio.Data.Interfaces;
 using FenteRio.Data.Models.Base.ProfileModel;
 using FenteRio.Data.Models.Base.FunctionKeyModel;
 using FenteRio.Data.Models.Base.PunchItemModel;
 
-using TalvaFen.Services;
 using TalvaFen.ViewModels;
 
 namespace TalvaFen.Views

@@ -6,8 +6,8 @@ using PortableResources.Resources;
 using CommonUI.ViewModels;
 using FenteRio.Data.Models.Base.FunctionKeyModel;
 
-using TalvaFen.Services;
 using TalvaFen.ViewModels;
+using MainMenuViewModel = TalvaFen.ViewModels.MainMenuViewModel;
 using System.Threading.Tasks;
 using FenteRio.Data.Models.Base.ProfileModel;
 

@@ -1,6 +1,7 @@
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using TalvaFen.ViewModels;
+using ManageTimeSheetViewModel = TalvaFen.ViewModels.ManageTimeSheetViewModel;
 using FenteRio.DataAccess;
 using CommonUI.Controls;
 using CommonUI.ViewModels;

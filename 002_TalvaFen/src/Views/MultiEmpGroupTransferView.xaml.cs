@@ -5,9 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using PortableResources;
 using TalvaFen.ViewModels;
-using TalvaFen.Classes;
 using FenteRio.Data;
-using FenteRio.Data.Operation;
 using FenteRio.Data.Models.FunctionKeyModel;
 using CommonUI.Controls;
 

@@ -1,0 +1,161 @@
+// Stand-ins for the Android device's services that the app fetches from DependencyService. Each does
+// the device's job on this machine: files live in the phone's data folder, sounds and vibration print
+// a line. The device model is this stand-in's own, not a CipherLab one, so the device check holds.
+using System;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Threading.Tasks;
+using FenteRio.DataAccess;
+using SQLite;
+using Xamarin.Forms;
+
+namespace Stubs.Phone
+{
+	public class PhoneDevice : CommonUI.Interface.IDeviceScreenSize, CommonUI.Interface.IAppType, CommonUI.Interface.ISaveAndLoad,
+		CommonUI.Interface.IPhoneSecurity, CommonUI.Interface.ILocalize, TalvaFen.Interface.ILocalize, CommonUI.Interface.IKeyboardInteractions,
+		CommonUI.Interface.IFileAccess, ISQLite, INetworkConnection, ICryptography, TalvaFen.Interface.IPlayAudio, TalvaFen.Interface.IVibration,
+		TalvaFen.Interface.IDeviceInfo, TalvaFen.Interface.ITouchID, TalvaFen.Interface.ISerialNumGen, TalvaFen.Interface.IAppUpdate
+	{
+		public const string DeviceModel = "TalvaFen Stand-in Phone";
+
+		public static string DataFolder
+		{
+			get
+			{
+				string folder = Environment.GetEnvironmentVariable("TALVAFEN_PHONE_DATA");
+				if (string.IsNullOrEmpty(folder))
+					folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "talvafen-phone");
+				Directory.CreateDirectory(folder);
+				return folder;
+			}
+		}
+
+		public TextWriter Out { get; set; } = Console.Out;
+
+		// Screen: 360 x 640 dp, a 5-inch phone.
+		public int GetScreenHeight() => 640;
+		public int GetScreenWidth() => 360;
+		public int GetScreenHeightwithInches() => 4;
+		public int GetScreenWidthwithInches() => 2;
+		public double GetScreenSize() => 5.0;
+
+		public FenteRio.Data.Enumerations.AppType GetAppType() => FenteRio.Data.Enumerations.AppType.Droid;
+		public string GetApplicationFolder() => DataFolder;
+
+		public async Task SaveTextAsync(string filename, string text) => File.WriteAllText(Path.Combine(DataFolder, filename), text);
+		public async Task<string> LoadTextAsync(string filename) => File.ReadAllText(Path.Combine(DataFolder, filename));
+		public bool FileExists(string filename) => File.Exists(Path.Combine(DataFolder, filename));
+		public string GetFilePath(string fileName) => Path.Combine(DataFolder, fileName);
+		public bool FileExist(string Filename) => FileExists(Filename);
+
+		public bool IsPhoneHacked() => false;
+
+		public CultureInfo GetCurrentCultureInfo() => CultureInfo.CurrentUICulture;
+		public void SetCurrentCultureInfo() => PortableResources.Resources.AppResources.Culture = CultureInfo.CurrentUICulture;
+		public string GetCurrent() => CultureInfo.CurrentUICulture.Name;
+		public void SetLocale() => CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentUICulture;
+
+		public void HideKeyboard() { }
+
+		SQLiteConnection _connection;
+
+		/// <summary>
+		/// The app's SQLite database, a file in the phone's data folder.
+		/// </summary>
+		public SQLiteConnection GetConnection() => _connection ?? (_connection = new SQLiteConnection(Path.Combine(DataFolder, "TalvaFen.db3")));
+
+		public bool IsConnected { get; private set; }
+		bool _wasConnected;
+		bool _changed;
+
+		/// <summary>
+		/// Online unless the setting TALVAFEN_OFFLINE is 1 (the phone's airplane mode).
+		/// </summary>
+		public void CheckNetworkConnection()
+		{
+			bool now = Environment.GetEnvironmentVariable("TALVAFEN_OFFLINE") != "1";
+			_changed = now != _wasConnected;
+			_wasConnected = IsConnected = now;
+		}
+
+		public bool IsNetworkChanged() => _changed;
+
+		public void SuccessSound() => Out.WriteLine("[phone] sound: success");
+		public void FailSound() => Out.WriteLine("[phone] sound: fail");
+		public void Vibrate(int IDurationInMilliSecond) => Out.WriteLine("[phone] vibrate " + IDurationInMilliSecond + " ms");
+
+		public string SerialNumber() => SerialNumGen();
+		public string Model() => DeviceModel;
+		public string Manufacturer() => "TalvaFen";
+
+		/// <summary>
+		/// The device's serial number: made once and kept in the data folder.
+		/// </summary>
+		public string SerialNumGen()
+		{
+			string file = Path.Combine(DataFolder, "serial.txt");
+			if (!File.Exists(file))
+				File.WriteAllText(file, "SP" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant());
+			return File.ReadAllText(file).Trim();
+		}
+
+		public bool HasTouchDevice() => false;
+		public async Task<bool> AuthenticateUser() => false;
+
+		public void Update() => Out.WriteLine("[phone] no app update is offered on this device");
+		public void RemoveUpdateFile() { }
+	}
+
+	/// <summary>
+	/// ITools: what the app asks the platform about location, time and the action bar. This device
+	/// has no beacons or cell towers, so those members have nothing to do.
+	/// </summary>
+	public class PhoneTools : CommonUI.Interface.ITools
+	{
+		public void ChangeActionBarTitle(bool MainMenu) { }
+		public bool GetLocationMode() => true;
+		public string GetAutoTimeMode() => "1";
+		public Tuple<string, string> GetLocalTimeZone() => Tuple.Create(TimeZoneInfo.Local.Id, TimeZoneInfo.Local.DisplayName);
+		public string[] GetGifView(int Page) => new string[0];
+		public void SetOrientation(int Type) { }
+		public string[] GetCellTowerData() => new string[0];
+		public void HideActionBarBack() { }
+		public void SetGeofence(ObservableCollection<FenteRio.Data.Models.GroupModel.GroupValue> GroupList, double radius) { }
+		public void BeaconNearByStatus() { }
+		public void ChangeBeaconRegions(bool IsEmpty) { }
+		public void RefreshBeaconNearByStatus(bool IsStop) { }
+		public void SetBeaconScan(bool IsAutoPunchEnable, bool IsBeaconEmpTracking, bool IsGPSEmpTracking) { }
+		public void ResetBeaconScan() { }
+		public void StartRangingBeacons() { }
+		public void SetAutoPostPunchInformation(string Field, string value) { }
+		public int GetOfflinePunchCounter() => 0;
+		public async Task<int> PostOfflinePunches() => (await TalvaFen.App.Context.PostOfflinePunches()).Data;
+		public void UpdateBeaconsSetting(bool IsBeaconShuffled, string SN, string UUID, string MajorID, bool IsAutoPunchBeacon, string TransmissionPower, bool IsTransmissionPowerDifferent) { }
+		public int AccessBeaconsStatus(bool IsSetDefault) => 0;
+		public bool CheckMockedLocation() => false;
+		public void RegionStateExit() { }
+		public string GetBeaconResult(int Type) => "";
+		public string GetCacheInformation(string Field) => "";
+		public async Task ClearSSOCookie() { }
+	}
+
+	/// <summary>
+	/// Ends the program after the delay, as the device's app exit does. A test sets OnExit to record it.
+	/// </summary>
+	public class PhoneClockApp : TalvaFen.Interface.IClockApp
+	{
+		public static Action<int> OnExit;
+
+		public void Exit(int iDelayInSeconds)
+		{
+			Console.WriteLine("[phone] the app exits in " + iDelayInSeconds + " s");
+			if (OnExit != null)
+			{
+				OnExit(iDelayInSeconds);
+				return;
+			}
+			Task.Delay(TimeSpan.FromSeconds(iDelayInSeconds)).ContinueWith(_ => Environment.Exit(0));
+		}
+	}
+}
