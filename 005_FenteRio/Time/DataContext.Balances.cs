@@ -68,7 +68,7 @@ namespace FenteRio.DataAccess
 		/// </summary>
 		public async Task<DataResponseList<T>> GetAccrualDetails<T>(int iEmployeeSeq, int nPayCode)
 		{
-			return await TimeList<T>("accrualdetails", new { iEmployeeSeq, nPayCode }, null, r => TimeDate(r, "dDate") ?? DateTime.MinValue);
+			return await TimeList<T>("accrualdetails", new { iEmployeeSeq, nPayCode }, null, r => TimeDate(r, "dWorkDate") ?? DateTime.MinValue);
 		}
 
 		/// <summary>
@@ -84,7 +84,7 @@ namespace FenteRio.DataAccess
 		/// </summary>
 		public async Task<DataResponseList<T>> GetPointDetails<T>(int iEmployeeSeq, string cPointRule)
 		{
-			return await TimeList<T>("pointdetails", new { iEmployeeSeq, cPointRule }, null, r => TimeDate(r, "dDate") ?? DateTime.MinValue);
+			return await TimeList<T>("pointdetails", new { iEmployeeSeq, cPointRule }, null, r => TimeDate(r, "dWorkDate") ?? DateTime.MinValue);
 		}
 
 		/// <summary>

@@ -216,7 +216,7 @@ namespace FenteRio.DataAccess
 			}
 			bool anyException = lTardy || lAbsent || lMissingPunch || lOvertime || lEarlyOut;
 			IEnumerable<JObject> rows = all.DataList.Where(r =>
-				TimeNameStarts(r, "cFirstName", cFirstName) && TimeNameStarts(r, "cLastName", cLastName)
+				TimeNameStarts(r, "cEmployeeFirstName", cFirstName) && TimeNameStarts(r, "cEmployeeLastName", cLastName)
 				&& (payTypes == null || payTypes.Count == 0 || payTypes.Contains((int?)r["nPayType"] ?? 0))
 				&& (!anyException || (lTardy && (bool?)r["lTardyException"] == true) || (lAbsent && (bool?)r["lAbsenceException"] == true)
 					|| (lMissingPunch && (bool?)r["lMissPunchException"] == true) || (lOvertime && (bool?)r["lOvertimeException"] == true)
@@ -319,11 +319,12 @@ namespace FenteRio.DataAccess
 		}
 
 		/// <summary>
-		/// The approval level of whoever is signed in: the employee's when working as an employee, else the supervisor's.
+		/// The approval level of whoever is signed in: the employee's when working as an employee, else the supervisor's
+		/// (0 when the access sets none: the server then takes the next level).
 		/// </summary>
 		int TimeApprovalLevel()
 		{
-			return CurrentProfileType == ProfileType.Employee ? Access?.Employee?.nApprovalLevel ?? 1 : Access?.User?.nApprovalLevel ?? 1;
+			return (CurrentProfileType == ProfileType.Employee ? Access?.Employee?.nApprovalLevel : Access?.User?.nApprovalLevel) ?? 0;
 		}
 
 		/// <summary>
@@ -335,7 +336,7 @@ namespace FenteRio.DataAccess
 		}
 
 		/// <summary>
-		/// The employee submits timesheets ("1,2"): they reach the employee's approval level.
+		/// The employee submits timesheets ("1,2"): they reach the employee's approval level (1 when the access sets none).
 		/// </summary>
 		public async Task<DataResponse<int>> SubmitTimesheet(string cTimesheetSeqs, bool bOnline, string cComment)
 		{
@@ -343,7 +344,7 @@ namespace FenteRio.DataAccess
 			{
 				return new DataResponse<int> { _errorCode = ErrorCodes.ConnectionError };
 			}
-			var response = await TimeCallList<PostResponseObject>("timesheetstep", new { cAction = "Submit", seqs = TimeSeqs(cTimesheetSeqs), nLevel = Access?.Employee?.nApprovalLevel ?? 1, cWho = TimeWho(), cComment });
+			var response = await TimeCallList<PostResponseObject>("timesheetstep", new { cAction = "Submit", seqs = TimeSeqs(cTimesheetSeqs), nLevel = Access?.Employee?.nApprovalLevel ?? 0, cWho = TimeWho(), cComment });
 			return new DataResponse<int> { _errorCode = response._errorCode, _errorDescription = response._errorDescription, Data = response.DataList.Count(r => r.Success) };
 		}
 

@@ -5,15 +5,14 @@
  * or out over 600 ms, then runs the CheckedChanged command.
  */
 using Xamarin.Forms;
-using FenteRio.Model.Admin;
 
 
 namespace CommonUI.Controls
 {
-	public partial class NOVACheckBoxOnly : ContentView
+	public partial class NOVACheckBox : ContentView
 
 	{
-		public NOVACheckBoxOnly()
+		public NOVACheckBox()
 		{
 			InitializeComponent ();
 			// The images bind to the control's own image source properties, so their context must
@@ -95,7 +94,7 @@ namespace CommonUI.Controls
 
 
 		private static void checkedPropertyChanged(BindableObject bindable, object oldValue, object newValue){
-			((NOVACheckBoxOnly)bindable).ApplyCheckedState ();
+			((NOVACheckBox)bindable).ApplyCheckedState ();
 
 		}
 		private void tapped(){

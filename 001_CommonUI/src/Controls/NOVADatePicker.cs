@@ -7,7 +7,6 @@
  */
 using System;
 using Xamarin.Forms;
-using FenteRio.Model.Admin;
 using PortableResources;
 using System.Linq.Expressions;
 
@@ -65,7 +64,7 @@ namespace CommonUI.Controls
             }
         }
         public static readonly BindableProperty DefaultTextProperty =
-            BindableProperty.Create<NOVADatePickerNullable, string>(p => p.DefaultText, "");
+            BindableProperty.Create<NOVADatePicker, string>(p => p.DefaultText, "");
 
         public string DefaultText
         {

@@ -27,11 +27,8 @@ using FenteRio.Data.Models.FunctionKeyModel;
 using FenteRio.Data.Models.WebApiModel;
 using FenteRio.Data.Models.PunchModel;
 using FenteRio.Data.Models.TimesheetModel;
-using CommonUI.BaseClasses;
 using CommonUI.Views;
 using Xamarin.Forms.Internals;
-using CommonUI.CustomUI;
-using CommonUI.Services;
 using System.Threading.Tasks;
 
 namespace CommonUI.ViewModels

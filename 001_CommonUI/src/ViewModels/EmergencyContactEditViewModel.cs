@@ -7,7 +7,6 @@
  * closing the page. Whether Save can be pressed is held in IsSaveEnabled, which only
  * CheckIsSaveButtonEnabled recomputes.
  */
-using CommonUI.Controls.FormElement;
 using FenteRio.Data.Models.Base.EmergencyContactModel;
 using FenteRio.Data.Models.EmergencyContactModel;
 using PortableResources.Resources;

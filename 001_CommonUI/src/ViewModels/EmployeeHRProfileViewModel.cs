@@ -12,7 +12,6 @@ using Xamarin.Forms;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.EmployeeModel;
 using FenteRio.Data.Models.PersonalInformationModel;
-using FenteRio.Data.Models.AddressModel;
 using FenteRio.Data.Models.EmploymentInformationModel;
 using FenteRio.Data.Models.CompensationInformationModel;
 using FenteRio.Data.Models.EmergencyContactModel;

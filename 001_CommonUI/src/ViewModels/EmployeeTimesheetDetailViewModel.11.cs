@@ -6,10 +6,7 @@ using Xamarin.Forms;
 using FenteRio.Data.Models.GroupModel;
 using CommonUI.Views;
 using CommonUI.Utilities;
-using FenteRio.Interface;
-using CommonUI.Dependency;
 using FenteRio.Data.Models.TimesheetModel;
-using FenteRio.DataAccess.Common;
 
 namespace CommonUI.ViewModels
 {

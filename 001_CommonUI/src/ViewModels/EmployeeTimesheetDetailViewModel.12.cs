@@ -1,7 +1,4 @@
 using FenteRio.Data.Models;
-using FenteRio.DataAccess.WebAPIDataManager;
-using FenteRio.Helpers;
-using FenteRio.Resx;
 using Xamarin.Forms;
 
 namespace CommonUI.ViewModels

@@ -1,11 +1,5 @@
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
-using FenteRio.Data.Models.Base.CategoryCountModel;
-using FenteRio.Data.Models.Base.EmployeeModel;
-using FenteRio.Data.Models.Base.MessageModel;
-using FenteRio.Data.Models.Base.PicklistModel;
-using FenteRio.Data.Models.Base.PortalSignInModel;
-using FenteRio.Data.Models.Base.ReasonCodeModel;
 using FenteRio.Data.Models.Base.TimesheetModel;
 using FenteRio.Data.Models.Base.WebApiModel;
 using PortableResources.Resources;

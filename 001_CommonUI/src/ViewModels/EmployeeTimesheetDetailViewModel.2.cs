@@ -11,15 +11,12 @@ using FenteRio.Data.Models.WebApiModel;
 using FenteRio.DataAccess;
 using FenteRio.Data.Enumerations;
 using static CommonUI.Controls.RensaLio;
-using FenteRio.Data.Models.ResponsiblityCodeModel;
-using FenteRio.Data.Models.AudtTransactionModel;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.Data.Models.PayPeriodModel;
 using FenteRio.Data.Models.FunctionKeyModel;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.ExpenseModel;
-using CommonUI.Helper;
 using System.ComponentModel;
 using PortableResources;
 

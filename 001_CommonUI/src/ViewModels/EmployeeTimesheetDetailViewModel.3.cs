@@ -9,14 +9,9 @@ using System.Collections.ObjectModel;
 
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.TimesheetModel;
-using FenteRio.Data.Models.OpenRequestModel;
 using FenteRio.Data.Models.PayCodeModel;
-using FenteRio.Data.Models.AttachmentModel;
 using FenteRio.Data.Models.ReasonModel;
-using FenteRio.Data.Models.PartialAbsenceTimeSheetModel;
-using FenteRio.Data.Models.PartialAbsenceBalanceModel;
 using FenteRio.Data.Models.GroupModel;
-using FenteRio.Data.Models.RequestModel;
 using FenteRio.Data.Models.ExpenseModel;
 using FenteRio.DataAccess;
 using FenteRio.Data.Models.PunchModel;

@@ -6,14 +6,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using FenteRio.Data.Models;
-using FenteRio.Data.Models.WebApiModel.Base;
 using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.ReasonModel;
 using FenteRio.Data.Models.GroupModel;
 using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Enumerations;
-using FenteRio.Data.Models.Imple;
 using Plugin.Media;
 
 namespace CommonUI.ViewModels

@@ -1,4 +1,3 @@
-using FenteRio.Data.Database;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.DataAccess;

@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonUI.Configurations;
 using static CommonUI.Controls.RensaLio;
-using CommonUI.Helper;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
 using FenteRio.Data.Models.Base;
-using FenteRio.Data.Models.Base.ProjectModel;
 using FenteRio.Data.Models.Base.TimesheetModel;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.PayCodeModel;
-using FenteRio.Data.Models.Request.TimesheetRequestModel;
-using FenteRio.Data.Models.WorkLocationModel;
 using PortableResources.Resources;
 using Xamarin.Forms;
 

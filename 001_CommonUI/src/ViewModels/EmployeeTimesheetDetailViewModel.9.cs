@@ -6,7 +6,6 @@ using System.Windows.Input;
 using CommonUI.Models;
 using Xamarin.Forms;
 using CommonUI.Views;
-using FenteRio.Data.Models.Base.EmployeeModel;
 using FenteRio.Data.Models.Base.TimesheetModel;
 using FenteRio.Data.Enumerations;
 using PortableResources;

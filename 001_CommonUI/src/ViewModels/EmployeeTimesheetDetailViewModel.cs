@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using FenteRio.Data;
-using NxtPortable_Core.DataAccess.Base;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.ReasonModel;
 using FenteRio.Data.Models.TimesheetModel;
@@ -19,7 +18,6 @@ using Xamarin.Essentials;
 using Timesheet = FenteRio.Data;
 using ErrorCodes = FenteRio.Data.Enumerations.ErrorCodes;
 using System.Text.RegularExpressions;
-using FenteRio.Data.Models.TimesheetApproval.Result;
 using PortableResources.Resources;
 
 namespace CommonUI.ViewModels {

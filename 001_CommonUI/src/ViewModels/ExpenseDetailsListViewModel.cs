@@ -14,7 +14,7 @@ using System.Text.RegularExpressions;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using PortableResources;
-using static FenteRio.Data.Enumerations;
+using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.ExpenseModel;
 using FenteRio.Data.Models.TimesheetModel;
 using FenteRio.Data.Models.GroupModel;
@@ -22,6 +22,7 @@ using CommonUI.OCR;
 using CommonUI.Interface;
 using FenteRio.Data.Models.Base.WebApiModel;
 using ExpensePeriod = FenteRio.Data.Models.Base.ExpenseModel.ExpensePeriod;
+using Group = FenteRio.Data.Models.GroupModel.Group;
 
 namespace CommonUI.ViewModels
 {
@@ -1214,7 +1215,7 @@ namespace CommonUI.ViewModels
                 List<bool> bDisplayGroup = _DisplayGroupFieldList;
                 foreach (string f in fieldDefinitionList)
                 {
-                    ExpenseField result = FenteRio.Data.Enumerations.ParseEnum<ExpenseField>(f.ToUpper());
+                    ExpenseField result = FenteRio.Data.Enumerations.EnumParser.ParseEnum<ExpenseField>(f.ToUpper());
                     switch (result)
                     {
                         case ExpenseField.EXPNDATE:

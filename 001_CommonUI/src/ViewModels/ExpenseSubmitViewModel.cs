@@ -1,6 +1,4 @@
 using FenteRio.Data;
-using FenteRio.Data.Base.Helpers;
-using FenteRio.Data.Base.Models;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
 using PortableResources.Resources;

@@ -1,7 +1,5 @@
 using FenteRio.Data;
 using FenteRio.Data.Enumerations;
-using FenteRio.Data.Base.Helpers;
-using FenteRio.Data.Base.Models;
 using PortableResources.Resources;
 using System;
 using System.Collections.ObjectModel;

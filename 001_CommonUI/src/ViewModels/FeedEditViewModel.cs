@@ -1,6 +1,5 @@
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.DocLibraryFileModel;
-using FenteRio.Data.Models.FeedCommentModel;
 using FenteRio.Data.Models.FeedPostModel;
 using FenteRio.Data.Models.WebApiModel;
 using PortableResources.Resources;

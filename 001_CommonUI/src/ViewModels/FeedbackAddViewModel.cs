@@ -8,6 +8,7 @@ using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Models;
 using PortableResources.Resources;
 using FenteRio.Data.Models.EmployeeModel;
+using FeedbackModel = FenteRio.Data.Models.FeedbackModel.Feedback;
 
 namespace CommonUI.ViewModels
 {

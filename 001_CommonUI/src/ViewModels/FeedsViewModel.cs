@@ -1,6 +1,3 @@
-using CommonUI.Services;
-using CommonUI.Services.Offline;
-using CommonUI.Models.Wind;
 using CommonUI.Views;
 using FenteRio.Data;
 using FenteRio.Data.Models.FeedPostModel;
@@ -16,10 +13,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using FenteRio.Data.Models.AccrualModel;
 using FenteRio.Data.Models.TimeOffHRModel;
-using CommonUI.Controls.CustomPunches;
 using FenteRio.Data.Models.AuthenticationModel;
 using FenteRio.Data.Models.AnnouncementModel;
-using FenteRio.Data.Models.ProvisioningModel;
 using Data = FenteRio.Data;
 
 namespace CommonUI.ViewModels

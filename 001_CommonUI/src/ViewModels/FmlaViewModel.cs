@@ -8,15 +8,11 @@ using System.Linq;
 using Xamarin.Forms;
 using CommonUI.Views;
 using PortableResources;
-using FenteRio.Data.Models.CommonModel;
 using FenteRio.Data.Models.WebApiModel;
-using FenteRio.Data.Models.LeaveManagementModel;
 using FenteRio.Data.Enumerations;
-using FenteRio.Data.Models.PayrollInformationModel;
-using FenteRio.DataAccess.Context;
 using FenteRio.DataAccess.Helpers;
 using FenteRio.Data.Models.FMLAModel;
-using Data.InternalModels;
+using FenteRio.DataAccess.Helpers;
 
 
 namespace CommonUI.ViewModels

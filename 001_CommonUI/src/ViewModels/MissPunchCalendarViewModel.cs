@@ -12,11 +12,9 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using FenteRio.Data.Managers;
 using FenteRio.Data.Models;
 using static CommonUI.Controls.RensaLio;
 using PortableResources.Resources;
-using CommonUI.Describer;
 using FenteRio.Data.Models.PayCodeModel;
 
 

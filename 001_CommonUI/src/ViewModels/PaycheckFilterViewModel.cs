@@ -1,4 +1,5 @@
 using FenteRio.Data.Models;
+using PaycheckModel = FenteRio.Data.Models.PaycheckModel;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

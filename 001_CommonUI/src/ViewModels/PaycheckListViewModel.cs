@@ -1,5 +1,7 @@
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
+using PaycheckModel = FenteRio.Data.Models.PaycheckModel;
+using WebApiModel = FenteRio.Data.Models.WebApiModel;
 using FenteRio.DataAccess;
 using System;
 using System.Collections.ObjectModel;

@@ -1,15 +1,12 @@
 using Xamarin.Forms;
 using System.Windows.Input;
 using static CommonUI.Utilities.Enumeration;
-using syncDataItem = FenteRio.Data.Models.DataItemModel.SyncDataItem;
 using FenteRio.Data.Enumerations;
 using CommonUI.Views;
 using PortableResources.Resources;
 using static CommonUI.Utilities.Tools;
 using CommonUI.Models;
 using CommonUI.Utilities;
-using CommonUI.ViewModels.Timesheet;
-using CommonUI.DataAccess;
 using FenteRio.Data.Models.Base.FunctionKeyModel;
 
 namespace CommonUI.ViewModels

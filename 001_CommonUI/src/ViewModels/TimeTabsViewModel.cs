@@ -1,5 +1,4 @@
 using static CommonUI.Controls.NOVATab;
-using CommonUI.Data;
 using CommonUI.Views;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.EmployeeModel;

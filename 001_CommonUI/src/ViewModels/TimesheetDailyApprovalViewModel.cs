@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using CommonUI.Common;
 using static CommonUI.Controls.RensaLio;
 using CommonUI.Views;
 using FenteRio.Data.Enumerations;

@@ -5,20 +5,14 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using FenteRio.Data.Models.TimesheetModel;
-using FenteRio.DataAccess.IRepositories;
-using FenteRio.Data.Models.Base.ParameterModel;
 using PortableResources.Resources;
 using static CommonUI.Controls.RensaLio;
 using FenteRio.Data.Enumerations;
-using FenteRio.Data.RequestResult;
-using CommonUI.Utils;
-using FenteRio.DataAccess.Volley;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.ReasonModel;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.Base.TimesheetModel;
 using Plugin.Media.Abstractions;
-using FenteRio.Data.Models.QuantityModel;
 using TimesheetField = FenteRio.Data.Enumerations.TimesheetField;
 
 namespace CommonUI.ViewModels

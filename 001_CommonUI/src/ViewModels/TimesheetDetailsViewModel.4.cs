@@ -9,9 +9,6 @@
  */
 using FenteRio.Data.Enums;
 using FenteRio.Data.Models.PayCodeModel;
-using FenteRio.Data.Models.TimeClockEntryModel;
-using FenteRio.DataAccess.AppDataMediator;
-using FenteRio.DataAccess.Stores;
 using PortableResources.Resources;
 using System;
 using System.Windows.Input;
@@ -21,12 +18,14 @@ namespace CommonUI.ViewModels
 {
     public partial class TimesheetDetailsViewModel : BaseViewModel
     {
+#if false // declared again in TimesheetDetailsViewModel.3.cs/.6.cs
         /// <summary>
         /// Pay code read by the AllowEditHours and AllowEditOTHours getters. Both getters
         /// dereference it with no null check, so it must be assigned before a bound view reads
         /// either property.
         /// </summary>
         private PayCode _selectedPaycode;
+#endif
         /// <summary>
         /// Clock-in time. Null means no time has been entered, and it sets nInTextColorStatus to 3.
         /// </summary>
@@ -116,6 +115,7 @@ namespace CommonUI.ViewModels
         /// </summary>
         private bool _unauthorizedPaycode;
 
+#if false // declared again in TimesheetDetailsViewModel.3.cs/.6.cs
         /// <summary>
         /// Group flags read by the In, Out and UnauthorizedPaycode setters. These auto-properties
         /// raise no notification and trigger no recompute. They must therefore be set before those
@@ -129,6 +129,7 @@ namespace CommonUI.ViewModels
         public bool UnauthorizedGroupItem6 { get; set; }
         public bool UnauthorizedGroupItem7 { get; set; }
         public bool UnauthorizedGroupItem8 { get; set; }
+#endif
 
         public TimeSpan? In
         {

@@ -1,23 +1,16 @@
 using Xamarin.Forms;
 using System;
-using FenteRio.Resources.Utils;
 using System.Windows.Input;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using FenteRio.Data.Tools;
 using FenteRio.Data.Models.Base;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
-using CommonUI.Views.Login;
-using CommonUI.Services;
 using CommonUI.Views;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 using FenteRio.Data.Models.TimesheetModel;
 using PortableResources;
-using CommonUI.Authentications;
-using CommonUI.Views.Settings;
-using static CommonUI.Infrastructures.BaseUtils;
 
 namespace CommonUI.ViewModels
 {

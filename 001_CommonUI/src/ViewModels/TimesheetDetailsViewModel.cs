@@ -30,19 +30,24 @@ namespace CommonUI.ViewModels
         private ObservableCollection<Group> _groupList;
         private List<EmployeeGroup> EmpHomeGrp;
 
+#if false // declared again beside their properties in TimesheetDetailsViewModel.3.cs/.4.cs
         private bool _IsShowTitle;
         private string _MenuTitle;
+#endif
 
 		#endregion fields
 
 		#region attributes
 
 		#region control attributes
+#if false // declared again beside their properties in TimesheetDetailsViewModel.3.cs/.4.cs
 		private DateTime _payPeriodStartDate;
         private DateTime _payPeriodEndDate;
+#endif
 		#endregion control attributes
 
 		#region data attributes
+#if false // declared again beside their properties in TimesheetDetailsViewModel.3.cs/.4.cs
 		private DateTime _punchDate;
 		private DateTime? _punchDateNullable;
 
@@ -125,6 +130,7 @@ namespace CommonUI.ViewModels
         private bool _AllowUnauthorizedOTEdit;
         private bool _allowPartialEdit;
         private bool _unauthorizedPaycode;
+#endif
         
 
         #region Group Attributes

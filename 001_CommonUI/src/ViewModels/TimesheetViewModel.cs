@@ -13,7 +13,7 @@ using FenteRio.Data.Enumerations;
 using CommonUI.Views;
 using System.Threading.Tasks;
 using FenteRio.Data.Models.GroupModel;
-using static FenteRio.Data.Models.WebApiModel;
+using FenteRio.Data.Models.WebApiModel;
 
 namespace CommonUI.ViewModels
 {

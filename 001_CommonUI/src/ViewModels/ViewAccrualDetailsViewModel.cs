@@ -1,5 +1,4 @@
 using CommonUI.Controls;
-using CommonUI.Data;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.AccrualModel;
 using FenteRio.Data.Models.EmployeeModel;

@@ -1,4 +1,3 @@
-using CommonUI.Data;
 using CommonUI.Views;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.EmployeeModel;

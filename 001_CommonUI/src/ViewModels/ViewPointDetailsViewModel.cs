@@ -1,7 +1,6 @@
 using FenteRio.Data;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.Base;
-using FenteRio.Data.Models.Base.EmployeeModel;
 using FenteRio.Data.Models.EmployeeModel;
 using FenteRio.Data.Models.PayCodeModel;
 using FenteRio.Data.Models.PointModel;

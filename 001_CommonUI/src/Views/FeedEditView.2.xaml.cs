@@ -107,11 +107,11 @@ namespace CommonUI.Views {
             Grid.SetColumn(endDateLabel, 1);
             formGrid.Children.Add(endDateLabel);
 
-            var endDatePicker = new NOVADatePickerNullable();
+            var endDatePicker = new NOVADatePicker();
             Grid.SetRow(endDatePicker, 1);
             Grid.SetColumn(endDatePicker, 2);
-            endDatePicker.SetBinding(NOVADatePickerNullable.NullableDateProperty, "EndDate", BindingMode.TwoWay);
-            endDatePicker.SetBinding(NOVADatePickerNullable.MinimumDateProperty, "CurrentDate");
+            endDatePicker.SetBinding(NOVADatePicker.NullableDateProperty, "EndDate", BindingMode.TwoWay);
+            endDatePicker.SetBinding(NOVADatePicker.MinimumDateProperty, "CurrentDate");
             endDatePicker.AutomationId = "aid_endDate_select";
             formGrid.Children.Add(endDatePicker);
 

@@ -11,7 +11,7 @@ namespace FenteRio.Data.Models.AccrualModel
 		public int nPayCode { get; set; }
 		public string cExpCode { get; set; }
 		public string cPaycode { get; set; }
-		public DateTime? dDate { get; set; }
+		public DateTime? dWorkDate { get; set; }
 		public string cDescription { get; set; }
 		public decimal nAccHours { get; set; }
 		public decimal nAdjustHours { get; set; }

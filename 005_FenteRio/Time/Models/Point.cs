@@ -11,7 +11,7 @@ namespace FenteRio.Data.Models.PointModel
 		public int iEmployeeSeq { get; set; }
 		public string cPointRule { get; set; }
 		public string cDescription { get; set; }
-		public DateTime? dDate { get; set; }
+		public DateTime? dWorkDate { get; set; }
 		public decimal nPoints { get; set; }
 		public DateTime dExpireDate { get; set; }
 		public string cPointRuleDesc { get; set; }

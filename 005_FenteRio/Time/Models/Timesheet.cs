@@ -129,10 +129,13 @@ namespace FenteRio.Data.Models.TimesheetModel
 		public int iTimesheetSeq { get; set; }
 		public int iEmployeeSeq { get; set; }
 		public string cEmployeeID { get; set; }
+		public string cEmployeeFirstName { get; set; }
+		public string cEmployeeLastName { get; set; }
 		public string cFullName { get; set; }
 		public string cFullGroup { get; set; }
 		public DateTime dStartDate { get; set; }
 		public DateTime dEndDate { get; set; }
+		public string cPayCycleDescription { get; set; }
 		public string cGroupByDescription { get; set; }
 		public int nPayType { get; set; }
 		public int nApprovalStatus { get; set; }

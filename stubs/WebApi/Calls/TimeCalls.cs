@@ -96,8 +96,8 @@ public partial class Calls
 		string name = Store.Text(e["cLastName"]) + ", " + Store.Text(e["cFirstName"]);
 		var saved = _store.Save("timesheets", new JsonObject
 		{
-			["iTimesheetSeq"] = 0, ["iEmployeeSeq"] = employeeSeq, ["cEmployeeID"] = e["cID"]?.DeepClone(), ["cFirstName"] = e["cFirstName"]?.DeepClone(),
-			["cLastName"] = e["cLastName"]?.DeepClone(), ["cFullName"] = name, ["cFullGroup"] = Store.Text(e["cGroup1"]), ["cGroupByDescription"] = Store.Text(e["cGroup1"]),
+			["iTimesheetSeq"] = 0, ["iEmployeeSeq"] = employeeSeq, ["cEmployeeID"] = e["cID"]?.DeepClone(), ["cEmployeeFirstName"] = e["cFirstName"]?.DeepClone(),
+			["cEmployeeLastName"] = e["cLastName"]?.DeepClone(), ["cFullName"] = name, ["cPayCycleDescription"] = period?["cPayCycleDescription"]?.DeepClone(), ["cFullGroup"] = Store.Text(e["cGroup1"]), ["cGroupByDescription"] = Store.Text(e["cGroup1"]),
 			["GroupValueList"] = groups, ["dStartDate"] = start.Date.ToString("s"), ["dEndDate"] = (TimeDate(period?["dEndDate"]) ?? start.Date).ToString("s"),
 			["nPayType"] = e["nPayType"]?.DeepClone() ?? 1, ["nApprovalStatus"] = 0, ["nEmpApprovalLevel"] = 1, ["lApprovalStatus"] = false, ["lApprovable"] = true, ["sortByException"] = "No Exception"
 		}, "iTimesheetSeq");
