@@ -54,5 +54,15 @@ namespace CommonUI
             }
             return false;
         }
+
+        /// <summary>
+        /// The screens call the data library's helpers through this class: these hand each call on to FenteRio.DataAccess.Tools.
+        /// </summary>
+        public static void PostError(System.Exception pException, string pInfo = "") => FenteRio.DataAccess.Tools.PostError(pException, pInfo);
+        public static System.Threading.Tasks.Task<FenteRio.Data.Models.EmployeeModel.Employee> GetEmployeeByEmpSeq(DataContext pContext, int pEmployeeSeq) => FenteRio.DataAccess.Tools.GetEmployeeByEmpSeq(pContext, pEmployeeSeq);
+        public static System.Threading.Tasks.Task<System.Collections.Generic.List<FenteRio.Data.Models.PayPeriodModel.PayPeriod>> GetEmployeePayPeriodByEmpSeq(DataContext pContext, int pEmployeeSeq) => FenteRio.DataAccess.Tools.GetEmployeePayPeriodByEmpSeq(pContext, pEmployeeSeq);
+        public static string GetEmployeeNameDisplayString(string pFirstName, string pLastName, string pLanguage) => FenteRio.DataAccess.Tools.GetEmployeeNameDisplayString(pFirstName, pLastName, pLanguage);
+        public static bool IsThereExpenseFunctionKey(DataContext pContext) => FenteRio.DataAccess.Tools.IsThereExpenseFunctionKey(pContext);
+        public static bool GroupExisted(System.Collections.Generic.IEnumerable<FenteRio.Data.Models.GroupModel.GroupValue> pGroupValues, int pGroupNumber) => FenteRio.DataAccess.Tools.GroupExisted(pGroupValues, pGroupNumber);
     }
 }

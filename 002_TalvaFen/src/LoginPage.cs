@@ -23,6 +23,8 @@ namespace TalvaFen
     using FenteRio.DataAccess;
 
     using TalvaFen.Interface;
+    using ILoginManager = TalvaFen.Interface.ILoginManager;
+    using ILocalize = TalvaFen.Interface.ILocalize;
 
     public class LoginPage : ContentPage
 	{

@@ -55,6 +55,10 @@ namespace FenteRio.DataAccess
 		/// The clock's own sign-in; the same session as Auth once the clock has signed in.
 		/// </summary>
 		public Authentication ClockAuth { get; set; } = new Authentication();
+		/// <summary>
+		/// The session token as calls to the server name it (empty while offline).
+		/// </summary>
+		public string AccessToken => Auth?.uAuthToken?.ToString() ?? "";
 		public Provisioning Provisioning { get; set; } = new Provisioning();
 		public HRConfig HRConfig { get; set; } = new HRConfig();
 		public PayrollConfig PayrollConfig { get; set; } = new PayrollConfig();

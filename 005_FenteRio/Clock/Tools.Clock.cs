@@ -56,7 +56,7 @@ namespace FenteRio.DataAccess
 		/// <summary>
 		/// Logs an error with the client and device it happened on.
 		/// </summary>
-		public static void PostError(Exception pException, string pInfo = "")
+		public static void PostError(this Exception pException, string pInfo = "")
 		{
 			var registration = DataContext.Logger.Context?.Registration;
 			string tag = registration == null ? "" : " [" + registration.cClientID + "/" + registration.cDeviceID + "]";

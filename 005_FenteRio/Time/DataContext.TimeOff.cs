@@ -18,7 +18,8 @@ namespace FenteRio.DataAccess
 	public partial class DataContext
 	{
 		/// <summary>
-		/// Time-off requests between two dates: the employee's own, or (iEmployeeSeq 0, or a supervisor's filter) everyone's.
+		/// Time-off requests between two dates, by work date: the employee's own (lOwnOnly), else everyone's.
+		/// The supervisor filter is a SupervisorEmployeeFilter; All, the only one, keeps every request.
 		/// </summary>
 		public async Task<DataResponseList<T>> GetTimeOffRequests<T>(DateTime? dStartDate, DateTime? dEndDate, int iEmployeeSeq, bool lOwnOnly, int nSupervisorFilter = 0)
 		{

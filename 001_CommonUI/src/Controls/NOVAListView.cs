@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using System.Windows.Input;
 using FenteRio.Data.Models;
+using TimesheetModel = FenteRio.Data.Models.TimesheetModel;
 using FenteRio.DataAccess.Helpers;
 using Xamarin.Forms;
 

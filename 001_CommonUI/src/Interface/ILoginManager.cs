@@ -20,7 +20,7 @@ namespace CommonUI.Interface
 
 		void ShowRegisterPage(string ClientId, int PageNUmber);
 
-		void ShowLoginPage(bool pShowPasswordChangedMessage, bool IsRegister, string ClientId);
+		void ShowLoginPage(bool pShowPasswordChangedMessage = false, bool IsRegister = false, string ClientId = "");
 
 		void ShowPasscodePage();
 

@@ -351,7 +351,7 @@ namespace CommonUI.ViewModels
         {
             if (DependencyService.Get<IPhoneSecurity>().IsPhoneHacked())
             {
-                if (DeviceInfo.DeviceType == DeviceType.Virtual)
+                if (Xamarin.Essentials.DeviceInfo.DeviceType == Xamarin.Essentials.DeviceType.Virtual)
                     return true;
                 else
                     return false;

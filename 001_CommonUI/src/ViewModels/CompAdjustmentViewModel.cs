@@ -4,6 +4,7 @@ using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
 using FenteRio.Data.Models.CompTimeModel;
 using FenteRio.Data.Models.TimesheetModel;
+using TimesheetDetail = FenteRio.Data.Models.TimesheetModel.TimesheetDetail;
 using PortableResources.Resources;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using FenteRio.Data.Models;
 using Xamarin.Forms;
+using GroupModel = FenteRio.Data.Models.GroupModel;
 
 namespace CommonUI.ViewModels
 {

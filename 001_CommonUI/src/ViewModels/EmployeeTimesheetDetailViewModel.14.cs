@@ -10,14 +10,11 @@ namespace CommonUI.ViewModels
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    using Data.Models;
-    using Data.Enumerations;
     using PortableResources;
     using CommonUI;
     using FenteRio.Data.Enumerations;
     using FenteRio.Data.Models;
     using FenteRio.Data.Models.Base;
-    using FenteRio.Data.Models.Base.DataModel;
     using FenteRio.Data.Models.GroupModel;
     using FenteRio.Data.Models.TimesheetModel;
     using FenteRio.Data.Models.WebApiModel;

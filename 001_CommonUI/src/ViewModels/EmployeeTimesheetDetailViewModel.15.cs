@@ -1,4 +1,5 @@
 using FenteRio.Data;
+using Enumerations = FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
 using FenteRio.Data.Models.Base;
 using FenteRio.Data.Models.ExpenseModel;

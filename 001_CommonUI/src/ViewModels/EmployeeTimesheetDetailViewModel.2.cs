@@ -215,7 +215,7 @@ namespace CommonUI.ViewModels
                         var DailyTimesheet = TimesheetList.Where(e => e.dWorkDate == workDate).ToList<TimesheetDetail>();
                         if (DailyTimesheet.Count > 0)
                         {
-                            _timesheetDetailObj = new TimesheetDetail(DailyTimesheet[0]);
+                            _timesheetDetailObj = new CommonUI.Models.TimesheetDetail(DailyTimesheet[0]);
                             if (_timesheetDetailObj.iTimeSeq > 0)
                             {
                                 timesheetApprovalStatus = _timesheetDetailObj.nApprovalStatus;

@@ -19,6 +19,7 @@ using Timesheet = FenteRio.Data;
 using ErrorCodes = FenteRio.Data.Enumerations.ErrorCodes;
 using System.Text.RegularExpressions;
 using PortableResources.Resources;
+using Group = FenteRio.Data.Models.GroupModel.Group;
 
 namespace CommonUI.ViewModels {
     public partial class EmployeeTimesheetDetailViewModel : BaseViewModel {

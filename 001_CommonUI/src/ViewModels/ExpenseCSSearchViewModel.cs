@@ -1,4 +1,5 @@
 using FenteRio.Data;
+using Enumerations = FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.ExpenseModel;
 using FenteRio.Data.Models.WebApiModel;
 using System;

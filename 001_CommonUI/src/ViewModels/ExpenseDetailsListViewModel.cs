@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using PortableResources;
+using PortableResources.Resources;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.ExpenseModel;
 using FenteRio.Data.Models.TimesheetModel;

@@ -19,6 +19,8 @@ using FenteRio.Data.Models.TimesheetModel;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class ExpenseDetailsViewModel : BaseViewModel
     {
         private int _IEMPSEQ;

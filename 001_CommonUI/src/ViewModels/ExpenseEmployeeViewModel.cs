@@ -13,6 +13,8 @@ using System.Threading.Tasks;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class ExpenseEmployeeViewModel : BaseViewModel
     {
         private string _searchText;

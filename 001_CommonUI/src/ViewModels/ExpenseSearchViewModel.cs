@@ -18,6 +18,8 @@ using FenteRio.Data.Models.GroupModel;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class ExpenseSearchViewModel : BaseViewModel
     {
         private string _searchText;

@@ -17,6 +17,8 @@ using FenteRio.DataAccess.Helpers;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class FmlaViewModel : BaseViewModel
     {
         #region "Variable declaration"

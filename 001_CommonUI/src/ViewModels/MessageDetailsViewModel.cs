@@ -8,6 +8,8 @@ using Xamarin.Forms;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class MessageDetailsViewModel : BaseViewModel
     {
         public int ScheduleRequestStatus = 0;

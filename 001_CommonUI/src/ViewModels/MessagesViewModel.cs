@@ -10,6 +10,8 @@ using Xamarin.Forms;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class MessagesViewModel : BaseViewModel
     {
         private bool _showAll = true;

@@ -8,6 +8,7 @@ using CommonUI.Views;
 using FenteRio.Data.Enumerations;
 using PortableResources.Resources;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace CommonUI.ViewModels
 {

@@ -1,5 +1,6 @@
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models;
+using WebApiModel = FenteRio.Data.Models.WebApiModel;
 using FenteRio.DataAccess;
 using System;
 using System.Threading.Tasks;

@@ -666,6 +666,15 @@ namespace CommonUI.ViewModels
             }
         }
 
+        /// <summary>
+        /// The hours asked as the hours entries bind them (decimal text through DecimalConverter); kept in nHours1.
+        /// </summary>
+        public decimal TotalHours
+        {
+            get { return (decimal)nHours1; }
+            set { nHours1 = (double)value; }
+        }
+
         private ObservableCollection<GroupValue> _groupValueList;
         public ObservableCollection<GroupValue> groupValueList
         {
@@ -1846,7 +1855,7 @@ namespace CommonUI.ViewModels
                 this.cEmployeeFullName = await DataContext.GetProfileEmployeeFullName();
                 this.IsCalendarDriven = DataContext.Profile.Employee.lCalendarDriven;
 
-                if (DataContext.Settings.nEmployeeDisplayEnum == FenteRio.Data.Enumerations.EmployeeDisplay.NumberName)
+                if (DataContext.Settings.nEmployeeDisplayEnum == (int)FenteRio.Data.Enumerations.EmployeeDisplay.NumberName)
                 {
                     this.cEmployeeDetail = "[" + DataContext.Profile.Employee.cLogin + "]" + " " + this.cEmployeeFullName;
                 }

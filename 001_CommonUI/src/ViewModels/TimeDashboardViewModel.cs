@@ -6,6 +6,7 @@ using FenteRio.Data.Models.PayPeriodModel;
 using FenteRio.Data.Models.PayPolicyModel;
 using FenteRio.Data.Models.ScheduleModel;
 using FenteRio.Data.Models.TimesheetModel;
+using TimesheetDetail = FenteRio.Data.Models.TimesheetModel.TimesheetDetail;
 using FenteRio.Data.Models.WebApiModel;
 using System;
 using System.Collections.Generic;

@@ -14,14 +14,11 @@ namespace CommonUI.ViewModels
 	using FenteRio.Data.Interfaces;
 	using FenteRio.Data.Models.Base;
 	using FenteRio.Data.Models.WebApiModel;
-	using FenteRio.Data.Utilities;
 	using FenteRio.DataAccess;
-	using FenteRio.DataAccess.HR;
 	using FenteRio.Data.Models.TimeOffHRModel;
 	using Plugin.Media;
 	using Plugin.Media.Abstractions;
-	using static CommonUI.Collections.ApplicationMenuManager;
-	using static PortableResources.Resources;
+	using PortableResources.Resources;
 	using FenteRio.Data.Models;
 
 	#endregion

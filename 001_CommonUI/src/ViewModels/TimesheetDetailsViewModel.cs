@@ -25,7 +25,7 @@ namespace CommonUI.ViewModels
         private ObservableCollection<GroupLinkage> _groupLinkageDefinition;
         private ObservableCollection<GroupLinkage> _cascadeGroupLinkageDefinition;
         private TimesheetDetail _timesheetDetailObj;
-        private ObservableCollection<TimesheetField> _fieldDefinition;
+        private ObservableCollection<FenteRio.Data.Models.TimesheetModel.TimesheetField> _fieldDefinition;
         private List<GroupValue> _selectedGroupValueList;
         private ObservableCollection<Group> _groupList;
         private List<EmployeeGroup> EmpHomeGrp;

@@ -15,6 +15,8 @@ using TimesheetFieldEnum = FenteRio.Data.Enumerations.TimesheetField;
 
 namespace CommonUI.ViewModels
 {
+    using Resources = PortableResources.Resources;
+
     public class TimesheetHoursViewModel : BaseViewModel
     {
         int _IEMPSEQ = 0;

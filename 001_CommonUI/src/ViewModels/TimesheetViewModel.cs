@@ -14,6 +14,12 @@ using CommonUI.Views;
 using System.Threading.Tasks;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.WebApiModel;
+using EmployeeModel = FenteRio.Data.Models.EmployeeModel;
+using FunctionKeyModel = FenteRio.Data.Models.FunctionKeyModel;
+using PayPeriodModel = FenteRio.Data.Models.PayPeriodModel;
+using TimesheetModel = FenteRio.Data.Models.TimesheetModel;
+using PayCodeModel = FenteRio.Data.Models.PayCodeModel;
+using WebApiModel = FenteRio.Data.Models.WebApiModel;
 
 namespace CommonUI.ViewModels
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using FenteRio.Data;
+using Enumerations = FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.TimeOffRequestModel;
 using FenteRio.DataAccess.Helpers;
 

@@ -1,6 +1,7 @@
 using System;
 using CommonUI.ViewModels;
 using FenteRio.Data;
+using Enumerations = FenteRio.Data.Enumerations;
 using Xamarin.Forms;
 
 namespace CommonUI.Views

@@ -15,6 +15,9 @@ namespace CommonUI.Views
         public TimeDashboardView()
         {
             InitializeComponent();
+            // The item templates of the More keys and of the balances are built in code (TimeDashboardView.2/.3).
+            BindableLayout.SetItemTemplate(MoreNavigationLayout, CreateFunctionKeyItemTemplate());
+            BindableLayout.SetItemTemplate(AccrualLayout, new DataTemplate(LoadAccrualItemTemplate));
 
             _viewModel = new TimeDashboardViewModel(Navigation);
 
@@ -22,7 +25,7 @@ namespace CommonUI.Views
                 NavigationPage.SetHasNavigationBar(this, false);
 
             BindingContext = _viewModel;
-            Title = Resources.AppResources.Time;
+            Title = PortableResources.Resources.AppResources.Time;
 
             Appearing += (sender, e) =>
             {
@@ -41,12 +44,12 @@ namespace CommonUI.Views
         {
             MessagingCenter.Subscribe<BaseViewModel, string>(this, "PostOfflinePunchSuccess", (sender, arg) =>
             {
-                DisplayAlert(Resources.AppResources.Success, arg, Resources.AppResources.OK);
+                DisplayAlert(PortableResources.Resources.AppResources.Success, arg, PortableResources.Resources.AppResources.OK);
             });
 
             MessagingCenter.Subscribe<BaseViewModel>(this, "PostOfflinePunchError", (sender) =>
             {
-                DisplayAlert(Resources.AppResources.Error, Resources.AppResources.PunchesUploadedErrorAlert, Resources.AppResources.OK);
+                DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.PunchesUploadedErrorAlert, PortableResources.Resources.AppResources.OK);
             });
         }
 

@@ -37,10 +37,10 @@ namespace CommonUI.Views
                 // itself. User id, login and PayPeriod.Current are read from the app context at
                 // construction time only.
                 _viewModel = new TimesheetDailyApprovalViewModel(
-                                                            Navigation: this.Navigation,
-                                                            pUserid: App.Context.Profile.User.iSeq,
-                                                            pUserName: App.Context.Profile.User.cLogin,
-                                                            pCurrency:PayPeriod.Current,
+                                                            navigation: this.Navigation,
+                                                            pIEMPSEQ: App.Context.Profile.User.iSeq,
+                                                            pCEMPID: App.Context.Profile.User.cLogin,
+                                                            pSelectedPeriod:PayPeriod.Current,
                                                             pFunctionKeyObj:  pFunctionKeyObj);
 
                 BindingContext = _viewModel;
@@ -82,7 +82,7 @@ namespace CommonUI.Views
                     // Called on every appearance with pForceLoad false; whether that actually
                     // reloads is left to LoadData.
                     _viewModel.LoadData(
-                            pForceLoad: false);
+                            );
 
                     // Only for app type 1 is the view model's title replaced with the timesheets
                     // text.

@@ -48,7 +48,7 @@ namespace CommonUI.Views
         /// Opens the signed-in profile's own timesheet for the current pay period (PayPeriod.This)
         /// in "EMPLOYEE" mode.
         /// </summary>
-        public TimesheetView(FenteRio.Data.Models.FunctionKeyModel.FunctionKey pFunctionKeyObj)
+        public TimesheetView(FenteRio.Data.Models.FunctionKeyModel.FunctionKey pFunctionKeyObj = null)
         {
             try
             {

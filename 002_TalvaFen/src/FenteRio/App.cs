@@ -54,6 +54,7 @@ namespace TalvaFen
 	using FenteRio.Data.Models.Base.ProfileModel;
 	using FenteRio.Data.Models.SessionModel;
 	using TalvaFen.ViewModels;
+	using ILoginManager = TalvaFen.Interface.ILoginManager;
 
 	public class App : Xamarin.Forms.Application
 	{
@@ -141,6 +142,7 @@ namespace TalvaFen
 				ClockApp = Xamarin.Forms.DependencyService.Get<IClockApp>();
 				Context.LocationMode = Xamarin.Forms.DependencyService.Get<ITools>().GetLocationMode();
 				InitializeStyles();
+				DependencyService.Register<CommonUI.Interface.ILoginManager, CommonUILoginManager>();
 				new CommonUI.App(Context, false);
 				loginManager = ilm;
 				MainPage = new LoginModalPage(ilm);

@@ -22,7 +22,7 @@ namespace TalvaFen.Interface
         /// <para>Function that displays the Login Page.</para>
         /// </summary>
         /// <param name="pShowPasswordChangedMessage">Boolean type function for displaying page.</param>
-        void ShowLoginPage(bool pShowPasswordChangedMessage);
+        void ShowLoginPage(bool pShowPasswordChangedMessage = false);
 
         /// <summary>
         /// Interface function - ILoginManager - ShowPasscodePage.

@@ -114,7 +114,7 @@ namespace TalvaFen.ViewModels
                 PageDisplayTimer.TimerEnabled = true;
                 PageDisplayTimer.IntervalInMilliSeconds = 6000 * ((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout;
                 PageDisplayTimer.DelayStartInMilliSeconds = 500;
-                PageDisplayTimer.Timing(new FenteRio.Data.Models.TimerCallback2(OnTick), null);
+                PageDisplayTimer.Timing(new TimerCallback2(OnTick), null);
 
             }
             catch (Exception ex)

@@ -5,7 +5,7 @@ using CommonUI.ViewModels;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.WebApiModel;
 using FenteRio.Data.Models.Base.WebApiModel;
-using static PortableResources.Resources;
+using PortableResources.Resources;
 using FenteRio.Data.Models.Base.ClockModel;
 
 namespace TalvaFen.ViewModels

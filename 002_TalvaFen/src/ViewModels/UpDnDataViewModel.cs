@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using static PortableResources.Resources;
+using PortableResources.Resources;
 using Xamarin.Forms;
 using FenteRio.Data;
 using System.Threading;

@@ -9,7 +9,6 @@ using FenteRio.Data.Models.PayPolicyModel;
 using FenteRio.Data.Models.ProfileModel;
 using FenteRio.Data.Models.PunchModel;
 using FenteRio.Data.Models.ScheduleModel;
-using FenteRio.Data.Models.TimeoffModel;
 using PortableResources.Resources;
 using System;
 using System.Collections.ObjectModel;

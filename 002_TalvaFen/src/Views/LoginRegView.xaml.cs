@@ -19,7 +19,7 @@ namespace TalvaFen.Views
     {
         private LoginRegViewModel viewModel;
 
-        public LoginRegView(TalvaFen.Interface.ILoginManager ILM, bool pShowPasswordChangedMessage, bool pFromLogout)
+        public LoginRegView(TalvaFen.Interface.ILoginManager ILM, bool pShowPasswordChangedMessage, bool pFromLogout = false)
         {
             try
             {

@@ -24,7 +24,7 @@ namespace TalvaFen.Views
         PasscodeViewModel _viewModel;
         ILoginManager _ILM;
 
-        public PasscodeView(ILoginManager ILM, PasscodeViewModel.PageType pPageType, bool pFromLogout)
+        public PasscodeView(ILoginManager ILM, PasscodeViewModel.PageType pPageType, bool pFromLogout = false)
         {
             InitializeComponent();
 
@@ -34,7 +34,7 @@ namespace TalvaFen.Views
 
             _ILM = ILM;
 
-            if (pPageType == PasscodeViewModel.PageType.Login)
+            if (pPageType == PasscodeViewModel.PageType.CheckPasscode_Login)
             {
                 NavigationPage.SetHasNavigationBar(this, false);
             }

@@ -48,9 +48,14 @@ namespace FenteRio.Data.Models.EmployeeModel
 		public string cGroup20 { get; set; }
 
 		/// <summary>
-		/// How lists show the employee: "1001 [Ann Lee]".
+		/// How lists show the employee: "1001 [Ann Lee]", unless a page set its own text.
 		/// </summary>
-		[Ignore]
-		public string cEmployeeDisplayText => (cID ?? "").Trim() + " [" + cFirstName + " " + cLastName + "]";
+		[Ignore, Newtonsoft.Json.JsonIgnore]
+		public string cEmployeeDisplayText
+		{
+			get { return _employeeDisplayText ?? (cID ?? "").Trim() + " [" + cFirstName + " " + cLastName + "]"; }
+			set { _employeeDisplayText = value; }
+		}
+		string _employeeDisplayText;
 	}
 }

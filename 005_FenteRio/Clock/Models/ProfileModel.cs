@@ -119,6 +119,11 @@ namespace FenteRio.Data.Models.Base.ProfileModel
 		/// Hash of the four-digit passcode (Tools.HashPassword).
 		/// </summary>
 		public string cLocalPassPin { get; set; }
+		/// <summary>
+		/// The sign-in name the screens show in brackets: the user's ID.
+		/// </summary>
+		[Ignore]
+		public string cLogin { get { return cUserID; } }
 	}
 
 	/// <summary>
@@ -139,6 +144,16 @@ namespace FenteRio.Data.Models.Base.ProfileModel
 		public int? nEnabledGroupLinkageType { get; set; }
 		public string cPassword { get; set; }
 		public string cLocalPassPin { get; set; }
+		/// <summary>
+		/// The sign-in name the screens show in brackets: the employee ID.
+		/// </summary>
+		[Ignore]
+		public string cLogin { get { return EmpID; } }
+		/// <summary>
+		/// First and last name.
+		/// </summary>
+		[Ignore]
+		public string cName { get { return ((cFirstName ?? "") + " " + (cLastName ?? "")).Trim(); } }
 	}
 }
 

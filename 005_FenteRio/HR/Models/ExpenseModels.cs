@@ -48,13 +48,60 @@ namespace FenteRio.Data.Models.ExpenseModel
 		public string rowColor { get; set; }
 
 		/// <summary>
-		/// The period as shown: "MM/dd/yy - MM/dd/yy".
+		/// The status as the server words it ("Open", "Submitted"...).
+		/// </summary>
+		public string cApprovalStatus { get; set; }
+		/// <summary>
+		/// The sheet's amount with its decimals, as the timesheet's expense link shows it.
+		/// </summary>
+		public decimal nExpShtAmtDecimal { get; set; }
+		/// <summary>
+		/// The group value the sheet was submitted to, as a value object.
+		/// </summary>
+		[JsonIgnore]
+		public BaseGroupValue SubmitGroupValue { get; set; }
+
+		string _periodDate;
+
+		/// <summary>
+		/// The period as shown: "MM/dd/yy - MM/dd/yy", unless a copy set its own text.
 		/// </summary>
 		[JsonIgnore]
 		public string PeriodDate
 		{
-			get { return dExpensePeriodStart?.ToString("MM/dd/yy") + " - " + dExpensePeriodEnd?.ToString("MM/dd/yy"); }
+			get { return _periodDate ?? dExpensePeriodStart?.ToString("MM/dd/yy") + " - " + dExpensePeriodEnd?.ToString("MM/dd/yy"); }
+			set { _periodDate = value; }
 		}
+
+		/// <summary>
+		/// The sheets of the payload's employee (iItemSeq) whose period holds the time record's work date.
+		/// </summary>
+		public static async System.Threading.Tasks.Task<ObservableCollection<ExpenseSheet>> GetExpenseSheetsFromEmployee(SpreadsheetPayload payload, FenteRio.Data.Models.Base.TimesheetModel.TimesheetDetail timeRecord)
+		{
+			DateTime day = timeRecord.dWorkDate.Date;
+			var sheets = await FenteRio.DataAccess.WebApi.List<ExpenseSheet>("expensesheets", new { iEmployeeSeq = payload.iItemSeq });
+			return new ObservableCollection<ExpenseSheet>(System.Linq.Enumerable.Where(sheets, s => s.dExpensePeriodStart?.Date <= day && s.dExpensePeriodEnd?.Date >= day));
+		}
+
+		/// <summary>
+		/// The sheet of the record's employee whose period holds its work date; null when there is none.
+		/// </summary>
+		public static async System.Threading.Tasks.Task<ExpenseSheet> GetExpenseSheetFromTimeRecord(FenteRio.Data.Models.Base.TimesheetModel.TimesheetDetail timeRecord)
+		{
+			var sheets = await GetExpenseSheetsFromEmployee(new SpreadsheetPayload { iItemSeq = timeRecord.iEmployeeSeq }, timeRecord);
+			return sheets.Count > 0 ? sheets[0] : null;
+		}
+	}
+
+	/// <summary>
+	/// What a list request sends: the session's token and the item (employee) whose rows it wants.
+	/// </summary>
+	public partial class SpreadsheetPayload
+	{
+		public string cAccessToken { get; set; }
+		public int iDataSetNumber { get; set; }
+		public int iItemSeq { get; set; }
+		public int iSeqParam { get; set; }
 	}
 
 	/// <summary>

@@ -28,5 +28,9 @@ namespace FenteRio.Data.Models.Base.ProfileModel
 		public int iApproveType { get; set; }
 		public bool lCalendarDriven { get; set; }
 		public bool lEnableMultiLevelScheduleApproval { get; set; }
+		/// <summary>
+		/// The employee's time off may be asked as leave (FMLA).
+		/// </summary>
+		public bool lFMLAModuleEnabled { get; set; }
 	}
 }

@@ -209,6 +209,17 @@ public partial class Calls
 	}
 
 	/// <summary>
+	/// A user's or employee's record as the sign-in gives it: all but the password, SSN and picture.
+	/// </summary>
+	static JsonObject ClockProfileOf(JsonObject person)
+	{
+		var copy = (JsonObject)person.DeepClone();
+		foreach (string key in copy.Select(p => p.Key).Where(k => k.StartsWith("cPassword") || k is "cSSN" or "cImage").ToList())
+			copy.Remove(key);
+		return copy;
+	}
+
+	/// <summary>
 	/// Signs a clock (or phone) in: the device must be registered (else WebApiInvlaidAPIKey), the
 	/// password right (else WebApiInvalidPin).
 	/// </summary>
@@ -233,13 +244,16 @@ public partial class Calls
 		JsonObject? employee = isUser ? (person["iEmployeeSeq"] == null ? null : _store.Find("employees", ClockBy(("iSeq", Store.Text(person["iEmployeeSeq"])))).FirstOrDefault() as JsonObject) : person;
 		var profile = new JsonObject();
 		if (isUser)
-			profile["User"] = new JsonObject { ["iSeq"] = person["iSeq"]?.DeepClone(), ["cUserID"] = person["cUserID"]?.DeepClone(), ["cName"] = person["cName"]?.DeepClone(), ["iAccessSeq"] = person["iAccessSeq"]?.DeepClone() };
+			profile["User"] = ClockProfileOf(person);
 		if (employee != null)
-			profile["Employee"] = new JsonObject
-			{
-				["iSeq"] = employee["iSeq"]?.DeepClone(), ["EmpID"] = employee["cID"]?.DeepClone(), ["cFirstName"] = employee["cFirstName"]?.DeepClone(), ["cLastName"] = employee["cLastName"]?.DeepClone(),
-				["EmpJobTitle"] = employee["cJobTitle"]?.DeepClone(), ["iAccessSeq"] = employee["iAccessSeq"]?.DeepClone(), ["lAccessProfile"] = true
-			};
+		{
+			var profileEmployee = ClockProfileOf(employee);
+			profileEmployee["EmpID"] = employee["cID"]?.DeepClone();
+			profileEmployee["EmpJobTitle"] = employee["cJobTitle"]?.DeepClone();
+			profileEmployee["lAccessProfile"] = true;
+			profileEmployee["nPayPolicy"] = _store.Find("paypolicies", ClockBy(("iPayPolicySeq", Store.Text(employee["iPayPolicySeq"])))).FirstOrDefault()?["nPayPolicy"]?.DeepClone();
+			profile["Employee"] = profileEmployee;
+		}
 		var access = new JsonObject
 		{
 			["User"] = isUser ? _store.Find("useraccess", ClockBy(("iAccessSeq", Store.Text(person["iAccessSeq"])))).FirstOrDefault()?.DeepClone() : null,
@@ -253,7 +267,7 @@ public partial class Calls
 				["Profile"] = profile, ["Access"] = access, ["ClockProfile"] = ClockClockProfile(client, ClockText(body, "cDeviceID")),
 				["Provisioning"] = clientRow["Provisioning"]?.DeepClone(), ["HRConfig"] = clientRow["HRConfig"]?.DeepClone(),
 				["PayrollConfig"] = clientRow["PayrollConfig"]?.DeepClone(), ["SystemSettings"] = clientRow["SystemSettings"]?.DeepClone(),
-				["HRAuth"] = new JsonObject { ["apiGatewayToken"] = Guid.NewGuid().ToString("N"), ["userIdentity"] = new JsonObject { ["isManager"] = isUser && Store.Text(person["lManager"]) == "true" } },
+				["HRAuth"] = new JsonObject { ["apiGatewayToken"] = Guid.NewGuid().ToString("N"), ["userIdentity"] = new JsonObject { ["isManager"] = isUser && Store.Text(person["lManager"]) == "true", ["isAdmin"] = isUser && Store.Text(access["User"]?["lIsAdmin"]) == "true" } },
 				["MobileFunctionKey"] = ClockFunctionKeys(client, person, isUser)
 			}
 		};
