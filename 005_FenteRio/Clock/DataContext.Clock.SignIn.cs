@@ -29,7 +29,7 @@ namespace FenteRio.DataAccess
 		{
 			try
 			{
-				Registration = ClockLocal<Registration>().FirstOrDefault() ?? new Registration();
+				Registration = await Task.Run(() => ClockLocal<Registration>().FirstOrDefault()) ?? new Registration();
 			}
 			catch (Exception ex)
 			{
@@ -45,7 +45,7 @@ namespace FenteRio.DataAccess
 		{
 			try
 			{
-				Settings = ClockLocal<Setting>().FirstOrDefault() ?? new Setting();
+				Settings = await Task.Run(() => ClockLocal<Setting>().FirstOrDefault()) ?? new Setting();
 			}
 			catch (Exception ex)
 			{

@@ -16,7 +16,7 @@ namespace Stubs.Phone
 		public PhonePlatform Platform { get; private set; }
 		public PhoneScreen Screen { get; private set; }
 		public PhoneDevice Device { get; private set; }
-		public TalvaFen.App App { get; private set; }
+		public TalvaFen.App App => (TalvaFen.App)Application.Current;
 
 		/// <summary>
 		/// Sets up the platform and the device services; Start then creates the app.
@@ -63,9 +63,9 @@ namespace Stubs.Phone
 			Tools.ClockOSVersion = Environment.OSVersion.VersionString;
 			Tools.ClockFileStoragePath = PhoneDevice.DataFolder;
 			Tools.logFolderName = "TalvaFenLogFile";
-			App = new TalvaFen.App(this);
-			App.Context.KeystoreEncryptionEvent += (sender, e) => Encrypt(Convert.ToString(sender));
-			App.Context.KeystoreDecryptionEvent += (sender, e) => Decrypt((byte[])sender);
+			new TalvaFen.App(this);
+			TalvaFen.App.Context.KeystoreEncryptionEvent += (sender, e) => Encrypt(Convert.ToString(sender));
+			TalvaFen.App.Context.KeystoreDecryptionEvent += (sender, e) => Decrypt((byte[])sender);
 			Screen.Commands["back"] = _ => { App.Actionbarclick(); App.OnBackPressed(); };
 			Screen.Commands["scan"] = data => { if (!TalvaFen.App.IsAdminConsoleActive) TalvaFen.App.Context.OnScannerReceivedData(data); };
 			Screen.Commands["card"] = data => TalvaFen.App.MifareBlockData = data.Trim();
@@ -108,15 +108,30 @@ namespace Stubs.Phone
 			return Encoding.UTF8.GetString(plain);
 		}
 
-		public void ShowRegisterPage() => App.SetRegisterPage(this);
-		public void ShowLoginPage(bool pShowPasswordChangedMessage) => App.SetNewLoginPage(this, pShowPasswordChangedMessage);
-		public void ShowPasscodePage() => App.SetPasscodePage(this);
-		public void ShowMainPage()
+		/// <summary>
+		/// MainActivity's page switches swallow their exceptions; the stand-in prints them.
+		/// </summary>
+		static void Guard(Action action)
+		{
+			try
+			{
+				action();
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("[phone] " + e);
+			}
+		}
+
+		public void ShowRegisterPage() => Guard(() => App.SetRegisterPage(this));
+		public void ShowLoginPage(bool pShowPasswordChangedMessage) => Guard(() => App.SetNewLoginPage(this, pShowPasswordChangedMessage));
+		public void ShowPasscodePage() => Guard(() => App.SetPasscodePage(this));
+		public void ShowMainPage() => Guard(() =>
 		{
 			TalvaFen.App.NotificationSupport = true;
 			App.SetMainPage();
-		}
-		public void Logout() => App.SetLogoutPage(this);
+		});
+		public void Logout() => Guard(() => App.SetLogoutPage(this));
 
 		/// <summary>
 		/// The push token kept in the phone's preferences ("PushDeviceToken"), as MainActivity reads it.

@@ -41,12 +41,14 @@ namespace Stubs.Phone
 		}
 
 		/// <summary>
-		/// Runs what is queued until the queue stays empty for the given quiet time.
+		/// Runs what is queued until the queue stays empty for the given quiet time, or for at most
+		/// two seconds while timers keep it busy.
 		/// </summary>
 		public void Pump(TimeSpan quiet)
 		{
 			BecomeMainThread();
-			while (_queue.TryTake(out Action action, quiet))
+			DateTime end = DateTime.UtcNow.AddSeconds(2);
+			while (DateTime.UtcNow < end && _queue.TryTake(out Action action, quiet))
 				Run(action);
 		}
 

@@ -26,7 +26,6 @@ namespace Stubs.Phone
 
 		readonly PhonePlatform _platform;
 		readonly List<object> _dialogs = new List<object>();
-		Page _shown;
 
 		public List<Item> Items { get; } = new List<Item>();
 		public Dictionary<string, Action<string>> Commands { get; } = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
@@ -44,45 +43,75 @@ namespace Stubs.Phone
 		public IReadOnlyList<object> Dialogs => _dialogs;
 
 		/// <summary>
-		/// The page the user sees: the top modal page, else the main page, through navigation,
-		/// master-detail, carousel and tabbed pages.
+		/// The pages shown, outermost first: the top modal page, else the main page, through
+		/// navigation, master-detail, carousel and tabbed pages.
 		/// </summary>
-		public Page CurrentPage
+		public List<Page> ShownPages
 		{
 			get
 			{
+				var pages = new List<Page>();
 				Page page = Application.Current?.MainPage;
 				if (page == null)
-					return null;
+					return pages;
 				Page modal = page.Navigation.ModalStack.LastOrDefault();
 				if (modal != null)
 					page = modal;
-				while (true)
+				while (page != null)
 				{
-					if (page is NavigationPage n && n.CurrentPage != null) page = n.CurrentPage;
-					else if (page is MasterDetailPage m && m.Detail != null) page = m.IsPresented && m.Master != null ? m.Master : m.Detail;
-					else if (page is CarouselPage c && c.CurrentPage != null) page = c.CurrentPage;
-					else if (page is TabbedPage t && t.CurrentPage != null) page = t.CurrentPage;
-					else return page;
+					pages.Add(page);
+					if (page is NavigationPage n) page = n.CurrentPage;
+					else if (page is MasterDetailPage m) page = m.IsPresented && m.Master != null ? m.Master : m.Detail;
+					else if (page is CarouselPage c) page = c.CurrentPage;
+					else if (page is TabbedPage t) page = t.CurrentPage;
+					else page = null;
 				}
+				return pages;
 			}
 		}
 
 		/// <summary>
-		/// Sends Disappearing and Appearing when the page on top changes, as the platform does.
+		/// The page the user sees.
+		/// </summary>
+		public Page CurrentPage => ShownPages.LastOrDefault();
+
+		List<Page> _shown = new List<Page>();
+
+		/// <summary>
+		/// Sends Disappearing and Appearing to the pages that leave or come on screen, as the platform does.
 		/// </summary>
 		public void Settle(TimeSpan quiet)
 		{
 			for (int i = 0; i < 20; i++)
 			{
 				_platform.Pump(quiet);
-				Page page = CurrentPage;
-				if (page == _shown)
+				List<Page> pages = ShownPages;
+				if (pages.SequenceEqual(_shown))
 					return;
-				_shown?.SendDisappearing();
-				_shown = page;
-				page?.SendAppearing();
+				foreach (Page gone in _shown.Where(p => !pages.Contains(p)).Reverse())
+					gone.SendDisappearing();
+				EnablePlatform(Application.Current?.MainPage);
+				foreach (Page come in pages.Where(p => !_shown.Contains(p)))
+					come.SendAppearing();
+				_shown = pages;
 			}
+		}
+
+		static readonly System.Reflection.PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+
+		/// <summary>
+		/// Marks the pages shown as on the platform, as a renderer does; a page sends its alerts only then.
+		/// </summary>
+		static void EnablePlatform(Page page)
+		{
+			if (page == null)
+				return;
+			IsPlatformEnabled.SetValue(page, true);
+			foreach (Page modal in page.Navigation.ModalStack)
+				EnablePlatform(modal);
+			foreach (Element child in ((IElementController)page).LogicalChildren)
+				if (child is Page p)
+					EnablePlatform(p);
 		}
 
 		public string Render()

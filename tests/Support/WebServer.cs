@@ -23,12 +23,12 @@ namespace TalvaFen.Tests
 		{
 			WorkFolder = Path.Combine(Path.GetTempPath(), "talvafen-test-" + Guid.NewGuid().ToString("N"));
 			App = Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--work", Path.Combine(WorkFolder, "server"), "--data", Path.Combine(AppContext.BaseDirectory, "data") });
-			App.StartAsync().GetAwaiter().GetResult();
+			Task.Run(() => App.StartAsync()).GetAwaiter().GetResult();
 			Url = App.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
 			Environment.SetEnvironmentVariable("TALVAFEN_WEBAPI", Url);
 			Environment.SetEnvironmentVariable("TALVAFEN_PHONE_DATA", Path.Combine(WorkFolder, "phone"));
 		}
 
-		public void Dispose() => App.StopAsync().GetAwaiter().GetResult();
+		public void Dispose() => Task.Run(() => App.StopAsync()).GetAwaiter().GetResult();
 	}
 }

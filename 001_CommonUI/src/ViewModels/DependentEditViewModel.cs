@@ -559,7 +559,7 @@ namespace CommonUI.ViewModels
         {
             try
             {
-                foreach (DependentListItem field in FieldList)
+                foreach (DependentListItem field in FieldList.ToList())
                 {
                     string tempValue = "";
                     switch (field.FieldName)

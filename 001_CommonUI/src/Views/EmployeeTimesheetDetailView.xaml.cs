@@ -793,7 +793,7 @@ namespace CommonUI.Views
 		{
 			try
 			{
-				if (!_viewModel.InitialLoading && !_viewModel.IsBusy)
+				if (_viewModel != null && !_viewModel.InitialLoading && !_viewModel.IsBusy)
 				{
 					_viewModel.ShowSaveButton = true;
 				}

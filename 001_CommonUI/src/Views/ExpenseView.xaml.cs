@@ -19,7 +19,7 @@ namespace CommonUI.Views
             {
                 InitializeComponent();
 
-                if (App.Context.CurrentProfileType == ProfileType.Employee)
+                if (App.Context.CurrentProfileType == ProfileType.Manager)
                 {
                     _viewModel = new ExpenseViewModel(Navigation, App.Context.Profile.User.iSeq, App.Context.Profile.User.cLogin, PayPeriod.Weekly);
                 }

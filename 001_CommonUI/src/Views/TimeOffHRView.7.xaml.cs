@@ -108,9 +108,16 @@ namespace CommonUI.Views
 			};
 		}
 
+		/// <summary>
+		/// Hands this card to the pending-leave list (TimeOffHRView.Templates.cs).
+		/// </summary>
+		partial void LoadPendingLeaveTemplate(ref object template) => template = LoadDataTemplate();
+
+#if false // TimeOffHRView.2.xaml.cs holds Translate
 		static string Translate(string key)
 		{
 			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
 		}
+#endif
 	}
 }

@@ -32,14 +32,32 @@ namespace CommonUI.Views
 		}
 
 		/// <summary>
-		/// Rows of the pending-leave list: the same request card as the scheduled list.
+		/// Rows of the pending-leave list: the request card with its Cancel link (TimeOffHRView.7) when that piece is
+		/// built, else the request card of the scheduled list. The Cancel tap finds the page by the name "TimeOffHRPage"
+		/// (the page builds itself in code, so the name is registered here).
 		/// </summary>
 		private sealed class PendingLeaveTemplate
 		{
 			internal TimeOffHRView root;
 			internal object[] parentValues;
 
-			internal object LoadDataTemplate() => new TimeOffItemTemplate().LoadDataTemplate();
+			internal object LoadDataTemplate()
+			{
+				if (Xamarin.Forms.Internals.NameScope.GetNameScope(root) == null)
+				{
+					var scope = new Xamarin.Forms.Internals.NameScope();
+					Xamarin.Forms.Internals.NameScope.SetNameScope(root, scope);
+					((Xamarin.Forms.Internals.INameScope)scope).RegisterName("TimeOffHRPage", root);
+				}
+				object template = null;
+				root.LoadPendingLeaveTemplate(ref template);
+				return template ?? new TimeOffItemTemplate().LoadDataTemplate();
+			}
 		}
+
+		/// <summary>
+		/// The pending-leave card of TimeOffHRView.7 (left out when that piece isn't built).
+		/// </summary>
+		partial void LoadPendingLeaveTemplate(ref object template);
 	}
 }

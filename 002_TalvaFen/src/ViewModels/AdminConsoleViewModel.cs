@@ -1,4 +1,3 @@
-using CommonUI.Enumerations;
 using CommonUI.ViewModels;
 using Microsoft.AppCenter.Crashes;
 using TalvaFen.Views;

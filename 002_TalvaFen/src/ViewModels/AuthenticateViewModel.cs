@@ -33,7 +33,7 @@ namespace TalvaFen.ViewModels
 				InitData();
 				AuthenticateDeviceAction = new Command(() => {
 
-                    DataAccess.Tools.SaveText("Admin console event - Authenticate button clicked in Authentication");
+                    FenteRio.DataAccess.Tools.SaveText("Admin console event - Authenticate button clicked in Authentication");
                     Authenticate();
 				});
 

@@ -65,7 +65,7 @@ namespace TalvaFen.ViewModels
 				}
 				else
 				{
-					DisplayError(lResult._errorCode);
+					DisplayError(lResult._errorCode == ErrorCodes.WebApiInvalidPin ? ErrorCodes.IncorrectPassword : lResult._errorCode);
 				}
 			}
 			catch (Exception ex)

@@ -418,6 +418,9 @@ namespace TalvaFen.ViewModels
 			}
 		}
 
+		/// <summary>
+		/// States App.OnBackPressed closes; this menu shows neither (View3 and View6 are its panels).
+		/// </summary>
 		public bool View4 { get; set; }
 		public bool View5 { get; set; }
 		/// <summary>

@@ -16,7 +16,10 @@ namespace TalvaFen.ViewModels
 	{
 		#region Fields
 
-		bool _loading;
+		/// <summary>
+		/// Set while the stored settings are shown (and until they first are), so nothing is saved then.
+		/// </summary>
+		bool _loading = true;
 		bool _usePasscode;
 		bool _useTouchID;
 		bool _showTouchID;

@@ -18,6 +18,9 @@ using TalvaFen.Views;
 using FenteRio.Data.Models.GroupModel;
 using FenteRio.Data.Models.WebApiModel;
 using PortableResources.Resources;
+using PayPeriod = FenteRio.Data.Enumerations.PayPeriod;
+using GroupFilterView = TalvaFen.Views.GroupFilterView;
+using Group = FenteRio.Data.Models.GroupModel.Group;
 
 namespace TalvaFen.ViewModels
 {

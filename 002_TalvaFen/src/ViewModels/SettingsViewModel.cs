@@ -24,7 +24,10 @@ namespace TalvaFen.ViewModels
 		/// The languages the function keys come in (Settings.cLanguage).
 		/// </summary>
 		static readonly string[] _languages = { "en", "es", "fr", "zh-hans", "zh-hant" };
-		bool _loading;
+		/// <summary>
+		/// Set while the stored settings are shown (and until they first are), so nothing is saved then.
+		/// </summary>
+		bool _loading = true;
 		bool _useGPS;
 		bool _enableNotification;
 		int _languageIndex;

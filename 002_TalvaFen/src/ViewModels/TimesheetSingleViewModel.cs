@@ -94,7 +94,10 @@ namespace TalvaFen.ViewModels
 				DisplayError(AppResources.UnexpectedErrorMsg);
 				PostError(ex);
 			}
-			IsBusy = false;
+			finally
+			{
+				IsBusy = false;
+			}
 		}
 
 		/// <summary>

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using CommonUI.ViewModels;
 using PortableResources.Resources;
 using Xamarin.Forms.Xaml;
+using GroupModel = FenteRio.Data.Models.GroupModel;
 
 namespace TalvaFen.Views
 {

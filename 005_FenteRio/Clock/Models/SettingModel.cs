@@ -57,6 +57,9 @@ namespace FenteRio.Data.Models.SettingModel
 		public string cPayCycleDescription { get; set; }
 		public int nEmployeeDisplayEnum { get; set; }
 		public int nGroupDisplayEnum { get; set; }
-		public int nGroupNumberToGroupBy { get; set; }
+		/// <summary>
+		/// The group the supervisor lists are grouped and filtered by; the first group until the user picks another.
+		/// </summary>
+		public int nGroupNumberToGroupBy { get; set; } = 1;
 	}
 }

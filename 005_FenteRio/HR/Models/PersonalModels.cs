@@ -125,24 +125,24 @@ namespace FenteRio.Data.Models.DependentModel
 		public int iEmployeeSeq { get; set; }
 		public int Index { get; set; }
 		public bool IsActive { get; set; } = true;
-		public string FirstName { get; set; }
-		public string MiddleName { get; set; }
-		public string LastName { get; set; }
-		public string Relationship { get; set; }
+		public string FirstName { get; set; } = "";
+		public string MiddleName { get; set; } = "";
+		public string LastName { get; set; } = "";
+		public string Relationship { get; set; } = "";
 		public DateTime? BirthDate { get; set; }
-		public string Sex { get; set; }
-		public string Smoker { get; set; }
-		public string Student { get; set; }
-		public string Disabled { get; set; }
-		public string SameResidence { get; set; }
-		public string Country { get; set; }
-		public string StreetLine1 { get; set; }
-		public string StreetLine2 { get; set; }
-		public string City { get; set; }
-		public string StateProvince { get; set; }
-		public string ZipPostalCode { get; set; }
-		public string Phone { get; set; }
-		public string SSN { get; set; }
+		public string Sex { get; set; } = "";
+		public string Smoker { get; set; } = "";
+		public string Student { get; set; } = "";
+		public string Disabled { get; set; } = "";
+		public string SameResidence { get; set; } = "";
+		public string Country { get; set; } = "";
+		public string StreetLine1 { get; set; } = "";
+		public string StreetLine2 { get; set; } = "";
+		public string City { get; set; } = "";
+		public string StateProvince { get; set; } = "";
+		public string ZipPostalCode { get; set; } = "";
+		public string Phone { get; set; } = "";
+		public string SSN { get; set; } = "";
 	}
 
 	/// <summary>
