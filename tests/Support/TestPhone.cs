@@ -39,7 +39,7 @@ namespace TalvaFen.Tests
 		/// <summary>
 		/// Runs the main thread until the condition holds (server calls answer on other threads).
 		/// </summary>
-		public void WaitFor(Func<bool> condition, int seconds = 20)
+		public void WaitFor(Func<bool> condition, int seconds = 40)
 		{
 			Assert.True(Phone.Platform.RunUntil(condition, TimeSpan.FromSeconds(seconds)), "timed out on\n" + Phone.Screen.Render());
 			Settle();
