@@ -238,12 +238,17 @@ namespace FenteRio.DataAccess
 		}
 
 		/// <summary>
-		/// The password of the registered user as the device keeps it.
+		/// The password of the registered user as the device keeps it. At a start with the passcode
+		/// (no sign-in yet) the stored profile is loaded first, as the passcode check reads it next.
 		/// </summary>
 		public async Task<string> GetStoredPassword()
 		{
 			try
 			{
+				if (Profile?.User == null && Profile?.Employee == null)
+				{
+					await InitializingDataContext();
+				}
 				string password = Registration?.lIsUser == true ? Profile?.User?.cPassword : Profile?.Employee?.cPassword;
 				if (string.IsNullOrEmpty(password))
 				{

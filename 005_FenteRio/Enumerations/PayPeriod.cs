@@ -2,26 +2,27 @@ namespace FenteRio.Data.Enumerations
 {
 	/// <summary>
 	/// Which pay period a call is about. The pay period lists give each period as PayPeriodEnum and
-	/// the pickers keep it as an int ID: a negative ID is the previous period, the others the current
-	/// one, so Previous is -1 and Current 0; the other spellings share those values. ThisWeek and the
-	/// pay cycles are periods of their own.
+	/// the pickers keep it as an int ID, in that order, so an ID is also the period's place in the
+	/// picker (App.nPeriodSession, Settings.nPayPeriodEnum; -1 there means none chosen): Previous is 0
+	/// and Current 1 (daily approval turns a positive pay-cycle ID into 1); the other spellings share
+	/// those values. ThisWeek and the pay cycles are periods of their own.
 	/// </summary>
 	public enum PayPeriod
 	{
-		Previous = -1,
+		Previous = 0,
 		Prev = Previous,
 		NCLPreviousPayPeriod = Previous,
 
-		Current = 0,
+		Current = 1,
 		Curr = Current,
 		CurrentPayPeriod = Current,
 		This = Current,
 
 		/// <summary>The week that holds today.</summary>
-		ThisWeek = 1,
+		ThisWeek = 2,
 
-		Weekly = 2,
-		Bi_Monthly = 3,
-		One = 4,
+		Weekly = 3,
+		Bi_Monthly = 4,
+		One = 5,
 	}
 }

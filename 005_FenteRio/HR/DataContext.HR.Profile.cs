@@ -98,31 +98,28 @@ namespace FenteRio.DataAccess
 		/// <summary>
 		/// Stores the edited personal information of the signed-in employee; Data tells whether it was kept.
 		/// The phones, e-mail and the employee's own captions of the custom phones also go to their HR profile.
+		/// The server refuses a change with an e-mail or phone that is not valid (InvalidDataError, with its message).
 		/// </summary>
 		public async Task<DataResponse<bool>> SavePersonalInformation(PersonalInformationPost post)
 		{
-			return await HRSend(async () =>
+			PersonalInformationData data = post.NewData;
+			data.iEmployeeSeq = HREmployeeSeq;
+			data.EmployeeId = post.OriginalData?.EmployeeId ?? Profile?.Employee?.EmpID;
+			data.EmpAddress = null;
+			var profile = new JObject
 			{
-				PersonalInformationData data = post.NewData;
-				data.iEmployeeSeq = HREmployeeSeq;
-				data.EmployeeId = post.OriginalData?.EmployeeId ?? Profile?.Employee?.EmpID;
-				data.EmpAddress = null;
-				var profile = new JObject
-				{
-					["cFullName"] = ((data.FirstName ?? "") + " " + (data.LastName ?? "")).Trim(),
-					["cWorkPhone"] = data.WorkPhone,
-					["cWorkEmail"] = data.Email1,
-					["cPhoneNbr1"] = data.CustomField1,
-					["cPhoneNbr2"] = data.CustomField2,
-					["cPhoneNbr3"] = data.CustomField3
-				};
-				foreach (var change in post.CustomFieldTextChangedList ?? Enumerable.Empty<FenteRio.Data.Models.Base.PersonalInformationModel.CustomFieldTextChanged>())
-				{
-					profile["cPhoneDesc" + change.FieldName.Last()] = change.NewFieldText;
-				}
-				await WebApi.Patch("employeehrprofiles", new { iSeq = HREmployeeSeq }, profile);
-				return await WebApi.Save("personalinformation", data, "iEmployeeSeq") != null;
-			});
+				["cFullName"] = ((data.FirstName ?? "") + " " + (data.LastName ?? "")).Trim(),
+				["cWorkPhone"] = data.WorkPhone,
+				["cWorkEmail"] = data.Email1,
+				["cPhoneNbr1"] = data.CustomField1,
+				["cPhoneNbr2"] = data.CustomField2,
+				["cPhoneNbr3"] = data.CustomField3
+			};
+			foreach (var change in post.CustomFieldTextChangedList ?? Enumerable.Empty<FenteRio.Data.Models.Base.PersonalInformationModel.CustomFieldTextChanged>())
+			{
+				profile["cPhoneDesc" + change.FieldName.Last()] = change.NewFieldText;
+			}
+			return await HRCall<bool>("personalInformationSave", new { data, profile });
 		}
 
 		/// <summary>

@@ -48,7 +48,11 @@ namespace Stubs.Phone
 			DependencyService.RegisterSingleton<TalvaFen.Interface.ITouchID>(phone.Device);
 			DependencyService.RegisterSingleton<TalvaFen.Interface.ISerialNumGen>(phone.Device);
 			DependencyService.RegisterSingleton<TalvaFen.Interface.IAppUpdate>(phone.Device);
+			DependencyService.RegisterSingleton<FenteRio.Data.Interfaces.IDeviceLocation>(phone.Device);
 			DependencyService.Register<CommonUI.Interface.ITools, PhoneTools>();
+			DependencyService.Register<CommonUI.Interface.IImageProcess, PhoneMedia>();
+			DependencyService.Register<CommonUI.Interface.IPhoneCall, PhoneMedia>();
+			DependencyService.Register<CommonUI.Interface.IComposeEmail, PhoneMedia>();
 			DependencyService.Register<TalvaFen.Interface.IClockApp, PhoneClockApp>();
 			DependencyService.RegisterSingleton<INotification>(phone);
 			phone.Screen = new PhoneScreen(phone.Platform);
@@ -64,6 +68,12 @@ namespace Stubs.Phone
 			Tools.ClockFileStoragePath = PhoneDevice.DataFolder;
 			Tools.logFolderName = "TalvaFenLogFile";
 			new TalvaFen.App(this);
+			Application.Current.DescendantAdded += (sender, e) => HookFocus(e.Element);
+			Application.Current.PropertyChanged += (sender, e) =>
+			{
+				if (e.PropertyName == "MainPage" && Application.Current.MainPage != null)
+					HookFocus(Application.Current.MainPage);
+			};
 			TalvaFen.App.Context.KeystoreEncryptionEvent += (sender, e) => Encrypt(Convert.ToString(sender));
 			TalvaFen.App.Context.KeystoreDecryptionEvent += (sender, e) => Decrypt((byte[])sender);
 			Screen.Commands["back"] = _ => { App.Actionbarclick(); App.OnBackPressed(); };
@@ -71,6 +81,35 @@ namespace Stubs.Phone
 			Screen.Commands["card"] = data => TalvaFen.App.MifareBlockData = data.Trim();
 			Application.Current.SendStart();
 			return this;
+		}
+
+		VisualElement _focused;
+
+		void HookFocus(Element element)
+		{
+			if (element is VisualElement v)
+			{
+				((IVisualElementController)v).FocusChangeRequested -= OnFocusChangeRequested;
+				((IVisualElementController)v).FocusChangeRequested += OnFocusChangeRequested;
+			}
+			foreach (Element child in ((IElementController)element).LogicalChildren)
+				HookFocus(child);
+		}
+
+		/// <summary>
+		/// Focus() and Unfocus() as the platform answers them: one element has the focus (an enabled,
+		/// visible one), and the one before loses it.
+		/// </summary>
+		void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e)
+		{
+			var element = (VisualElement)sender;
+			if (e.Focus && (!element.IsEnabled || !element.IsVisible))
+				return;
+			if (e.Focus && _focused != null && _focused != element && _focused.IsFocused)
+				((IElementController)_focused).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+			_focused = e.Focus ? element : null;
+			((IElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.Focus);
+			e.Result = true;
 		}
 
 		/// <summary>

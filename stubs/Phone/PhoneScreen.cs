@@ -102,16 +102,17 @@ namespace Stubs.Phone
 		/// <summary>
 		/// Marks the pages shown as on the platform, as a renderer does; a page sends its alerts only then.
 		/// </summary>
-		static void EnablePlatform(Page page)
+		static void EnablePlatform(Page page, bool modals = true)
 		{
 			if (page == null)
 				return;
 			IsPlatformEnabled.SetValue(page, true);
-			foreach (Page modal in page.Navigation.ModalStack)
-				EnablePlatform(modal);
+			if (modals)
+				foreach (Page modal in page.Navigation.ModalStack)
+					EnablePlatform(modal, false);
 			foreach (Element child in ((IElementController)page).LogicalChildren)
 				if (child is Page p)
-					EnablePlatform(p);
+					EnablePlatform(p, false);
 		}
 
 		public string Render()
@@ -183,6 +184,11 @@ namespace Stubs.Phone
 				case DatePicker d: Add(sb, "[date] " + d.Date.ToString(d.Format ?? "d"), d); return;
 				case TimePicker t: Add(sb, "[time] " + t.Time, t); return;
 				case ListView lv: Rows(lv, sb); return;
+				case CommonUI.Controls.Calendar cal:
+					var month = (cal.SpecialDates ?? new List<CommonUI.Controls.SpecialDate>()).Where(d => d.Date.Year == cal.StartDate.Year && d.Date.Month == cal.StartDate.Month);
+					Add(sb, "[calendar] " + cal.StartDate.ToString("MM/yyyy") + (cal.SelectedDate.HasValue ? " selected " + cal.SelectedDate.Value.ToString("MM/dd") : "") + " | marked " + string.Join(", ", month.Select(d => d.Date.ToString("dd")).Distinct().OrderBy(d => d)), cal);
+					return;
+				case Zumero.DataGrid g: GridRows(g, sb); return;
 				case Label l:
 					string text = l.Text ?? l.FormattedText?.ToString();
 					if (!string.IsNullOrWhiteSpace(text))
@@ -200,24 +206,50 @@ namespace Stubs.Phone
 				Walk(cv.Content, sb);
 		}
 
-		static string RowText(ListView lv, object item)
+		/// <summary>
+		/// A row's cell (or view) made from the list's template, its parent the list as on the device.
+		/// </summary>
+		static object RowContent(ListView lv, object item)
 		{
 			DataTemplate template = lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, lv) : lv.ItemTemplate;
-			if (template == null)
-				return item?.ToString();
-			object content = template.CreateContent();
+			object content = template?.CreateContent();
 			if (content is Cell cell)
 			{
+				cell.Parent = lv;
 				cell.BindingContext = item;
-				if (cell is TextCell tc) return tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail);
-				if (cell is ViewCell vc && vc.View != null) return Texts(vc.View);
 			}
 			if (content is View v)
-			{
 				v.BindingContext = item;
-				return Texts(v);
-			}
+			return content;
+		}
+
+		static string RowText(ListView lv, object item)
+		{
+			object content = RowContent(lv, item);
+			if (content is TextCell tc) return tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail);
+			if (content is ViewCell vc && vc.View != null) return Texts(vc.View);
+			if (content is View v) return Texts(v);
 			return item?.ToString();
+		}
+
+		/// <summary>
+		/// Taps the link or button of a row whose text is the given one ("tap N Edit").
+		/// </summary>
+		static bool TapInRow(ListView lv, object item, string text)
+		{
+			View Find(Element e)
+			{
+				if (e is VisualElement ve && !ve.IsVisible) return null;
+				if ((e is Button b && string.Equals(b.Text?.Trim(), text, StringComparison.OrdinalIgnoreCase))
+					|| (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && string.Equals(Texts(v), text, StringComparison.OrdinalIgnoreCase)))
+					return (View)e;
+				return ((IElementController)e).LogicalChildren.Select(Find).FirstOrDefault(x => x != null);
+			}
+			object content = RowContent(lv, item);
+			View target = Find(content is ViewCell vc ? vc.View : content as View);
+			if (target is Button button) ((IButtonController)button).SendClicked();
+			else if (target != null) foreach (TapGestureRecognizer g in target.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(target);
+			return target != null;
 		}
 
 		void Rows(ListView lv, StringBuilder sb)
@@ -243,7 +275,26 @@ namespace Stubs.Phone
 			}
 		}
 
-		public const string Help = "commands: tap N | type N TEXT | pick N CHOICE | toggle N | select N | answer TEXT | back | sleep | resume | scan DATA | card DATA | wait SECONDS | show | quit | help";
+		/// <summary>
+		/// A grid: the headers of the columns with a width, then one row per grid row.
+		/// </summary>
+		void GridRows(Zumero.DataGrid g, StringBuilder sb)
+		{
+			var columns = g.Columns.Where(c => c.Width > 0).ToList();
+			string Cell(Zumero.Column c, object row)
+			{
+				var v = c.Template?.CreateContent() as View;
+				if (v == null) return "";
+				v.BindingContext = row;
+				return Texts(v);
+			}
+			sb.AppendLine("  -- " + string.Join(" | ", columns.Select(c => c.HeaderView == null ? "" : Texts(c.HeaderView))));
+			int i = 0;
+			foreach (object row in g.Rows ?? new List<object>())
+				Add(sb, "[row] " + string.Join(" | ", columns.Select(c => Cell(c, row))), g, row, -1, i++);
+		}
+
+		public const string Help = "commands: tap N [TEXT in a row, DATE on a calendar] | type N TEXT | pick N CHOICE | toggle N | select N | answer TEXT | back | sleep | resume | scan DATA | card DATA | wait SECONDS | show | quit | help";
 
 		/// <summary>
 		/// Runs one command line; gives false for an unknown command.
@@ -301,10 +352,10 @@ namespace Stubs.Phone
 				case ToolbarItem t: ((IMenuItemController)t).Activate(); break;
 				case Button b: if (b.IsEnabled) ((IButtonController)b).SendClicked(); break;
 				case Entry en:
-					if (verb == "type") { en.Text = arg; en.SendCompleted(); }
+					if (verb == "type") { en.Text = Fit(arg, en.MaxLength); en.SendCompleted(); }
 					else en.Focus();
 					break;
-				case Editor ed: ed.Text = arg; ed.SendCompleted(); break;
+				case Editor ed: ed.Text = Fit(arg, ed.MaxLength); ed.SendCompleted(); break;
 				case SearchBar s: s.Text = arg; ((ISearchBarController)s).OnSearchButtonPressed(); break;
 				case Switch sw: sw.IsToggled = !sw.IsToggled; break;
 				case CheckBox cb: cb.IsChecked = !cb.IsChecked; break;
@@ -313,8 +364,11 @@ namespace Stubs.Phone
 					p.SelectedIndex = idx;
 					break;
 				case DatePicker d: if (DateTime.TryParse(arg, out DateTime date)) d.Date = date; break;
+				case CommonUI.Controls.Calendar cal: if (!DateTime.TryParse(arg, out DateTime day) || !cal.TapDate(day)) Out.WriteLine("cannot tap " + arg); break;
+				case TimePicker tp: if (TimeSpan.TryParse(arg, out TimeSpan time)) tp.Time = time; break;
 				case ListView lv:
-					if (item.Group >= 0) lv.NotifyRowTapped(item.Group, item.Index, null);
+					if (verb == "tap" && arg.Length > 0) { if (!TapInRow(lv, item.Row, arg)) Out.WriteLine("no " + arg + " in the row"); }
+					else if (item.Group >= 0) lv.NotifyRowTapped(item.Group, item.Index, null);
 					else lv.NotifyRowTapped(item.Index, null);
 					break;
 				case View v:
@@ -323,6 +377,11 @@ namespace Stubs.Phone
 					break;
 			}
 		}
+
+		/// <summary>
+		/// The text as the platform's input takes it: no more than MaxLength characters.
+		/// </summary>
+		static string Fit(string text, int maxLength) => text.Length > maxLength ? text.Substring(0, maxLength) : text;
 
 		bool Answer(string text)
 		{

@@ -15,7 +15,8 @@ namespace Stubs.Phone
 	public class PhoneDevice : CommonUI.Interface.IDeviceScreenSize, CommonUI.Interface.IAppType, CommonUI.Interface.ISaveAndLoad,
 		CommonUI.Interface.IPhoneSecurity, CommonUI.Interface.ILocalize, TalvaFen.Interface.ILocalize, CommonUI.Interface.IKeyboardInteractions,
 		CommonUI.Interface.IFileAccess, ISQLite, INetworkConnection, ICryptography, TalvaFen.Interface.IPlayAudio, TalvaFen.Interface.IVibration,
-		TalvaFen.Interface.IDeviceInfo, TalvaFen.Interface.ITouchID, TalvaFen.Interface.ISerialNumGen, TalvaFen.Interface.IAppUpdate
+		TalvaFen.Interface.IDeviceInfo, TalvaFen.Interface.ITouchID, TalvaFen.Interface.ISerialNumGen, TalvaFen.Interface.IAppUpdate,
+		FenteRio.Data.Interfaces.IDeviceLocation
 	{
 		public const string DeviceModel = "TalvaFen Stand-in Phone";
 
@@ -100,10 +101,22 @@ namespace Stubs.Phone
 			return File.ReadAllText(file).Trim();
 		}
 
+		/// <summary>
+		/// The GPS: the position in the setting TALVAFEN_GPS ("latitude,longitude"); without it, no fix.
+		/// </summary>
+		public async Task<string> GetLocationAsync()
+		{
+			string gps = Environment.GetEnvironmentVariable("TALVAFEN_GPS");
+			return string.IsNullOrWhiteSpace(gps) ? null : gps.Trim();
+		}
+
 		public bool HasTouchDevice() => false;
 		public async Task<bool> AuthenticateUser() => false;
 
-		public void Update() => Out.WriteLine("[phone] no app update is offered on this device");
+		/// <summary>
+		/// The device would fetch and install the app's update package; this one only says so.
+		/// </summary>
+		public void Update() => Out.WriteLine("[phone] app update: would install Setup_NT55M-Aligned.apk (NT55M_Update.apk); nothing is downloaded here");
 		public void RemoveUpdateFile() { }
 	}
 
@@ -138,6 +151,21 @@ namespace Stubs.Phone
 		public string GetBeaconResult(int Type) => "";
 		public string GetCacheInformation(string Field) => "";
 		public async Task ClearSSOCookie() { }
+	}
+
+	/// <summary>
+	/// Pictures, calls and mail of CommonUI's screens: a picture is made from its bytes or its file; this
+	/// device has no dialer or mail app, so a call or a mail prints a line.
+	/// </summary>
+	public class PhoneMedia : CommonUI.Interface.IImageProcess, CommonUI.Interface.IPhoneCall, CommonUI.Interface.IComposeEmail
+	{
+		public async Task<ImageSource> rotateBitmap(string ImagePath) => ImageSource.FromFile(ImagePath);
+		public async Task<byte[]> BitmapTo64(string ImagePath) => File.ReadAllBytes(ImagePath);
+		public ImageSource ConvertByteToImage(byte[] ByteSource) => ImageSource.FromStream(() => new MemoryStream(ByteSource));
+		public void MakeCall(string PhoneNumber) => Console.WriteLine("[phone] call " + PhoneNumber);
+
+		public void SendEmail(System.Collections.Generic.List<string> emailAddresses, System.Collections.Generic.List<string> ccs, string subject, string body, string htmlBody) =>
+			Console.WriteLine("[phone] mail to " + string.Join(", ", emailAddresses) + (string.IsNullOrEmpty(subject) ? "" : ": " + subject));
 	}
 
 	/// <summary>

@@ -136,6 +136,8 @@ namespace CommonUI.Controls
             HeightRequest = heightRequest; 
             Focused += NOVADatePicker_Focused;
             Unfocused += NOVADatePicker_Unfocused;
+            // A date picked by the user becomes the NullableDate the pages bind to.
+            DateSelected += (sender, e) => NullableDate = e.NewDate;
 
         }
 

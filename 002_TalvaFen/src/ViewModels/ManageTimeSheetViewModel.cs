@@ -572,6 +572,7 @@ namespace TalvaFen.ViewModels
         #region Constructor
         public ManageTimeSheetViewModel(INavigation navigation)
         {
+            GetGroup();
             _navigation = navigation;
             _filterViewModel = new GroupFilterViewModel(_navigation);
             this._filterViewModel.FilterClicked += _filterViewModel_FilterClicked;
@@ -941,6 +942,7 @@ namespace TalvaFen.ViewModels
 
         public async void LoadData()
         {
+            await InitData(nType);
         }
 
         public async void GetGroup()

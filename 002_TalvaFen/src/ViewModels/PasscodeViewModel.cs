@@ -357,6 +357,7 @@ namespace TalvaFen.ViewModels
 					{
 						Description = string.Format(AppResources.Culture, AppResources.InvalidPasscodeMsg, (5 - _incorrentPinCount).ToString());
 						ClearPin();
+						MessagingCenter.Send<PasscodeViewModel>(this, "IncorrectPinMsg");
 					}
 
 					IsBusy = false;

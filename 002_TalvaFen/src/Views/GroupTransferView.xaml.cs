@@ -803,6 +803,12 @@ namespace TalvaFen.Views
                             {
                                 await viewModel.OnEnterGroupCompleted(i + 1, EntryList[i].Text);
 
+                                // A value not accepted keeps the focus on its row, to be entered again.
+                                if (!viewModel.IsSelectedGroup)
+                                {
+                                    The_Focus_Already_Moved = true;
+                                    break;
+                                }
                                 if (viewModel.lDisplayGroup[i + 1] == true)
                                 {
                                     EntryList[i + 1].Focus();

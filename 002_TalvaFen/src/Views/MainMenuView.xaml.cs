@@ -256,6 +256,7 @@ namespace TalvaFen.Views
             MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "UnFocusTxtBox");
             MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "focusTxtBox");
             MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "ErrorEmpID");
+            MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "INVALID_BADGE");
             MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "FocusInputTxtBoxSingleTxtbox");
             MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "FocusDollarHoursTxtbox");
             MessagingCenter.Unsubscribe<MainMenuViewModel>(this, "Error");

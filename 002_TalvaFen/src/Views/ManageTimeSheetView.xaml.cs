@@ -69,6 +69,7 @@ namespace TalvaFen.Views
             try
             {
                 viewModel = new ManageTimeSheetViewModel(this.Navigation);
+                await viewModel.InitData(1);
                 BindingContext = viewModel;
                 // This is required for the Filter toggle
                 viewModel.nTapOn = 0;

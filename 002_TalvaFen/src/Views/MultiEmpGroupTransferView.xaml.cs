@@ -724,6 +724,12 @@ namespace TalvaFen.Views
                             if (i + 1 < viewModel.lDisplayGroup.Count)
                             {
                                 await this.viewModel.OnEnterGroupCompleted(i + 1, this.EntryList[i].Text);
+                                // A value not accepted keeps the focus on its row, to be entered again.
+                                if (!viewModel.IsSelectedGroup)
+                                {
+                                    found = true;
+                                    break;
+                                }
                                 if (viewModel.lDisplayGroup[i + 1] == true)
                                 {
                                     this.EntryList[i + 1].Focus();

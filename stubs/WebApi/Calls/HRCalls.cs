@@ -13,6 +13,7 @@ public partial class Calls
 		_actions["expenseSave"] = ExpenseSave;
 		_actions["expenseDelete"] = ExpenseDelete;
 		_actions["expenseStatus"] = ExpenseStatus;
+		_actions["personalInformationSave"] = PersonalInformationSave;
 	}
 
 	static JsonObject HRAnswer(string code, string message, JsonNode? data = null) =>

@@ -15,7 +15,7 @@ public partial class Calls
 		_actions["payperiods"] = b => TimeOk(new JsonArray(TimePeriods(TimeInt(b["iEmployeeSeq"]), Store.Text(b["cPayCycleDescription"])).Select(p => p.DeepClone()).ToArray()));
 		_actions["paycodes"] = TimePayCodes;
 		_actions["opentimesheet"] = b => TimeOk(TimeOpen(TimeInt(b["iEmployeeSeq"]), TimeDate(b["dStartDate"]) ?? DateTime.Today));
-		_actions["savetimesheetdetail"] = b => TimeOk(TimeSaveDetail((JsonObject)b["detail"]!.DeepClone()));
+		_actions["savetimesheetdetail"] = b => TimeRefusal((JsonObject)b["detail"]!) is string refusal ? TimeFail("ManualAuthorized", refusal) : TimeOk(TimeSaveDetail((JsonObject)b["detail"]!.DeepClone()));
 		_actions["timesheetstep"] = TimeStep;
 		_actions["dailyapprove"] = TimeDailyApprove;
 		_actions["timesheetemail"] = b => { var m = (JsonObject)b.DeepClone(); m["iMailSeq"] = 0; m["dSent"] = TimeNow(); _store.Save("timesheetemails", m, "iMailSeq"); return TimeOk(1); };
@@ -105,7 +105,35 @@ public partial class Calls
 	}
 
 	/// <summary>
-	/// Files a time record in the employee's timesheet of its work date; a punch pair not overridden gets its hours.
+	/// Why a time record from the screens can't be filed: an out punch not after the in punch, a pay code outside the
+	/// employee's pay policy, a group value the employee's access doesn't allow, or a record already approved. Null when it can.
+	/// </summary>
+	string? TimeRefusal(JsonObject d)
+	{
+		int employeeSeq = TimeInt(d["iEmployeeSeq"]);
+		DateTime? dIn = TimeDate(d["dIn"]), dOut = TimeDate(d["dOut"]);
+		if (dIn.HasValue && dOut.HasValue && dOut <= dIn)
+			return "The out punch must be after the in punch.";
+		var codes = TimePayCodes(new JsonObject { ["iEmployeeSeq"] = employeeSeq })["data"] as JsonArray ?? new JsonArray();
+		if (!codes.Any(c => Store.Text(c?["nPayCode"]) == Store.Text(d["nPayCode"])))
+			return "Pay code " + Store.Text(d["nPayCode"]) + " is not allowed for this employee.";
+		string access = Store.Text(TimeEmployee(employeeSeq)?["iAccessSeq"]);
+		foreach (var g in (d["GroupValueList"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(g => TimeInt(g["iGroupValueSeq"]) > 0))
+		{
+			string number = Store.Text(g["iGroupNumber"]), value = Store.Text(g["iGroupValueSeq"]);
+			var allowed = TimeFind("groupaccess", ("iAccessSeq", access), ("nGroupNumber", number));
+			if (TimeFind("groupvalues", ("iGroupNumber", number), ("iGroupValueSeq", value)).Count == 0 || (allowed.Count > 0 && !allowed.Any(a => Store.Text(a["iGroupValueSeq"]) == value)))
+				return "Group value " + Store.Text(g["cGroupValue"]) + " is not allowed for this employee.";
+		}
+		var stored = TimeInt(d["iTimeSeq"]) > 0 ? TimeFind("timesheetdetails", ("iTimeSeq", Store.Text(d["iTimeSeq"]))).FirstOrDefault() : null;
+		if (stored != null && TimeInt(stored["nApprovalStatus"]) >= 2)
+			return "This time record is approved and can't be changed.";
+		return null;
+	}
+
+	/// <summary>
+	/// Files a time record in the employee's timesheet of its work date, with its pay code's code, type and calculation; a punch
+	/// pair not overridden gets its hours.
 	/// </summary>
 	int TimeSaveDetail(JsonObject d)
 	{
@@ -126,6 +154,13 @@ public partial class Calls
 			d["cEmployeeID"] = e["cID"]?.DeepClone();
 			d["cEmployeeFirstName"] = e["cFirstName"]?.DeepClone();
 			d["cEmployeeLastName"] = e["cLastName"]?.DeepClone();
+		}
+		var code = TimeFind("paycodes", ("nPayCode", Store.Text(d["nPayCode"]))).FirstOrDefault();
+		if (code != null)
+		{
+			d["cPaycode"] = code["cExpCode"]?.DeepClone();
+			d["nCodeType"] = code["nCodeType"]?.DeepClone();
+			d["nCalculate"] = code["nCalculate"]?.DeepClone();
 		}
 		DateTime? dIn = TimeDate(d["dIn"]), dOut = TimeDate(d["dOut"]);
 		if (dIn.HasValue && dOut.HasValue && !TimeBool(d["lCalcOverride"]))

@@ -1,0 +1,480 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using FenteRio.Data.Enumerations;
+using FenteRio.DataAccess;
+using Newtonsoft.Json.Linq;
+using TalvaFen.ViewModels;
+using TalvaFen.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+using AppResources = PortableResources.Resources.AppResources;
+
+namespace TalvaFen.Tests
+{
+	/// <summary>
+	/// The clock's registration, sign-in, passcode, settings and logout, driven on the stand-in phone.
+	/// </summary>
+	[Collection("phone")]
+	public class ClockSignInTests : IDisposable
+	{
+		TestPhone _phone;
+
+		TestPhone Boot() => _phone = new TestPhone().Start();
+
+		/// <summary>
+		/// Takes the pages off the screen, so their message subscriptions end with the test.
+		/// </summary>
+		public void Dispose()
+		{
+			if (Application.Current != null)
+			{
+				Application.Current.MainPage = new ContentPage();
+				_phone?.Settle();
+			}
+		}
+
+		#region Helpers
+
+		/// <summary>
+		/// Runs an async step of the program on the phone's main thread and waits for it.
+		/// </summary>
+		static void Run(TestPhone phone, Func<Task> step)
+		{
+			bool done = false;
+			async void Go()
+			{
+				await step();
+				done = true;
+			}
+			Go();
+			phone.WaitFor(() => done);
+		}
+
+		static List<JObject> Server(string collection, object filter) =>
+			Task.Run(() => WebApi.List<JObject>(collection, filter)).GetAwaiter().GetResult();
+
+		/// <summary>
+		/// Registers the device as the registration page does, without signing in.
+		/// </summary>
+		static void Register(TestPhone phone) => Run(phone, async () =>
+		{
+			await App.Context.InitRegistrationContext();
+			await App.Context.SendRegistrationCode("DEMO", "super", 0, "admin");
+			var code = Server("registrationcodes", new { cUserID = "super" }).Last();
+			await App.Context.RegisterDevice("DEMO", "super", (string)code["cCode"]);
+			await App.Context.InitSettingsContext();
+		});
+
+		/// <summary>
+		/// The passcode as the passcode page saves it: hashed with the profile, and the passcode the
+		/// login method.
+		/// </summary>
+		static void SetPasscode(TestPhone phone, string pin) => Run(phone, async () =>
+		{
+			App.Context.Profile.User.cLocalPassPin = Tools.HashPassword(pin);
+			await App.Context.UpdateProfileInLocal();
+			App.Context.Settings.nLoginMethod = (int)LoginMethod.Passcode;
+			await App.Context.SaveMobileSettings(App.Context.Settings);
+		});
+
+		/// <summary>
+		/// Answers the device-authorization alerts the pages show, so the page behind them is used.
+		/// </summary>
+		static void Clear(TestPhone phone)
+		{
+			phone.Settle();
+			while (phone.Phone.Screen.Dialogs.FirstOrDefault() is AlertArguments a && a.Title == AppResources.DeviceAuthorization)
+				Assert.True(phone.Phone.Screen.Execute("answer OK"));
+		}
+
+		/// <summary>
+		/// Runs the command on the item shown with this text, as the user finds it on the screen.
+		/// </summary>
+		static void Act(TestPhone phone, string text, Func<int, string> command)
+		{
+			phone.Settle();
+			phone.Phone.Screen.Render();
+			int n = phone.Phone.Screen.Items.FindIndex(i => i.Text == text);
+			Assert.True(n >= 0, text + " not on\n" + phone.Phone.Screen.Render());
+			Assert.True(phone.Phone.Screen.Execute(command(n + 1)));
+		}
+
+		static void Tap(TestPhone phone, string text) => Act(phone, text, n => "tap " + n);
+
+		/// <summary>
+		/// Types into the entry that follows the label.
+		/// </summary>
+		static void Type(TestPhone phone, string label, string text) => Act(phone, label, n => "type " + (n + 1) + " " + text);
+
+		/// <summary>
+		/// Keys a passcode on the keypad and waits for the page to check it.
+		/// </summary>
+		static void Pin(TestPhone phone, string digits)
+		{
+			phone.Settle();
+			var viewModel = (PasscodeViewModel)phone.Phone.Screen.CurrentPage.BindingContext;
+			foreach (char c in digits)
+				Act(phone, "[button] " + c, n => "tap " + n);
+			phone.WaitFor(() => !viewModel.IsBusy);
+		}
+
+		static void WaitForPage<T>(TestPhone phone) => phone.WaitFor(() => phone.Phone.Screen.ShownPages.Any(p => p is T));
+
+		static void MainMenu(TestPhone phone)
+		{
+			phone.Phone.ShowMainPage();
+			WaitForPage<MainMenuView>(phone);
+			Clear(phone);
+		}
+
+		/// <summary>
+		/// Restarts the app as the phone does, on the same device and server.
+		/// </summary>
+		static void Restart<T>(TestPhone phone)
+		{
+			phone.Phone.Start();
+			WaitForPage<T>(phone);
+			Clear(phone);
+		}
+		#endregion
+
+		#region Registration
+
+		[Fact]
+		public void RegisteringTheDeviceStoresItAndGoesOnToTheLoginPage()
+		{
+			using (var phone = Boot())
+			{
+				WaitForPage<RegisterProcessView>(phone);
+				Clear(phone);
+				Type(phone, AppResources.EnterClientID, "DEMO");
+				Type(phone, AppResources.EnterLoginID, "super");
+				Tap(phone, "[button] " + AppResources.Submit);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("E-mail: ad***@demo.example"));
+				Tap(phone, "[tap] E-mail: ad***@demo.example");
+				Act(phone, "[entry] \"ad***\"", n => "type " + n + " admin");
+				Tap(phone, "[button] " + AppResources.Next);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("A code was sent to ad***@demo.example"));
+				string code = (string)Server("registrationcodes", new { cUserID = "super" }).Last()["cCode"];
+				Type(phone, AppResources.EnterSecurityCode, code);
+				Tap(phone, "[button] " + AppResources.Register);
+
+				WaitForPage<LoginRegView>(phone);
+				Assert.Contains("[entry] \"super\"", phone.Screen);
+				var device = Server("devices", new { cUserID = "super" }).Single();
+				Run(phone, () => App.Context.InitRegistrationContext());
+				Assert.Equal((string)device["cDeviceID"], App.Context.Registration.cDeviceID);
+			}
+		}
+
+		[Fact]
+		public void WrongHiddenPartOrCodeShowsTheErrorAndRegistersNothing()
+		{
+			using (var phone = Boot())
+			{
+				WaitForPage<RegisterProcessView>(phone);
+				Clear(phone);
+				Type(phone, AppResources.EnterClientID, "DEMO");
+				Type(phone, AppResources.EnterLoginID, "super");
+				Tap(phone, "[button] " + AppResources.Submit);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("Text message"));
+				Tap(phone, "[tap] E-mail: ad***@demo.example");
+				Assert.Contains("[button] " + AppResources.Next + " (disabled)", phone.Screen);
+				Act(phone, "[entry] \"ad***\"", n => "type " + n + " adm");
+				Tap(phone, "[button] " + AppResources.Next);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: Error | The e-mail address does not match."));
+				phone.Do("answer OK");
+
+				Tap(phone, "[tap] Text message: (***) ***-**21");
+				Act(phone, "[entry] \"**21\"", n => "type " + n + " 4321");
+				Tap(phone, "[button] " + AppResources.Next);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("A code was sent to (***) ***-**21"));
+				Type(phone, AppResources.EnterSecurityCode, "12345");
+				Tap(phone, "[button] " + AppResources.Register);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: Error | The code is not right."));
+				Assert.IsType<RegisterProcessView>(phone.Phone.Screen.CurrentPage);
+				Assert.Empty(Server("devices", new { cUserID = "super" }));
+			}
+		}
+		#endregion
+
+		#region Sign-in
+
+		[Fact]
+		public void PasswordSignInStoresTheClockCredentialsAndShowsTheMainMenu()
+		{
+			using (var phone = Boot())
+			{
+				Register(phone);
+				phone.Phone.ShowLoginPage(false);
+				WaitForPage<LoginRegView>(phone);
+				Clear(phone);
+				Type(phone, AppResources.Password, "super123");
+				Tap(phone, "[button] " + AppResources.Login);
+
+				WaitForPage<MainMenuView>(phone);
+				Assert.Contains("[row] Punch In", phone.Screen);
+				Assert.Single(Server("clocksessions", new { cUserID = "super", cMode = "clock" }));
+				Run(phone, () => App.Context.InitializingDataContext());
+				Assert.Equal("super", App.Context.ClockProfile.cUserName);
+				Assert.Equal("super123", App.Context.ClockProfile.cPassword);
+			}
+		}
+
+		[Fact]
+		public void LoginPageSaysThePasswordChangedAndRefusesAWrongOne()
+		{
+			using (var phone = Boot())
+			{
+				Register(phone);
+				phone.Phone.ShowLoginPage(true);
+				WaitForPage<LoginRegView>(phone);
+				Clear(phone);
+				Assert.Contains(AppResources.PasswordChangedMsg, phone.Screen);
+				Type(phone, AppResources.Password, "wrong");
+				Tap(phone, "[button] " + AppResources.Login);
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: " + AppResources.Error + " | " + AppResources.IncorrectPassword));
+				Assert.IsType<LoginRegView>(phone.Phone.Screen.CurrentPage);
+				Assert.Empty(Server("clocksessions", new { cUserID = "super" }));
+			}
+		}
+
+		/// <summary>
+		/// The silent sign-in with stored credentials is StartTests' second test; without them the
+		/// start goes to the password page.
+		/// </summary>
+		[Fact]
+		public void StartWithoutStoredCredentialsGoesToThePasswordPage()
+		{
+			using (var phone = Boot())
+			{
+				Register(phone);
+				Restart<LoginRegView>(phone);
+				Assert.Contains("[entry] \"super\"", phone.Screen);
+			}
+		}
+		#endregion
+
+		#region Passcode
+
+		[Fact]
+		public void PasscodeSignsInAtStart()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				SetPasscode(phone, "2468");
+				Restart<PasscodeView>(phone);
+				Pin(phone, "2468");
+
+				WaitForPage<MainMenuView>(phone);
+				Assert.Contains("[row] Punch In", phone.Screen);
+				Assert.Equal(2, Server("clocksessions", new { cUserID = "super" }).Count);
+			}
+		}
+
+		[Fact]
+		public void WrongPasscodeOffersThePasswordAndFiveSwitchTheLoginMethod()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				SetPasscode(phone, "2468");
+				Restart<PasscodeView>(phone);
+				Pin(phone, "1111");
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: " + AppResources.Error + " | " + AppResources.ForgotPasscodeMsg));
+				Assert.Contains(AppResources.InvalidPasscodeMsg, phone.Screen);
+				phone.Do("answer " + AppResources.Yes);
+				WaitForPage<LoginRegView>(phone);
+
+				Restart<PasscodeView>(phone);
+				for (int i = 0; i < 5; i++)
+					Pin(phone, "1111");
+				WaitForPage<LoginRegView>(phone);
+				Assert.Equal((int)LoginMethod.BiometricID, App.Context.Settings.nLoginMethod);
+			}
+		}
+
+		[Fact]
+		public void ResumeAfterMoreThan30SecondsAsksForThePasscode()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				SetPasscode(phone, "2468");
+				MainMenu(phone);
+				phone.Phone.Screen.Execute("sleep");
+				phone.Phone.Screen.Execute("resume");
+				phone.Settle();
+				Assert.Empty(App.Current.MainPage.Navigation.ModalStack);
+
+				phone.Phone.Screen.Execute("sleep");
+				App.lastSleepTime = DateTime.Now.AddSeconds(-31);
+				phone.Phone.Screen.Execute("resume");
+				phone.Settle();
+				Assert.IsType<PasscodeView>(App.Current.MainPage.Navigation.ModalStack.Single());
+				Clear(phone);
+				Pin(phone, "2468");
+				phone.WaitFor(() => App.Current.MainPage.Navigation.ModalStack.Count == 0);
+				Assert.Contains("[row] Punch In", phone.Screen);
+			}
+		}
+
+		[Fact]
+		public void PasscodeIsSetAndChangedInTheSettingsAndLaterSignInsCheckIt()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				MainMenu(phone);
+				Tap(phone, "[button] ≡");
+				Tap(phone, "[button] " + AppResources.Settings);
+				WaitForPage<SettingsView>(phone);
+				Tap(phone, "[button] " + AppResources.Passcode);
+				WaitForPage<ManagePasscodeView>(phone);
+				Tap(phone, "[button] " + AppResources.ChangePasscode);
+				WaitForPage<PasscodeView>(phone);
+				Clear(phone);
+				Pin(phone, "2468");
+				Pin(phone, "2468");
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.PasscodeSavedMsg));
+				phone.Do("answer OK", "back");
+				Assert.Equal((int)LoginMethod.Passcode, App.Context.Settings.nLoginMethod);
+
+				Tap(phone, "[button] " + AppResources.Passcode);
+				WaitForPage<PasscodeView>(phone);
+				Clear(phone);
+				Pin(phone, "2468");
+				WaitForPage<ManagePasscodeView>(phone);
+				Tap(phone, "[button] " + AppResources.ChangePasscode);
+				WaitForPage<PasscodeView>(phone);
+				Clear(phone);
+				Pin(phone, "1357");
+				Pin(phone, "1357");
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.PasscodeSavedMsg));
+
+				Restart<PasscodeView>(phone);
+				Pin(phone, "2468");
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.InvalidPasscodeMsg));
+				Pin(phone, "1357");
+				WaitForPage<MainMenuView>(phone);
+				string stored = App.Context.Profile.User.cLocalPassPin;
+				Assert.True(stored != "1357" && Tools.ValidatePassword("1357", stored));
+			}
+		}
+
+		[Fact]
+		public void PasscodeSettingsRefuseAWrongPasscodeAndAMismatchedConfirmation()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				SetPasscode(phone, "2468");
+				MainMenu(phone);
+				App._MainPage.Navigation.PushAsync(new PasscodeView(App.loginManager, PasscodeViewModel.PageType.CheckPasscode_Settings, false));
+				WaitForPage<PasscodeView>(phone);
+				Clear(phone);
+				Pin(phone, "1111");
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.InvalidPasscodeMsg));
+				Assert.IsType<PasscodeView>(phone.Phone.Screen.CurrentPage);
+
+				App._MainPage.Navigation.PushAsync(new PasscodeView(App.loginManager, PasscodeViewModel.PageType.SavePasscode, false));
+				phone.Settle();
+				Clear(phone);
+				Pin(phone, "1357");
+				Pin(phone, "9753");
+				Assert.Contains(AppResources.PasscodeDoNotMatchMsg, phone.Screen);
+				Assert.True(Tools.ValidatePassword("2468", App.Context.Profile.User.cLocalPassPin));
+			}
+		}
+		#endregion
+
+		#region Settings and logout
+
+		[Fact]
+		public void SettingsAreShownAndSaved()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				MainMenu(phone);
+				Tap(phone, "[button] ≡");
+				Tap(phone, "[button] " + AppResources.Settings);
+				WaitForPage<SettingsView>(phone);
+				Assert.Contains("English", phone.Screen);
+				Act(phone, AppResources.UseGpsTracking, n => "toggle " + (n + 1));
+				Act(phone, AppResources.EnableNotification, n => "toggle " + (n + 1));
+				Act(phone, AppResources.Language, n => "pick " + (n + 1) + " 1");
+
+				phone.Do("back");
+				Tap(phone, "[button] ≡");
+				Tap(phone, "[button] " + AppResources.Settings);
+				WaitForPage<SettingsView>(phone);
+				Assert.Equal(2, phone.Screen.Split('\n').Count(l => l.Contains("[switch] on")));
+				Run(phone, () => App.Context.InitSettingsContext());
+				Assert.True(App.Context.Settings.lUseGPS && App.Context.Settings.lEnableNotification);
+				Assert.Equal("es", App.Context.Settings.cLanguage);
+			}
+		}
+
+		[Fact]
+		public void LogoutFromTheMainMenuGoesToThePasswordPage()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				MainMenu(phone);
+				var session = App.Context.Session;
+				Tap(phone, "[button] ≡");
+				Tap(phone, "[button] " + AppResources.Logout);
+
+				WaitForPage<LoginRegView>(phone);
+				Assert.Contains("! alert: " + AppResources.Success + " | " + AppResources.LogoutSuccessfulMsg, phone.Screen);
+				Assert.NotSame(session, App.Context.Session);
+				Assert.Equal(-1, App.nPeriodSession);
+			}
+		}
+
+		[Fact]
+		public void LogoutWithThePasscodeGoesToThePasscodePage()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				SetPasscode(phone, "2468");
+				MainMenu(phone);
+				App._MainPage.Navigation.PushAsync(new LogoutView());
+				phone.Settle();
+				Tap(phone, "[button] ");
+
+				WaitForPage<PasscodeView>(phone);
+				Assert.Contains(AppResources.LogoutSuccessfulMsg, phone.Screen);
+				Clear(phone);
+				Pin(phone, "2468");
+				WaitForPage<MainMenuView>(phone);
+			}
+		}
+
+		[Fact]
+		public void PagesBehindTheDeviceCheckRefuseTheStandInModel()
+		{
+			using (var phone = Boot())
+			{
+				phone.SignIn();
+				phone.Phone.ShowLoginPage(false);
+				WaitForPage<LoginRegView>(phone);
+				phone.Phone.ShowPasscodePage();
+				WaitForPage<PasscodeView>(phone);
+				phone.Phone.ShowMainPage();
+				WaitForPage<MainMenuView>(phone);
+
+				Assert.Equal(4, phone.Phone.Screen.Dialogs.OfType<AlertArguments>().Count(a => a.Title == AppResources.DeviceAuthorization));
+				Assert.Equal(new short[] { 10, 10, 10, 10 }.Select(x => (int)x), phone.Exits);
+			}
+		}
+		#endregion
+	}
+}
