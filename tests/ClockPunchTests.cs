@@ -180,7 +180,9 @@ namespace TalvaFen.Tests
 				Assert.Contains("Amount 12.25", See(phone, "Punch accepted"));
 				Assert.Equal(12.25m, (decimal)Assert.Single(Punches(new { cEmployeeSeqs = "2", cPunchType = "DOLLARS" }))["nAmount"]);
 
+				Console.WriteLine("DBG before back\n" + phone.Phone.Screen.Render() + string.Join(",", phone.Phone.Screen.ShownPages.Select(p => p.GetType().Name)) + " nav=" + string.Join(",", App.Current.MainPage.Navigation.NavigationStack.Select(p => p.GetType().Name)) + " active=" + App.IsMainMenuPageActive);
 				phone.Do("back");
+				Console.WriteLine("DBG after back\n" + phone.Phone.Screen.Render() + string.Join(",", phone.Phone.Screen.ShownPages.Select(p => p.GetType().Name)) + " nav=" + string.Join(",", App.Current.MainPage.Navigation.NavigationStack.Select(p => p.GetType().Name)));
 				Tap(phone, "[row] Punch In");
 				Type(phone, "Enter emp id", "1003");
 				Assert.Contains("! alert: Error | You are locked out from punching in.", See(phone, "Punch locked out msg"));

@@ -79,6 +79,20 @@ namespace TalvaFen.Tests
 		static JObject Feed(string title) => Stored("feeds", new { Title = title });
 
 		[Fact]
+		public void Debug1()
+		{
+			using (var phone = Open(() => new FeedsView(false)))
+			{
+				phone.WaitFor(() => phone.Screen.Contains("Holiday schedule"));
+				var img = phone.Phone.Screen.Items[0].Element;
+				Console.Error.WriteLine("DBG item1 " + img.GetType().Name + " cmd=" + ((img as CommonUI.Controls.NOVAImageCircle)?.Command != null));
+				phone.Do("tap 1");
+				try { WaitForPage<ProfileView>(phone); } catch { Console.Error.WriteLine("DBG timeout"); }
+				Console.Error.WriteLine("DBG stack " + string.Join(",", TalvaFen.App._MainPage.Navigation.NavigationStack.Select(x => x.GetType().Name)) + " scale=" + ((VisualElement)img).Scale);
+			}
+		}
+
+		[Fact]
 		public void EmployeeLikesAndUnlikesAPost()
 		{
 			using (var phone = Open(() => new FeedsView(false)))

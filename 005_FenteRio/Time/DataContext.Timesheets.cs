@@ -373,20 +373,20 @@ namespace FenteRio.DataAccess
 		}
 
 		/// <summary>
-		/// Daily approval: the time records listed ("5,6"), and every record of the timesheets in cWholeTimesheetSeqs, reach the
-		/// signed-in approval level; the timesheets in cTimesheetSeqs reach it too once all their records have.
+		/// Daily approval: the time records listed ("5,6", or as timesheet:record pairs "1:5,1:6" in cTimesheetTimeSeqs) reach
+		/// the signed-in approval level; their timesheets (and those in cTimesheetSeqs) reach it too once all their records have.
 		/// </summary>
-		public async Task<DataResponseList<PostResponseObject>> DailyApproveSubmitTimesheets(string cTimesheetSeqs, string cTimeSeqs, bool bOnline, string cComment, string cWholeTimesheetSeqs)
+		public async Task<DataResponseList<PostResponseObject>> DailyApproveSubmitTimesheets(string cTimesheetSeqs, string cTimeSeqs, bool bOnline, string cComment, string cTimesheetTimeSeqs)
 		{
 			if (!bOnline)
 			{
 				return new DataResponseList<PostResponseObject> { _errorCode = ErrorCodes.ConnectionError };
 			}
+			var pairs = (cTimesheetTimeSeqs ?? "").Split(',').Select(p => p.Split(':')).Where(p => p.Length == 2).ToList();
 			return await TimeCallList<PostResponseObject>("dailyapprove", new
 			{
-				seqs = TimeSeqs(cTimesheetSeqs),
-				timeSeqs = TimeSeqs(cTimeSeqs),
-				wholeSeqs = TimeSeqs(cWholeTimesheetSeqs),
+				seqs = TimeSeqs(cTimesheetSeqs).Concat(TimeSeqs(string.Join(",", pairs.Select(p => p[0])))).Distinct().ToList(),
+				timeSeqs = TimeSeqs(cTimeSeqs).Concat(TimeSeqs(string.Join(",", pairs.Select(p => p[1])))).ToList(),
 				nLevel = TimeApprovalLevel(),
 				cWho = TimeWho(),
 				cComment

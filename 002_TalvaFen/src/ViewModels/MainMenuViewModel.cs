@@ -377,15 +377,17 @@ namespace TalvaFen.ViewModels
 
 		/// <summary>
 		/// The key tapped in the menu or in the list of all keys; it stays chosen while its ID entry shows.
+		/// Both lists are bound to it, so the key comes back once from the other list: it opens once.
 		/// </summary>
 		public object FunctionKeySelected
 		{
 			get { return _functionKeySelected; }
 			set
 			{
+				bool changed = !ReferenceEquals(_functionKeySelected, value);
 				_functionKeySelected = value;
 				OnPropertyChanged("FunctionKeySelected");
-				if (value is FunctionKey key)
+				if (changed && value is FunctionKey key)
 				{
 					OpenFunctionKey(key);
 				}

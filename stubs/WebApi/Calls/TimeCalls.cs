@@ -214,7 +214,7 @@ public partial class Calls
 
 	/// <summary>
 	/// Daily approval: the records listed, and all records of the whole timesheets listed, reach the level; a listed
-	/// timesheet whose records all have it is approved.
+	/// timesheet whose records all have it is approved. One answer per record, or per timesheet when no record is listed.
 	/// </summary>
 	JsonNode TimeDailyApprove(JsonObject b)
 	{
@@ -229,13 +229,15 @@ public partial class Calls
 		}
 		foreach (var seq in (b["wholeSeqs"] as JsonArray ?? new JsonArray()))
 			TimePatch("timesheetdetails", "iTimesheetSeq", seq, (JsonObject)marked.DeepClone());
+		bool records = results.Count > 0;
 		foreach (var seq in (b["seqs"] as JsonArray ?? new JsonArray()).Concat(b["wholeSeqs"] as JsonArray ?? new JsonArray()))
 		{
 			var sheet = TimeFind("timesheets", ("iTimesheetSeq", Store.Text(seq))).FirstOrDefault();
 			bool all = sheet != null && TimeFind("timesheetdetails", ("iTimesheetSeq", Store.Text(seq))).All(d => TimeInt(d["nDailyTSApprovalStatus"]) >= level);
 			if (all)
 				TimeSetLevel(sheet!, level, "Approve", Store.Text(b["cWho"]), Store.Text(b["cComment"]));
-			results.Add(TimeResult(seq, sheet != null, sheet == null ? "Timesheet not found" : ""));
+			if (!records || sheet == null)
+				results.Add(TimeResult(seq, sheet != null, sheet == null ? "Timesheet not found" : ""));
 		}
 		return TimeOk(results);
 	}
