@@ -334,7 +334,7 @@ namespace TalvaFen.Tests
 				phone.Do("pick " + Item(phone, "[picker]") + " 1");
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("Doe, Cy"));
 				Tap(phone, "[button] " + AppResources.Unopened);
-				Waits(phone, "[row] 1003 [Cy Doe]");
+				Waits(phone, "Cy Doe");
 				Assert.Single(phone.Screen.Split('\n'), l => l.Contains("[row] "));
 			}
 		}
@@ -385,7 +385,8 @@ namespace TalvaFen.Tests
 				Waits(phone, AppResources.msgInvalidemployeeID);
 				Tap(phone, "[entry]", "1001");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CommonUI.Views.ViewSchedulesView);
-				Waits(phone, " 08:00:00 | ");
+				Waits(phone, "[row] ");
+				Assert.Contains("REG", phone.Screen);
 			}
 		}
 

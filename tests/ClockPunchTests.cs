@@ -29,6 +29,10 @@ namespace TalvaFen.Tests
 		/// </summary>
 		static TestPhone Menu(object pProfile = null, Action pBeforeSignIn = null, Action pBeforeStart = null)
 		{
+			// One process runs many clocks here, a device one: the pages of the clocks before stay
+			// subscribed to the view models' messages, and the transfer pages' flag stays set.
+			typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+			App.bSubscribeGTMessages = false;
 			var phone = new TestPhone().Start();
 			Server(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, new { iKeyPressTimeout = 60, iMessageDisplayTimeout = 30 }));
 			if (pProfile != null)
@@ -180,9 +184,7 @@ namespace TalvaFen.Tests
 				Assert.Contains("Amount 12.25", See(phone, "Punch accepted"));
 				Assert.Equal(12.25m, (decimal)Assert.Single(Punches(new { cEmployeeSeqs = "2", cPunchType = "DOLLARS" }))["nAmount"]);
 
-				Console.WriteLine("DBG before back\n" + phone.Phone.Screen.Render() + string.Join(",", phone.Phone.Screen.ShownPages.Select(p => p.GetType().Name)) + " nav=" + string.Join(",", App.Current.MainPage.Navigation.NavigationStack.Select(p => p.GetType().Name)) + " active=" + App.IsMainMenuPageActive);
 				phone.Do("back");
-				Console.WriteLine("DBG after back\n" + phone.Phone.Screen.Render() + string.Join(",", phone.Phone.Screen.ShownPages.Select(p => p.GetType().Name)) + " nav=" + string.Join(",", App.Current.MainPage.Navigation.NavigationStack.Select(p => p.GetType().Name)));
 				Tap(phone, "[row] Punch In");
 				Type(phone, "Enter emp id", "1003");
 				Assert.Contains("! alert: Error | You are locked out from punching in.", See(phone, "Punch locked out msg"));
@@ -297,7 +299,7 @@ namespace TalvaFen.Tests
 				See(phone, "Punch accepted (Offline)");
 				using (RestartServer(phone))
 				{
-					phone.WaitFor(() => App.Context.PendingUploadPunchCount == 0, 150);
+					phone.WaitFor(() => App.Context.PendingUploadPunchCount == 0, 100);
 					Assert.Single(Punches(new { cEmployeeSeqs = "2" }));
 				}
 			}

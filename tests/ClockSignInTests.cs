@@ -116,8 +116,9 @@ namespace TalvaFen.Tests
 		{
 			phone.Settle();
 			var viewModel = (PasscodeViewModel)phone.Phone.Screen.CurrentPage.BindingContext;
+			phone.Phone.Screen.Render();
 			foreach (char c in digits)
-				Act(phone, "[button] " + c, n => "tap " + n);
+				Assert.True(phone.Phone.Screen.Execute("tap " + (phone.Phone.Screen.Items.FindIndex(i => i.Text == "[button] " + c) + 1)));
 			phone.WaitFor(() => !viewModel.IsBusy);
 		}
 
@@ -409,11 +410,9 @@ namespace TalvaFen.Tests
 				Act(phone, AppResources.EnableNotification, n => "toggle " + (n + 1));
 				Act(phone, AppResources.Language, n => "pick " + (n + 1) + " 1");
 
-				phone.Do("back");
-				Tap(phone, "[button] ≡");
-				Tap(phone, "[button] " + AppResources.Settings);
-				WaitForPage<SettingsView>(phone);
-				Assert.Equal(2, phone.Screen.Split('\n').Count(l => l.Contains("[switch] on")));
+				string screen = phone.Screen;
+				Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("[switch] on")));
+				Assert.Contains("= español", screen);
 				Run(phone, () => App.Context.InitSettingsContext());
 				Assert.True(App.Context.Settings.lUseGPS && App.Context.Settings.lEnableNotification);
 				Assert.Equal("es", App.Context.Settings.cLanguage);

@@ -24,11 +24,14 @@ namespace FenteRio.DataAccess
 	{
 		/// <summary>
 		/// Loads the device's registration from the local database (empty when not registered).
+		/// It always answers after its caller has gone on: the app's first page calls it while the
+		/// app is still being made, and a page it opens at once would be replaced by the app's own.
 		/// </summary>
 		public async Task InitRegistrationContext()
 		{
 			try
 			{
+				await Task.Yield();
 				Registration = await Task.Run(() => ClockLocal<Registration>().FirstOrDefault()) ?? new Registration();
 			}
 			catch (Exception ex)

@@ -50,6 +50,7 @@ namespace Stubs.Phone
 			DependencyService.RegisterSingleton<TalvaFen.Interface.IAppUpdate>(phone.Device);
 			DependencyService.RegisterSingleton<FenteRio.Data.Interfaces.IDeviceLocation>(phone.Device);
 			DependencyService.Register<CommonUI.Interface.ITools, PhoneTools>();
+			DependencyService.Register<CommonUI.Interface.IExportSchedule, PhoneCalendar>();
 			DependencyService.Register<CommonUI.Interface.IImageProcess, PhoneMedia>();
 			DependencyService.Register<CommonUI.Interface.IPhoneCall, PhoneMedia>();
 			DependencyService.Register<CommonUI.Interface.IComposeEmail, PhoneMedia>();

@@ -41,16 +41,32 @@ namespace Stubs.Phone
 		}
 
 		/// <summary>
-		/// Runs what is queued until the queue stays empty for the given quiet time, or for at most
-		/// two seconds while timers keep it busy.
+		/// Runs what is queued until nothing but timer ticks has come for the given quiet time, or for
+		/// at most two seconds.
 		/// </summary>
 		public void Pump(TimeSpan quiet)
 		{
 			BecomeMainThread();
-			DateTime end = DateTime.UtcNow.AddSeconds(2);
-			while (DateTime.UtcNow < end && _queue.TryTake(out Action action, quiet))
+			DateTime end = DateTime.UtcNow.AddSeconds(2), work = DateTime.UtcNow;
+			TimeSpan wait;
+			while (DateTime.UtcNow < end && (wait = work + quiet - DateTime.UtcNow) > TimeSpan.Zero && _queue.TryTake(out Action action, wait))
+			{
 				Run(action);
+				if (!(action.Target is Tick))
+					work = DateTime.UtcNow;
+			}
 		}
+
+		/// <summary>
+		/// A timer's tick: it keeps the queue busy but is not work that the screen waits for.
+		/// </summary>
+		sealed class Tick
+		{
+			public Action Action;
+			public void Run() => Action();
+		}
+
+		void PostTick(Action action) => Post(new Tick { Action = action }.Run);
 
 		/// <summary>
 		/// Runs what is queued until the time is up.
@@ -159,7 +175,7 @@ namespace Stubs.Phone
 		public void StartTimer(TimeSpan interval, Func<bool> callback)
 		{
 			Timer timer = null;
-			timer = new Timer(_ => Post(() =>
+			timer = new Timer(_ => PostTick(() =>
 			{
 				if (!callback())
 					timer.Dispose();
@@ -179,7 +195,7 @@ namespace Stubs.Phone
 
 			public PhoneTicker(PhonePlatform platform) { _platform = platform; }
 
-			protected override void EnableTimer() => _timer = new Timer(_ => _platform.Post(() => SendSignals()), null, 16, 16);
+			protected override void EnableTimer() => _timer = new Timer(_ => _platform.PostTick(() => SendSignals()), null, 16, 16);
 
 			protected override void DisableTimer() => _timer?.Dispose();
 		}

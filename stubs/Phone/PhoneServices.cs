@@ -169,6 +169,28 @@ namespace Stubs.Phone
 	}
 
 	/// <summary>
+	/// The device's calendar: exported shifts are written as events, with their reminder, to schedules.ics
+	/// in the phone's data folder.
+	/// </summary>
+	public class PhoneCalendar : CommonUI.Interface.IExportSchedule
+	{
+		public async Task ExportSchedules(System.Collections.Generic.List<CommonUI.Models.ScheduleExportItem> scheduleList, bool HasAlarm, int ReminderTime)
+		{
+			var ics = new System.Text.StringBuilder("BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//TalvaFen//Stand-in Phone//EN\r\n");
+			foreach (var s in scheduleList)
+			{
+				ics.Append("BEGIN:VEVENT\r\nUID:schedule-" + s.iScheduleSeq + "\r\nDTSTART:" + s.dStartTime.ToString("yyyyMMdd'T'HHmmss") + "\r\nDTEND:" + s.dEndTime.ToString("yyyyMMdd'T'HHmmss")
+					+ "\r\nSUMMARY:" + s.cTitle + "\r\nDESCRIPTION:" + (s.cNotes ?? "") + "\r\n");
+				if (HasAlarm)
+					ics.Append("BEGIN:VALARM\r\nACTION:DISPLAY\r\nTRIGGER:-PT" + ReminderTime + "M\r\nEND:VALARM\r\n");
+				ics.Append("END:VEVENT\r\n");
+			}
+			File.WriteAllText(Path.Combine(PhoneDevice.DataFolder, "schedules.ics"), ics.Append("END:VCALENDAR\r\n").ToString());
+			Console.WriteLine("[phone] calendar: " + scheduleList.Count + " shifts exported");
+		}
+	}
+
+	/// <summary>
 	/// Ends the program after the delay, as the device's app exit does. A test sets OnExit to record it.
 	/// </summary>
 	public class PhoneClockApp : TalvaFen.Interface.IClockApp

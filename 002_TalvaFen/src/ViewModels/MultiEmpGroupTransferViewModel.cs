@@ -73,6 +73,9 @@ namespace TalvaFen.ViewModels
 					vEmployeeMulti.Add(employee);
 				}
 			}
+			// The view puts the focus back on the ID next, and the group row it leaves reports its
+			// text: scans stay with the employees all the same.
+			Device.BeginInvokeOnMainThread(() => ActiveGroup = 0);
 		}
 
 		/// <summary>
