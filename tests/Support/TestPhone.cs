@@ -41,7 +41,8 @@ namespace TalvaFen.Tests
 		/// </summary>
 		public void WaitFor(Func<bool> condition, int seconds = 40)
 		{
-			Assert.True(Phone.Platform.RunUntil(condition, TimeSpan.FromSeconds(seconds)), "timed out on\n" + Phone.Screen.Render());
+			// Pages that come and go meanwhile appear and disappear, as on the device.
+			Assert.True(Phone.Platform.RunUntil(() => { Phone.Screen.Settle(TimeSpan.Zero); return condition(); }, TimeSpan.FromSeconds(seconds)), "timed out on\n" + Phone.Screen.Render());
 			Settle();
 		}
 
