@@ -39,11 +39,15 @@ namespace TalvaFen
 
 		/// <summary>
 		/// A clock page (TalvaFen.Views) that opens without arguments, by its name; CommonUI's
-		/// settings and logout pages are the clock's own.
+		/// settings and logout pages are the clock's own, and its dashboard is CommonUI's time dashboard.
 		/// </summary>
 		public Page GetFenteRioPage(string pPage)
 		{
-			string name = pPage == "HRSettingsView" ? "SettingsView" : pPage == "LogoutConfirmMDView" ? "LogoutView" : pPage;
+			if (pPage == "DashboardView")
+			{
+				return new CommonUI.Views.TimeDashboardView();
+			}
+			string name = pPage == "HRSettingsView" || pPage == "SettingsMDView" ? "SettingsView" : pPage == "LogoutConfirmMDView" ? "LogoutView" : pPage;
 			Type type = typeof(App).Assembly.GetType("TalvaFen.Views." + name);
 			return type?.GetConstructor(Type.EmptyTypes) == null || !typeof(Page).IsAssignableFrom(type) ? null : (Page)Activator.CreateInstance(type);
 		}

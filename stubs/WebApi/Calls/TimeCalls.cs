@@ -68,7 +68,7 @@ public partial class Calls
 	}
 
 	JsonObject? TimePeriodOf(int employeeSeq, DateTime date) => TimePeriods(employeeSeq, "")
-		.Where(p => TimeDate(p["dStartDate"]) <= date.Date && TimeDate(p["dEndDate"]) >= date.Date).OrderBy(p => TimeDate(p["dEndDate"]) - TimeDate(p["dStartDate"])).FirstOrDefault();
+		.Where(p => Store.Text(p["PayPeriodEnum"]) != "ThisWeek" && TimeDate(p["dStartDate"]) <= date.Date && TimeDate(p["dEndDate"]) >= date.Date).OrderBy(p => TimeDate(p["dEndDate"]) - TimeDate(p["dStartDate"])).FirstOrDefault();
 
 	/// <summary>
 	/// The pay codes of the employee's pay policy (codes that list no policies are everyone's).
