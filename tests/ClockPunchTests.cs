@@ -29,10 +29,6 @@ namespace TalvaFen.Tests
 		/// </summary>
 		static TestPhone Menu(object pProfile = null, Action pBeforeSignIn = null, Action pBeforeStart = null)
 		{
-			// One process runs many clocks here, a device one: the pages of the clocks before stay
-			// subscribed to the view models' messages, and the transfer pages' flag stays set.
-			typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
-			App.bSubscribeGTMessages = false;
 			var phone = new TestPhone().Start();
 			Server(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, new { iKeyPressTimeout = 60, iMessageDisplayTimeout = 30 }));
 			if (pProfile != null)

@@ -65,30 +65,20 @@ namespace TalvaFen.Tests
 		/// <summary>
 		/// Waits until the screen shows the text.
 		/// </summary>
-		static void See(TestPhone phone, string text) => Until(phone, () => phone.Phone.Screen.Render().Contains(text));
-
-		/// <summary>
-		/// Waits until the condition holds, the pages that come and go meanwhile getting their Appearing and
-		/// Disappearing as on the device (a page that comes back after a slow server answer reloads on Appearing).
-		/// </summary>
-		static void Until(TestPhone phone, Func<bool> condition) => phone.WaitFor(() =>
-		{
-			phone.Phone.Screen.Settle(TimeSpan.Zero);
-			return condition();
-		});
+		static void See(TestPhone phone, string text) => phone.WaitFor(() => phone.Phone.Screen.Render().Contains(text));
 
 		/// <summary>
 		/// Waits until the page on top has loaded (its view model is no longer busy).
 		/// </summary>
 		static void Loaded(TestPhone phone) =>
-			Until(phone, () => phone.Phone.Screen.CurrentPage.BindingContext is CommonUI.ViewModels.BaseViewModel model && !model.IsBusy);
+			phone.WaitFor(() => phone.Phone.Screen.CurrentPage.BindingContext is CommonUI.ViewModels.BaseViewModel model && !model.IsBusy);
 
 		/// <summary>
 		/// Waits for the alert (some come after a server answer) and answers it.
 		/// </summary>
 		static void Answer(TestPhone phone, string answer)
 		{
-			Until(phone, () => phone.Phone.Screen.Dialogs.Count > 0);
+			phone.WaitFor(() => phone.Phone.Screen.Dialogs.Count > 0);
 			phone.Do("answer " + answer);
 		}
 
@@ -251,7 +241,7 @@ namespace TalvaFen.Tests
 				See(phone, "Paycode");
 				On(phone, "pick", "[picker]  = All {0:All, 1:Pending", "Approved");
 				On(phone, "tap", "[button] Filter");
-				Until(phone, () => !phone.Phone.Screen.Render().Contains("12/28/2026"));
+				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("12/28/2026"));
 				Assert.Contains("[row] Sat 12/05/2026 | VAC", phone.Screen);
 			}
 		}
@@ -305,7 +295,7 @@ namespace TalvaFen.Tests
 				See(phone, "Dentist");
 				On(phone, "tap", "[row] Vacation: 8 Hours", "Cancel request");
 				Answer(phone, "Yes");
-				Until(phone, () => !phone.Phone.Screen.Render().Contains("[button] Pending"));
+				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("[button] Pending"));
 				Assert.Empty((JArray)Stored("hrleave", new { iEmployeeSeq = 1 }).Single()["PendingLeave"]);
 			}
 		}
@@ -376,10 +366,10 @@ namespace TalvaFen.Tests
 		void From(TestPhone phone, DateTime start)
 		{
 			var model = (CommonUI.ViewModels.ExpenseViewModel)phone.Phone.Screen.CurrentPage.BindingContext;
-			Until(phone, () => model.StartDate.Year > 1 && _loads == 0);
+			phone.WaitFor(() => model.StartDate.Year > 1 && _loads == 0);
 			if (model.StartDate > start)
 				On(phone, "type", "[date]", start.ToString("yyyy-MM-dd"));
-			Until(phone, () => _loads == 0);
+			phone.WaitFor(() => _loads == 0);
 		}
 
 		/// <summary>
@@ -450,11 +440,11 @@ namespace TalvaFen.Tests
 				See(phone, "\"12.5");
 				On(phone, "type", "\"12.5", "15");
 				On(phone, "tap", "[button] Save");
-				Until(phone, () => phone.Phone.Screen.Render().Contains("[button] Delete") && phone.Phone.Screen.Render().Contains("15.00"));
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("[button] Delete") && phone.Phone.Screen.Render().Contains("15.00"));
 				Assert.Equal(15m, (decimal)Stored("expensedetails", new { cExpenseDescription = "Gloves" }).Single()["nExpenseValue"]);
 
 				On(phone, "tap", "[button] Delete");
-				Until(phone, () => phone.Phone.Screen.Render().Contains("[button] Submit") && !phone.Phone.Screen.Render().Contains("Gloves"));
+				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("[button] Submit") && !phone.Phone.Screen.Render().Contains("Gloves"));
 				Assert.Empty(Stored("expensedetails", new { cExpenseDescription = "Gloves" }));
 			}
 		}
@@ -551,7 +541,7 @@ namespace TalvaFen.Tests
 				See(phone, "[button] Approve");
 				Loaded(phone);
 				On(phone, "tap", "[button] Approve");
-				Until(phone, () => phone.Phone.Screen.CurrentPage is CV.ExpenseView);
+				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CV.ExpenseView);
 				Assert.Equal(2, (int)Stored("expensesheets", new { iExpenseSheetSeq = 3 }).Single()["nApprovalStatus"]);
 
 				// Back on the list, the page shows the period of today again.
@@ -561,7 +551,7 @@ namespace TalvaFen.Tests
 				See(phone, "[button] Reject");
 				Loaded(phone);
 				On(phone, "tap", "[button] Reject");
-				Until(phone, () => phone.Phone.Screen.CurrentPage is CV.ExpenseView && _loads == 0);
+				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CV.ExpenseView && _loads == 0);
 				Assert.Equal(-1, (int)Stored("expensesheets", new { iExpenseSheetSeq = 1 }).Single()["nApprovalStatus"]);
 
 				On(phone, "tap", "[button] Add expense");

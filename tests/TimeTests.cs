@@ -33,8 +33,6 @@ namespace TalvaFen.Tests
 
 			public Session(string user, string password, Func<Page> page, Action setUp = null)
 			{
-				// The pages of earlier tests in this process stay subscribed to their view models' messages.
-				typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
 				Phone = new TestPhone().Start();
 				Phone.WaitFor(() => Phone.Phone.Screen.Dialogs.Count > 0);
 				Phone.Do("answer OK");
