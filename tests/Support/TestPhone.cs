@@ -24,9 +24,10 @@ namespace TalvaFen.Tests
 		public TestPhone()
 		{
 			// One process runs many clocks here, a device one: the pages of the clocks before stay
-			// subscribed to the view models' messages, and the transfer pages' flag stays set.
+			// subscribed to the view models' messages, the transfer pages' flag and the main page stay set.
 			typeof(MessagingCenter).GetMethod("ClearSubscribers", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
 			TalvaFen.App.bSubscribeGTMessages = false;
+			TalvaFen.App._MainPage = null;
 			PhoneClockApp.OnExit = seconds => Exits.Add(seconds);
 			Phone = Phone.Boot();
 		}
