@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonUI.Views;
-using FenteRio.Data.Enumerations;
-using FenteRio.Data.Models.AuthenticationModel;
 using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -27,15 +25,7 @@ namespace TalvaFen.Tests
 			var phone = new TestPhone().Start();
 			phone.WaitFor(() => phone.Phone.Screen.Dialogs.Count > 0);
 			phone.Do("answer OK");
-			phone.SignIn();
-			bool done = false;
-			async void Run()
-			{
-				await TalvaFen.App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS);
-				done = true;
-			}
-			Run();
-			phone.WaitFor(() => done);
+			phone.SignInPerson(user, password);
 			CommonUI.App.LastPaycheckSeq = null;
 			CommonUI.App.isDirectDepositPending = false;
 			TalvaFen.App._MainPage = new NavigationPage(new ContentPage { Title = "Menu" });

@@ -3,8 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CommonUI.Views;
-using FenteRio.Data.Enumerations;
-using FenteRio.Data.Models.AuthenticationModel;
 using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -33,15 +31,7 @@ namespace TalvaFen.Tests
 			var phone = new TestPhone().Start();
 			phone.WaitFor(() => phone.Exits.Count > 0 && phone.Phone.Screen.Dialogs.Count > 0, 60);
 			phone.Do("answer OK");
-			phone.SignIn();
-			bool done = false;
-			async void Run()
-			{
-				await TalvaFen.App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS);
-				done = true;
-			}
-			Run();
-			phone.WaitFor(() => done);
+			phone.SignInPerson(user, password);
 			TalvaFen.App.IsMainMenuPageActive = false;
 			TalvaFen.App._MainPage = new NavigationPage(page());
 			Application.Current.MainPage = TalvaFen.App._MainPage;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using FenteRio.Data.Enumerations;
-using FenteRio.Data.Models.AuthenticationModel;
 using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -46,15 +44,7 @@ namespace TalvaFen.Tests
 		TestPhone Open(Func<Page> page, string user = "1001", string password = "1111")
 		{
 			var phone = _phone = new TestPhone().Start();
-			phone.SignIn();
-			bool done = false;
-			async void Run()
-			{
-				await App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS);
-				done = true;
-			}
-			Run();
-			phone.WaitFor(() => done);
+			phone.SignInPerson(user, password);
 			while (phone.Phone.Screen.Dialogs.Count > 0)
 				phone.Do("answer OK");
 			Application.Current.MainPage = new NavigationPage(page());

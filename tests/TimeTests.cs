@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using FenteRio.Data.Enumerations;
-using FenteRio.Data.Models.AuthenticationModel;
 using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
@@ -37,18 +36,10 @@ namespace TalvaFen.Tests
 				Phone.WaitFor(() => Phone.Phone.Screen.Dialogs.Count > 0);
 				Phone.Do("answer OK");
 				setUp?.Invoke();
-				Phone.SignIn();
-				bool done = false;
-				async void Run()
-				{
-					await App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS);
-					App.Context.Registration.nAppType = (int)AppType.Mobile;
-					CommonUI.App.AppType = AppType.WorkForceMobile;
-					App.Context.SetTimesheetFieldsInContext();
-					done = true;
-				}
-				Run();
-				Phone.WaitFor(() => done);
+				Phone.SignInPerson(user, password);
+				App.Context.Registration.nAppType = (int)AppType.Mobile;
+				CommonUI.App.AppType = AppType.WorkForceMobile;
+				App.Context.SetTimesheetFieldsInContext();
 				// As at the start of the program: no pay period chosen yet, no time record open.
 				CommonUI.App.nPeriodSession = -1;
 				CommonUI.App.PageActive_TimesheetDetail = false;

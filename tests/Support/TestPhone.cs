@@ -94,6 +94,22 @@ namespace TalvaFen.Tests
 			WaitFor(() => done);
 		}
 
+		/// <summary>
+		/// Signs the clock in, then the person given as CommonUI's side menu reconnects.
+		/// </summary>
+		public void SignInPerson(string user, string password)
+		{
+			SignIn();
+			bool done = false;
+			async void Run()
+			{
+				await TalvaFen.App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS);
+				done = true;
+			}
+			Run();
+			WaitFor(() => done);
+		}
+
 		public void Dispose()
 		{
 			PhoneClockApp.OnExit = null;
