@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.PunchModel;
 using FenteRio.DataAccess;
@@ -9,6 +8,7 @@ using PortableResources.Resources;
 using TalvaFen.ViewModels;
 using Xamarin.Forms;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 
 namespace TalvaFen.Tests
 {
@@ -29,10 +29,10 @@ namespace TalvaFen.Tests
 		{
 			var phone = new TestPhone().Start();
 			phone.WaitFor(() => phone.Phone.Screen.Dialogs.Count > 0);
-			Server(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, new { iKeyPressTimeout = 300 }));
+			Call(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, new { iKeyPressTimeout = 300 }));
 			if (pProfile != null)
 			{
-				Server(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, pProfile));
+				Call(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, pProfile));
 			}
 			phone.SignIn();
 			Application.Current.MainPage = new NavigationPage(new ContentPage { Title = "Menu" });
@@ -57,7 +57,7 @@ namespace TalvaFen.Tests
 		static void AdminConsole(TestPhone phone)
 		{
 			Menu().AdminConsoleAction.Execute(null);
-			Tap(phone, "[entry]", "2468");
+			phone.Type("[entry]", "2468");
 			Assert.IsType<Views.AdminConsoleView>(phone.Phone.Screen.CurrentPage);
 		}
 
@@ -67,26 +67,10 @@ namespace TalvaFen.Tests
 		static void Key(TestPhone phone, string pKey)
 		{
 			Menu().ViewAllAction.Execute(null);
-			Tap(phone, "[row] " + pKey);
+			phone.Tap("[row] " + pKey);
 		}
 
-		static T Server<T>(Func<Task<T>> pCall) => Task.Run(pCall).GetAwaiter().GetResult();
-
-		static JObject Timesheet(int pSeq) => Server(() => WebApi.List<JObject>("timesheets", new { iTimesheetSeq = pSeq })).Single();
-
-		/// <summary>
-		/// Taps the screen item whose text ends with pText, else the first that holds it, or types pArg into it.
-		/// </summary>
-		static void Tap(TestPhone phone, string pText, string pArg = null)
-		{
-			var lines = phone.Screen.Split('\n').Where(l => l.Contains(". ") && l.Contains(pText)).ToList();
-			string line = lines.FirstOrDefault(l => l.EndsWith(pText)) ?? lines.FirstOrDefault();
-			Assert.True(line != null, pText + " not on\n" + phone.Screen);
-			string n = line.Trim().Split('.')[0];
-			phone.Do(pArg == null ? "tap " + n : "type " + n + " " + pArg);
-		}
-
-		static void Waits(TestPhone phone, string pText) => phone.WaitFor(() => phone.Phone.Screen.Render().Contains(pText));
+		static JObject Timesheet(int pSeq) => Stored("timesheets", new { iTimesheetSeq = pSeq }).Single();
 
 		[Fact]
 		public void AdminPasswordOpensTheConsoleAndAnyOtherShowsTheError()
@@ -94,15 +78,15 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Menu().AdminConsoleAction.Execute(null);
-				Tap(phone, "[button] " + AppResources.OK);
+				phone.Tap("[button] " + AppResources.OK);
 				Assert.Contains("! alert: " + AppResources.Error + " | " + AppResources.msgPleaseEnterPassword, phone.Screen);
 				phone.Do("answer OK");
-				Tap(phone, "[entry]", "9999");
+				phone.Type("[entry]", "9999");
 				Assert.Contains("! alert: " + AppResources.Error + " | " + AppResources.msgIncorrectPassword, phone.Screen);
 				phone.Do("answer OK");
 				Assert.IsType<Views.ACPasswordView>(phone.Phone.Screen.CurrentPage);
 
-				Tap(phone, "[entry]", "2468");
+				phone.Type("[entry]", "2468");
 				Assert.IsType<Views.AdminConsoleView>(phone.Phone.Screen.CurrentPage);
 				Assert.Equal(5, phone.Screen.Split('\n').Count(l => l.Contains("[row] ")));
 			}
@@ -114,7 +98,7 @@ namespace TalvaFen.Tests
 			using (var phone = Open(new { cAdminPassword = "" }))
 			{
 				Menu().AdminConsoleAction.Execute(null);
-				Tap(phone, "[entry]", "9999");
+				phone.Type("[entry]", "9999");
 				Assert.IsType<Views.AdminConsoleView>(phone.Phone.Screen.CurrentPage);
 			}
 		}
@@ -128,14 +112,14 @@ namespace TalvaFen.Tests
 				foreach (var (item, page) in new[] { (AppResources.AC_Authentication, typeof(Views.AuthenticateView)), (AppResources.AC_DatabaseManagement, typeof(Views.UpDnDataView)),
 					(AppResources.AC_RegistrationInfo, typeof(Views.RegistrationInfoView)), (AppResources.AC_ViewData, typeof(Views.DataContentView)) })
 				{
-					Tap(phone, "[row] " + item);
+					phone.Tap("[row] " + item);
 					Assert.IsType(page, phone.Phone.Screen.CurrentPage);
-					Tap(phone, "[button] " + AppResources.Back);
+					phone.Tap("[button] " + AppResources.Back);
 					Assert.IsType<Views.AdminConsoleView>(phone.Phone.Screen.CurrentPage);
 				}
 				var console = (AdminConsoleViewModel)phone.Phone.Screen.CurrentPage.BindingContext;
 				phone.WaitFor(() => !console.isBackTapClicked);
-				Tap(phone, "[button] " + AppResources.Back);
+				phone.Tap("[button] " + AppResources.Back);
 				Assert.Equal("Menu", phone.Phone.Screen.CurrentPage.Title);
 				Assert.Single(phone.Phone.Screen.CurrentPage.Navigation.NavigationStack);
 			}
@@ -147,15 +131,15 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				AdminConsole(phone);
-				Tap(phone, "[row] " + AppResources.AC_Authentication);
-				int sessions = Server(() => WebApi.List<JObject>("clocksessions", new { cUserID = "super" })).Count;
-				Tap(phone, "[button] " + AppResources.Authenticate);
-				Waits(phone, "Authentication succeeded");
-				Assert.Equal(sessions + 1, Server(() => WebApi.List<JObject>("clocksessions", new { cUserID = "super" })).Count);
+				phone.Tap("[row] " + AppResources.AC_Authentication);
+				int sessions = Stored("clocksessions", new { cUserID = "super" }).Count;
+				phone.Tap("[button] " + AppResources.Authenticate);
+				phone.See("Authentication succeeded");
+				Assert.Equal(sessions + 1, Stored("clocksessions", new { cUserID = "super" }).Count);
 
-				Tap(phone, "[entry] *", "wrong");
-				Tap(phone, "[button] " + AppResources.Authenticate);
-				Waits(phone, "Authentication failed");
+				phone.Type("[entry] *", "wrong");
+				phone.Tap("[button] " + AppResources.Authenticate);
+				phone.See("Authentication failed");
 			}
 		}
 
@@ -164,17 +148,17 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open())
 			{
-				Server(() => WebApi.Patch("employees", new { cID = "1001" }, new { cFirstName = "Annie" }));
-				Server(() => App.Context.SavePunch(new MobilePunch { cEmployeeSeqs = "2", cEmployeeID = "1002", cPunchType = "IN" }, false));
+				Call(() => WebApi.Patch("employees", new { cID = "1001" }, new { cFirstName = "Annie" }));
+				Call(() => App.Context.SavePunch(new MobilePunch { cEmployeeSeqs = "2", cEmployeeID = "1002", cPunchType = "IN" }, false));
 				AdminConsole(phone);
-				Tap(phone, "[row] " + AppResources.AC_DatabaseManagement);
-				Tap(phone, "[row] " + AppResources.Employee);
-				Waits(phone, "Download completed: Employee");
-				Assert.Contains(Server(() => App.Context.GetEmployeeListFromLocal(EmployeeKeyType.EmployeeID)), e => e.cFirstName == "Annie");
+				phone.Tap("[row] " + AppResources.AC_DatabaseManagement);
+				phone.Tap("[row] " + AppResources.Employee);
+				phone.See("Download completed: Employee");
+				Assert.Contains(Call(() => App.Context.GetEmployeeListFromLocal(EmployeeKeyType.EmployeeID)), e => e.cFirstName == "Annie");
 
-				Tap(phone, "[row] " + AppResources.Upload_Punches);
-				Waits(phone, "Upload completed: 1 punch(es) sent");
-				Assert.Single(Server(() => WebApi.List<JObject>("clockpunches", new { cEmployeeID = "1002" })));
+				phone.Tap("[row] " + AppResources.Upload_Punches);
+				phone.See("Upload completed: 1 punch(es) sent");
+				Assert.Single(Stored("clockpunches", new { cEmployeeID = "1002" }));
 			}
 		}
 
@@ -184,15 +168,15 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				AdminConsole(phone);
-				Tap(phone, "[row] " + AppResources.AC_ViewData);
-				Tap(phone, "[button] " + AppResources.View);
-				Waits(phone, "[row] 1001 | 1 | 100101 | **** | Ann | Lee");
+				phone.Tap("[row] " + AppResources.AC_ViewData);
+				phone.Tap("[button] " + AppResources.View);
+				phone.See("[row] 1001 | 1 | 100101 | **** | Ann | Lee");
 				Assert.DoesNotContain("000-00-0001", phone.Screen);
 
-				Tap(phone, "[button] " + AppResources.Back);
-				phone.Do("pick " + Item(phone, "[picker]") + " " + AppResources.GroupValue);
-				Tap(phone, "[button] " + AppResources.View);
-				Waits(phone, "[row] 2 | 0 | 12 | J20 | J20 - Packer");
+				phone.Tap("[button] " + AppResources.Back);
+				phone.Do("pick " + phone.Item("[picker]") + " " + AppResources.GroupValue);
+				phone.Tap("[button] " + AppResources.View);
+				phone.See("[row] 2 | 0 | 12 | J20 | J20 - Packer");
 			}
 		}
 
@@ -203,22 +187,22 @@ namespace TalvaFen.Tests
 			{
 				string device = App.Context.Registration.cDeviceID;
 				AdminConsole(phone);
-				Tap(phone, "[row] " + AppResources.AC_RegistrationInfo);
+				phone.Tap("[row] " + AppResources.AC_RegistrationInfo);
 				Assert.Contains(" DEMO\n", phone.Screen);
 				Assert.Contains(" super\n", phone.Screen);
 				Assert.Contains(" Front Door Clock\n", phone.Screen);
 
-				Tap(phone, "[button] " + AppResources.UnregisterDevice);
-				Tap(phone, "[entry]", "wrong");
-				Tap(phone, "[button] " + AppResources.Unregister);
-				Waits(phone, "! alert: " + AppResources.Error + " | " + AppResources.msgIncorrectPassword);
-				Assert.Single(Server(() => WebApi.List<JObject>("devices", new { cDeviceID = device })));
+				phone.Tap("[button] " + AppResources.UnregisterDevice);
+				phone.Type("[entry]", "wrong");
+				phone.Tap("[button] " + AppResources.Unregister);
+				phone.See("! alert: " + AppResources.Error + " | " + AppResources.msgIncorrectPassword);
+				Assert.Single(Stored("devices", new { cDeviceID = device }));
 
 				phone.Do("answer OK");
-				Tap(phone, "[entry]", "super123");
-				Tap(phone, "[button] " + AppResources.Unregister);
+				phone.Type("[entry]", "super123");
+				phone.Tap("[button] " + AppResources.Unregister);
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.RegisterProcessView);
-				Assert.Empty(Server(() => WebApi.List<JObject>("devices", new { cDeviceID = device })));
+				Assert.Empty(Stored("devices", new { cDeviceID = device }));
 				Assert.Null(App.Context.Registration?.cDeviceID);
 			}
 		}
@@ -229,9 +213,9 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				AdminConsole(phone);
-				Tap(phone, "[row] " + AppResources.AC_SendLog);
-				Waits(phone, AppResources.LogSentSuccessfully);
-				JObject log = Server(() => WebApi.List<JObject>("clocklogs", new { cDeviceID = App.Context.Registration.cDeviceID })).Single();
+				phone.Tap("[row] " + AppResources.AC_SendLog);
+				phone.See(AppResources.LogSentSuccessfully);
+				JObject log = Stored("clocklogs", new { cDeviceID = App.Context.Registration.cDeviceID }).Single();
 				Assert.Contains("Admin console event - Send Log clicked", (string)log["cText"]);
 				Assert.True((int)log["nSize"] > 0);
 			}
@@ -247,7 +231,7 @@ namespace TalvaFen.Tests
 				Assert.Contains(" " + App.AppVersion + "\n", phone.Screen);
 				var said = new System.IO.StringWriter();
 				phone.Phone.Device.Out = said;
-				Tap(phone, "[button] " + AppResources.Update);
+				phone.Tap("[button] " + AppResources.Update);
 				Assert.Contains("app update: would install", said.ToString());
 			}
 		}
@@ -258,20 +242,20 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "Manage Timesheets");
-				Waits(phone, "-- D300");
-				phone.Do("pick " + Item(phone, "[picker]") + " 1");
+				phone.See("-- D300");
+				phone.Do("pick " + phone.Item("[picker]") + " 1");
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("Doe, Cy"));
 				Assert.Contains("-- D100\n", phone.Screen);
-				Tap(phone, "[button] " + AppResources.ID);
+				phone.Tap("[button] " + AppResources.ID);
 				Assert.Matches(@"Lee, Ann\n.*Ray, Bob", phone.Screen);
-				Tap(phone, "[button] " + AppResources.Exceptions);
+				phone.Tap("[button] " + AppResources.Exceptions);
 				Assert.Matches(@"-- Missing Punch\n.*Ray, Bob\n.*-- No Exception\n.*Lee, Ann", phone.Screen);
 
-				Tap(phone, "[button] " + AppResources.CleanPunch);
+				phone.Tap("[button] " + AppResources.CleanPunch);
 				Assert.Contains("Lee, Ann", phone.Screen);
 				Assert.DoesNotContain("Ray, Bob", phone.Screen);
-				Tap(phone, "[button] " + AppResources.Submit);
-				Waits(phone, "! alert: " + AppResources.Success + " | " + AppResources.ApprovalUpdated);
+				phone.Tap("[button] " + AppResources.Submit);
+				phone.See("! alert: " + AppResources.Success + " | " + AppResources.ApprovalUpdated);
 				Assert.True((bool)Timesheet(1)["lApprovalStatus"]);
 				Assert.False((bool)Timesheet(2)["lApprovalStatus"]);
 			}
@@ -283,18 +267,18 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "Manage Timesheets");
-				Waits(phone, "-- D300");
-				Tap(phone, "[button] " + AppResources.ApproveSelected);
+				phone.See("-- D300");
+				phone.Tap("[button] " + AppResources.ApproveSelected);
 				Assert.Contains("Doe, Cy", phone.Screen);
-				Tap(phone, "[button] " + AppResources.Cancel);
+				phone.Tap("[button] " + AppResources.Cancel);
 				Assert.Contains("[button] " + AppResources.ApproveSelected, phone.Screen);
 				Assert.Equal(0, (int)Timesheet(5)["nApprovalStatus"]);
 
-				Tap(phone, "[button] " + AppResources.ApproveSelected);
-				Tap(phone, "[button] " + AppResources.Submit);
-				Waits(phone, AppResources.ApprovalUpdated);
+				phone.Tap("[button] " + AppResources.ApproveSelected);
+				phone.Tap("[button] " + AppResources.Submit);
+				phone.See(AppResources.ApprovalUpdated);
 				Assert.True((bool)Timesheet(5)["lApprovalStatus"]);
-				Assert.Single(Server(() => WebApi.List<JObject>("timesheetapprovals", new { iTimesheetSeq = 5, cAction = "Approve" })));
+				Assert.Single(Stored("timesheetapprovals", new { iTimesheetSeq = 5, cAction = "Approve" }));
 			}
 		}
 
@@ -304,20 +288,20 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "Manage Timesheets");
-				Waits(phone, "-- D300");
-				Tap(phone, "[toolbar] " + AppResources.Filter);
-				Tap(phone, "[tap] Department");
+				phone.See("-- D300");
+				phone.Tap("[toolbar] " + AppResources.Filter);
+				phone.Tap("[tap] Department");
 				Assert.IsType<CommonUI.Views.GroupSearchView>(phone.Phone.Screen.CurrentPage);
-				Tap(phone, "[row] D200");
-				Tap(phone, "[button] " + AppResources.Filter);
-				Waits(phone, "[toolbar] " + AppResources.UnFiltered);
+				phone.Tap("[row] D200");
+				phone.Tap("[button] " + AppResources.Filter);
+				phone.See("[toolbar] " + AppResources.UnFiltered);
 				Assert.Contains("Ray, Bob", phone.Screen);
 				Assert.DoesNotContain("Lee, Ann", phone.Screen);
 
-				Tap(phone, "[toolbar] ");
-				Tap(phone, "[button] X");
-				Tap(phone, "[entry]", "y");
-				Tap(phone, "[button] " + AppResources.Filter);
+				phone.Tap("[toolbar] ");
+				phone.Tap("[button] X");
+				phone.Type("[entry]", "y");
+				phone.Tap("[button] " + AppResources.Filter);
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("Ray, Bob"));
 				Assert.Contains("Doe, Cy", phone.Screen);
 				Assert.DoesNotContain("Lee, Ann", phone.Screen);
@@ -330,11 +314,11 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "Manage Timesheets");
-				Waits(phone, "-- D300");
-				phone.Do("pick " + Item(phone, "[picker]") + " 1");
+				phone.See("-- D300");
+				phone.Do("pick " + phone.Item("[picker]") + " 1");
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("Doe, Cy"));
-				Tap(phone, "[button] " + AppResources.Unopened);
-				Waits(phone, "Cy Doe");
+				phone.Tap("[button] " + AppResources.Unopened);
+				phone.See("Cy Doe");
 				Assert.Single(phone.Screen.Split('\n'), l => l.Contains("[row] "));
 			}
 		}
@@ -345,12 +329,12 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "Timesheet");
-				Tap(phone, "[entry]", "1001");
+				phone.Type("[entry]", "1001");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.TimesheetSingleView);
-				Waits(phone, " | REG");
+				phone.See(" | REG");
 				Assert.Contains("1001 [Ann Lee]", phone.Screen);
-				Tap(phone, "[button] " + AppResources.Approve);
-				Waits(phone, "! alert: " + AppResources.Success + " | " + AppResources.TimesheetApprovedMsg);
+				phone.Tap("[button] " + AppResources.Approve);
+				phone.See("! alert: " + AppResources.Success + " | " + AppResources.TimesheetApprovedMsg);
 				Assert.True((bool)Timesheet(1)["lApprovalStatus"]);
 			}
 		}
@@ -361,17 +345,17 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "Timesheet");
-				Tap(phone, "[entry]", "1002");
+				phone.Type("[entry]", "1002");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.TimesheetSingleView);
-				Waits(phone, "[button] " + AppResources.Approve);
-				Tap(phone, "[button] " + AppResources.Approve);
-				Waits(phone, "! alert: " + AppResources.Error + " | " + AppResources.TimesheetApprovalMissingPunchMsg);
+				phone.See("[button] " + AppResources.Approve);
+				phone.Tap("[button] " + AppResources.Approve);
+				phone.See("! alert: " + AppResources.Error + " | " + AppResources.TimesheetApprovalMissingPunchMsg);
 				Assert.False((bool)Timesheet(2)["lApprovalStatus"]);
 
 				phone.Do("answer OK");
-				Tap(phone, "[button] " + AppResources.Submit);
-				Waits(phone, "! alert: " + AppResources.Success + " | " + AppResources.TimesheetSubmittedMsg);
-				Assert.Single(Server(() => WebApi.List<JObject>("timesheetapprovals", new { iTimesheetSeq = 2, cAction = "Submit" })));
+				phone.Tap("[button] " + AppResources.Submit);
+				phone.See("! alert: " + AppResources.Success + " | " + AppResources.TimesheetSubmittedMsg);
+				Assert.Single(Stored("timesheetapprovals", new { iTimesheetSeq = 2, cAction = "Submit" }));
 			}
 		}
 
@@ -381,15 +365,13 @@ namespace TalvaFen.Tests
 			using (var phone = Open())
 			{
 				Key(phone, "View Schedule");
-				Tap(phone, "[entry]", "9999");
-				Waits(phone, AppResources.msgInvalidemployeeID);
-				Tap(phone, "[entry]", "1001");
+				phone.Type("[entry]", "9999");
+				phone.See(AppResources.msgInvalidemployeeID);
+				phone.Type("[entry]", "1001");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CommonUI.Views.ViewSchedulesView);
-				Waits(phone, "[row] ");
+				phone.See("[row] ");
 				Assert.Contains("REG", phone.Screen);
 			}
 		}
-
-		static int Item(TestPhone phone, string pText) => phone.Screen.Split('\n').Where(l => l.Contains(". ") && l.Contains(pText)).Select(l => int.Parse(l.Trim().Split('.')[0])).First();
 	}
 }

@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 
 namespace TalvaFen.Tests
 {
@@ -30,9 +31,9 @@ namespace TalvaFen.Tests
 		static TestPhone Menu(object pProfile = null, Action pBeforeSignIn = null, Action pBeforeStart = null)
 		{
 			var phone = new TestPhone().Start();
-			Server(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, new { iKeyPressTimeout = 60, iMessageDisplayTimeout = 30 }));
+			Call(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, new { iKeyPressTimeout = 60, iMessageDisplayTimeout = 30 }));
 			if (pProfile != null)
-				Server(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, pProfile));
+				Call(() => WebApi.Patch("clockprofiles", new { iSeq = 1 }, pProfile));
 			pBeforeSignIn?.Invoke();
 			phone.SignIn();
 			pBeforeStart?.Invoke();
@@ -43,46 +44,7 @@ namespace TalvaFen.Tests
 			return phone;
 		}
 
-		/// <summary>
-		/// A server call from the test (off the phone's main thread).
-		/// </summary>
-		static T Server<T>(Func<Task<T>> pCall) => Task.Run(pCall).GetAwaiter().GetResult();
-
-		static List<JObject> Punches(object pFilter = null) => Server(() => WebApi.List<JObject>("clockpunches", pFilter));
-
-		/// <summary>
-		/// Runs the phone until the screen shows the text, and gives the screen.
-		/// </summary>
-		static string See(TestPhone phone, string pText)
-		{
-			string screen = "";
-			phone.WaitFor(() => (screen = phone.Phone.Screen.Render()).Contains(pText));
-			return screen;
-		}
-
-		/// <summary>
-		/// The number of the item shown with this text.
-		/// </summary>
-		static int Item(TestPhone phone, string pText)
-		{
-			phone.Phone.Screen.Render();
-			int at = phone.Phone.Screen.Items.FindIndex(i => i.Text == pText);
-			Assert.True(at >= 0, pText + " is not shown:\n" + phone.Phone.Screen.Render());
-			return at + 1;
-		}
-
-		static void Tap(TestPhone phone, string pText) => phone.Do("tap " + Item(phone, pText));
-
-		/// <summary>
-		/// Types into the first entry (or picks in the first picker) after the label.
-		/// </summary>
-		static void Type(TestPhone phone, string pLabel, string pText)
-		{
-			int at = Item(phone, pLabel);
-			var items = phone.Phone.Screen.Items;
-			int field = items.FindIndex(at, i => i.Text.StartsWith("[entry]") || i.Text.StartsWith("[picker]") || i.Text.StartsWith("[date]"));
-			phone.Do((items[field].Text.StartsWith("[picker]") ? "pick " : "type ") + (field + 1) + " " + pText);
-		}
+		static List<JObject> Punches(object pFilter = null) => Stored("clockpunches", pFilter);
 
 		static void StopServer(TestPhone phone) => Task.Run(() => phone.Server.App.StopAsync()).GetAwaiter().GetResult();
 
@@ -105,8 +67,8 @@ namespace TalvaFen.Tests
 		/// </summary>
 		static void OpenGroupTransfer(TestPhone phone, string pEmployeeID)
 		{
-			Tap(phone, "[row] Group Transfer");
-			Type(phone, "Enter emp id", pEmployeeID);
+			phone.Tap("[row] Group Transfer");
+			phone.Type("Enter emp id", pEmployeeID);
 			phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.GroupTransferView view && view.EntryList[0].IsFocused);
 		}
 		#endregion
@@ -122,11 +84,11 @@ namespace TalvaFen.Tests
 				Assert.Contains("Front Door Clock", menu);
 				Assert.Contains(DateTime.Now.ToString("D"), menu);
 				var keys = new[] { "[row] Punch", "[row] Punch In", "[row] Punch Out", "[row] Group Transfer", "[row] Hours Input", "[row] Dollar Input" };
-				Assert.Equal(keys.Select(k => Item(phone, k)).OrderBy(n => n), keys.Select(k => Item(phone, k)));
+				Assert.Equal(keys.Select(k => phone.Item(k)).OrderBy(n => n), keys.Select(k => phone.Item(k)));
 
-				Tap(phone, "[row] Punch");
-				Type(phone, "Enter emp id", "1001");
-				string shown = See(phone, "Punch accepted");
+				phone.Tap("[row] Punch");
+				phone.Type("Enter emp id", "1001");
+				string shown = phone.See("Punch accepted");
 				Assert.Contains("1001 [Ann Lee]", shown);
 				Assert.Contains("Ann, please see your supervisor about your timesheet.", shown);
 				Assert.Equal("IN", (string)Assert.Single(Punches(new { cEmployeeSeqs = "1" }))["cPunchType"]);
@@ -139,9 +101,9 @@ namespace TalvaFen.Tests
 			using (var phone = Menu())
 			{
 				phone.Do("scan 100102");
-				Assert.Contains("1002 [Bob Ray]", See(phone, "Punch accepted"));
+				Assert.Contains("1002 [Bob Ray]", phone.See("Punch accepted"));
 				phone.Do("card 100101");
-				See(phone, "1001 [Ann Lee]");
+				phone.See("1001 [Ann Lee]");
 				Assert.Single(Punches(new { cEmployeeSeqs = "2", cPunchType = "IN" }));
 				Assert.Single(Punches(new { cEmployeeSeqs = "1", cPunchType = "IN" }));
 			}
@@ -152,13 +114,13 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Menu())
 			{
-				Tap(phone, "[row] Hours Input");
-				Type(phone, "Enter emp id", "1001");
-				Type(phone, "Hours", "abc");
-				See(phone, "Require numeric input");
+				phone.Tap("[row] Hours Input");
+				phone.Type("Enter emp id", "1001");
+				phone.Type("Hours", "abc");
+				phone.See("Require numeric input");
 				Assert.Empty(Punches());
-				Type(phone, "Hours", "7.5");
-				Assert.Contains("Hours 7.5", See(phone, "Punch accepted"));
+				phone.Type("Hours", "7.5");
+				Assert.Contains("Hours 7.5", phone.See("Punch accepted"));
 				JObject punch = Assert.Single(Punches(new { cEmployeeSeqs = "1" }));
 				Assert.Equal("HOURS", (string)punch["cPunchType"]);
 				Assert.Equal(7.5m, (decimal)punch["nAmount"]);
@@ -171,19 +133,19 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Menu())
 			{
-				Tap(phone, "[button] ≡");
-				Tap(phone, "[button] Function key list");
-				Tap(phone, "[row] Dollar Input");
+				phone.Tap("[button] ≡");
+				phone.Tap("[button] Function key list");
+				phone.Tap("[row] Dollar Input");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.PunchPanelView);
-				Type(phone, "Enter emp id", "1002");
-				Type(phone, "Amount", "12.25");
-				Assert.Contains("Amount 12.25", See(phone, "Punch accepted"));
+				phone.Type("Enter emp id", "1002");
+				phone.Type("Amount", "12.25");
+				Assert.Contains("Amount 12.25", phone.See("Punch accepted"));
 				Assert.Equal(12.25m, (decimal)Assert.Single(Punches(new { cEmployeeSeqs = "2", cPunchType = "DOLLARS" }))["nAmount"]);
 
 				phone.Do("back");
-				Tap(phone, "[row] Punch In");
-				Type(phone, "Enter emp id", "1003");
-				Assert.Contains("! alert: Error | You are locked out from punching in.", See(phone, "Punch locked out msg"));
+				phone.Tap("[row] Punch In");
+				phone.Type("Enter emp id", "1003");
+				Assert.Contains("! alert: Error | You are locked out from punching in.", phone.See("Punch locked out msg"));
 				Assert.Empty(Punches(new { cEmployeeSeqs = "3" }));
 			}
 		}
@@ -193,11 +155,11 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Menu())
 			{
-				Tap(phone, "[row] Punch");
-				Type(phone, "Enter emp id", "9999");
-				Assert.Contains("! alert: Error | Msg invalidemployee id", See(phone, "Msg invalidemployee id"));
-				Type(phone, "Enter emp id", "");
-				See(phone, "Please enter field");
+				phone.Tap("[row] Punch");
+				phone.Type("Enter emp id", "9999");
+				Assert.Contains("! alert: Error | Msg invalidemployee id", phone.See("Msg invalidemployee id"));
+				phone.Type("Enter emp id", "");
+				phone.See("Please enter field");
 				Assert.Empty(Punches());
 			}
 		}
@@ -209,20 +171,20 @@ namespace TalvaFen.Tests
 			{
 				// Out punches are locked after the end of every day (-1 minutes); Bob is locked by his
 				// schedule and has none.
-				Server(() => WebApi.Patch("globallockouts", new { iSeq = 1 }, new { nGraceOut = 0, nSunEndMinutes = -1, nMonEndMinutes = -1, nTueEndMinutes = -1, nWedEndMinutes = -1, nThuEndMinutes = -1, nFriEndMinutes = -1, nSatEndMinutes = -1 }));
-				Server(() => WebApi.Save("employeelockouts", JObject.FromObject(new { iEmployeeSeq = 2, cClientID = "DEMO", lLockIn = true, lLockOut = false, nLockoutType = 1 }), "iEmployeeSeq"));
-				Server(() => WebApi.Delete("lockoutschedules", new { iEmployeeSeq = 2 }));
+				Call(() => WebApi.Patch("globallockouts", new { iSeq = 1 }, new { nGraceOut = 0, nSunEndMinutes = -1, nMonEndMinutes = -1, nTueEndMinutes = -1, nWedEndMinutes = -1, nThuEndMinutes = -1, nFriEndMinutes = -1, nSatEndMinutes = -1 }));
+				Call(() => WebApi.Save("employeelockouts", JObject.FromObject(new { iEmployeeSeq = 2, cClientID = "DEMO", lLockIn = true, lLockOut = false, nLockoutType = 1 }), "iEmployeeSeq"));
+				Call(() => WebApi.Delete("lockoutschedules", new { iEmployeeSeq = 2 }));
 			}))
 			{
-				Tap(phone, "[row] Punch Out");
-				Type(phone, "Enter emp id", "1001");
-				See(phone, "The clock is closed now.");
+				phone.Tap("[row] Punch Out");
+				phone.Type("Enter emp id", "1001");
+				phone.See("The clock is closed now.");
 				phone.Do("back");
-				Tap(phone, "[row] Punch");
-				Type(phone, "Enter emp id", "1003");
-				See(phone, "You are locked out from punching in.");
-				Type(phone, "Enter emp id", "1002");
-				See(phone, "You are not scheduled to work today.");
+				phone.Tap("[row] Punch");
+				phone.Type("Enter emp id", "1003");
+				phone.See("You are locked out from punching in.");
+				phone.Type("Enter emp id", "1002");
+				phone.See("You are not scheduled to work today.");
 				Assert.Empty(Punches());
 			}
 		}
@@ -232,11 +194,11 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Menu())
 			{
-				Tap(phone, "[row] Group Transfer");
+				phone.Tap("[row] Group Transfer");
 				phone.Do("back");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage?.Parent is Views.MainMenuView);
 				phone.Do("scan 999999");
-				See(phone, "INVALID BADGE");
+				phone.See("INVALID BADGE");
 				Assert.Single(phone.Phone.Screen.Dialogs);
 			}
 		}
@@ -250,27 +212,27 @@ namespace TalvaFen.Tests
 			using (var phone = Menu())
 			{
 				StopServer(phone);
-				Tap(phone, "[row] Punch");
-				Type(phone, "Enter emp id", "1001");
-				See(phone, "Punch accepted (Offline)");
-				Type(phone, "Enter emp id", "1002");
-				See(phone, "Offline punch status: 2");
+				phone.Tap("[row] Punch");
+				phone.Type("Enter emp id", "1001");
+				phone.See("Punch accepted (Offline)");
+				phone.Type("Enter emp id", "1002");
+				phone.See("Offline punch status: 2");
 
 				phone.Do("back");
-				Tap(phone, "[row] View Offline Punches");
-				Type(phone, "Enter emp id", "1001");
+				phone.Tap("[row] View Offline Punches");
+				phone.Type("Enter emp id", "1001");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.ViewOfflinePunchView);
-				string list = See(phone, "-- 100101[Ann Lee]");
+				string list = phone.See("-- 100101[Ann Lee]");
 				Assert.Single(list.Split('\n'), l => l.Contains("[row] " + DateTime.Today.ToString("d")));
-				Type(phone, "Start date", DateTime.Today.AddDays(1).ToString("d"));
+				phone.Type("Start date", DateTime.Today.AddDays(1).ToString("d"));
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("[row]"));
 
 				using (RestartServer(phone))
 				{
-					Tap(phone, "[button] Back");
-					Tap(phone, "[button] ≡");
-					Tap(phone, "[button] Upload punches");
-					See(phone, "! alert: Success | 2 Punches uploaded msg");
+					phone.Tap("[button] Back");
+					phone.Tap("[button] ≡");
+					phone.Tap("[button] Upload punches");
+					phone.See("! alert: Success | 2 Punches uploaded msg");
 					Assert.Equal(2, Punches(new { cPunchType = "IN" }).Count);
 					Assert.Equal(0, App.Context.PendingUploadPunchCount);
 				}
@@ -285,14 +247,14 @@ namespace TalvaFen.Tests
 			{
 				// A process whose clock starts now: the loops start with this clock.
 				App.DataSyncProcessStarted = false;
-				Server(() => WebApi.Save("functionkeys", JObject.FromObject(new { iFunctionKeySeq = 0, cClientID = "DEMO", cProfile = "C", nCode = 51, cDescription = "Quick Punch", cOrder = "00", FunckeyLanguage = "en-US" }), "iFunctionKeySeq"));
+				Call(() => WebApi.Save("functionkeys", JObject.FromObject(new { iFunctionKeySeq = 0, cClientID = "DEMO", cProfile = "C", nCode = 51, cDescription = "Quick Punch", cOrder = "00", FunckeyLanguage = "en-US" }), "iFunctionKeySeq"));
 			}))
 			{
-				See(phone, "[row] Quick Punch");
+				phone.See("[row] Quick Punch");
 				StopServer(phone);
-				Tap(phone, "[row] Quick Punch");
-				Type(phone, "Enter emp id", "1002");
-				See(phone, "Punch accepted (Offline)");
+				phone.Tap("[row] Quick Punch");
+				phone.Type("Enter emp id", "1002");
+				phone.See("Punch accepted (Offline)");
 				using (RestartServer(phone))
 				{
 					phone.WaitFor(() => App.Context.PendingUploadPunchCount == 0, 100);
@@ -311,11 +273,11 @@ namespace TalvaFen.Tests
 			{
 				OpenGroupTransfer(phone, "1001");
 				phone.Do("scan D100", "scan J10", "scan L1", "scan 5", "scan 1");
-				Type(phone, "Reason code", "Forgot to punch");
-				string confirm = See(phone, "! alert: Confirm punch");
+				phone.Type("Reason code", "Forgot to punch");
+				string confirm = phone.See("! alert: Confirm punch");
 				Assert.Contains("Job: J10 - Welder", confirm);
 				phone.Do("answer Yes");
-				See(phone, "! alert: Punch successful | 1001 [Ann Lee]");
+				phone.See("! alert: Punch successful | 1001 [Ann Lee]");
 				JObject punch = Assert.Single(Punches(new { cEmployeeSeqs = "1", cPunchType = "TRANSFER" }));
 				Assert.Equal("1:D100,2:J10,3:L1", (string)punch["cGroups"]);
 				Assert.Equal(5m, (decimal)punch["nQuantityGood"]);
@@ -331,19 +293,19 @@ namespace TalvaFen.Tests
 			{
 				OpenGroupTransfer(phone, "1001");
 				phone.Do("scan ZZZ");
-				See(phone, "! alert: Error | The entered value 'ZZZ' Is invalid.");
+				phone.See("! alert: Error | The entered value 'ZZZ' Is invalid.");
 				// The focus stays on the row: the next scan is its value.
 				phone.Do("answer OK", "scan D100");
-				See(phone, "Assembly");
+				phone.See("Assembly");
 				phone.Do("scan J20");
-				See(phone, "'J20' Is invalid");
+				phone.See("'J20' Is invalid");
 				phone.Do("answer OK");
 
-				Type(phone, "Location", "L1");
-				Type(phone, "Quantity good", "2");
-				Type(phone, "Quantity scrap", "0");
-				Type(phone, "Reason code", "Training");
-				string shown = See(phone, "! alert: Error | Please enter group: Job");
+				phone.Type("Location", "L1");
+				phone.Type("Quantity good", "2");
+				phone.Type("Quantity scrap", "0");
+				phone.Type("Reason code", "Training");
+				string shown = phone.See("! alert: Error | Please enter group: Job");
 				Assert.DoesNotContain("Confirm punch", shown);
 				Assert.Empty(Punches());
 			}
@@ -354,19 +316,19 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Menu())
 			{
-				Tap(phone, "[row] Multi Employee Transfer");
+				phone.Tap("[row] Multi Employee Transfer");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.MultiEmpGroupTransferView);
-				Type(phone, "Enter emp id", "1001");
+				phone.Type("Enter emp id", "1001");
 				phone.Do("scan 100102");
-				See(phone, "[row] 1002 | Ray");
-				Type(phone, "Department", "D200");
-				Type(phone, "Job", "J20");
-				Type(phone, "Quantity good", "4");
-				Type(phone, "Quantity scrap", "0");
-				Type(phone, "Reason code", "Late arrival");
-				See(phone, "! alert: Confirm punch | 1001 [Ann Lee]\n1002 [Bob Ray]");
+				phone.See("[row] 1002 | Ray");
+				phone.Type("Department", "D200");
+				phone.Type("Job", "J20");
+				phone.Type("Quantity good", "4");
+				phone.Type("Quantity scrap", "0");
+				phone.Type("Reason code", "Late arrival");
+				phone.See("! alert: Confirm punch | 1001 [Ann Lee]\n1002 [Bob Ray]");
 				phone.Do("answer Yes");
-				See(phone, "! alert: Punch successful");
+				phone.See("! alert: Punch successful");
 				Assert.Equal(new[] { "1:D200,2:J20", "1:D200,2:J20" }, Punches(new { cPunchType = "TRANSFER" }).Select(p => (string)p["cGroups"]));
 				Assert.Equal(new[] { "1", "2" }, Punches(new { cPunchType = "TRANSFER" }).Select(p => (string)p["cEmployeeSeqs"]).OrderBy(s => s));
 			}
@@ -377,17 +339,17 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Menu())
 			{
-				Tap(phone, "[row] Multi Employee Transfer");
+				phone.Tap("[row] Multi Employee Transfer");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is Views.MultiEmpGroupTransferView);
-				Type(phone, "Enter emp id", "1001");
-				Type(phone, "Enter emp id", "1001");
-				See(phone, "! alert: Error | Employee exist");
-				Type(phone, "Enter emp id", "9999");
-				See(phone, "! alert: Error | Msg invalidemployee id");
-				Type(phone, "Enter emp id", "");
-				See(phone, "! alert: Error | Please enter valid emp id");
-				Type(phone, "Enter emp id", "1003");
-				string shown = See(phone, "! alert: Error | You are locked out from punching in.");
+				phone.Type("Enter emp id", "1001");
+				phone.Type("Enter emp id", "1001");
+				phone.See("! alert: Error | Employee exist");
+				phone.Type("Enter emp id", "9999");
+				phone.See("! alert: Error | Msg invalidemployee id");
+				phone.Type("Enter emp id", "");
+				phone.See("! alert: Error | Please enter valid emp id");
+				phone.Type("Enter emp id", "1003");
+				string shown = phone.See("! alert: Error | You are locked out from punching in.");
 				Assert.Single(shown.Split('\n'), l => l.Contains("[row] "));
 			}
 		}
@@ -402,15 +364,15 @@ namespace TalvaFen.Tests
 				using (var phone = Menu(new { lGPSLocationTracking = true, lAutoGrpXOnLocation = true }))
 				{
 					OpenGroupTransfer(phone, "1002");
-					See(phone, "Main Plant");
+					phone.See("Main Plant");
 					Assert.Equal(40.713, ((Views.GroupTransferView)phone.Phone.Screen.CurrentPage)._MyPosition.Latitude, 3);
-					Type(phone, "Department", "D200");
-					Type(phone, "Job", "J20");
-					Type(phone, "Quantity good", "1");
-					Type(phone, "Quantity scrap", "0");
-					Type(phone, "Reason code", "Training");
+					phone.Type("Department", "D200");
+					phone.Type("Job", "J20");
+					phone.Type("Quantity good", "1");
+					phone.Type("Quantity scrap", "0");
+					phone.Type("Reason code", "Training");
 					phone.Do("answer Yes");
-					See(phone, "! alert: Punch successful");
+					phone.See("! alert: Punch successful");
 					Assert.Equal("1:D200,2:J20,3:L1", (string)Assert.Single(Punches(new { cEmployeeSeqs = "2" }))["cGroups"]);
 				}
 				// Far from every place, under location lockout.
@@ -419,10 +381,10 @@ namespace TalvaFen.Tests
 				{
 					OpenGroupTransfer(phone, "1002");
 					string message = PortableResources.Resources.AppResources.GPSTrackingErrorMessage_LocationOutArea;
-					See(phone, "! alert: Error | " + message);
+					phone.See("! alert: Error | " + message);
 					phone.Do("answer OK", "scan D200", "scan J20", "scan L2", "scan 1", "scan 0");
-					Type(phone, "Reason code", "Training");
-					Assert.DoesNotContain("Confirm punch", See(phone, "! alert: Error | " + message));
+					phone.Type("Reason code", "Training");
+					Assert.DoesNotContain("Confirm punch", phone.See("! alert: Error | " + message));
 					Assert.Empty(Punches());
 				}
 			}

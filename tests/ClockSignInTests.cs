@@ -1,15 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FenteRio.Data.Enumerations;
 using FenteRio.DataAccess;
-using Newtonsoft.Json.Linq;
 using TalvaFen.ViewModels;
 using TalvaFen.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 using AppResources = PortableResources.Resources.AppResources;
 
 namespace TalvaFen.Tests
@@ -53,9 +52,6 @@ namespace TalvaFen.Tests
 			phone.WaitFor(() => done);
 		}
 
-		static List<JObject> Server(string collection, object filter) =>
-			Task.Run(() => WebApi.List<JObject>(collection, filter)).GetAwaiter().GetResult();
-
 		/// <summary>
 		/// Registers the device as the registration page does, without signing in.
 		/// </summary>
@@ -63,7 +59,7 @@ namespace TalvaFen.Tests
 		{
 			await App.Context.InitRegistrationContext();
 			await App.Context.SendRegistrationCode("DEMO", "super", 0, "admin");
-			var code = Server("registrationcodes", new { cUserID = "super" }).Last();
+			var code = Stored("registrationcodes", new { cUserID = "super" }).Last();
 			await App.Context.RegisterDevice("DEMO", "super", (string)code["cCode"]);
 			await App.Context.InitSettingsContext();
 		});
@@ -89,25 +85,6 @@ namespace TalvaFen.Tests
 			while (phone.Phone.Screen.Dialogs.FirstOrDefault() is AlertArguments a && a.Title == AppResources.DeviceAuthorization)
 				Assert.True(phone.Phone.Screen.Execute("answer OK"));
 		}
-
-		/// <summary>
-		/// Runs the command on the item shown with this text, as the user finds it on the screen.
-		/// </summary>
-		static void Act(TestPhone phone, string text, Func<int, string> command)
-		{
-			phone.Settle();
-			phone.Phone.Screen.Render();
-			int n = phone.Phone.Screen.Items.FindIndex(i => i.Text == text);
-			Assert.True(n >= 0, text + " not on\n" + phone.Phone.Screen.Render());
-			Assert.True(phone.Phone.Screen.Execute(command(n + 1)));
-		}
-
-		static void Tap(TestPhone phone, string text) => Act(phone, text, n => "tap " + n);
-
-		/// <summary>
-		/// Types into the entry that follows the label.
-		/// </summary>
-		static void Type(TestPhone phone, string label, string text) => Act(phone, label, n => "type " + (n + 1) + " " + text);
 
 		/// <summary>
 		/// Keys a passcode on the keypad and waits for the page to check it.
@@ -151,21 +128,21 @@ namespace TalvaFen.Tests
 			{
 				WaitForPage<RegisterProcessView>(phone);
 				Clear(phone);
-				Type(phone, AppResources.EnterClientID, "DEMO");
-				Type(phone, AppResources.EnterLoginID, "super");
-				Tap(phone, "[button] " + AppResources.Submit);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("E-mail: ad***@demo.example"));
-				Tap(phone, "[tap] E-mail: ad***@demo.example");
-				Act(phone, "[entry] \"ad***\"", n => "type " + n + " admin");
-				Tap(phone, "[button] " + AppResources.Next);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("A code was sent to ad***@demo.example"));
-				string code = (string)Server("registrationcodes", new { cUserID = "super" }).Last()["cCode"];
-				Type(phone, AppResources.EnterSecurityCode, code);
-				Tap(phone, "[button] " + AppResources.Register);
+				phone.Type(AppResources.EnterClientID, "DEMO");
+				phone.Type(AppResources.EnterLoginID, "super");
+				phone.Tap("[button] " + AppResources.Submit);
+				phone.See("E-mail: ad***@demo.example");
+				phone.Tap("[tap] E-mail: ad***@demo.example");
+				phone.Type("[entry] \"ad***\"", "admin");
+				phone.Tap("[button] " + AppResources.Next);
+				phone.See("A code was sent to ad***@demo.example");
+				string code = (string)Stored("registrationcodes", new { cUserID = "super" }).Last()["cCode"];
+				phone.Type(AppResources.EnterSecurityCode, code);
+				phone.Tap("[button] " + AppResources.Register);
 
 				WaitForPage<LoginRegView>(phone);
 				Assert.Contains("[entry] \"super\"", phone.Screen);
-				var device = Server("devices", new { cUserID = "super" }).Single();
+				var device = Stored("devices", new { cUserID = "super" }).Single();
 				Run(phone, () => App.Context.InitRegistrationContext());
 				Assert.Equal((string)device["cDeviceID"], App.Context.Registration.cDeviceID);
 			}
@@ -178,26 +155,26 @@ namespace TalvaFen.Tests
 			{
 				WaitForPage<RegisterProcessView>(phone);
 				Clear(phone);
-				Type(phone, AppResources.EnterClientID, "DEMO");
-				Type(phone, AppResources.EnterLoginID, "super");
-				Tap(phone, "[button] " + AppResources.Submit);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("Text message"));
-				Tap(phone, "[tap] E-mail: ad***@demo.example");
+				phone.Type(AppResources.EnterClientID, "DEMO");
+				phone.Type(AppResources.EnterLoginID, "super");
+				phone.Tap("[button] " + AppResources.Submit);
+				phone.See("Text message");
+				phone.Tap("[tap] E-mail: ad***@demo.example");
 				Assert.Contains("[button] " + AppResources.Next + " (disabled)", phone.Screen);
-				Act(phone, "[entry] \"ad***\"", n => "type " + n + " adm");
-				Tap(phone, "[button] " + AppResources.Next);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: Error | The e-mail address does not match."));
+				phone.Type("[entry] \"ad***\"", "adm");
+				phone.Tap("[button] " + AppResources.Next);
+				phone.See("! alert: Error | The e-mail address does not match.");
 				phone.Do("answer OK");
 
-				Tap(phone, "[tap] Text message: (***) ***-**21");
-				Act(phone, "[entry] \"**21\"", n => "type " + n + " 4321");
-				Tap(phone, "[button] " + AppResources.Next);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("A code was sent to (***) ***-**21"));
-				Type(phone, AppResources.EnterSecurityCode, "12345");
-				Tap(phone, "[button] " + AppResources.Register);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: Error | The code is not right."));
+				phone.Tap("[tap] Text message: (***) ***-**21");
+				phone.Type("[entry] \"**21\"", "4321");
+				phone.Tap("[button] " + AppResources.Next);
+				phone.See("A code was sent to (***) ***-**21");
+				phone.Type(AppResources.EnterSecurityCode, "12345");
+				phone.Tap("[button] " + AppResources.Register);
+				phone.See("! alert: Error | The code is not right.");
 				Assert.IsType<RegisterProcessView>(phone.Phone.Screen.CurrentPage);
-				Assert.Empty(Server("devices", new { cUserID = "super" }));
+				Assert.Empty(Stored("devices", new { cUserID = "super" }));
 			}
 		}
 		#endregion
@@ -213,12 +190,12 @@ namespace TalvaFen.Tests
 				phone.Phone.ShowLoginPage(false);
 				WaitForPage<LoginRegView>(phone);
 				Clear(phone);
-				Type(phone, AppResources.Password, "super123");
-				Tap(phone, "[button] " + AppResources.Login);
+				phone.Type(AppResources.Password, "super123");
+				phone.Tap("[button] " + AppResources.Login);
 
 				WaitForPage<MainMenuView>(phone);
 				Assert.Contains("[row] Punch In", phone.Screen);
-				Assert.Single(Server("clocksessions", new { cUserID = "super", cMode = "clock" }));
+				Assert.Single(Stored("clocksessions", new { cUserID = "super", cMode = "clock" }));
 				Run(phone, () => App.Context.InitializingDataContext());
 				Assert.Equal("super", App.Context.ClockProfile.cUserName);
 				Assert.Equal("super123", App.Context.ClockProfile.cPassword);
@@ -235,11 +212,11 @@ namespace TalvaFen.Tests
 				WaitForPage<LoginRegView>(phone);
 				Clear(phone);
 				Assert.Contains(AppResources.PasswordChangedMsg, phone.Screen);
-				Type(phone, AppResources.Password, "wrong");
-				Tap(phone, "[button] " + AppResources.Login);
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: " + AppResources.Error + " | " + AppResources.IncorrectPassword));
+				phone.Type(AppResources.Password, "wrong");
+				phone.Tap("[button] " + AppResources.Login);
+				phone.See("! alert: " + AppResources.Error + " | " + AppResources.IncorrectPassword);
 				Assert.IsType<LoginRegView>(phone.Phone.Screen.CurrentPage);
-				Assert.Empty(Server("clocksessions", new { cUserID = "super" }));
+				Assert.Empty(Stored("clocksessions", new { cUserID = "super" }));
 			}
 		}
 
@@ -273,7 +250,7 @@ namespace TalvaFen.Tests
 
 				WaitForPage<MainMenuView>(phone);
 				Assert.Contains("[row] Punch In", phone.Screen);
-				Assert.Equal(2, Server("clocksessions", new { cUserID = "super" }).Count);
+				Assert.Equal(2, Stored("clocksessions", new { cUserID = "super" }).Count);
 			}
 		}
 
@@ -286,7 +263,7 @@ namespace TalvaFen.Tests
 				SetPasscode(phone, "2468");
 				Restart<PasscodeView>(phone);
 				Pin(phone, "1111");
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("! alert: " + AppResources.Error + " | " + AppResources.ForgotPasscodeMsg));
+				phone.See("! alert: " + AppResources.Error + " | " + AppResources.ForgotPasscodeMsg);
 				Assert.Contains(AppResources.InvalidPasscodeMsg, phone.Screen);
 				phone.Do("answer " + AppResources.Yes);
 				WaitForPage<LoginRegView>(phone);
@@ -331,35 +308,35 @@ namespace TalvaFen.Tests
 			{
 				phone.SignIn();
 				MainMenu(phone);
-				Tap(phone, "[button] ≡");
-				Tap(phone, "[button] " + AppResources.Settings);
+				phone.Tap("[button] ≡");
+				phone.Tap("[button] " + AppResources.Settings);
 				WaitForPage<SettingsView>(phone);
-				Tap(phone, "[button] " + AppResources.Passcode);
+				phone.Tap("[button] " + AppResources.Passcode);
 				WaitForPage<ManagePasscodeView>(phone);
-				Tap(phone, "[button] " + AppResources.ChangePasscode);
+				phone.Tap("[button] " + AppResources.ChangePasscode);
 				WaitForPage<PasscodeView>(phone);
 				Clear(phone);
 				Pin(phone, "2468");
 				Pin(phone, "2468");
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.PasscodeSavedMsg));
+				phone.See(AppResources.PasscodeSavedMsg);
 				phone.Do("answer OK", "back");
 				Assert.Equal((int)LoginMethod.Passcode, App.Context.Settings.nLoginMethod);
 
-				Tap(phone, "[button] " + AppResources.Passcode);
+				phone.Tap("[button] " + AppResources.Passcode);
 				WaitForPage<PasscodeView>(phone);
 				Clear(phone);
 				Pin(phone, "2468");
 				WaitForPage<ManagePasscodeView>(phone);
-				Tap(phone, "[button] " + AppResources.ChangePasscode);
+				phone.Tap("[button] " + AppResources.ChangePasscode);
 				WaitForPage<PasscodeView>(phone);
 				Clear(phone);
 				Pin(phone, "1357");
 				Pin(phone, "1357");
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.PasscodeSavedMsg));
+				phone.See(AppResources.PasscodeSavedMsg);
 
 				Restart<PasscodeView>(phone);
 				Pin(phone, "2468");
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.InvalidPasscodeMsg));
+				phone.See(AppResources.InvalidPasscodeMsg);
 				Pin(phone, "1357");
 				WaitForPage<MainMenuView>(phone);
 				string stored = App.Context.Profile.User.cLocalPassPin;
@@ -379,7 +356,7 @@ namespace TalvaFen.Tests
 				WaitForPage<PasscodeView>(phone);
 				Clear(phone);
 				Pin(phone, "1111");
-				phone.WaitFor(() => phone.Phone.Screen.Render().Contains(AppResources.InvalidPasscodeMsg));
+				phone.See(AppResources.InvalidPasscodeMsg);
 				Assert.IsType<PasscodeView>(phone.Phone.Screen.CurrentPage);
 
 				App._MainPage.Navigation.PushAsync(new PasscodeView(App.loginManager, PasscodeViewModel.PageType.SavePasscode, false));
@@ -402,13 +379,13 @@ namespace TalvaFen.Tests
 			{
 				phone.SignIn();
 				MainMenu(phone);
-				Tap(phone, "[button] ≡");
-				Tap(phone, "[button] " + AppResources.Settings);
+				phone.Tap("[button] ≡");
+				phone.Tap("[button] " + AppResources.Settings);
 				WaitForPage<SettingsView>(phone);
 				Assert.Contains("English", phone.Screen);
-				Act(phone, AppResources.UseGpsTracking, n => "toggle " + (n + 1));
-				Act(phone, AppResources.EnableNotification, n => "toggle " + (n + 1));
-				Act(phone, AppResources.Language, n => "pick " + (n + 1) + " 1");
+				phone.Do("toggle " + (phone.Item(AppResources.UseGpsTracking) + 1));
+				phone.Do("toggle " + (phone.Item(AppResources.EnableNotification) + 1));
+				phone.Type(AppResources.Language, "1");
 
 				string screen = phone.Screen;
 				Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("[switch] on")));
@@ -427,8 +404,8 @@ namespace TalvaFen.Tests
 				phone.SignIn();
 				MainMenu(phone);
 				var session = App.Context.Session;
-				Tap(phone, "[button] ≡");
-				Tap(phone, "[button] " + AppResources.Logout);
+				phone.Tap("[button] ≡");
+				phone.Tap("[button] " + AppResources.Logout);
 
 				WaitForPage<LoginRegView>(phone);
 				Assert.Contains("! alert: " + AppResources.Success + " | " + AppResources.LogoutSuccessfulMsg, phone.Screen);
@@ -447,7 +424,7 @@ namespace TalvaFen.Tests
 				MainMenu(phone);
 				App._MainPage.Navigation.PushAsync(new LogoutView());
 				phone.Settle();
-				Tap(phone, "[button] ");
+				phone.Tap("[button] ");
 
 				WaitForPage<PasscodeView>(phone);
 				Assert.Contains(AppResources.LogoutSuccessfulMsg, phone.Screen);

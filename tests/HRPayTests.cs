@@ -1,11 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using CommonUI.Views;
 using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 
 namespace TalvaFen.Tests
 {
@@ -37,34 +37,9 @@ namespace TalvaFen.Tests
 		}
 
 		/// <summary>
-		/// The records the server keeps, read while the phone's main thread runs.
-		/// </summary>
-		static List<JObject> Stored(TestPhone phone, string collection, object filter)
-		{
-			var read = WebApi.List<JObject>(collection, filter);
-			phone.WaitFor(() => read.IsCompleted);
-			return read.Result;
-		}
-
-		/// <summary>
-		/// The number of the first thing on the screen whose text starts so.
-		/// </summary>
-		static int Find(TestPhone phone, string text)
-		{
-			_ = phone.Screen;
-			int n = phone.Phone.Screen.Items.FindIndex(i => i.Text.StartsWith(text)) + 1;
-			Assert.True(n > 0, "no " + text + " on\n" + phone.Phone.Screen.Render());
-			return n;
-		}
-
-		/// <summary>
 		/// The text shown right after a caption.
 		/// </summary>
-		static string After(TestPhone phone, string caption) => phone.Phone.Screen.Items[Find(phone, caption)].Text;
-
-		static void Tap(TestPhone phone, string text) => phone.Do("tap " + Find(phone, text));
-
-		static void Type(TestPhone phone, string entry, string text) => phone.Do("type " + Find(phone, entry) + " " + text);
+		static string After(TestPhone phone, string caption) => phone.Phone.Screen.Items[phone.Item(caption)].Text;
 
 		static string[] Rows(TestPhone phone) => phone.Screen.Split('\n').Where(l => l.Contains("[row]")).Select(l => l.Trim()).ToArray();
 
@@ -73,7 +48,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new PaycheckListView(false)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("#4901"));
+				phone.See("#4901");
 				string[] rows = Rows(phone);
 				Assert.Equal(3, rows.Length);
 				Assert.Contains("[row] #5101 | 12/11/2026 |", rows[0]);
@@ -94,7 +69,7 @@ namespace TalvaFen.Tests
 					phone.WaitFor(() => save.IsCompleted);
 				}
 				TalvaFen.App._MainPage.PushAsync(new PaycheckListView(false));
-				phone.WaitFor(() => phone.Screen.Contains("#3"));
+				phone.See("#3");
 				Assert.Equal(24, Rows(phone).Length);
 				Assert.DoesNotContain("#3001 ", phone.Screen);
 
@@ -111,19 +86,19 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new PaycheckListView(false)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("#4901"));
+				phone.See("#4901");
 				// The Filter button of the page header (the clock shows its own title bar instead).
 				var list = (CommonUI.ViewModels.PaycheckListViewModel)phone.Phone.Screen.CurrentPage.BindingContext;
 				list.FilterAction.Execute(null);
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is PaycheckFilterView);
-				phone.Do("type " + Find(phone, "[date]") + " 11/20/2026");
-				Tap(phone, "[button] OK");
+				phone.Do("type " + phone.Item("[date]") + " 11/20/2026");
+				phone.Tap("[button] OK");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is PaycheckListView && !phone.Screen.Contains("#4901"));
 				Assert.Equal(new[] { "#5101", "#5001" }, Rows(phone).Select(r => r.Substring(r.IndexOf('#')).Split(' ')[0]));
 				Assert.Contains("From: 11/20/2026", phone.Screen);
 
-				Tap(phone, "[tap] Clear");
-				phone.WaitFor(() => phone.Screen.Contains("#4901"));
+				phone.Tap("[tap] Clear");
+				phone.See("#4901");
 				Assert.DoesNotContain("From:", phone.Screen);
 			}
 		}
@@ -133,18 +108,18 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new PaycheckListView(false)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("#5001"));
-				phone.Do("tap " + Find(phone, "[row] #5001"));
+				phone.See("#5001");
+				phone.Do("tap " + phone.Item("[row] #5001"));
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is PaycheckDetailsView && phone.Screen.Contains("[tap] Taxes"));
-				Tap(phone, "[tap] Pay details");
+				phone.Tap("[tap] Pay details");
 				Assert.Contains("#5001", phone.Screen);
 				Assert.Contains("1,580.12", phone.Screen);
 			}
 			using (var phone = Open(() => new PaycheckDetailsView(0)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[tap] Taxes"));
+				phone.See("[tap] Taxes");
 				foreach (string section in new[] { "Pay details", "Paystub summary", "Net pay", "Available balances", "Earnings", "Deductions", "Memo", "Taxes" })
-					Tap(phone, "[tap] " + section);
+					phone.Tap("[tap] " + section);
 				string screen = phone.Screen;
 				Assert.Contains("#5101", screen);
 				Assert.Contains("1,700.51 (69%)", screen);                       // the chart's net-pay share
@@ -162,7 +137,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new PayInformationView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Bi-weekly"));
+				phone.See("Bi-weekly");
 				string screen = phone.Screen;
 				Assert.Contains("28.50", screen);
 				Assert.Contains("59,280.00", screen);
@@ -175,23 +150,23 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new W2ListView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[row] 2024"));
+				phone.See("[row] 2024");
 				Assert.Equal(new[] { "[row] 2025 | >", "[row] 2024 | >" }, Rows(phone).Select(r => r.Substring(r.IndexOf('['))));
-				Tap(phone, "[row] 2025");
-				phone.WaitFor(() => phone.Screen.Contains("[tap] Wage and tax statement"));
-				Tap(phone, "[tap] Employee details");
-				Tap(phone, "[tap] Wage and tax statement");
+				phone.Tap("[row] 2025");
+				phone.See("[tap] Wage and tax statement");
+				phone.Tap("[tap] Employee details");
+				phone.Tap("[tap] Wage and tax statement");
 				Assert.Contains("Ann Lee", phone.Screen);
 				Assert.Contains("6,858.00", phone.Screen);
 
-				Tap(phone, "[tap] W2 - 2025");
-				Tap(phone, "[button] Go paperless");
-				phone.WaitFor(() => phone.Screen.Contains("[switch] off"));
-				phone.Do("toggle " + Find(phone, "[switch]"));
-				Tap(phone, "[button] Save");
+				phone.Tap("[tap] W2 - 2025");
+				phone.Tap("[button] Go paperless");
+				phone.See("[switch] off");
+				phone.Do("toggle " + phone.Item("[switch]"));
+				phone.Tap("[button] Save");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is W2ListView);
 				Assert.Contains("! alert: Success", phone.Screen);
-				Assert.True((bool)Stored(phone, "payrollaccountoptions", new { iEmployeeSeq = 1 }).Single()["onlineOnlyW2"]);
+				Assert.True((bool)Stored("payrollaccountoptions", new { iEmployeeSeq = 1 }).Single()["onlineOnlyW2"]);
 			}
 		}
 
@@ -200,19 +175,19 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new PersonalInfoView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[button] Change"));
-				Tap(phone, "[button] Change");
-				Type(phone, "[entry] \"ann.lee@demo.example\"", "ann@home.example");
-				Type(phone, "[entry] \"555-020-1001\"", "(555) 020-2002");
-				phone.Do("pick " + Find(phone, "[picker]  = Married") + " Divorced");
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.See("[button] Change");
+				phone.Tap("[button] Change");
+				phone.Type("[entry] \"ann.lee@demo.example\"", "ann@home.example");
+				phone.Type("[entry] \"555-020-1001\"", "(555) 020-2002");
+				phone.Do("pick " + phone.Item("[picker]  = Married") + " Divorced");
+				phone.Tap("[button] Save");
+				phone.See("! alert: Success");
 				Assert.Contains("ann@home.example", phone.Screen);
 				Assert.Contains("[button] Change", phone.Screen);
-				var stored = Stored(phone, "personalinformation", new { iEmployeeSeq = 1 }).Single();
+				var stored = Stored("personalinformation", new { iEmployeeSeq = 1 }).Single();
 				Assert.Equal("(555) 020-2002", (string)stored["HomePhone"]);
 				Assert.Equal("Divorced", (string)stored["MaritalStatus"]);
-				Assert.Equal("ann@home.example", (string)Stored(phone, "employeehrprofiles", new { iSeq = 1 }).Single()["cWorkEmail"]);
+				Assert.Equal("ann@home.example", (string)Stored("employeehrprofiles", new { iSeq = 1 }).Single()["cWorkEmail"]);
 			}
 		}
 
@@ -223,13 +198,13 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new PersonalInfoView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[button] Change"));
-				Tap(phone, "[button] Change");
-				Type(phone, field, mistake);
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Error"));
+				phone.See("[button] Change");
+				phone.Tap("[button] Change");
+				phone.Type(field, mistake);
+				phone.Tap("[button] Save");
+				phone.See("! alert: Error");
 				Assert.Contains("[entry] \"" + mistake + "\"", phone.Screen);
-				var stored = Stored(phone, "personalinformation", new { iEmployeeSeq = 1 }).Single();
+				var stored = Stored("personalinformation", new { iEmployeeSeq = 1 }).Single();
 				Assert.Equal("ann.lee@demo.example", (string)stored["Email1"]);
 				Assert.Equal("555-020-1001", (string)stored["HomePhone"]);
 			}
@@ -240,37 +215,37 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new DependentListView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[row] Mia"));
-				Tap(phone, "[button] Add");
-				phone.WaitFor(() => phone.Screen.Contains("[button] Save (disabled)"));
-				Type(phone, "[entry] ()", "Zoe");
+				phone.See("[row] Mia");
+				phone.Tap("[button] Add");
+				phone.See("[button] Save (disabled)");
+				phone.Type("[entry] ()", "Zoe");
 				phone.Do("type 9 Lee");
-				phone.Do("type " + Find(phone, "[date]") + " 05/06/2019", "pick " + Find(phone, "[picker]  = Male") + " Female");
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.Do("type " + phone.Item("[date]") + " 05/06/2019", "pick " + phone.Item("[picker]  = Male") + " Female");
+				phone.Tap("[button] Save");
+				phone.See("! alert: Success");
 				phone.Do("answer OK");
-				phone.WaitFor(() => phone.Screen.Contains("[row] Zoe | Relationship | Child | Birth date | 05/06/2019"));
-				Assert.Equal("Female", (string)Stored(phone, "dependents", new { FirstName = "Zoe" }).Single()["Sex"]);
+				phone.See("[row] Zoe | Relationship | Child | Birth date | 05/06/2019");
+				Assert.Equal("Female", (string)Stored("dependents", new { FirstName = "Zoe" }).Single()["Sex"]);
 
-				phone.Do("tap " + Find(phone, "[row] Max") + " View");
-				phone.WaitFor(() => phone.Screen.Contains("SSN"));
+				phone.Do("tap " + phone.Item("[row] Max") + " View");
+				phone.See("SSN");
 				Assert.DoesNotContain("[button] Save", phone.Screen);
 				phone.Do("back");
 
-				phone.Do("tap " + Find(phone, "[row] Max") + " Change");
-				phone.WaitFor(() => phone.Screen.Contains("[entry] \"Max\""));
-				Type(phone, "[entry] \"Max\"", "Maxwell");
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.Do("tap " + phone.Item("[row] Max") + " Change");
+				phone.See("[entry] \"Max\"");
+				phone.Type("[entry] \"Max\"", "Maxwell");
+				phone.Tap("[button] Save");
+				phone.See("! alert: Success");
 				phone.Do("answer OK");
-				phone.WaitFor(() => phone.Screen.Contains("[row] Maxwell"));
+				phone.See("[row] Maxwell");
 
-				phone.Do("tap " + Find(phone, "[row] Mia") + " Inactivate");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Confirm"));
+				phone.Do("tap " + phone.Item("[row] Mia") + " Inactivate");
+				phone.See("! alert: Confirm");
 				phone.Do("answer Yes");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.See("! alert: Success");
 				Assert.EndsWith("| View", Rows(phone).Single(r => r.Contains("Mia")));
-				Assert.False((bool)Stored(phone, "dependents", new { FirstName = "Mia" }).Single()["IsActive"]);
+				Assert.False((bool)Stored("dependents", new { FirstName = "Mia" }).Single()["IsActive"]);
 			}
 		}
 
@@ -279,30 +254,30 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new EmergencyContactListView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[row] Jo Park"));
-				Tap(phone, "[button] Add");
-				phone.WaitFor(() => phone.Screen.Contains("[button] Save (disabled)"));
-				Type(phone, "[entry] ()", "Ed Lee");
-				Type(phone, "[entry] ()", "Brother");
-				Type(phone, "[entry] ()", "555-070-1001");
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.See("[row] Jo Park");
+				phone.Tap("[button] Add");
+				phone.See("[button] Save (disabled)");
+				phone.Type("[entry] ()", "Ed Lee");
+				phone.Type("[entry] ()", "Brother");
+				phone.Type("[entry] ()", "555-070-1001");
+				phone.Tap("[button] Save");
+				phone.See("! alert: Success");
 				phone.Do("answer OK");
-				phone.WaitFor(() => phone.Screen.Contains("[row] Ed Lee | Relationship | Brother | Home phone | 555-070-1001"));
+				phone.See("[row] Ed Lee | Relationship | Brother | Home phone | 555-070-1001");
 
-				phone.Do("tap " + Find(phone, "[row] Jo Park") + " Edit");
-				phone.WaitFor(() => phone.Screen.Contains("[entry] \"Sister\""));
-				Type(phone, "[entry] \"Sister\"", "Cousin");
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.Do("tap " + phone.Item("[row] Jo Park") + " Edit");
+				phone.See("[entry] \"Sister\"");
+				phone.Type("[entry] \"Sister\"", "Cousin");
+				phone.Tap("[button] Save");
+				phone.See("! alert: Success");
 				phone.Do("answer OK");
-				phone.WaitFor(() => phone.Screen.Contains("[row] Jo Park | Relationship | Cousin"));
+				phone.See("[row] Jo Park | Relationship | Cousin");
 
-				phone.Do("tap " + Find(phone, "[row] Max Lee") + " Delete");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Delete confirm"));
+				phone.Do("tap " + phone.Item("[row] Max Lee") + " Delete");
+				phone.See("! alert: Delete confirm");
 				phone.Do("answer Yes");
 				phone.WaitFor(() => !phone.Screen.Contains("[row] Max Lee"));
-				var stored = Stored(phone, "emergencycontacts", new { iEmployeeSeq = 1 });
+				var stored = Stored("emergencycontacts", new { iEmployeeSeq = 1 });
 				Assert.Equal(new[] { "Ed Lee", "Jo Park" }, stored.Select(c => (string)c["Name"]).OrderBy(n => n));
 				Assert.Equal("Cousin", (string)stored.Single(c => (string)c["Name"] == "Jo Park")["Relationship"]);
 			}
@@ -313,39 +288,39 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new DirectDepositListView(null)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[row] Account | 2"));
-				phone.Do("tap " + Find(phone, "[row] Account | 1") + " Edit");
-				phone.WaitFor(() => phone.Screen.Contains("[entry] \"100.00\""));
-				Type(phone, "[entry] \"100.00\"", "150");
-				Tap(phone, "[button] Next");
-				phone.WaitFor(() => phone.Screen.Contains("Effective date:"));
+				phone.See("[row] Account | 2");
+				phone.Do("tap " + phone.Item("[row] Account | 1") + " Edit");
+				phone.See("[entry] \"100.00\"");
+				phone.Type("[entry] \"100.00\"", "150");
+				phone.Tap("[button] Next");
+				phone.See("Effective date:");
 				Assert.Contains("[row] Account | 1 | Routing number: | 071000013 | Account type: | Savings | Account number: | 11114321 | Amount: |", phone.Screen);
 				Assert.Contains("150.00 | Edit", Rows(phone)[0]);
 
-				Tap(phone, "[button] Add");
-				phone.WaitFor(() => phone.Screen.Contains("Add new account"));
+				phone.Tap("[button] Add");
+				phone.See("Add new account");
 				phone.Do("type 2 021000021", "type 5 5550001");
-				Tap(phone, "[tap] Amount");
-				Type(phone, "[entry] \"0.00\"", "200");
-				Tap(phone, "[button] Next");
-				phone.WaitFor(() => phone.Screen.Contains("[row] Account | 3"));
+				phone.Tap("[tap] Amount");
+				phone.Type("[entry] \"0.00\"", "200");
+				phone.Tap("[button] Next");
+				phone.See("[row] Account | 3");
 
 				// The new account moves up to first; the remainder account stays last.
-				Tap(phone, "[button] Change order");
-				phone.Do("tap " + Find(phone, "[row] Account | 2") + " ↑");
-				Tap(phone, "[button] Next");
+				phone.Tap("[button] Change order");
+				phone.Do("tap " + phone.Item("[row] Account | 2") + " ↑");
+				phone.Tap("[button] Next");
 				Assert.Contains("[row] Account | 1 | Routing number: | 021000021", phone.Screen);
 				Assert.Contains("[row] Account | 3 | Routing number: | 071000013 | Account type: | Checking", phone.Screen);
 
-				phone.Do("tap " + Find(phone, "[row] Account | 1") + " Delete");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Confirm"));
+				phone.Do("tap " + phone.Item("[row] Account | 1") + " Delete");
+				phone.See("! alert: Confirm");
 				phone.Do("answer Yes");
 				phone.WaitFor(() => !phone.Screen.Contains("[row] Account | 3"));
 				Assert.DoesNotContain("021000021", phone.Screen);
 
-				phone.Do("type " + Find(phone, "[date]") + " " + DateTime.Today.AddDays(14).ToString("MM/dd/yyyy"));
-				Tap(phone, "[button] Submit");
-				phone.WaitFor(() => phone.Screen.Contains("Direct deposit pending change msg"));
+				phone.Do("type " + phone.Item("[date]") + " " + DateTime.Today.AddDays(14).ToString("MM/dd/yyyy"));
+				phone.Tap("[button] Submit");
+				phone.See("Direct deposit pending change msg");
 				Assert.True(CommonUI.App.isDirectDepositPending);
 				Assert.DoesNotContain("[button] Submit", phone.Screen);
 			}
@@ -356,27 +331,27 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new DirectDepositListView(null)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[row] Account | 2"));
-				Tap(phone, "[button] Add");
-				phone.WaitFor(() => phone.Screen.Contains("Add new account"));
+				phone.See("[row] Account | 2");
+				phone.Tap("[button] Add");
+				phone.See("Add new account");
 				phone.Do("type 2 123456789", "type 5 5550001");
-				Tap(phone, "[tap] Amount");
-				Type(phone, "[entry] \"0.00\"", "50");
-				Tap(phone, "[button] Next");
+				phone.Tap("[tap] Amount");
+				phone.Type("[entry] \"0.00\"", "50");
+				phone.Tap("[button] Next");
 				Assert.Contains("The routing number must be valid.", phone.Screen);
 				Assert.Contains("Amount must be at least $75", phone.Screen);
 				Assert.IsType<DirectDepositEditView>(phone.Phone.Screen.CurrentPage);
 
 				// The icon by the routing number shows where it is on a check.
-				phone.Do("tap " + (Find(phone, "[entry] \"123456789\"") + 2));
+				phone.Do("tap " + (phone.Item("[entry] \"123456789\"") + 2));
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is SampleCheckView);
-				Tap(phone, "[button] Close");
+				phone.Tap("[button] Close");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is DirectDepositEditView);
 
 				phone.Do("type 2 021000021");
-				Type(phone, "[entry] \"50\"", "75");
-				Tap(phone, "[button] Next");
-				phone.WaitFor(() => phone.Screen.Contains("[row] Account | 3"));
+				phone.Type("[entry] \"50\"", "75");
+				phone.Tap("[button] Next");
+				phone.See("[row] Account | 3");
 			}
 		}
 
@@ -388,24 +363,24 @@ namespace TalvaFen.Tests
 			{
 				using (var phone = Open(() => new TaxSettingsView()))
 				{
-					phone.WaitFor(() => phone.Screen.Contains("Federal"));
-					Tap(phone, "[button] View");
-					phone.WaitFor(() => phone.Screen.Contains("[button] Edit"));
-					Tap(phone, "[button] Edit");
-					phone.Do("pick " + Find(phone, "[picker]") + " Married", "type " + Find(phone, "[entry]") + " 2");
-					Type(phone, "[entry] \"0.00\"", "25.00");
-					Tap(phone, "[button] Save");
+					phone.See("Federal");
+					phone.Tap("[button] View");
+					phone.See("[button] Edit");
+					phone.Tap("[button] Edit");
+					phone.Do("pick " + phone.Item("[picker]") + " Married", "type " + phone.Item("[entry]") + " 2");
+					phone.Type("[entry] \"0.00\"", "25.00");
+					phone.Tap("[button] Save");
 					phone.WaitFor(() => phone.Phone.Screen.CurrentPage is not FederalTaxView);
-					Tap(phone, "[button] View");
-					phone.WaitFor(() => phone.Screen.Contains("[button] Edit"));
+					phone.Tap("[button] View");
+					phone.See("[button] Edit");
 					Assert.Equal(new[] { "Married", "2", "$25.00" }, new[] { "Filing status:", "Allowances:", "Amount withheld:" }.Select(c => After(phone, c)));
 
-					Tap(phone, "[button] Edit");
-					Type(phone, "[entry] \"2\"", "5");
-					Tap(phone, "[button] Cancel");
-					phone.WaitFor(() => phone.Screen.Contains("! alert: Confirm"));
+					phone.Tap("[button] Edit");
+					phone.Type("[entry] \"2\"", "5");
+					phone.Tap("[button] Cancel");
+					phone.See("! alert: Confirm");
 					phone.Do("answer Yes");
-					phone.WaitFor(() => phone.Screen.Contains("[button] Edit"));
+					phone.See("[button] Edit");
 					Assert.Equal("2", After(phone, "Allowances:"));
 					Assert.Equal("2", CommonUI.App.allowances);
 				}
@@ -423,8 +398,8 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new BenefitsSummaryView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("[tap] Vision"));
-				Tap(phone, "[tap] Medical");
+				phone.See("[tap] Vision");
+				phone.Tap("[tap] Medical");
 				string screen = phone.Screen;
 				Assert.Contains("PPO 500", screen);
 				Assert.Contains("You pay per paycheck", screen);

@@ -1,12 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using CommonUI.Views;
-using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 
 namespace TalvaFen.Tests
 {
@@ -56,23 +55,6 @@ namespace TalvaFen.Tests
 			page.SendDisappearing();
 		}
 
-		/// <summary>
-		/// The number of the first thing shown whose text holds the given text, after the one holding "after".
-		/// </summary>
-		static int Item(TestPhone phone, string text, string after = null)
-		{
-			string screen = phone.Screen;
-			var items = phone.Phone.Screen.Items;
-			int start = after == null ? 0 : items.FindIndex(x => x.Text.Contains(after));
-			int k = start < 0 ? -1 : items.FindIndex(start, x => x.Text.Contains(text));
-			Assert.True(k >= 0, text + " not on\n" + screen);
-			return k + 1;
-		}
-
-		static void Tap(TestPhone phone, string text, string after = null) => phone.Do("tap " + Item(phone, text, after));
-
-		static void Type(TestPhone phone, string field, string text) => phone.Do("type " + Item(phone, field) + " " + text);
-
 		static void WaitForPage<T>(TestPhone phone) where T : Page => phone.WaitFor(() => phone.Phone.Screen.CurrentPage is T);
 
 		/// <summary>
@@ -80,24 +62,19 @@ namespace TalvaFen.Tests
 		/// </summary>
 		static void OpenSideMenu(TestPhone phone) => ((MasterDetailPage)phone.Phone.Screen.ShownPages.First(p => p is MasterDetailPage)).IsPresented = true;
 
-		/// <summary>
-		/// A record the server keeps, fetched off the main thread (whose queue the phone pumps).
-		/// </summary>
-		static JObject Stored(string collection, object filter) => Task.Run(() => WebApi.List<JObject>(collection, filter)).Result.SingleOrDefault();
-
-		static JObject Feed(string title) => Stored("feeds", new { Title = title });
+		static JObject Feed(string title) => Stored("feeds", new { Title = title }).SingleOrDefault();
 
 		[Fact]
 		public void EmployeeLikesAndUnlikesAPost()
 		{
 			using (var phone = Open(() => new FeedsView(false)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Holiday schedule"));
+				phone.See("Holiday schedule");
 				Assert.DoesNotContain("Create a new post", phone.Screen);
-				Tap(phone, Like, "Holiday schedule");
+				phone.Tap(Like, "Holiday schedule");
 				phone.WaitFor(() => Feed("Holiday schedule")["PostLikes"].Any(l => (string)l["EmployeeId"] == "1001"));
-				phone.WaitFor(() => phone.Screen.Contains("[tap] 2 | " + Like));
-				Tap(phone, Like, "Holiday schedule");
+				phone.See("[tap] 2 | " + Like);
+				phone.Tap(Like, "Holiday schedule");
 				phone.WaitFor(() => Feed("Holiday schedule")["PostLikes"].All(l => (string)l["EmployeeId"] != "1001"));
 				Assert.Equal(1, (int)Feed("Holiday schedule")["LikesCount"]);
 			}
@@ -108,23 +85,23 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new FeedsView(false), "super", "super123"))
 			{
-				Tap(phone, "Create a new post");
+				phone.Tap("Create a new post");
 				WaitForPage<FeedEditView>(phone);
 				Assert.Contains("[button] Post (disabled)", phone.Screen);
-				Type(phone, "[entry]", new string('x', 60));
+				phone.Type("[entry]", new string('x', 60));
 				Assert.Contains("[entry] \"" + new string('x', 50) + "\"", phone.Screen);
-				Type(phone, "[entry]", "Canteen open");
-				Type(phone, "[editor]", "Hot meals from Monday.");
-				phone.Do("toggle " + Item(phone, "[switch]", "Pin"));
-				Tap(phone, "[button] Post");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success | Replace pinned post"));
+				phone.Type("[entry]", "Canteen open");
+				phone.Type("[editor]", "Hot meals from Monday.");
+				phone.Do("toggle " + phone.Item("[switch]", "Pin"));
+				phone.Tap("[button] Post");
+				phone.See("! alert: Success | Replace pinned post");
 				Assert.Null(Feed("Canteen open"));
 				phone.Do("answer Yes");
 				WaitForPage<FeedsView>(phone);
 				phone.WaitFor(() => Feed("Canteen open") != null);
 				Assert.True((bool)Feed("Canteen open")["Pinned"]);
 				Assert.False((bool)Feed("Holiday schedule")["Pinned"]);
-				phone.WaitFor(() => phone.Screen.Contains("Canteen open"));
+				phone.See("Canteen open");
 			}
 		}
 
@@ -133,26 +110,26 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new FeedsView(false), "super", "super123"))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Safety award"));
-				Tap(phone, Edit, "Safety award");
+				phone.See("Safety award");
+				phone.Tap(Edit, "Safety award");
 				WaitForPage<FeedEditView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("[entry] \"Safety award\""));
-				Type(phone, "[entry]", "Safety award 2026");
-				Tap(phone, "[button] Save");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.See("[entry] \"Safety award\"");
+				phone.Type("[entry]", "Safety award 2026");
+				phone.Tap("[button] Save");
+				phone.See("! alert: Success");
 				Assert.NotNull(Feed("Safety award 2026"));
 				phone.Do("answer OK");
 				WaitForPage<FeedsView>(phone);
 
-				phone.WaitFor(() => phone.Screen.Contains("Open enrollment closed"));
-				Tap(phone, Delete, "Open enrollment closed");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Confirm"));
+				phone.See("Open enrollment closed");
+				phone.Tap(Delete, "Open enrollment closed");
+				phone.See("! alert: Confirm");
 				phone.Do("answer No");
 				Assert.NotNull(Feed("Open enrollment closed"));
-				Tap(phone, Delete, "Open enrollment closed");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Confirm"));
+				phone.Tap(Delete, "Open enrollment closed");
+				phone.See("! alert: Confirm");
 				phone.Do("answer Yes");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
+				phone.See("! alert: Success");
 				Assert.Null(Feed("Open enrollment closed"));
 				phone.WaitFor(() => !phone.Screen.Contains("Open enrollment closed") && phone.Screen.Contains("Holiday schedule"));
 			}
@@ -163,18 +140,18 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new HomeView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("5101"));
+				phone.See("5101");
 				string screen = phone.Screen;
 				Assert.Contains("Year-end hours", screen);
 				Assert.Contains(33.92m.ToString("N2") + " Hours", screen);
 				Assert.Contains("VAC", screen);
 				Assert.Contains(40m.ToString("N2") + " Hours", screen);
-				Tap(phone, "View dashboard");
+				phone.Tap("View dashboard");
 				WaitForPage<TimeDashboardView>(phone);
 				phone.Do("back");
 				WaitForPage<HomeView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("Last paycheck detail"));
-				Tap(phone, "Last paycheck detail");
+				phone.See("Last paycheck detail");
+				phone.Tap("Last paycheck detail");
 				WaitForPage<PaycheckDetailsView>(phone);
 			}
 		}
@@ -185,15 +162,15 @@ namespace TalvaFen.Tests
 			using (var phone = Open(() => new CourseListView()))
 			{
 				OpenSideMenu(phone);
-				phone.WaitFor(() => phone.Screen.Contains("[button] Messages"));
-				Tap(phone, "[button] Messages");
+				phone.See("[button] Messages");
+				phone.Tap("[button] Messages");
 				WaitForPage<MessagesView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("Time off approved"));
+				phone.See("Time off approved");
 				phone.Do("back");
-				phone.WaitFor(() => phone.Screen.Contains("Listening Skills"));
+				phone.See("Listening Skills");
 				OpenSideMenu(phone);
-				phone.WaitFor(() => phone.Screen.Contains("[button] Settings"));
-				Tap(phone, "[button] Settings");
+				phone.See("[button] Settings");
+				phone.Tap("[button] Settings");
 				WaitForPage<TalvaFen.Views.SettingsView>(phone);
 			}
 		}
@@ -204,9 +181,9 @@ namespace TalvaFen.Tests
 			using (var phone = Open(() => new MoreMenuView()))
 			{
 				Assert.Contains("Ann Lee", phone.Screen);
-				Tap(phone, "My company");
+				phone.Tap("My company");
 				WaitForPage<EmployeeDirectoryView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("Cy Doe"));
+				phone.See("Cy Doe");
 			}
 		}
 
@@ -215,13 +192,13 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new FeedsView(false)))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Holiday schedule"));
+				phone.See("Holiday schedule");
 				phone.Do("tap 1");
 				WaitForPage<ProfileView>(phone);
 				Assert.Contains("1001", phone.Screen);
-				Tap(phone, "Personal information");
+				phone.Tap("Personal information");
 				WaitForPage<PersonalInfoView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("12 Elm St"));
+				phone.See("12 Elm St");
 				phone.Do("back");
 				WaitForPage<FeedsView>(phone);
 			}
@@ -232,14 +209,14 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new MessagesView(-1), "super", "super123"))
 			{
-				Tap(phone, "Time off request");
+				phone.Tap("Time off request");
 				WaitForPage<MessageDetailsView>(phone);
-				phone.WaitFor(() => (bool)Stored("messages", new { iSeq = 3 })["lRead"]);
-				Tap(phone, "[button] Approve");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Confirm approve"));
+				phone.WaitFor(() => (bool)Stored("messages", new { iSeq = 3 }).Single()["lRead"]);
+				phone.Tap("[button] Approve");
+				phone.See("! alert: Confirm approve");
 				phone.Do("answer Yes");
-				phone.WaitFor(() => phone.Screen.Contains("! alert: Success"));
-				Assert.Equal(1, (int)Stored("timeoffrequests", new { iScheduleSeq = 2 })["iStatus"]);
+				phone.See("! alert: Success");
+				Assert.Equal(1, (int)Stored("timeoffrequests", new { iScheduleSeq = 2 }).Single()["iStatus"]);
 				WaitForPage<MessagesView>(phone);
 			}
 		}
@@ -249,14 +226,14 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new MessagesView(-1), "alee", "alee123"))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Time off approved"));
-				Tap(phone, "[tap] My team");
+				phone.See("Time off approved");
+				phone.Tap("[tap] My team");
 				phone.WaitFor(() => !phone.Screen.Contains("Time off approved"));
-				Tap(phone, "[tap] Myself");
-				phone.WaitFor(() => phone.Screen.Contains("Time off approved"));
-				Tap(phone, "Time off approved");
+				phone.Tap("[tap] Myself");
+				phone.See("Time off approved");
+				phone.Tap("Time off approved");
 				WaitForPage<MessageDetailsView>(phone);
-				phone.WaitFor(() => (bool)Stored("messages", new { iSeq = 1 })["lRead"]);
+				phone.WaitFor(() => (bool)Stored("messages", new { iSeq = 1 }).Single()["lRead"]);
 				Assert.DoesNotContain("[button] Approve", phone.Screen);
 			}
 		}
@@ -270,18 +247,18 @@ namespace TalvaFen.Tests
 			{
 				using (var phone = Open(() => new EmployeeDirectoryView()))
 				{
-					phone.WaitFor(() => phone.Screen.Contains("Cy Doe"));
-					Type(phone, "[search]", "bob");
+					phone.See("Cy Doe");
+					phone.Type("[search]", "bob");
 					phone.WaitFor(() => !phone.Screen.Contains("Cy Doe"));
-					Tap(phone, "Bob Ray");
+					phone.Tap("Bob Ray");
 					WaitForPage<EmployeeHRProfileView>(phone);
-					phone.WaitFor(() => phone.Screen.Contains("Packer"));
+					phone.See("Packer");
 					Assert.DoesNotContain("! alert", phone.Screen);
-					Tap(phone, "[button] Employment information");
-					phone.WaitFor(() => phone.Screen.Contains("Active full time"));
+					phone.Tap("[button] Employment information");
+					phone.See("Active full time");
 					Console.SetOut(console);
-					Tap(phone, "555-010-1002");
-					Tap(phone, "bob.ray@demo.example");
+					phone.Tap("555-010-1002");
+					phone.Tap("bob.ray@demo.example");
 				}
 			}
 			finally
@@ -297,20 +274,20 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new EmployeeDirectoryView()))
 			{
-				Tap(phone, "[button] Filter");
+				phone.Tap("[button] Filter");
 				WaitForPage<EmployeeDirectoryFilterView>(phone);
-				phone.Do("pick " + Item(phone, "[picker]") + " Department");
-				phone.Do("pick " + Item(phone, "[picker]", "Department:") + " Department 2");
-				Tap(phone, "[button] OK");
+				phone.Do("pick " + phone.Item("[picker]") + " Department");
+				phone.Do("pick " + phone.Item("[picker]", "Department:") + " Department 2");
+				phone.Tap("[button] OK");
 				WaitForPage<EmployeeDirectoryView>(phone);
 				Assert.Contains("Department - Department 2", phone.Screen);
-				Tap(phone, "[button] Clear");
+				phone.Tap("[button] Clear");
 				Assert.DoesNotContain("Department - Department 2", phone.Screen);
 
-				Tap(phone, "[button] Filter");
+				phone.Tap("[button] Filter");
 				WaitForPage<EmployeeDirectoryFilterView>(phone);
-				phone.Do("pick " + Item(phone, "[picker]", "Department:") + " 0");
-				Tap(phone, "[button] OK");
+				phone.Do("pick " + phone.Item("[picker]", "Department:") + " 0");
+				phone.Tap("[button] OK");
 				WaitForPage<EmployeeDirectoryView>(phone);
 				Assert.DoesNotContain("[button] Clear", phone.Screen);
 			}
@@ -321,14 +298,14 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new FeedbackListView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Jordan Blake"));
-				Tap(phone, "[button] Give");
+				phone.See("Jordan Blake");
+				phone.Tap("[button] Give");
 				WaitForPage<FeedbackAddView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("Cy Doe"));
-				phone.Do("pick " + Item(phone, "[picker]") + " Bob Ray");
+				phone.See("Cy Doe");
+				phone.Do("pick " + phone.Item("[picker]") + " Bob Ray");
 				Assert.Contains("[button] Submit (disabled)", phone.Screen);
-				Type(phone, "[editor]", "Thanks for covering my shift.");
-				Tap(phone, "[button] Submit");
+				phone.Type("[editor]", "Thanks for covering my shift.");
+				phone.Tap("[button] Submit");
 				phone.WaitFor(() => phone.Phone.Screen.ShownPages.Last() is ContentPage p && p.Title == "Detail");
 				Assert.Contains("Sam Porter", phone.Screen);
 			}
@@ -339,7 +316,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CourseListView()))
 			{
-				phone.WaitFor(() => phone.Screen.Contains("Resolving Conflict"));
+				phone.See("Resolving Conflict");
 				Assert.Equal(4, phone.Screen.Split('\n').Count(l => l.Contains("| Launch Course")));
 			}
 		}
@@ -349,15 +326,15 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new SubNavigationView(CommonUI.ViewModels.SubNavigationViewModel.MenuType.MYTEAM), "super", "super123"))
 			{
-				Tap(phone, "[tap] FMLA");
+				phone.Tap("[tap] FMLA");
 				WaitForPage<FmlaView>(phone);
-				phone.WaitFor(() => phone.Screen.Contains("Own serious health condition"));
+				phone.See("Own serious health condition");
 				string screen = phone.Screen;
 				Assert.True(screen.IndexOf("-- Ann Lee") < screen.IndexOf("-- Bob Ray"));
-				Tap(phone, "Own serious health condition");
+				phone.Tap("Own serious health condition");
 				WaitForPage<FmlaDetailView>(phone);
 				string day = new DateTime(2026, 12, 7).ToString("d");
-				phone.WaitFor(() => phone.Screen.Contains(day + " | SICK"));
+				phone.See(day + " | SICK");
 				Assert.Equal(3, phone.Screen.Split('\n').Count(l => l.Contains("| SICK")));
 			}
 		}

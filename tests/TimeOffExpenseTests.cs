@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
-using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 using CV = CommonUI.Views;
 
 namespace TalvaFen.Tests
@@ -53,24 +51,10 @@ namespace TalvaFen.Tests
 		}
 
 		/// <summary>
-		/// Waits until the screen shows the text.
-		/// </summary>
-		static void See(TestPhone phone, string text) => phone.WaitFor(() => phone.Phone.Screen.Render().Contains(text));
-
-		/// <summary>
 		/// Waits until the page on top has loaded (its view model is no longer busy).
 		/// </summary>
 		static void Loaded(TestPhone phone) =>
 			phone.WaitFor(() => phone.Phone.Screen.CurrentPage.BindingContext is CommonUI.ViewModels.BaseViewModel model && !model.IsBusy);
-
-		/// <summary>
-		/// Waits for the alert (some come after a server answer) and answers it.
-		/// </summary>
-		static void Answer(TestPhone phone, string answer)
-		{
-			phone.WaitFor(() => phone.Phone.Screen.Dialogs.Count > 0);
-			phone.Do("answer " + answer);
-		}
 
 		/// <summary>
 		/// The number of the first item on the screen that holds the text (the nth with skip).
@@ -112,9 +96,6 @@ namespace TalvaFen.Tests
 			phone.Settle();
 		}
 
-		static List<JObject> Stored(string collection, object filter = null) =>
-			Task.Run(() => WebApi.List<JObject>(collection, filter)).GetAwaiter().GetResult();
-
 		static string Alert(TestPhone phone) => phone.Phone.Screen.Render().Split('\n').FirstOrDefault(l => l.StartsWith("! alert")) ?? "";
 
 		// ---- time off ----
@@ -129,12 +110,12 @@ namespace TalvaFen.Tests
 			phone.Settle();
 			int button = Blank(phone);
 			Run(phone, "tap " + (button > 0 ? button : N(phone, "[button] " + DateTime.Parse(Day1).ToString("MM/dd"))));
-			See(phone, "[calendar]");
+			phone.See("[calendar]");
 			foreach (string day in days)
 				On(phone, "tap", "[calendar]", day);
 			if (phone.Phone.Screen.CurrentPage is CV.CalendarView)
 				On(phone, "tap", "[button] Done");
-			See(phone, "[button] Submit");
+			phone.See("[button] Submit");
 		}
 
 		[Fact]
@@ -142,13 +123,13 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenRequest())
 			{
-				See(phone, "10 [VAC]");
+				phone.See("10 [VAC]");
 				PickDates(phone, Day1, Day2);
 				On(phone, "type", "[editor]", "Family visit");
 				On(phone, "tap", "[button] Submit");
 				Assert.Contains("Total:2 Days", phone.Screen);
-				Answer(phone, "Yes");
-				See(phone, "Success");
+				phone.Answer("Yes");
+				phone.See("Success");
 				var filed = Stored("timeoffrequests", new { iEmployeeSeq = 1, cEmployeeComment = "Family visit" });
 				Assert.Equal(new[] { Day1, Day2 }, filed.Select(r => ((DateTime)r["dWorkDate"]).ToString("yyyy-MM-dd")).OrderBy(d => d));
 				Assert.All(filed, r => Assert.Equal(10, (int)r["nPayCode"]));
@@ -160,15 +141,15 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenRequest())
 			{
-				See(phone, "10 [VAC]");
+				phone.See("10 [VAC]");
 				On(phone, "toggle", "[switch] on");
 				On(phone, "toggle", "[switch] on");
 				On(phone, "type", "[time]", "09:00");
 				On(phone, "type", "[time]", "13:00", 1);
 				PickDates(phone, Day1);
 				On(phone, "tap", "[button] Submit");
-				Answer(phone, "Yes");
-				See(phone, "Success");
+				phone.Answer("Yes");
+				phone.See("Success");
 				JObject filed = Stored("timeoffrequests", new { iEmployeeSeq = 1 }).OrderBy(r => (int)r["iScheduleSeq"]).Last();
 				Assert.Equal(Day1 + "T09:00", ((DateTime)filed["tStartTime"]).ToString("yyyy-MM-ddTHH:mm"));
 				Assert.Equal(Day1 + "T13:00", ((DateTime)filed["tEndTime"]).ToString("yyyy-MM-ddTHH:mm"));
@@ -180,16 +161,16 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenRequest())
 			{
-				See(phone, "10 [VAC]");
+				phone.See("10 [VAC]");
 				On(phone, "pick", "[picker]  = 10 [VAC]", "1");
-				See(phone, "Own health condition");
+				phone.See("Own health condition");
 				PickDates(phone, Day1, Day2);
 				On(phone, "tap", "[button] Validate");
-				See(phone, "Employee eligibility");
+				phone.See("Employee eligibility");
 				Assert.Contains("Request submission approved", phone.Screen);
 				Assert.Contains("16", phone.Screen);
 				On(phone, "tap", "[button] Submit");
-				See(phone, "Success");
+				phone.See("Success");
 				var filed = Stored("timeoffrequests", new { iEmployeeSeq = 1, cReasonCode = "OWN" });
 				Assert.Equal(2, filed.Count);
 				Assert.All(filed, r => Assert.Equal(11, (int)r["nPayCode"]));
@@ -202,7 +183,7 @@ namespace TalvaFen.Tests
 			// Bob asks by pay code (calendar driven), so he gives the hours himself.
 			using (var phone = Open(() => new CV.RequestTimeOffView { Title = "Request Time Off" }, "1002", "2222"))
 			{
-				See(phone, "[1002] Bob Ray");
+				phone.See("[1002] Bob Ray");
 				PickDates(phone, Day1);
 				On(phone, "tap", "[button] Submit");
 				Assert.Contains("Total hour error", Alert(phone));
@@ -212,8 +193,8 @@ namespace TalvaFen.Tests
 				On(phone, "type", "[entry]", "8");
 				PickDates(phone, "2026-12-17");
 				On(phone, "tap", "[button] Submit");
-				Answer(phone, "Yes");
-				See(phone, "! alert: Error");
+				phone.Answer("Yes");
+				phone.See("! alert: Error");
 				Assert.Single(Stored("timeoffrequests", new { iEmployeeSeq = 2 }).Where(r => ((DateTime)r["dWorkDate"]).ToString("yyyy-MM-dd") == "2026-12-17"));
 			}
 		}
@@ -223,12 +204,12 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CV.ViewTimeOffRequestView { Title = "View Time Off" }))
 			{
-				See(phone, "[calendar]");
+				phone.See("[calendar]");
 				On(phone, "tap", "[button] Detail view");
-				See(phone, "Mon 12/28/2026");
+				phone.See("Mon 12/28/2026");
 				Assert.Contains("Sat 12/05/2026", phone.Screen);
 				On(phone, "tap", "[toolbar] Filter");
-				See(phone, "Paycode");
+				phone.See("Paycode");
 				On(phone, "pick", "[picker]  = All {0:All, 1:Pending", "Approved");
 				On(phone, "tap", "[button] Filter");
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("12/28/2026"));
@@ -241,15 +222,15 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CV.ManageTimeOffRequestsDualView(PortableResources.Resources.AppResources.MyTeam) { Title = "Manage Time Off" }, "super", "super123"))
 			{
-				See(phone, "Cy Doe");
+				phone.See("Cy Doe");
 				On(phone, "tap", "[row] Thu 12/24/2026 | Pending | Ann Lee");
-				See(phone, "Holiday trip");
+				phone.See("Holiday trip");
 				Loaded(phone);
 				On(phone, "type", "[editor]", "Have fun");
 				On(phone, "pick", "[picker] Status", "Approved");
 				On(phone, "tap", "[button] Save");
-				Answer(phone, "Yes");
-				See(phone, "[row] Thu 12/24/2026 | Approved | Ann Lee");
+				phone.Answer("Yes");
+				phone.See("[row] Thu 12/24/2026 | Approved | Ann Lee");
 				JObject request = Stored("timeoffrequests", new { iScheduleSeq = 1 }).Single();
 				Assert.Equal(1, (int)request["iStatus"]);
 				Assert.Equal("Have fun", (string)request["cSupervisorComment"]);
@@ -258,14 +239,14 @@ namespace TalvaFen.Tests
 				{
 					while (phone.Phone.Screen.Dialogs.Count > 0)
 						phone.Do("answer OK");
-					See(phone, "[row] Mon 01/04/2027");
+					phone.See("[row] Mon 01/04/2027");
 					On(phone, "tap", "[row] Mon 01/04/2027");
-					See(phone, "[picker] Status");
+					phone.See("[picker] Status");
 					Loaded(phone);
 					On(phone, "pick", "[picker] Status", status);
 					On(phone, "tap", "[button] Save");
-					Answer(phone, "Yes");
-					See(phone, "[row] Mon 01/04/2027 | " + status);
+					phone.Answer("Yes");
+					phone.See("[row] Mon 01/04/2027 | " + status);
 					Assert.Equal(status == "Declined" ? -1 : 0, (int)Stored("timeoffrequests", new { iScheduleSeq = 6 }).Single()["iStatus"]);
 				}
 			}
@@ -276,15 +257,15 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CV.TimeOffHRView { Title = "Time Off" }))
 			{
-				See(phone, "Vacation: 40.00 Hours");
+				phone.See("Vacation: 40.00 Hours");
 				// Scheduled leave shows from the as-of date on: the sample's is in 01/2027.
 				On(phone, "type", "[date]", "2027-01-01");
 				On(phone, "tap", "[button] Scheduled");
-				See(phone, "Vacation: 16 Hours scheduled");
+				phone.See("Vacation: 16 Hours scheduled");
 				On(phone, "tap", "[button] Pending");
-				See(phone, "Dentist");
+				phone.See("Dentist");
 				On(phone, "tap", "[row] Vacation: 8 Hours", "Cancel request");
-				Answer(phone, "Yes");
+				phone.Answer("Yes");
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("[button] Pending"));
 				Assert.Empty((JArray)Stored("hrleave", new { iEmployeeSeq = 1 }).Single()["PendingLeave"]);
 			}
@@ -295,16 +276,16 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CV.TimeOffHRView { Title = "Time Off" }))
 			{
-				See(phone, "[button] Request leave");
+				phone.See("[button] Request leave");
 				On(phone, "tap", "[button] Request leave");
-				See(phone, "[button] Calculate");
+				phone.See("[button] Calculate");
 				On(phone, "type", "[date]", "2027-03-01");
 				On(phone, "type", "[date]", "2027-03-03", 1);
 				On(phone, "tap", "[button] Calculate");
-				See(phone, "[entry] \"24\"");
+				phone.See("[entry] \"24\"");
 				On(phone, "type", "[editor]", "Family trip");
 				On(phone, "tap", "[button] Submit");
-				See(phone, "Success");
+				phone.See("Success");
 				JToken saved = Stored("hrleave", new { iEmployeeSeq = 1 }).Single()["PendingLeave"].Last;
 				Assert.Equal("Family trip", (string)saved["EmployeeComment"]);
 				Assert.Equal(24m, (decimal)saved["LeaveQuantity"]);
@@ -316,7 +297,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CV.RequestHRTimeOffView()))
 			{
-				See(phone, "[button] Calculate");
+				phone.See("[button] Calculate");
 				// A start after the end moves the end along; an end before the start is not taken.
 				On(phone, "type", "[date]", Day2);
 				On(phone, "type", "[date]", Day1, 1);
@@ -374,9 +355,9 @@ namespace TalvaFen.Tests
 		static void Choose(TestPhone phone, string label, string row)
 		{
 			Under(phone, "tap", label);
-			See(phone, "[row] " + row);
+			phone.See("[row] " + row);
 			On(phone, "tap", "[row] " + row);
-			See(phone, "[button] Save");
+			phone.See("[button] Save");
 		}
 
 		[Fact]
@@ -384,20 +365,20 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenExpenses())
 			{
-				See(phone, "Supplier visits");
+				phone.See("Supplier visits");
 				On(phone, "tap", "[button] Add expense");
-				See(phone, "[button] Save");
+				phone.See("[button] Save");
 				Under(phone, "type", "Purpose", "Customer trip");
 				Choose(phone, "Department", "D200 - Shipping");
 				Choose(phone, "Category", "Travel");
 				Choose(phone, "Type", "Mileage");
 				Choose(phone, "Charge source", "Company card");
-				See(phone, "Mileage:");
+				phone.See("Mileage:");
 				Under(phone, "type", "Mileage:", "100");
 				Under(phone, "type", "Description", "Drive to customer");
 				Under(phone, "type", "Notes", "Round trip");
 				On(phone, "tap", "[button] Save");
-				See(phone, "| Customer trip");
+				phone.See("| Customer trip");
 				JObject sheet = Stored("expensesheets", new { cExpenseSheetDescription = "Customer trip" }).Single();
 				JObject line = Stored("expensedetails", new { iExpenseSheetSeq = (int)sheet["iExpenseSheetSeq"] }).Single();
 				Assert.Equal(65.5m, (decimal)line["nExpenseAmount"]);
@@ -412,22 +393,22 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenExpenses())
 			{
-				See(phone, "Supplier visits");
+				phone.See("Supplier visits");
 				On(phone, "tap", "[row] 12/01/26 - 12/31/26 | Supplier visits");
-				See(phone, "Lunch on the road");
+				phone.See("Lunch on the road");
 				On(phone, "tap", "[button] Add expense");
-				See(phone, "[button] Save");
+				phone.See("[button] Save");
 				Choose(phone, "Category", "Office");
 				Choose(phone, "Type", "Supplies");
 				Under(phone, "type", "Amount:", "12.5");
 				Under(phone, "type", "Description", "Gloves");
 				On(phone, "tap", "[button] Save");
-				See(phone, "[row] Gloves");
+				phone.See("[row] Gloves");
 
 				On(phone, "tap", "[row] Gloves");
-				See(phone, "[button] Edit");
+				phone.See("[button] Edit");
 				On(phone, "tap", "[button] Edit");
-				See(phone, "\"12.5");
+				phone.See("\"12.5");
 				On(phone, "type", "\"12.5", "15");
 				On(phone, "tap", "[button] Save");
 				phone.WaitFor(() => phone.Phone.Screen.Render().Contains("[button] Delete") && phone.Phone.Screen.Render().Contains("15.00"));
@@ -447,13 +428,13 @@ namespace TalvaFen.Tests
 				string pictures = Path.Combine(phone.Server.WorkFolder, "phone", "Pictures");
 				Directory.CreateDirectory(pictures);
 				File.WriteAllBytes(Path.Combine(pictures, "receipt.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
-				See(phone, "Supplier visits");
+				phone.See("Supplier visits");
 				On(phone, "tap", "[row] 12/01/26 - 12/31/26 | Supplier visits");
-				See(phone, "Lunch on the road");
+				phone.See("Lunch on the road");
 				On(phone, "tap", "[row] Lunch on the road");
-				See(phone, "[button] Edit");
+				phone.See("[button] Edit");
 				On(phone, "tap", "[button] Edit");
-				See(phone, "[button] Save");
+				phone.See("[button] Save");
 				var mistakes = new[]
 				{
 					("Amount:", "abc", "18.40", "Please enter amt"),
@@ -464,21 +445,21 @@ namespace TalvaFen.Tests
 				{
 					Under(phone, "type", label, wrong);
 					On(phone, "tap", "[button] Save");
-					See(phone, "! alert: Error | " + message);
+					phone.See("! alert: Error | " + message);
 					phone.Do("answer OK");
 					Under(phone, "type", label, right);
 				}
 				Assert.Equal(18.4m, (decimal)Stored("expensedetails", new { iExpenseSeq = 2 }).Single()["nExpenseValue"]);
 
 				On(phone, "tap", "[button] Attach");
-				See(phone, "[button] Select");
+				phone.See("[button] Select");
 				On(phone, "tap", "[button] Select");
-				See(phone, "Attachment name");
+				phone.See("Attachment name");
 				On(phone, "type", "[entry]", "lunch");
 				On(phone, "tap", "[button] Attach");
-				See(phone, "[button] Remove attachment");
+				phone.See("[button] Remove attachment");
 				On(phone, "tap", "[button] Save");
-				See(phone, "lunch.jpg");
+				phone.See("lunch.jpg");
 				JObject line = Stored("expensedetails", new { iExpenseSeq = 2 }).Single();
 				Assert.Equal("lunch.jpg", (string)line["cAttachmentFileName"]);
 				Assert.Equal(18.4m, (decimal)line["nExpenseValue"]);
@@ -491,22 +472,22 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenExpenses())
 			{
-				See(phone, "Supplier visits");
+				phone.See("Supplier visits");
 				On(phone, "tap", "[row] 12/01/26 - 12/31/26 | Supplier visits");
-				See(phone, "[button] Submit");
+				phone.See("[button] Submit");
 				On(phone, "tap", "[button] Submit");
-				See(phone, "Expense submitted");
+				phone.See("Expense submitted");
 				On(phone, "tap", "[button] Submit");
-				See(phone, "! alert: Error");
+				phone.See("! alert: Error");
 				phone.Do("answer OK");
 				Assert.Equal(0, (int)Stored("expensesheets", new { iExpenseSheetSeq = 1 }).Single()["nApprovalStatus"]);
 				phone.Settle();
 				Run(phone, "tap " + Blank(phone));
-				See(phone, "[row] D100");
+				phone.See("[row] D100");
 				On(phone, "tap", "[row] D100");
-				See(phone, "[button] D100");
+				phone.See("[button] D100");
 				On(phone, "tap", "[button] Submit");
-				See(phone, "Success");
+				phone.See("Success");
 				JObject sheet = Stored("expensesheets", new { iExpenseSheetSeq = 1 }).Single();
 				Assert.Equal(1, (int)sheet["nApprovalStatus"]);
 				Assert.Equal("D100", (string)sheet["cSubmitGroupValue"]);
@@ -518,17 +499,17 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = OpenExpenses("super", "super123"))
 			{
-				See(phone, "Supplier visits");
+				phone.See("Supplier visits");
 				Assert.DoesNotContain("Office supplies", phone.Screen);
 				From(phone, new DateTime(2026, 11, 1));
-				See(phone, "Office supplies");
+				phone.See("Office supplies");
 				string screen = phone.Screen;
 				Assert.Contains("-- [1001] Ann Lee", screen);
 				Assert.Contains("-- [1003] Cy Doe", screen);
 				Assert.Contains("Welding course", screen);
 
 				On(phone, "tap", "[row] 11/01/26 - 11/30/26 | Office supplies");
-				See(phone, "[button] Approve");
+				phone.See("[button] Approve");
 				Loaded(phone);
 				On(phone, "tap", "[button] Approve");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CV.ExpenseView);
@@ -536,18 +517,18 @@ namespace TalvaFen.Tests
 
 				// Back on the list, the page shows the period of today again.
 				From(phone, new DateTime(2026, 12, 1));
-				See(phone, "[row] 12/01/26 - 12/31/26 | Supplier visits");
+				phone.See("[row] 12/01/26 - 12/31/26 | Supplier visits");
 				On(phone, "tap", "[row] 12/01/26 - 12/31/26 | Supplier visits");
-				See(phone, "[button] Reject");
+				phone.See("[button] Reject");
 				Loaded(phone);
 				On(phone, "tap", "[button] Reject");
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CV.ExpenseView && _loads == 0);
 				Assert.Equal(-1, (int)Stored("expensesheets", new { iExpenseSheetSeq = 1 }).Single()["nApprovalStatus"]);
 
 				On(phone, "tap", "[button] Add expense");
-				See(phone, "[row] 1003 [Cy Doe]");
+				phone.See("[row] 1003 [Cy Doe]");
 				On(phone, "tap", "[row] 1003 [Cy Doe]");
-				See(phone, "[button] Save");
+				phone.See("[button] Save");
 				Assert.StartsWith("== [1003] Cy Doe (ExpenseDetailsEditView)", phone.Screen);
 			}
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -9,6 +8,7 @@ using FenteRio.DataAccess;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
+using static TalvaFen.Tests.TestPhone;
 using FunctionKey = FenteRio.Data.Models.FunctionKeyModel.FunctionKey;
 using Detail = FenteRio.Data.Models.TimesheetModel.TimesheetDetail;
 
@@ -50,46 +50,9 @@ namespace TalvaFen.Tests
 			public string Screen => Phone.Screen;
 
 			/// <summary>
-			/// Runs the phone until the screen shows the text.
-			/// </summary>
-			public void See(string text) => Phone.WaitFor(() =>
-			{
-				Phone.Settle();
-				return Phone.Phone.Screen.Render().Contains(text);
-			});
-
-			/// <summary>
-			/// The number of the first thing shown that holds the text (after the line holding "after", when given).
-			/// </summary>
-			public int Find(string text, string after = null)
-			{
-				See(text);
-				string[] lines = Phone.Phone.Screen.Render().Split('\n');
-				var items = Phone.Phone.Screen.Items;
-				int start = after == null ? 0 : lines.TakeWhile(l => !l.Contains(after)).Count(l => l.StartsWith(" ") && l.Trim().Length > 0 && char.IsDigit(l.Trim()[0]));
-				int k = items.FindIndex(start, x => x.Text.Contains(text));
-				Assert.True(k >= 0, text + " not on\n" + Screen);
-				return k + 1;
-			}
-
-			public void Tap(string text, string after = null) => Phone.Do("tap " + Find(text, after));
-
-			/// <summary>
 			/// Types into (or picks, or sets the time of) the field just below the label.
 			/// </summary>
-			public void Set(string label, string value, string verb = "type")
-			{
-				See(label);
-				int k = Phone.Phone.Screen.Items.FindIndex(x => x.Text == label);
-				Assert.True(k >= 0, label + " not on\n" + Screen);
-				Phone.Do(verb + " " + (k + 2) + " " + value);
-			}
-
-			public void Answer(string text)
-			{
-				Phone.WaitFor(() => Phone.Phone.Screen.Dialogs.Count > 0);
-				Phone.Do("answer " + text);
-			}
+			public void Set(string label, string value, string verb = "type") => Phone.Do(verb + " " + (Phone.Item(label) + 1) + " " + value);
 
 			/// <summary>
 			/// Leaves the page, as closing the app does, so that it stops listening to its view model.
@@ -102,11 +65,9 @@ namespace TalvaFen.Tests
 			}
 		}
 
-		static List<JObject> Server(string collection) => Task.Run(() => WebApi.List<JObject>(collection)).Result;
+		static JObject Record(string collection, string field, int value) => Stored(collection).SingleOrDefault(r => (int?)r[field] == value);
 
-		static JObject Record(string collection, string field, int value) => Server(collection).SingleOrDefault(r => (int?)r[field] == value);
-
-		static void Patch(string collection, object filter, object fields) => Task.Run(() => WebApi.Patch(collection, filter, fields)).Wait();
+		static void Patch(string collection, object filter, object fields) => Call(() => WebApi.Patch(collection, filter, fields));
 
 		/// <summary>
 		/// The signed-in profile's function key of a code, as the menus hand it to NavigateToWFMPage.
@@ -127,14 +88,14 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1003", "3333", Timesheet, () => Patch("employeeaccess", new { iAccessSeq = 2 }, new { lTimesheetMessage = true })))
 			{
-				s.See("[row] Wed 12/02 | REG | 09:00 AM | 05:00 PM | 8.00");
+				s.Phone.See("[row] Wed 12/02 | REG | 09:00 AM | 05:00 PM | 8.00");
 				Assert.Contains("16.00/0.00/16.00 Hrs", s.Screen);
-				s.Tap("[button] Submit");
-				s.See("I agree that this timesheet is correct.");
-				s.Tap("[button] Accept");
-				s.See("Submittal updated | 1 Success");
+				s.Phone.Tap("[button] Submit");
+				s.Phone.See("I agree that this timesheet is correct.");
+				s.Phone.Tap("[button] Accept");
+				s.Phone.See("Submittal updated | 1 Success");
 				Assert.Equal(1, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
-				Assert.Contains(Server("timesheetapprovals"), a => (int)a["iTimesheetSeq"] == 5 && (string)a["cAction"] == "Submit");
+				Assert.Contains(Stored("timesheetapprovals"), a => (int)a["iTimesheetSeq"] == 5 && (string)a["cAction"] == "Submit");
 			}
 		}
 
@@ -143,10 +104,10 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1002", "2222", Timesheet))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.See("[row] Wed 12/16 | REG | 07:00 AM | 0.00");
-				s.Tap("[button] Submit");
-				s.See("! alert: Error | Timesheet submit missing punch msg");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.See("[row] Wed 12/16 | REG | 07:00 AM | 0.00");
+				s.Phone.Tap("[button] Submit");
+				s.Phone.See("! alert: Error | Timesheet submit missing punch msg");
 				Assert.Equal(0, (int)Record("timesheets", "iTimesheetSeq", 2)["nApprovalStatus"]);
 			}
 		}
@@ -156,22 +117,22 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("super", "super123", Manage, () => Patch("useraccess", new { iAccessSeq = 1 }, new { lTimesheetRejectMsg = true })))
 			{
-				s.Tap("[row] Doe, Cy");
-				s.See("[button] Approve");
-				s.Tap("[button] Approve");
-				s.Answer("Yes");
-				s.See("Timesheet approved msg");
+				s.Phone.Tap("[row] Doe, Cy");
+				s.Phone.See("[button] Approve");
+				s.Phone.Tap("[button] Approve");
+				s.Phone.Answer("Yes");
+				s.Phone.See("Timesheet approved msg");
 				Assert.Equal(2, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
 
-				s.Answer("OK");
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("[row] Lee, Ann");
-				s.See("[button] Reject");
-				s.Tap("[button] Reject");
-				s.Answer("Yes");
-				s.Tap("[button] Accept");
+				s.Phone.Answer("OK");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("[row] Lee, Ann");
+				s.Phone.See("[button] Reject");
+				s.Phone.Tap("[button] Reject");
+				s.Phone.Answer("Yes");
+				s.Phone.Tap("[button] Accept");
 				s.Phone.WaitFor(() => (int)Record("timesheets", "iTimesheetSeq", 1)["nApprovalStatus"] == 0);
-				Assert.Contains(Server("timesheetapprovals"), a => (int)a["iTimesheetSeq"] == 1 && (string)a["cAction"] == "Reject");
+				Assert.Contains(Stored("timesheetapprovals"), a => (int)a["iTimesheetSeq"] == 1 && (string)a["cAction"] == "Reject");
 			}
 		}
 
@@ -180,13 +141,13 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1001", "1111", Timesheet))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("33.92/1.00/34.92 Hrs");
-				s.See("[row] REG | Regular | 33.92 | OT 1 | 1.00");
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.See("[row] 12/16/2026 | Regular | 8.50 | OT 1 | 1.00");
-				s.Phone.Do("pick " + s.Find("[picker]") + " 2");
-				s.See("[row] Week of 12/13/2026 | Regular | 33.92");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("33.92/1.00/34.92 Hrs");
+				s.Phone.See("[row] REG | Regular | 33.92 | OT 1 | 1.00");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.See("[row] 12/16/2026 | Regular | 8.50 | OT 1 | 1.00");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 2");
+				s.Phone.See("[row] Week of 12/13/2026 | Regular | 33.92");
 			}
 		}
 
@@ -197,22 +158,22 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1002", "2222", Timesheet))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
 				// A new record is of today when today is in the period, else of its first day.
 				var day = DateTime.Today >= new DateTime(2026, 12, 14) && DateTime.Today <= new DateTime(2026, 12, 27) ? DateTime.Today : new DateTime(2026, 12, 14);
-				s.Tap("[button] Add punch");
-				s.See("A new time record");
+				s.Phone.Tap("[button] Add punch");
+				s.Phone.See("A new time record");
 				s.Set("In", "09:00");
 				s.Set("Out", "12:00");
-				s.Tap("[button] Save");
-				s.See("[row] " + day.ToString("ddd MM/dd", CultureInfo.InvariantCulture) + " | REG | 09:00 AM | 12:00 PM | 3.00");
-				var added = Server("timesheetdetails").Single(r => (int)r["iEmployeeSeq"] == 2 && (DateTime?)r["dIn"] == day.AddHours(9));
+				s.Phone.Tap("[button] Save");
+				s.Phone.See("[row] " + day.ToString("ddd MM/dd", CultureInfo.InvariantCulture) + " | REG | 09:00 AM | 12:00 PM | 3.00");
+				var added = Stored("timesheetdetails").Single(r => (int)r["iEmployeeSeq"] == 2 && (DateTime?)r["dIn"] == day.AddHours(9));
 				Assert.Equal(3m, (decimal)added["nWorkHours"]);
 				Assert.Equal("REG", (string)added["cPaycode"]);
 
-				s.Tap("[row] " + day.ToString("ddd MM/dd", CultureInfo.InvariantCulture));
-				s.Tap("[button] Delete");
-				s.Answer("Yes");
+				s.Phone.Tap("[row] " + day.ToString("ddd MM/dd", CultureInfo.InvariantCulture));
+				s.Phone.Tap("[button] Delete");
+				s.Phone.Answer("Yes");
 				s.Phone.WaitFor(() => Record("timesheetdetails", "iTimeSeq", (int)added["iTimeSeq"]) == null);
 			}
 		}
@@ -222,13 +183,13 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1002", "2222", Timesheet))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("[row] Tue 12/15");
-				s.See("[button] Edit");
-				s.Tap("[button] Edit");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("[row] Tue 12/15");
+				s.Phone.See("[button] Edit");
+				s.Phone.Tap("[button] Edit");
 				s.Set("Out", "06:00");
-				s.Tap("[button] Save");
-				s.See("! alert: Error | The out punch must be after the in punch.");
+				s.Phone.Tap("[button] Save");
+				s.Phone.See("! alert: Error | The out punch must be after the in punch.");
 				Assert.Equal(new DateTime(2026, 12, 15, 15, 30, 0), (DateTime)Record("timesheetdetails", "iTimeSeq", 1018)["dOut"]);
 			}
 		}
@@ -239,8 +200,8 @@ namespace TalvaFen.Tests
 			using (var s = new Session("1002", "2222", Timesheet, () => Patch("paycodes", new { nPayCode = 2 }, new { cPayPolicies = "1" })))
 			{
 				// The screen offers no edit of an approved record.
-				s.Tap("[row] Tue 12/01");
-				s.See("[button] [D200]  (disabled)");
+				s.Phone.Tap("[row] Tue 12/01");
+				s.Phone.See("[button] [D200]  (disabled)");
 				Assert.DoesNotContain("[button] Edit", s.Screen);
 
 				// The server refuses what the screen doesn't offer, with its message.
@@ -264,14 +225,14 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("super", "super123", Manage))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("[row] Lee, Ann");
-				s.Tap("[row] Wed 12/16");
-				s.Tap("[button] Comp adjustment");
-				s.See("OT 1.5");
-				s.Phone.Do("type " + s.Find("[entry]") + " 0.25");
-				s.Tap("[button] Save");
-				s.See("Success | Save msg");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("[row] Lee, Ann");
+				s.Phone.Tap("[row] Wed 12/16");
+				s.Phone.Tap("[button] Comp adjustment");
+				s.Phone.See("OT 1.5");
+				s.Phone.Do("type " + s.Phone.Item("[entry]") + " 0.25");
+				s.Phone.Tap("[button] Save");
+				s.Phone.See("Success | Save msg");
 				var record = Record("timesheetdetails", "iTimeSeq", 1014);
 				Assert.Equal(0.75m, (decimal)record["nRawCompOT1Hours"]);
 				Assert.Equal(0.75m, (decimal)record["nCompOTTotalHours"]);
@@ -286,10 +247,10 @@ namespace TalvaFen.Tests
 			Page Daily() => new CommonUI.Views.TimesheetDailyApprovalView(Key(FunctionKeyCode.TimesheetDailyPunchApproval, ProfileType.User)) { Title = "Daily Approval" };
 			using (var s = new Session("super", "super123", Daily, () => Patch("users", new { cUserID = "super" }, new { iApproveType = 2 })))
 			{
-				s.See("-- 1003 - Doe, Cy");
-				s.Phone.Do("tap " + s.Find("[row] Tue 12/01", "Doe, Cy") + " Approve");
-				s.Answer("Yes");
-				s.See("Approval updated | 1 Success");
+				s.Phone.See("-- 1003 - Doe, Cy");
+				s.Phone.Do("tap " + s.Phone.Item("[row] Tue 12/01", "Doe, Cy") + " Approve");
+				s.Phone.Answer("Yes");
+				s.Phone.See("Approval updated | 1 Success");
 				Assert.Equal(2, (int)Record("timesheetdetails", "iTimeSeq", 1009)["nDailyTSApprovalStatus"]);
 				Assert.Equal(1, (int)Record("timesheetdetails", "iTimeSeq", 1010)["nDailyTSApprovalStatus"]);
 				Assert.Equal(0, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
@@ -304,11 +265,11 @@ namespace TalvaFen.Tests
 			// Approve all takes the timesheets without exceptions: Cy Doe's absence is excused first.
 			using (var s = new Session("super", "super123", Manage, () => Patch("timesheets", new { iTimesheetSeq = 5 }, new { lAbsenceException = false })))
 			{
-				s.See("[row] Doe, Cy | 1003");
-				s.Tap("[button] Approve all");
-				s.Tap("[button] Select all");
-				s.Tap("[button] Submit");
-				s.Answer("Yes");
+				s.Phone.See("[row] Doe, Cy | 1003");
+				s.Phone.Tap("[button] Approve all");
+				s.Phone.Tap("[button] Select all");
+				s.Phone.Tap("[button] Submit");
+				s.Phone.Answer("Yes");
 				s.Phone.WaitFor(() => (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"] == 2);
 			}
 		}
@@ -318,18 +279,18 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("super", "super123", Manage))
 			{
-				s.Tap("[toolbar] Filter");
-				s.Tap("[button] ", "Department");
-				s.Tap("[row] D200 - Shipping");
-				s.See("[button] Shipping");
-				s.Tap("[button] Filter");
-				s.See("-- D200");
+				s.Phone.Tap("[toolbar] Filter");
+				s.Phone.Tap("[button] ", "Department");
+				s.Phone.Tap("[row] D200 - Shipping");
+				s.Phone.See("[button] Shipping");
+				s.Phone.Tap("[button] Filter");
+				s.Phone.See("-- D200");
 				Assert.DoesNotContain("Lee, Ann", s.Screen);
 				Assert.Contains("[row] Ray, Bob | 1002", s.Screen);
 
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("[button] Unopened");
-				s.See("[row] 1003 [Cy Doe]");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("[button] Unopened");
+				s.Phone.See("[row] 1003 [Cy Doe]");
 				Assert.DoesNotContain("Ray", s.Screen);
 			}
 		}
@@ -341,16 +302,16 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1002", "2222", Timesheet))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("[button] Missed punch");
-				s.Phone.Do("tap " + s.Find("[row] Wed 12/16") + " Wed 12/16");
-				s.See("Dec 2026");
-				s.Tap("[tap] 16");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("[button] Missed punch");
+				s.Phone.Do("tap " + s.Phone.Item("[row] Wed 12/16") + " Wed 12/16");
+				s.Phone.See("Dec 2026");
+				s.Phone.Tap("[tap] 16");
 				s.Set("Time", "15:30");
-				s.Tap("[button] Done");
-				s.See("12/16/2026, Paycode: REG, 03:30 PM");
-				s.Tap("[button] Submit");
-				s.See("Missed punch success");
+				s.Phone.Tap("[button] Done");
+				s.Phone.See("12/16/2026, Paycode: REG, 03:30 PM");
+				s.Phone.Tap("[button] Submit");
+				s.Phone.See("Missed punch success");
 				var record = Record("timesheetdetails", "iTimeSeq", 1019);
 				Assert.Equal(new DateTime(2026, 12, 16, 15, 30, 0), (DateTime)record["dOut"]);
 				Assert.True((bool)record["lUnconfirmedOutPunch"]);
@@ -362,13 +323,13 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("super", "super123", Manage))
 			{
-				s.Phone.Do("pick " + s.Find("[picker]") + " 1");
-				s.Tap("[row] Lee, Ann");
-				s.Tap("[button] Confirm punch");
-				s.See("[row] Thu 12/17 | 08:05 AM");
-				s.Tap("[button] Select all");
-				s.Tap("[button] Confirm");
-				s.See("Confirm punch success");
+				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
+				s.Phone.Tap("[row] Lee, Ann");
+				s.Phone.Tap("[button] Confirm punch");
+				s.Phone.See("[row] Thu 12/17 | 08:05 AM");
+				s.Phone.Tap("[button] Select all");
+				s.Phone.Tap("[button] Confirm");
+				s.Phone.See("Confirm punch success");
 				Assert.False((bool)Record("timesheetdetails", "iTimeSeq", 1015)["lUnconfirmedInException"]);
 			}
 		}
@@ -389,14 +350,14 @@ namespace TalvaFen.Tests
 			}
 			using (var s = new Session("1001", "1111", () => new CommonUI.Views.TimeDashboardView(), Today))
 			{
-				s.See("34.92 / 40.00 Hrs");
+				s.Phone.See("34.92 / 40.00 Hrs");
 				Assert.Contains("08:00 AM", s.Screen);
 				Assert.Contains("VAC", s.Screen);
 				Assert.Contains("40.00 Hrs", s.Screen);
 				Assert.Contains("0.00 / 8.00 Hrs", s.Screen);
-				s.Tap("More");
-				s.See("[tap] Punch");
-				s.Tap("[button] Out");
+				s.Phone.Tap("More");
+				s.Phone.See("[tap] Punch");
+				s.Phone.Tap("[button] Out");
 				s.Phone.WaitFor(() => s.Phone.Phone.Screen.CurrentPage is TalvaFen.Views.PunchPanelView);
 			}
 		}
@@ -408,10 +369,10 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1001", "1111", () => new CommonUI.Views.ViewAccrualView { Title = "Accruals" }))
 			{
-				s.See("[row] VAC | 40.00");
+				s.Phone.See("[row] VAC | 40.00");
 				Assert.Contains("[row] SICK | 16.00", s.Screen);
-				s.Tap("[row] VAC");
-				s.See("[row] 12/05/2026 | Used | 0.00 | 0.00 | 8.00");
+				s.Phone.Tap("[row] VAC");
+				s.Phone.See("[row] 12/05/2026 | Used | 0.00 | 0.00 | 8.00");
 			}
 		}
 
@@ -420,8 +381,8 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("1001", "1111", () => new CommonUI.Views.ViewPointView { Title = "Points" }))
 			{
-				s.Tap("[row] TARDY[Tardy] | 0.5");
-				s.See("[row] 12/17/2026 | Tardy 08:05 | 0.5 | Expire date | 06/17/2027");
+				s.Phone.Tap("[row] TARDY[Tardy] | 0.5");
+				s.Phone.See("[row] 12/17/2026 | Tardy 08:05 | 0.5 | Expire date | 06/17/2027");
 			}
 		}
 
@@ -430,15 +391,15 @@ namespace TalvaFen.Tests
 		{
 			using (var s = new Session("super", "super123", () => new CommonUI.Views.ViewAccrualEmployeeSearchView { Title = "Accruals" }))
 			{
-				s.Phone.Do("type " + s.Find("[search]") + " Ray");
-				s.See("[row] 1002 [Bob Ray]");
+				s.Phone.Do("type " + s.Phone.Item("[search]") + " Ray");
+				s.Phone.See("[row] 1002 [Bob Ray]");
 				Assert.DoesNotContain("Ann Lee", s.Screen);
-				s.Tap("[row] 1002 [Bob Ray]");
-				s.See("[row] VAC | 24.00");
+				s.Phone.Tap("[row] 1002 [Bob Ray]");
+				s.Phone.See("[row] VAC | 24.00");
 
 				Application.Current.MainPage = new NavigationPage(new CommonUI.Views.ViewPointEmployeeSearchView { Title = "Points" });
-				s.Tap("[row] 1002 [Bob Ray]");
-				s.See("[row] MISSPUNCH[Missed punch] | 1");
+				s.Phone.Tap("[row] 1002 [Bob Ray]");
+				s.Phone.See("[row] MISSPUNCH[Missed punch] | 1");
 			}
 		}
 
@@ -450,16 +411,16 @@ namespace TalvaFen.Tests
 			using (var s = new Session("1001", "1111", () => new CommonUI.Views.ViewSchedulesView { Title = "Schedules" }))
 			{
 				s.Set("From", "2026-12-14");
-				s.See("[row] Fri 12/18/2026 | REG | 08:00 AM | 04:30 PM");
-				s.Tap("[row] Sat 12/19/2026 | REG | Open schedule");
-				s.Tap("[button] Pickup");
-				s.Answer("Yes");
+				s.Phone.See("[row] Fri 12/18/2026 | REG | 08:00 AM | 04:30 PM");
+				s.Phone.Tap("[row] Sat 12/19/2026 | REG | Open schedule");
+				s.Phone.Tap("[button] Pickup");
+				s.Phone.Answer("Yes");
 				s.Phone.WaitFor(() => (int)Record("schedules", "iScheduleSeq", 11)["iOpenScheduleRequestStatus"] == 1);
 				Assert.Equal(1, (int)Record("schedules", "iScheduleSeq", 11)["iRequestEmployeeSeq"]);
 
-				s.Tap("[toolbar]");
-				s.Answer("Yes");
-				s.See("Schedule export finish");
+				s.Phone.Tap("[toolbar]");
+				s.Phone.Answer("Yes");
+				s.Phone.See("Schedule export finish");
 				string ics = File.ReadAllText(Path.Combine(s.Phone.Server.WorkFolder, "phone", "schedules.ics"));
 				Assert.Contains("DTSTART:20261218T080000", ics);
 				Assert.DoesNotContain("DTSTART:20261219T090000", ics);
@@ -473,14 +434,14 @@ namespace TalvaFen.Tests
 				() => Patch("schedules", new { iScheduleSeq = 12 }, new { iOpenScheduleRequestStatus = 1, iRequestEmployeeSeq = 2 })))
 			{
 				s.Set("From", "2026-12-14");
-				s.Tap("[row] Sun 12/20/2026 | REG | Open schedule");
-				s.See("[button] Cancel");
+				s.Phone.Tap("[row] Sun 12/20/2026 | REG | Open schedule");
+				s.Phone.See("[button] Cancel");
 				Assert.DoesNotContain("[button] Pickup", s.Screen);
 
 				s.Phone.Phone.Screen.CurrentPage.Navigation.PopAsync();
 				s.Set("From", "2026-12-30", "type");
 				s.Set("To", "2026-12-20", "type");
-				s.See("No schedule found");
+				s.Phone.See("No schedule found");
 			}
 		}
 
@@ -493,7 +454,7 @@ namespace TalvaFen.Tests
 			using (var s = new Session("super", "super123", () => new CommonUI.Views.ViewSchedulesView(2) { Title = "Schedules" }))
 			{
 				s.Set("From", "2026-12-14");
-				s.See("[row] Fri 12/18/2026 | REG | 07:00 AM | 03:30 PM");
+				s.Phone.See("[row] Fri 12/18/2026 | REG | 07:00 AM | 03:30 PM");
 				Assert.DoesNotContain("08:00 AM", s.Screen);
 			}
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using FenteRio.Data.Enumerations;
 using FenteRio.Data.Models.AuthenticationModel;
 using FenteRio.DataAccess;
@@ -59,6 +60,72 @@ namespace TalvaFen.Tests
 				return Phone.Screen.Render();
 			}
 		}
+
+		/// <summary>
+		/// Runs the phone until the screen shows the text, and gives the screen.
+		/// </summary>
+		public string See(string text)
+		{
+			string screen = "";
+			WaitFor(() => (screen = Phone.Screen.Render()).Contains(text));
+			return screen;
+		}
+
+		/// <summary>
+		/// Waits for the alert (some come after a server answer) and answers it.
+		/// </summary>
+		public void Answer(string answer)
+		{
+			WaitFor(() => Phone.Screen.Dialogs.Count > 0);
+			Do("answer " + answer);
+		}
+
+		/// <summary>
+		/// The number of the item shown with this text, else of the first that holds it (after the first line that
+		/// holds "after", when given), once the screen shows it.
+		/// </summary>
+		public int Item(string text, string after = null)
+		{
+			WaitFor(() => Find(text, after) > 0);
+			int n = Find(text, after);
+			Assert.True(n > 0, text + " not on\n" + Phone.Screen.Render());
+			return n;
+		}
+
+		int Find(string text, string after)
+		{
+			string[] lines = Phone.Screen.Render().Split('\n');
+			var items = Phone.Screen.Items;
+			// The items are the numbered lines; "after" may be a line of its own (a group's header).
+			int start = after == null ? 0 : lines.TakeWhile(l => !l.Contains(after)).Count(l => l.StartsWith(" ") && l.Trim().Length > 0 && char.IsDigit(l.Trim()[0]));
+			int k = items.FindIndex(start, i => i.Text == text);
+			if (k < 0)
+				k = items.FindIndex(start, i => i.Text.Contains(text));
+			return k + 1;
+		}
+
+		public void Tap(string text, string after = null) => Do("tap " + Item(text, after));
+
+		/// <summary>
+		/// Types into the field shown with this text, or into the first field after this label (a picker picks).
+		/// </summary>
+		public void Type(string text, string value)
+		{
+			int at = Item(text) - 1;
+			var items = Phone.Screen.Items;
+			int field = items.FindIndex(at, i => new[] { "[entry]", "[editor]", "[search]", "[picker]", "[date]" }.Any(i.Text.StartsWith));
+			Do((items[field].Text.StartsWith("[picker]") ? "pick " : "type ") + (field + 1) + " " + value);
+		}
+
+		/// <summary>
+		/// A call from the test (a server call, or the data library's), off the phone's main thread.
+		/// </summary>
+		public static T Call<T>(Func<Task<T>> call) => Task.Run(call).GetAwaiter().GetResult();
+
+		/// <summary>
+		/// The records the server keeps.
+		/// </summary>
+		public static List<JObject> Stored(string collection, object filter = null) => Call(() => WebApi.List<JObject>(collection, filter));
 
 		public void Do(params string[] commands)
 		{
