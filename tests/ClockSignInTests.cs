@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using FenteRio.Data.Enumerations;
 using FenteRio.DataAccess;
 using TalvaFen.ViewModels;
@@ -38,37 +37,10 @@ namespace TalvaFen.Tests
 		#region Helpers
 
 		/// <summary>
-		/// Runs an async step of the program on the phone's main thread and waits for it.
-		/// </summary>
-		static void Run(TestPhone phone, Func<Task> step)
-		{
-			bool done = false;
-			async void Go()
-			{
-				await step();
-				done = true;
-			}
-			Go();
-			phone.WaitFor(() => done);
-		}
-
-		/// <summary>
-		/// Registers the device as the registration page does, without signing in.
-		/// </summary>
-		static void Register(TestPhone phone) => Run(phone, async () =>
-		{
-			await App.Context.InitRegistrationContext();
-			await App.Context.SendRegistrationCode("DEMO", "super", 0, "admin");
-			var code = Stored("registrationcodes", new { cUserID = "super" }).Last();
-			await App.Context.RegisterDevice("DEMO", "super", (string)code["cCode"]);
-			await App.Context.InitSettingsContext();
-		});
-
-		/// <summary>
 		/// The passcode as the passcode page saves it: hashed with the profile, and the passcode the
 		/// login method.
 		/// </summary>
-		static void SetPasscode(TestPhone phone, string pin) => Run(phone, async () =>
+		static void SetPasscode(TestPhone phone, string pin) => phone.Run(async () =>
 		{
 			App.Context.Profile.User.cLocalPassPin = Tools.HashPassword(pin);
 			await App.Context.UpdateProfileInLocal();
@@ -143,7 +115,7 @@ namespace TalvaFen.Tests
 				WaitForPage<LoginRegView>(phone);
 				Assert.Contains("[entry] \"super\"", phone.Screen);
 				var device = Stored("devices", new { cUserID = "super" }).Single();
-				Run(phone, () => App.Context.InitRegistrationContext());
+				phone.Run(() => App.Context.InitRegistrationContext());
 				Assert.Equal((string)device["cDeviceID"], App.Context.Registration.cDeviceID);
 			}
 		}
@@ -186,7 +158,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Boot())
 			{
-				Register(phone);
+				phone.Register();
 				phone.Phone.ShowLoginPage(false);
 				WaitForPage<LoginRegView>(phone);
 				Clear(phone);
@@ -196,7 +168,7 @@ namespace TalvaFen.Tests
 				WaitForPage<MainMenuView>(phone);
 				Assert.Contains("[row] Punch In", phone.Screen);
 				Assert.Single(Stored("clocksessions", new { cUserID = "super", cMode = "clock" }));
-				Run(phone, () => App.Context.InitializingDataContext());
+				phone.Run(() => App.Context.InitializingDataContext());
 				Assert.Equal("super", App.Context.ClockProfile.cUserName);
 				Assert.Equal("super123", App.Context.ClockProfile.cPassword);
 			}
@@ -207,7 +179,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Boot())
 			{
-				Register(phone);
+				phone.Register();
 				phone.Phone.ShowLoginPage(true);
 				WaitForPage<LoginRegView>(phone);
 				Clear(phone);
@@ -229,7 +201,7 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Boot())
 			{
-				Register(phone);
+				phone.Register();
 				Restart<LoginRegView>(phone);
 				Assert.Contains("[entry] \"super\"", phone.Screen);
 			}
@@ -390,7 +362,7 @@ namespace TalvaFen.Tests
 				string screen = phone.Screen;
 				Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("[switch] on")));
 				Assert.Contains("= español", screen);
-				Run(phone, () => App.Context.InitSettingsContext());
+				phone.Run(() => App.Context.InitSettingsContext());
 				Assert.True(App.Context.Settings.lUseGPS && App.Context.Settings.lEnableNotification);
 				Assert.Equal("es", App.Context.Settings.cLanguage);
 			}

@@ -23,8 +23,7 @@ namespace TalvaFen.Tests
 		static TestPhone Open(Func<Page> page, string user = "1001", string password = "1111")
 		{
 			var phone = new TestPhone().Start();
-			phone.WaitFor(() => phone.Phone.Screen.Dialogs.Count > 0);
-			phone.Do("answer OK");
+			phone.Answer("OK");
 			phone.SignInPerson(user, password);
 			CommonUI.App.LastPaycheckSeq = null;
 			CommonUI.App.isDirectDepositPending = false;

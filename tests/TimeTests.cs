@@ -33,8 +33,7 @@ namespace TalvaFen.Tests
 			public Session(string user, string password, Func<Page> page, Action setUp = null)
 			{
 				Phone = new TestPhone().Start();
-				Phone.WaitFor(() => Phone.Phone.Screen.Dialogs.Count > 0);
-				Phone.Do("answer OK");
+				Phone.Answer("OK");
 				setUp?.Invoke();
 				Phone.SignInPerson(user, password);
 				App.Context.Registration.nAppType = (int)AppType.Mobile;

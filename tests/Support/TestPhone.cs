@@ -139,26 +139,45 @@ namespace TalvaFen.Tests
 		}
 
 		/// <summary>
+		/// Runs an async step of the program on the phone's main thread and waits for it.
+		/// </summary>
+		public void Run(Func<Task> step)
+		{
+			bool done = false;
+			async void Go()
+			{
+				await step();
+				done = true;
+			}
+			Go();
+			WaitFor(() => done);
+		}
+
+		/// <summary>
+		/// Registers the device as the registration page does, without signing in.
+		/// </summary>
+		public void Register() => Run(async () =>
+		{
+			DataContext context = TalvaFen.App.Context;
+			await context.InitRegistrationContext();
+			await context.SendRegistrationCode("DEMO", "super", 0, "admin");
+			var code = (await WebApi.List<JObject>("registrationcodes", new { cUserID = "super" })).Last();
+			await context.RegisterDevice("DEMO", "super", (string)code["cCode"]);
+			await context.InitSettingsContext();
+		});
+
+		/// <summary>
 		/// Registers the device and signs in with the clock credentials, as the registration and
 		/// login pages do, then downloads the clock's data.
 		/// </summary>
 		public void SignIn(string user = "super", string password = "super123")
 		{
-			DataContext context = TalvaFen.App.Context;
-			bool done = false;
-			async void Run()
+			Register();
+			Run(async () =>
 			{
-				await context.InitRegistrationContext();
-				await context.SendRegistrationCode("DEMO", "super", 0, "admin");
-				var code = (await WebApi.List<JObject>("registrationcodes", new { cUserID = "super" })).Last();
-				await context.RegisterDevice("DEMO", "super", (string)code["cCode"]);
-				await context.InitSettingsContext();
-				await context.GetClockAuthentication<ClockAuthentication>(user, password, true, "");
-				await context.DownloadFromServer(DownloadData.All);
-				done = true;
-			}
-			Run();
-			WaitFor(() => done);
+				await TalvaFen.App.Context.GetClockAuthentication<ClockAuthentication>(user, password, true, "");
+				await TalvaFen.App.Context.DownloadFromServer(DownloadData.All);
+			});
 		}
 
 		/// <summary>
@@ -167,14 +186,7 @@ namespace TalvaFen.Tests
 		public void SignInPerson(string user, string password)
 		{
 			SignIn();
-			bool done = false;
-			async void Run()
-			{
-				await TalvaFen.App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS);
-				done = true;
-			}
-			Run();
-			WaitFor(() => done);
+			Run(() => TalvaFen.App.Context.GetMobileAuthentication<MobileAuthentication>(user, password, true, "", "", "", "", CommonUI.App.AppType, DeviceOSType.iOS));
 		}
 
 		public void Dispose()
