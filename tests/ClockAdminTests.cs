@@ -293,6 +293,9 @@ namespace TalvaFen.Tests
 				phone.Tap("[tap] Department");
 				Assert.IsType<CommonUI.Views.GroupSearchView>(phone.Phone.Screen.CurrentPage);
 				phone.Tap("[row] D200");
+				phone.Tap("[tap] Job");
+				Assert.DoesNotContain("J10", phone.See("[row] J20"));
+				phone.Tap("[row] J20");
 				phone.Tap("[button] " + AppResources.Filter);
 				phone.See("[toolbar] " + AppResources.UnFiltered);
 				Assert.Contains("Ray, Bob", phone.Screen);
@@ -300,6 +303,7 @@ namespace TalvaFen.Tests
 
 				phone.Tap("[toolbar] ");
 				phone.Tap("[button] X");
+				phone.Tap("[button] X", "[tap] Job");
 				phone.Type("[entry]", "y");
 				phone.Tap("[button] " + AppResources.Filter);
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("Ray, Bob"));

@@ -282,6 +282,9 @@ namespace TalvaFen.Tests
 				s.Phone.Tap("[button] ", "Department");
 				s.Phone.Tap("[row] D200 - Shipping");
 				s.Phone.See("[button] Shipping");
+				s.Phone.Tap("[button] ", "Job");
+				Assert.DoesNotContain("J10", s.Phone.See("[row] J20"));
+				s.Phone.Tap("[row] J20");
 				s.Phone.Tap("[button] Filter");
 				s.Phone.See("-- D200");
 				Assert.DoesNotContain("Lee, Ann", s.Screen);

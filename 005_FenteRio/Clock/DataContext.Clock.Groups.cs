@@ -64,9 +64,18 @@ namespace FenteRio.DataAccess
 			return response;
 		}
 
+		/// <summary>
+		/// The pairs of groups (primary group → secondary group) that the linkages join, one row per pair.
+		/// </summary>
 		public async Task<DataResponseList<T>> GetGroupLinkages<T>()
 		{
-			return await ClockLocalOrServer<GroupLinkage, T>("grouplinkages");
+			DataResponseList<GroupLinkage> links = await ClockLocalOrServer<GroupLinkage, GroupLinkage>("grouplinkages");
+			var response = new DataResponseList<T> { _errorCode = links._errorCode, _errorDescription = links._errorDescription };
+			if (links._errorCode == ErrorCodes.OK)
+			{
+				response.DataList = new ObservableCollection<T>(GroupPairs(links.DataList).Select(p => ClockConvert<T>(p)));
+			}
+			return response;
 		}
 
 		/// <summary>

@@ -17,11 +17,21 @@ namespace FenteRio.DataAccess
 	public partial class DataContext
 	{
 		/// <summary>
-		/// The group linkages kept on the device.
+		/// The pairs of groups that the linkages kept on the device join, one row per pair.
 		/// </summary>
 		public ObservableCollection<GroupLinkage> GroupLinkage
 		{
-			get { return new ObservableCollection<GroupLinkage>(Database.Table<GroupLinkage>().ToList()); }
+			get { return new ObservableCollection<GroupLinkage>(GroupPairs(Database.Table<GroupLinkage>().ToList())); }
+		}
+
+		/// <summary>
+		/// The pairs of groups (parent group → child group) that linkage rows join, one row per pair.
+		/// </summary>
+		static List<GroupLinkage> GroupPairs(IEnumerable<GroupLinkage> pLinks)
+		{
+			return pLinks.GroupBy(l => new { l.iPrimaryGroupNumber, l.iSecondaryGroupNumber })
+				.Select(g => new GroupLinkage { iPrimaryGroupNumber = g.Key.iPrimaryGroupNumber, iSecondaryGroupNumber = g.Key.iSecondaryGroupNumber })
+				.OrderBy(l => l.iPrimaryGroupNumber).ThenBy(l => l.iSecondaryGroupNumber).ToList();
 		}
 
 		/// <summary>
@@ -38,11 +48,8 @@ namespace FenteRio.DataAccess
 			var response = new DataResponseList<T> { _errorCode = links._errorCode, _errorDescription = links._errorDescription };
 			if (links._errorCode == ErrorCodes.OK)
 			{
-				var pairs = links.DataList.GroupBy(l => new { l.iPrimaryGroupNumber, l.iSecondaryGroupNumber })
-					.Select(g => new GroupLinkage { iPrimaryGroupNumber = g.Key.iPrimaryGroupNumber, iSecondaryGroupNumber = g.Key.iSecondaryGroupNumber })
-					.OrderBy(l => l.iPrimaryGroupNumber).ThenBy(l => l.iSecondaryGroupNumber).ToList();
-				CascadeGroupLinkage = new ObservableCollection<GroupLinkage>(pairs);
-				response.DataList = new ObservableCollection<T>(pairs.Select(p => JObject.FromObject(p).ToObject<T>()));
+				CascadeGroupLinkage = new ObservableCollection<GroupLinkage>(links.DataList);
+				response.DataList = new ObservableCollection<T>(links.DataList.Select(p => JObject.FromObject(p).ToObject<T>()));
 			}
 			return response;
 		}
@@ -55,7 +62,7 @@ namespace FenteRio.DataAccess
 			var response = new DataResponse<T>();
 			bool online = Auth?.uAuthToken != null;
 			var primary = await GetCurrentGroupValues<GroupValue>(iPrimaryGroupNumber, online);
-			var links = await GetGroupLinkages<GroupLinkage>();
+			var links = await ClockLocalOrServer<GroupLinkage, GroupLinkage>("grouplinkages");
 			var secondary = await GetCurrentGroupValues<GroupValue>(iSecondaryGroupNumber, online);
 			var failed = new[] { primary._errorCode, links._errorCode, secondary._errorCode }.FirstOrDefault(c => c != ErrorCodes.OK);
 			if (failed != ErrorCodes.OK)
