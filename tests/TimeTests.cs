@@ -253,6 +253,11 @@ namespace TalvaFen.Tests
 				Assert.Equal(2, (int)Record("timesheetdetails", "iTimeSeq", 1009)["nDailyTSApprovalStatus"]);
 				Assert.Equal(1, (int)Record("timesheetdetails", "iTimeSeq", 1010)["nDailyTSApprovalStatus"]);
 				Assert.Equal(0, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
+				s.Phone.Answer("OK");
+				s.Phone.Do("tap " + s.Phone.Item("[row] Wed 12/02", "Doe, Cy") + " Approve");
+				s.Phone.Answer("Yes");
+				s.Phone.See("Approval updated | 1 Success");
+				Assert.Equal(2, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
 			}
 		}
 

@@ -71,7 +71,7 @@ namespace CommonUI.ViewModels
             }
             else
             {
-                string ApproveTimesheets = ((TimesheetDetail)TimesheetList[0]).iTimesheetSeq.ToString();
+                string ApproveTimesheets = TimesheetList.First(t => t.iTimeSeq.ToString() == s.ToString()).iTimesheetSeq.ToString();
                 string ApproveTimes = s.ToString();
                 string Timesheets = ApproveTimesheets + ":" + ApproveTimes;
                 await UpdateRecord(Timesheets);
@@ -102,7 +102,7 @@ namespace CommonUI.ViewModels
         {
             try
             {
-                string ApproveTimesheets = ((TimesheetDetail)TimesheetList[0]).iTimesheetSeq.ToString();
+                string ApproveTimesheets = TimesheetList.First(t => t.iTimeSeq.ToString() == s.ToString()).iTimesheetSeq.ToString();
                 string ApproveTimes = s.ToString();
                 string Timesheets = ApproveTimesheets + ":" + ApproveTimes;
 
