@@ -169,6 +169,7 @@ namespace TalvaFen.Tests
 				var added = Stored("timesheetdetails").Single(r => (int)r["iEmployeeSeq"] == 2 && (DateTime?)r["dIn"] == day.AddHours(9));
 				Assert.Equal(3m, (decimal)added["nWorkHours"]);
 				Assert.Equal("REG", (string)added["cPaycode"]);
+				Assert.Equal("", (string)added["cInExpression"]);
 
 				s.Phone.Tap("[row] " + day.ToString("ddd MM/dd", CultureInfo.InvariantCulture));
 				s.Phone.Tap("[button] Delete");

@@ -169,6 +169,7 @@ public partial class Calls
 		d["lMissingInPunch"] = !dIn.HasValue && dOut.HasValue;
 		d["lMissingOutPunch"] = dIn.HasValue && !dOut.HasValue && work.Date < DateTime.Today;
 		d["lPendingCalc"] = false;
+		d["cInExpression"] ??= "";
 		d["nTotalHours"] = TimeNum(d["nWorkHours"]) + Enumerable.Range(1, 5).Sum(i => TimeNum(d["nOT" + i + "Hours"]));
 		return TimeInt(_store.Save("timesheetdetails", d, "iTimeSeq")["iTimeSeq"]);
 	}
