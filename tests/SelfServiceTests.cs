@@ -217,6 +217,7 @@ namespace TalvaFen.Tests
 				phone.Do("answer Yes");
 				phone.See("! alert: Success");
 				Assert.Equal(1, (int)Stored("timeoffrequests", new { iScheduleSeq = 2 }).Single()["iStatus"]);
+				Assert.Equal("1", (string)Stored("messages", new { iSeq = 3 }).Single()["nScheduleStatus"]);
 				WaitForPage<MessagesView>(phone);
 			}
 		}

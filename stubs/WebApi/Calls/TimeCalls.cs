@@ -347,7 +347,8 @@ public partial class Calls
 	}
 
 	/// <summary>
-	/// A supervisor's decision on time-off requests; a canceled request stays closed.
+	/// A supervisor's decision on time-off requests; a canceled request stays closed. The messages that name a request
+	/// take its new status in the same place of their list.
 	/// </summary>
 	JsonNode TimeOffStatus(JsonObject b)
 	{
@@ -357,11 +358,19 @@ public partial class Calls
 			var request = TimeFind("timeoffrequests", ("iScheduleSeq", Store.Text(seq))).FirstOrDefault();
 			bool open = request != null && TimeInt(request["iStatus"]) != -2;
 			if (open)
+			{
 				TimePatch("timeoffrequests", "iScheduleSeq", seq, new JsonObject
 				{
 					["iStatus"] = TimeInt(b["iStatus"]), ["iApprovalLevel"] = TimeInt(b["iApprovalLevel"]), ["cSupervisorComment"] = Store.Text(b["cSupervisorComment"]),
 					["cApprovedBy"] = Store.Text(b["cWho"]), ["dStatusDate"] = TimeNow()
 				});
+				foreach (var m in TimeFind("messages").Where(m => Store.Text(m["iScheduleSeq"]).Split(',').Contains(Store.Text(seq))))
+				{
+					var states = Store.Text(m["nScheduleStatus"]).Split(',');
+					states[Array.IndexOf(Store.Text(m["iScheduleSeq"]).Split(','), Store.Text(seq))] = TimeInt(b["iStatus"]).ToString(CultureInfo.InvariantCulture);
+					TimePatch("messages", "iSeq", m["iSeq"], new JsonObject { ["nScheduleStatus"] = string.Join(",", states) });
+				}
+			}
 			results.Add(TimeResult(seq, open, request == null ? "Request not found" : open ? "" : "Request is closed"));
 		}
 		return TimeOk(results);
