@@ -375,6 +375,12 @@ namespace TalvaFen.Tests
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CommonUI.Views.ViewSchedulesView);
 				phone.See("[row] ");
 				Assert.Contains("REG", phone.Screen);
+				phone.Type("From", "2026-12-14");
+				phone.Tap("[row] Sun 12/20/2026 | REG | Open schedule");
+				phone.Tap("[button] Pickup");
+				phone.Answer("Yes");
+				phone.WaitFor(() => (int)Stored("schedules", new { iScheduleSeq = 12 }).Single()["iOpenScheduleRequestStatus"] == 1);
+				Assert.Equal(1, (int)Stored("schedules", new { iScheduleSeq = 12 }).Single()["iRequestEmployeeSeq"]);
 			}
 		}
 	}

@@ -93,6 +93,7 @@ namespace FenteRio.DataAccess
 		/// </summary>
 		public async Task<DataResponseList<T>> GetSchedulesByEmployee<T>(DateTime dStartDate, DateTime dEndDate, int iEmployeeSeq, bool lAssigned = true, bool lOpen = false, bool lRequested = false)
 		{
+			_scheduleEmployeeSeq = iEmployeeSeq;
 			return await TimeList<T>("schedules", null, r =>
 			{
 				int owner = (int?)r["iEmployeeSeq"] ?? 0;
@@ -121,11 +122,17 @@ namespace FenteRio.DataAccess
 		}
 
 		/// <summary>
-		/// The signed-in employee asks to pick up an open shift. Data is 1 when the request is filed.
+		/// The employee whose shifts GetSchedulesByEmployee read last: the one whose schedule is shown.
+		/// </summary>
+		int _scheduleEmployeeSeq;
+
+		/// <summary>
+		/// The employee whose schedule is shown (at the clock, the one whose ID was entered) asks to pick up an open shift.
+		/// Data is 1 when the request is filed.
 		/// </summary>
 		public async Task<DataResponse<int>> SubmitOpenSchedulePickupRequest(int iScheduleSeq)
 		{
-			return await TimeCall<int>("pickupshift", new { iScheduleSeq, iEmployeeSeq = Profile?.Employee?.iSeq ?? 0 });
+			return await TimeCall<int>("pickupshift", new { iScheduleSeq, iEmployeeSeq = _scheduleEmployeeSeq });
 		}
 
 		/// <summary>
