@@ -293,6 +293,9 @@ namespace TalvaFen.Tests
 				phone.Tap("[tap] Department");
 				Assert.IsType<CommonUI.Views.GroupSearchView>(phone.Phone.Screen.CurrentPage);
 				phone.Tap("[row] D200");
+				phone.Tap("[tap] Job");
+				Assert.DoesNotContain("J10", phone.See("[row] J20"));
+				phone.Tap("[row] J20");
 				phone.Tap("[button] " + AppResources.Filter);
 				phone.See("[toolbar] " + AppResources.UnFiltered);
 				Assert.Contains("Ray, Bob", phone.Screen);
@@ -300,6 +303,7 @@ namespace TalvaFen.Tests
 
 				phone.Tap("[toolbar] ");
 				phone.Tap("[button] X");
+				phone.Tap("[button] X", "[tap] Job");
 				phone.Type("[entry]", "y");
 				phone.Tap("[button] " + AppResources.Filter);
 				phone.WaitFor(() => !phone.Phone.Screen.Render().Contains("Ray, Bob"));
@@ -371,6 +375,12 @@ namespace TalvaFen.Tests
 				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is CommonUI.Views.ViewSchedulesView);
 				phone.See("[row] ");
 				Assert.Contains("REG", phone.Screen);
+				phone.Type("From", "2026-12-14");
+				phone.Tap("[row] Sun 12/20/2026 | REG | Open schedule");
+				phone.Tap("[button] Pickup");
+				phone.Answer("Yes");
+				phone.WaitFor(() => (int)Stored("schedules", new { iScheduleSeq = 12 }).Single()["iOpenScheduleRequestStatus"] == 1);
+				Assert.Equal(1, (int)Stored("schedules", new { iScheduleSeq = 12 }).Single()["iRequestEmployeeSeq"]);
 			}
 		}
 	}

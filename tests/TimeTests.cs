@@ -169,6 +169,7 @@ namespace TalvaFen.Tests
 				var added = Stored("timesheetdetails").Single(r => (int)r["iEmployeeSeq"] == 2 && (DateTime?)r["dIn"] == day.AddHours(9));
 				Assert.Equal(3m, (decimal)added["nWorkHours"]);
 				Assert.Equal("REG", (string)added["cPaycode"]);
+				Assert.Equal("", (string)added["cInExpression"]);
 
 				s.Phone.Tap("[row] " + day.ToString("ddd MM/dd", CultureInfo.InvariantCulture));
 				s.Phone.Tap("[button] Delete");
@@ -253,6 +254,11 @@ namespace TalvaFen.Tests
 				Assert.Equal(2, (int)Record("timesheetdetails", "iTimeSeq", 1009)["nDailyTSApprovalStatus"]);
 				Assert.Equal(1, (int)Record("timesheetdetails", "iTimeSeq", 1010)["nDailyTSApprovalStatus"]);
 				Assert.Equal(0, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
+				s.Phone.Answer("OK");
+				s.Phone.Do("tap " + s.Phone.Item("[row] Wed 12/02", "Doe, Cy") + " Approve");
+				s.Phone.Answer("Yes");
+				s.Phone.See("Approval updated | 1 Success");
+				Assert.Equal(2, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
 			}
 		}
 
@@ -282,6 +288,9 @@ namespace TalvaFen.Tests
 				s.Phone.Tap("[button] ", "Department");
 				s.Phone.Tap("[row] D200 - Shipping");
 				s.Phone.See("[button] Shipping");
+				s.Phone.Tap("[button] ", "Job");
+				Assert.DoesNotContain("J10", s.Phone.See("[row] J20"));
+				s.Phone.Tap("[row] J20");
 				s.Phone.Tap("[button] Filter");
 				s.Phone.See("-- D200");
 				Assert.DoesNotContain("Lee, Ann", s.Screen);
