@@ -146,6 +146,7 @@ namespace TalvaFen.Tests
 				phone.Tap("[row] Punch In");
 				phone.Type("Enter emp id", "1003");
 				Assert.Contains("! alert: Error | You are locked out from punching in.", phone.See("Punch locked out msg"));
+				Assert.Single(phone.Phone.Screen.Dialogs);
 				Assert.Empty(Punches(new { cEmployeeSeqs = "3" }));
 			}
 		}

@@ -384,6 +384,7 @@ namespace TalvaFen.Views
         void UnsubscribeMessages()
         {
             MessagingCenter.Unsubscribe<CommonUI.ViewModels.BaseViewModel, string>(this, "ErrorMessage");
+            MessagingCenter.Unsubscribe<ViewModels.PunchPanelViewModel, string>(this, "LOCKOUT");
             MessagingCenter.Unsubscribe<ViewModels.PunchPanelViewModel>(this, "ErrorEmptyEmpID");
             MessagingCenter.Unsubscribe<ViewModels.PunchPanelViewModel>(this, "Error");
             MessagingCenter.Unsubscribe<ViewModels.PunchPanelViewModel>(this, "ErrorEmpID");
