@@ -165,13 +165,14 @@ namespace TalvaFen.Tests
 				On(phone, "pick", "[picker]  = 10 [VAC]", "1");
 				phone.See("Own health condition");
 				PickDates(phone, Day1, Day2);
+				On(phone, "pick", "[picker]  = Own health condition", "Care for family member");
 				On(phone, "tap", "[button] Validate");
 				phone.See("Employee eligibility");
 				Assert.Contains("Request submission approved", phone.Screen);
 				Assert.Contains("16", phone.Screen);
 				On(phone, "tap", "[button] Submit");
 				phone.See("Success");
-				var filed = Stored("timeoffrequests", new { iEmployeeSeq = 1, cReasonCode = "OWN" });
+				var filed = Stored("timeoffrequests", new { iEmployeeSeq = 1, cReasonCode = "FAM" });
 				Assert.Equal(2, filed.Count);
 				Assert.All(filed, r => Assert.Equal(11, (int)r["nPayCode"]));
 			}

@@ -2314,9 +2314,10 @@ namespace CommonUI.ViewModels
                             if (bPaycodeFound == true)
                             {
                                 HaveReasonCode = true;
-                                var reasonCode = _ReasonCode.Select(item =>
+                                var reasonCode = _ReasonCode.Select((item, i) =>
                                                                    new PickerItem
                                                                    {
+                                                                       ID = i,
                                                                        Code = item.Key,
                                                                        Description = item.Value
                                                                    }).ToList();
