@@ -184,6 +184,15 @@ namespace TalvaFen.Tests
 				phone.Tap("My company");
 				WaitForPage<EmployeeDirectoryView>(phone);
 				phone.See("Cy Doe");
+				phone.Do("back");
+				WaitForPage<MoreMenuView>(phone);
+				phone.Tap("| Pay");
+				phone.See("[tap] Taxes");
+				phone.Tap("[button] Paychecks");
+				phone.Tap("[row] #5001");
+				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is PaycheckDetailsView && phone.Screen.Contains("[tap] Taxes"));
+				phone.Do("back");
+				WaitForPage<PaycheckListView>(phone);
 			}
 		}
 
@@ -199,6 +208,8 @@ namespace TalvaFen.Tests
 				phone.Tap("Personal information");
 				WaitForPage<PersonalInfoView>(phone);
 				phone.See("12 Elm St");
+				phone.Do("back");
+				WaitForPage<ProfileView>(phone);
 				phone.Do("back");
 				WaitForPage<FeedsView>(phone);
 			}

@@ -28,7 +28,16 @@ namespace TalvaFen
 
 		public void Logout() => App.Logout();
 
-		public void SetMasterDetailPage(NavigationPage pPage) => Navigation.PushAsync(pPage);
+		/// <summary>
+		/// The page of CommonUI's navigation page, taken out of it and pushed on the clock's main navigation,
+		/// so that the pages it opens are pushed there too, where the back key pops them.
+		/// </summary>
+		public void SetMasterDetailPage(NavigationPage pPage)
+		{
+			Page page = pPage.CurrentPage;
+			page.Parent = null;
+			Navigation.PushAsync(page);
+		}
 
 		public void SetFenteRioMasterDetailPage(Page pPage) => Navigation.PushAsync(pPage);
 
