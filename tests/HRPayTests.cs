@@ -73,8 +73,7 @@ namespace TalvaFen.Tests
 				Assert.DoesNotContain("#3001 ", phone.Screen);
 
 				// The user scrolls to the end of the list: its last row appears.
-				var list = phone.Phone.Screen.Items.Select(i => i.Element).OfType<ListView>().First();
-				list.SendCellAppearing(new ViewCell { BindingContext = ((System.Collections.IList)list.ItemsSource)[23] });
+				phone.Do("scroll " + phone.Item("[row] #3010 |"));
 				phone.WaitFor(() => Rows(phone).Length == 33);
 				Assert.Contains("[row] #3001 |", Rows(phone).Last());
 			}

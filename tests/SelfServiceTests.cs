@@ -57,11 +57,6 @@ namespace TalvaFen.Tests
 
 		static void WaitForPage<T>(TestPhone phone) where T : Page => phone.WaitFor(() => phone.Phone.Screen.CurrentPage is T);
 
-		/// <summary>
-		/// The side menu of a page that hosts it, opened as the edge swipe opens it (its hamburger is hidden on a clock).
-		/// </summary>
-		static void OpenSideMenu(TestPhone phone) => ((MasterDetailPage)phone.Phone.Screen.ShownPages.First(p => p is MasterDetailPage)).IsPresented = true;
-
 		static JObject Feed(string title) => Stored("feeds", new { Title = title }).SingleOrDefault();
 
 		[Fact]
@@ -161,14 +156,14 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CourseListView()))
 			{
-				OpenSideMenu(phone);
+				phone.Do("swipe");
 				phone.See("[button] Messages");
 				phone.Tap("[button] Messages");
 				WaitForPage<MessagesView>(phone);
 				phone.See("Time off approved");
 				phone.Do("back");
 				phone.See("Listening Skills");
-				OpenSideMenu(phone);
+				phone.Do("swipe");
 				phone.See("[button] Settings");
 				phone.Tap("[button] Settings");
 				WaitForPage<TalvaFen.Views.SettingsView>(phone);

@@ -1,5 +1,5 @@
 // Stand-in for the device's screen and touch input: shows the current page as text and reads
-// commands (tap, type, pick, toggle, select, answer, back, sleep, resume, scan, card, wait, quit).
+// commands (tap, type, pick, toggle, select, scroll, swipe, answer, back, sleep, resume, scan, card, wait, quit).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -294,7 +294,7 @@ namespace Stubs.Phone
 				Add(sb, "[row] " + string.Join(" | ", columns.Select(c => Cell(c, row))), g, row, -1, i++);
 		}
 
-		public const string Help = "commands: tap N [TEXT in a row, DATE on a calendar] | type N TEXT | pick N CHOICE | toggle N | select N | answer TEXT | back | sleep | resume | scan DATA | card DATA | wait SECONDS | show | quit | help";
+		public const string Help = "commands: tap N [TEXT in a row, DATE on a calendar] | type N TEXT | pick N CHOICE | toggle N | select N | scroll N (a list to row N) | swipe (the side menu) | answer TEXT | back | sleep | resume | scan DATA | card DATA | wait SECONDS | show | quit | help";
 
 		/// <summary>
 		/// Runs one command line; gives false for an unknown command.
@@ -326,6 +326,16 @@ namespace Stubs.Phone
 				case "sleep": Application.Current?.SendSleep(); return true;
 				case "resume": Application.Current?.SendResume(); return true;
 				case "answer": return Answer(rest);
+				case "swipe":
+					MasterDetailPage side = ShownPages.OfType<MasterDetailPage>().LastOrDefault();
+					if (side == null || !side.IsGestureEnabled) { Out.WriteLine("no side menu"); return false; }
+					side.IsPresented = true;
+					return true;
+				case "scroll":
+					Item row = Target(out string _);
+					if (!(row?.Element is ListView list) || row.Row == null) { Out.WriteLine("no such row: " + rest); return false; }
+					list.SendCellAppearing((Cell)RowContent(list, row.Row));
+					return true;
 				case "tap":
 				case "select":
 				case "type":
