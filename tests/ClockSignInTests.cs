@@ -396,7 +396,8 @@ namespace TalvaFen.Tests
 				MainMenu(phone);
 				App._MainPage.Navigation.PushAsync(new LogoutView());
 				phone.Settle();
-				phone.Tap("[button] ");
+				Assert.StartsWith("== " + AppResources.Logout + " (LogoutView) ==", phone.Screen);
+				phone.Tap("[button] " + AppResources.Logout);
 
 				WaitForPage<PasscodeView>(phone);
 				Assert.Contains(AppResources.LogoutSuccessfulMsg, phone.Screen);
