@@ -57,11 +57,6 @@ namespace TalvaFen.Tests
 
 		static void WaitForPage<T>(TestPhone phone) where T : Page => phone.WaitFor(() => phone.Phone.Screen.CurrentPage is T);
 
-		/// <summary>
-		/// The side menu of a page that hosts it, opened as the edge swipe opens it (its hamburger is hidden on a clock).
-		/// </summary>
-		static void OpenSideMenu(TestPhone phone) => ((MasterDetailPage)phone.Phone.Screen.ShownPages.First(p => p is MasterDetailPage)).IsPresented = true;
-
 		static JObject Feed(string title) => Stored("feeds", new { Title = title }).SingleOrDefault();
 
 		[Fact]
@@ -161,14 +156,14 @@ namespace TalvaFen.Tests
 		{
 			using (var phone = Open(() => new CourseListView()))
 			{
-				OpenSideMenu(phone);
+				phone.Do("swipe");
 				phone.See("[button] Messages");
 				phone.Tap("[button] Messages");
 				WaitForPage<MessagesView>(phone);
 				phone.See("Time off approved");
 				phone.Do("back");
 				phone.See("Listening Skills");
-				OpenSideMenu(phone);
+				phone.Do("swipe");
 				phone.See("[button] Settings");
 				phone.Tap("[button] Settings");
 				WaitForPage<TalvaFen.Views.SettingsView>(phone);
@@ -184,6 +179,15 @@ namespace TalvaFen.Tests
 				phone.Tap("My company");
 				WaitForPage<EmployeeDirectoryView>(phone);
 				phone.See("Cy Doe");
+				phone.Do("back");
+				WaitForPage<MoreMenuView>(phone);
+				phone.Tap("| Pay");
+				phone.See("[tap] Taxes");
+				phone.Tap("[button] Paychecks");
+				phone.Tap("[row] #5001");
+				phone.WaitFor(() => phone.Phone.Screen.CurrentPage is PaycheckDetailsView && phone.Screen.Contains("[tap] Taxes"));
+				phone.Do("back");
+				WaitForPage<PaycheckListView>(phone);
 			}
 		}
 
@@ -199,6 +203,8 @@ namespace TalvaFen.Tests
 				phone.Tap("Personal information");
 				WaitForPage<PersonalInfoView>(phone);
 				phone.See("12 Elm St");
+				phone.Do("back");
+				WaitForPage<ProfileView>(phone);
 				phone.Do("back");
 				WaitForPage<FeedsView>(phone);
 			}
