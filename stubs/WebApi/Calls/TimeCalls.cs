@@ -364,10 +364,13 @@ public partial class Calls
 					["iStatus"] = TimeInt(b["iStatus"]), ["iApprovalLevel"] = TimeInt(b["iApprovalLevel"]), ["cSupervisorComment"] = Store.Text(b["cSupervisorComment"]),
 					["cApprovedBy"] = Store.Text(b["cWho"]), ["dStatusDate"] = TimeNow()
 				});
-				foreach (var m in TimeFind("messages").Where(m => Store.Text(m["iScheduleSeq"]).Split(',').Contains(Store.Text(seq))))
+				foreach (var m in TimeFind("messages"))
 				{
+					int at = Array.IndexOf(Store.Text(m["iScheduleSeq"]).Split(','), Store.Text(seq));
+					if (at < 0)
+						continue;
 					var states = Store.Text(m["nScheduleStatus"]).Split(',');
-					states[Array.IndexOf(Store.Text(m["iScheduleSeq"]).Split(','), Store.Text(seq))] = TimeInt(b["iStatus"]).ToString(CultureInfo.InvariantCulture);
+					states[at] = TimeInt(b["iStatus"]).ToString(CultureInfo.InvariantCulture);
 					TimePatch("messages", "iSeq", m["iSeq"], new JsonObject { ["nScheduleStatus"] = string.Join(",", states) });
 				}
 			}
