@@ -92,6 +92,13 @@ namespace TalvaFen.Tests
 				Assert.Contains("1001 [Ann Lee]", shown);
 				Assert.Contains("Ann, please see your supervisor about your timesheet.", shown);
 				Assert.Equal("IN", (string)Assert.Single(Punches(new { cEmployeeSeqs = "1" }))["cPunchType"]);
+
+				// The in started Ann's record of today; moved 2 hours back, the next punch (an out) closes it.
+				Call(() => WebApi.Patch("timesheetdetails", new { iEmployeeSeq = 1, dWorkDate = DateTime.Today }, new { dIn = DateTime.Now.AddHours(-2) }));
+				phone.Type("Enter emp id", "1001");
+				phone.WaitFor(() => Punches(new { cEmployeeSeqs = "1", cPunchType = "OUT" }).Count == 1);
+				JObject record = Stored("timesheetdetails").Single(r => (int)r["iEmployeeSeq"] == 1 && (DateTime)r["dWorkDate"] == DateTime.Today);
+				Assert.InRange((decimal)record["nWorkHours"], 2m, 2.05m);
 			}
 		}
 

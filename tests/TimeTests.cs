@@ -323,6 +323,9 @@ namespace TalvaFen.Tests
 				var record = Record("timesheetdetails", "iTimeSeq", 1019);
 				Assert.Equal(new DateTime(2026, 12, 16, 15, 30, 0), (DateTime)record["dOut"]);
 				Assert.True((bool)record["lUnconfirmedOutPunch"]);
+				// The week's running total from Monday 12/14 (8.50, 8.50, now 8.50), carried to the later Thursday.
+				Assert.Equal(25.5m, (decimal)record["nWeeklyHours"]);
+				Assert.Equal(25.5m, (decimal)Record("timesheetdetails", "iTimeSeq", 1020)["nWeeklyHours"]);
 			}
 		}
 

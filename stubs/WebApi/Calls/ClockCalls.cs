@@ -325,8 +325,8 @@ public partial class Calls
 	}
 
 	/// <summary>
-	/// Keeps the punches a clock sends in "clockpunches"; a punch sent twice (same device and local
-	/// ID) is kept once. Answers the local IDs received.
+	/// Keeps the punches a clock sends in "clockpunches" and files them as time records; a punch sent
+	/// twice (same device and local ID) is kept once. Answers the local IDs received.
 	/// </summary>
 	JsonNode ClockPunches(JsonObject body)
 	{
@@ -348,6 +348,7 @@ public partial class Calls
 				stored["dReceived"] = DateTime.Now.ToString("s");
 				stored["lUploaded"] = true;
 				_store.Save("clockpunches", stored, "iPunchSeq");
+				TimeClockPunch(stored);
 			}
 			received.Add(punch["ID"]!.DeepClone());
 		}

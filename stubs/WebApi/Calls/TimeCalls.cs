@@ -1,8 +1,8 @@
 // Stand-in for the company web server's time-keeping operations: pay periods of a pay cycle, filing time records in
 // the employee's timesheet of the period, the timesheet steps (submit, approve, reject, daily approval) that move
-// nApprovalStatus and keep who did it in "timesheetapprovals", missed and unconfirmed punches, comp time, time-off
-// requests and their status, leave (FMLA) eligibility from each employee's figures in "fmlaeligibility", leave kept
-// by the HR system ("hrleave"), and open-shift pickup. Answers are { errorCode, message, data }.
+// nApprovalStatus and keep who did it in "timesheetapprovals", a clock's punches, missed and unconfirmed punches, comp
+// time, time-off requests and their status, leave (FMLA) eligibility from each employee's figures in "fmlaeligibility",
+// leave kept by the HR system ("hrleave"), and open-shift pickup. Answers are { errorCode, message, data }.
 using System.Globalization;
 using System.Text.Json.Nodes;
 
@@ -171,7 +171,12 @@ public partial class Calls
 		d["lPendingCalc"] = false;
 		d["cInExpression"] ??= "";
 		d["nTotalHours"] = TimeNum(d["nWorkHours"]) + Enumerable.Range(1, 5).Sum(i => TimeNum(d["nOT" + i + "Hours"]));
-		return TimeInt(_store.Save("timesheetdetails", d, "iTimeSeq")["iTimeSeq"]);
+		int seq = TimeInt(_store.Save("timesheetdetails", d, "iTimeSeq")["iTimeSeq"]);
+		DateTime monday = work.Date.AddDays(-(((int)work.DayOfWeek + 6) % 7));
+		var week = TimeFind("timesheetdetails", ("iEmployeeSeq", employeeSeq.ToString())).Where(r => TimeDate(r["dWorkDate"]) >= monday && TimeDate(r["dWorkDate"]) < monday.AddDays(7)).ToList();
+		foreach (var r in week)
+			TimePatch("timesheetdetails", "iTimeSeq", r["iTimeSeq"], new JsonObject { ["nWeeklyHours"] = week.Where(o => TimeDate(o["dWorkDate"]) <= TimeDate(r["dWorkDate"])).Sum(o => TimeNum(o["nTotalHours"])) });
+		return seq;
 	}
 
 	/// <summary>
@@ -244,6 +249,52 @@ public partial class Calls
 	}
 
 	/// <summary>
+	/// The employee's record of the day that is open at the time (in before it, no out), or null.
+	/// </summary>
+	JsonObject? TimeOpenRecord(string emp, DateTime at) => TimeFind("timesheetdetails", ("iEmployeeSeq", emp))
+		.FirstOrDefault(d => TimeDate(d["dWorkDate"]) == at.Date && TimeDate(d["dIn"]) < at && TimeDate(d["dOut"]) == null);
+
+	/// <summary>
+	/// A new record of the employee's day under the pay code (TimeSaveDetail fills in the code's details).
+	/// </summary>
+	JsonObject TimeNewRecord(string emp, DateTime at, JsonNode? payCode) => new()
+	{
+		["iTimeSeq"] = 0, ["iEmployeeSeq"] = TimeInt(emp), ["dWorkDate"] = at.Date.ToString("s"), ["dPunchDate"] = at.Date.ToString("s"), ["nPayCode"] = payCode?.DeepClone()
+	};
+
+	/// <summary>
+	/// A clock's punch filed as time records of each employee it names: IN starts a record of its day, OUT closes the
+	/// open one (with none, files the out alone), TRANSFER closes it and starts one in the punch's groups, HOURS and
+	/// DOLLARS file the amount as hours or as pay under the punch's pay code.
+	/// </summary>
+	void TimeClockPunch(JsonObject p)
+	{
+		DateTime at = TimeDate(p["dPunchDate"]) ?? DateTime.Now;
+		string type = Store.Text(p["cPunchType"]);
+		foreach (string emp in Store.Text(p["cEmployeeSeqs"]).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+		{
+			var open = TimeOpenRecord(emp, at);
+			if (type == "OUT" || (type == "TRANSFER" && open != null))
+			{
+				var closed = open ?? TimeNewRecord(emp, at, p["nPayCode"]);
+				closed["dOut"] = at.ToString("s");
+				TimeSaveDetail(closed);
+			}
+			if (type == "OUT")
+				continue;
+			var record = TimeNewRecord(emp, at, p["nPayCode"]);
+			if (type is "IN" or "TRANSFER")
+				record["dIn"] = at.ToString("s");
+			if (type == "TRANSFER")
+				record["GroupValueList"] = new JsonArray(Store.Text(p["cGroups"]).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(g => g.Split(':')).Select(g => (JsonNode)new JsonObject
+					{ ["iGroupNumber"] = TimeInt(g[0]), ["iGroupValueSeq"] = TimeFind("groupvalues", ("iGroupNumber", g[0]), ("cGroupValue", g[1])).FirstOrDefault()?["iGroupValueSeq"]?.DeepClone(), ["cGroupValue"] = g[1] }).ToArray());
+			if (type is "HOURS" or "DOLLARS")
+				record[type == "HOURS" ? "nWorkHours" : "nPayAmount"] = p["nAmount"]?.DeepClone();
+			TimeSaveDetail(record);
+		}
+	}
+
+	/// <summary>
 	/// A missed punch closes the open record of its day (an unconfirmed out), or starts a record (an unconfirmed in).
 	/// </summary>
 	JsonNode TimeMissedPunches(JsonObject b)
@@ -258,15 +309,15 @@ public partial class Calls
 				continue;
 			}
 			string emp = Store.Text(p["EmpSeq"]);
-			var open = TimeFind("timesheetdetails", ("iEmployeeSeq", emp)).FirstOrDefault(d => TimeDate(d["dWorkDate"]) == at.Value.Date
-				&& TimeDate(d["dIn"]) < at && TimeDate(d["dOut"]) == null);
-			var record = open ?? new JsonObject
+			var open = TimeOpenRecord(emp, at.Value);
+			var record = open ?? TimeNewRecord(emp, at.Value, p["PayCode"]);
+			if (open == null)
 			{
-				["iTimeSeq"] = 0, ["iEmployeeSeq"] = TimeInt(emp), ["dWorkDate"] = at.Value.Date.ToString("s"), ["dPunchDate"] = at.Value.Date.ToString("s"),
-				["nPayCode"] = p["PayCode"]?.DeepClone(), ["cPaycode"] = TimeFind("paycodes", ("nPayCode", Store.Text(p["PayCode"]))).FirstOrDefault()?["cExpCode"]?.DeepClone(),
-				["dIn"] = at.Value.ToString("s"), ["lUnconfirmedInPunch"] = true, ["lUnconfirmedInException"] = true
-			};
-			if (open != null)
+				record["dIn"] = at.Value.ToString("s");
+				record["lUnconfirmedInPunch"] = true;
+				record["lUnconfirmedInException"] = true;
+			}
+			else
 			{
 				record["dOut"] = at.Value.ToString("s");
 				record["lUnconfirmedOutPunch"] = true;
