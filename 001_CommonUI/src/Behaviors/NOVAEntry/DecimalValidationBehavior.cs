@@ -2,6 +2,7 @@ namespace CommonUI.Behaviors.NOVAEntry
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Linq;
 
 	using Xamarin.Forms;
@@ -43,7 +44,7 @@ namespace CommonUI.Behaviors.NOVAEntry
 
 				decimal enteredValue;
 
-				if (!decimal.TryParse(args.NewTextValue, out enteredValue))
+				if (!decimal.TryParse(args.NewTextValue, NumberStyles.Number, CultureInfo.InvariantCulture, out enteredValue))
 				{
 					enteredValue = 0;
 				}
@@ -64,9 +65,9 @@ namespace CommonUI.Behaviors.NOVAEntry
 
 			decimal enteredValue;
 
-			if (entry != null && decimal.TryParse(entry.Text, out enteredValue))
+			if (entry != null && decimal.TryParse(entry.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out enteredValue))
 			{
-				entry.Text = enteredValue.ToString("F2");
+				entry.Text = enteredValue.ToString("F2", CultureInfo.InvariantCulture);
 			}
 		}
 		#endregion
