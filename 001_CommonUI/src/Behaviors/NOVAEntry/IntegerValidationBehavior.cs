@@ -31,6 +31,11 @@ namespace CommonUI.Behaviors.NOVAEntry
 				if (!int.TryParse(args.NewTextValue, out enteredValue))
 				{
 					enteredValue = 0;
+
+					if (MaxValue > 0)
+					{
+						isValid = false;
+					}
 				}
 
 				if (MaxValue > 0 && enteredValue > MaxValue)
