@@ -150,7 +150,7 @@ namespace CommonUI.ContentViews
 					|| _menuItem.Type == (int)MenuItemTypeEnum.SalesInventory
 					|| _menuItem.Type == (int)MenuItemTypeEnum.PayWindow)
 				{
-					SharedOpenLinkPages.OpenLink(_menuItem, Navigation);
+					await SharedOpenLinkPages.OpenLink(_menuItem, Navigation);
 				}
 				//these pages don't have a webview, so we can't use the ItemTappedEvent method to call Navigation.PushAsync()
 				else if (_menuItem.Type == (int)MenuItemTypeEnum.SearchInventory)
@@ -193,6 +193,7 @@ namespace CommonUI.ContentViews
 			{
 				//in case the device is taking too long to load a website, just set the busy indicator to false.
 				Settings.CurrentSettings.LastMenuItemTap = DateTime.UtcNow.AddYears(-1);
+				CommonMethods.LogStringFile("\r\nCommonUI MainMenuContentView.MenuItemLabelTappedEvent " + exception);
 				ActivityIndicatorHelper.ShowActivityIndicator = false;
 			}
 		}
@@ -268,6 +269,7 @@ namespace CommonUI.ContentViews
 			{
 				//in case the device is taking too long to load a website, just set the busy indicator to false.
 				Settings.CurrentSettings.LastMenuItemTap = DateTime.UtcNow.AddYears(-1);
+				CommonMethods.LogStringFile("\r\nCommonUI MainMenuContentView.ItemTappedEvent " + exception);
 				ActivityIndicatorHelper.ShowActivityIndicator = false;
 			}
 		}
@@ -302,8 +304,9 @@ namespace CommonUI.ContentViews
 								{
 									await SharedOpenLinkPages.OpenLink(item, Navigation);
 								}
-								catch
+								catch (Exception exception)
 								{
+									CommonMethods.LogStringFile("\r\nCommonUI MainMenuContentView.OpenFootPedal " + exception);
 
 								}
 
