@@ -118,7 +118,9 @@ namespace CommonUI.ContentViews
             propertyName: "CustomButtonText",
             returnType: typeof(string),
             declaringType: typeof(PageHeaderContentView),
-            defaultValue: default(string));
+            defaultValue: default(string),
+            propertyChanged: (bindable, oldValue, newValue) =>
+                ((PageHeaderContentView)bindable).HasCustomButton = !string.IsNullOrEmpty((string)newValue));
 
         public string CustomButtonText
         {
