@@ -15,7 +15,18 @@ namespace CommonUI.ContentViews
         private const int ContentLenghtLimit = 120;
 
         public static readonly BindableProperty ContentTextProperty
-            = BindableProperty.Create("ContentText", typeof(string), typeof(SeeMoreContentView));
+            = BindableProperty.Create("ContentText", typeof(string), typeof(SeeMoreContentView),
+                propertyChanged: (bindable, oldValue, newValue) =>
+                {
+                    var view = (SeeMoreContentView) bindable;
+                    var text = (string) newValue;
+
+                    view.FullContent = text;
+                    if (text?.Length <= ContentLenghtLimit)
+                    {
+                        view.SeeMoreSeeLessLink.IsVisible = false;
+                    }
+                });
 
         public string ContentText
         {
