@@ -134,8 +134,8 @@ namespace CommonUI.Controls
 
         /// <summary>
         /// With a value, the saved Format is restored before Time is set. Without one, the current
-        /// Format is saved and replaced by the localized Pick resource followed by " ...", which is
-        /// what the picker then shows.
+        /// Format is saved, unless one is already held, and replaced by the localized Pick resource
+        /// followed by " ...", which is what the picker then shows.
         /// </summary>
         private void UpdateTime()
         {
@@ -144,12 +144,16 @@ namespace CommonUI.Controls
                 if(this._format != null)
                 {
                     Format = this._format;
+                    this._format = null;
                 }
                 this.Time = this.NullableTime.Value;
             }
             else
             {
-                this._format = this.Format;
+                if (this._format == null)
+                {
+                    this._format = this.Format;
+                }
                 Format = string.Concat(PortableResources.Resources.AppResources.Pick, " ...");
             }
         }
