@@ -38,10 +38,10 @@ namespace CommonUI.Controls
         private bool FirstEntry = true;
         private string _ogTime = "";
         /// <summary>
-        /// OneWay by default and with no change callback; the label is refreshed by the Time setter
+        /// TwoWay by default and with no change callback; the label is refreshed by the Time setter
         /// and by the OnPropertyChanged override.
         /// </summary>
-        public readonly static BindableProperty TimeProperty = BindableProperty.Create<DorneNiaPickerNullable, TimeSpan?>(p => p.Time, default(TimeSpan?), defaultBindingMode: BindingMode.OneWay);
+        public readonly static BindableProperty TimeProperty = BindableProperty.Create<DorneNiaPickerNullable, TimeSpan?>(p => p.Time, default(TimeSpan?), defaultBindingMode: BindingMode.TwoWay);
         public readonly static BindableProperty DefaultTextProperty = BindableProperty.Create<DorneNiaPickerNullable, string>(p => p.DefaultText, "", defaultBindingMode: BindingMode.OneWay);
 
         public static BindableProperty FocusBackgroundColorProperty = BindableProperty.Create<NOVAEntry, Color>(o => o.FocusBackgroundColor, Color.White, propertyChanged: null);
