@@ -99,7 +99,6 @@ namespace CommonUI.Controls
 		}
 		private void tapped(){
 			Checked = !Checked;
-			ApplyCheckedState ();
 		}
 		/// <summary>
 		/// Builds one animation from three child animations whose direction depends on Checked:
