@@ -57,10 +57,12 @@ namespace CommonUI.Controls
             }
             else
             {
-                // The current Format is saved before the prompt replaces it, so the next non-null
-                // date can put it back.
-                _format = this.Format;
-                this.Format = PortableResources.Resources.AppResources.Pick + " ...";
+                // The current Format is saved before the prompt replaces it, unless the prompt is
+                // already shown, so the next non-null date can put it back.
+                string prompt = PortableResources.Resources.AppResources.Pick + " ...";
+                if (this.Format != prompt)
+                    _format = this.Format;
+                this.Format = prompt;
             }
         }
         public static readonly BindableProperty DefaultTextProperty =
