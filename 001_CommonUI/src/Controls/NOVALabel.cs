@@ -19,8 +19,8 @@ namespace CommonUI.Controls
         public int MaxLine { get; set; }
         public NOVALabel()
         {
-            bool isAndroid = Device.OnPlatform(true, false, false);
-            bool isIos = Device.OnPlatform(false, true, false);
+            bool isAndroid = Device.OnPlatform(false, true, false);
+            bool isIos = Device.OnPlatform(true, false, false);
             // iOS uses the inch-based dimensions and other platforms use the plain App values. The
             // two branches below therefore use different thresholds: 5 to 8 on iOS and 800 to 900
             // elsewhere.
