@@ -18,6 +18,9 @@ namespace CommonUI.Controls
 
         private void LoadTabs()
         {
+            Tab1.IsVisible = false;
+            Tab2.IsVisible = false;
+            Tab3.IsVisible = false;
             if (null == TabList)
                 return;
             TabGrid.ColumnDefinitions.Clear();
