@@ -168,7 +168,7 @@ namespace CommonUI.Controls
 							// and attach the grid.
 							if (this.Children.Count == 0)
 							{
-								this.Children.Clear();
+								grid.Children.Clear();
 								for (int i = 0; i < para.FunckeyNum; i++)
 								{
 									if (i < MaxDotsNum)
@@ -189,8 +189,8 @@ namespace CommonUI.Controls
 							}
 							else
 							{
-								// Snapshot of the dot wrappers taken before any removal; the
-								// restyle loops below walk this list.
+								// Snapshot of the dot wrappers; a branch that removes or adds
+								// dots refreshes it before the restyle loops below walk it.
 								var innerLayout = grid.Children.Cast<StackLayout>().ToList();
 								if (TotalPageNum > 1) //總頁數大於一頁
 								{
@@ -208,6 +208,11 @@ namespace CommonUI.Controls
 											{
 												grid.Children.RemoveAt(i);
 											}
+											for (int i = grid.Children.Count; i < remainTab; i++)
+											{
+												CreateUnselectedDot(i);
+											}
+											innerLayout = grid.Children.Cast<StackLayout>().ToList();
 										}
 
 										// Resets every dot to the small, half-opaque style before
