@@ -234,7 +234,7 @@ namespace CommonUI.Controls
             }
             else
             {
-                SelectedItem = ItemsSource.ElementAt(base.SelectedIndex);
+                SelectedItem = ItemsSource != null ? ItemsSource.ElementAt(base.SelectedIndex) : null;
             }
         }
 
