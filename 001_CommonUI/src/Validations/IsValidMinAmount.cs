@@ -13,6 +13,12 @@ namespace CommonUI.Validations
                 return false;
             }
 
+            decimal amount;
+            if ((value as string) != null && !Decimal.TryParse((value as string), out amount))
+            {
+                return false;
+            }
+
             return Convert.ToDecimal((value as string))>= MinAmount;
         }
     }
