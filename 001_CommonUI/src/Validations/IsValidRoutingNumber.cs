@@ -14,7 +14,7 @@ namespace CommonUI.Validations
 
             string result = value as string;
 
-            if (result.Length < 9)
+            if (result.Length != 9)
             {
                 ValidationMessage = "The routing number must include 9 digits.";
                 return false;
