@@ -252,7 +252,7 @@ namespace CommonUI.ViewModels
                 case ErrorCodes.InvalidParameterRegistration:
                     return "Unable to connect to the registration server. If you continue to see this error, please contact a system administrator.";
                 case ErrorCodes.PunchError:
-                    return "Unable to log in. If you continue to see this error, please contact a system administrator.";
+                    return "There was an error trying to punch. If you continue to see this error, please contact a system administrator.";
                 case ErrorCodes.AuthenticationUserLoginFailed:
                     return "Unable to log in. Please make sure your login ID and password are correct. If you continue to see this error, please contact a system administrator.";
                 case ErrorCodes.AuthenticationEmployeeLoginFailed:
@@ -634,6 +634,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 Tools.PostError(ex);
             }
