@@ -247,6 +247,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
