@@ -134,7 +134,7 @@ namespace CommonUI.ViewModels
 
                     // When 'Comp Time Enabled' is 'false', or 'Allow Unauthorized OT' is 'false' and 'cUnauthorizedOT' is 'True', disables All Comp Action, All Paid Action, and Save Action buttons.
                     if ((!CompTimeDto.lCompTimeEnabled) ||
-                        ((!CompTimeDto.lAllowUOT) && (_timeRecord.cUnauthorizedOT?.CompareTo("TRUE")) == 0)
+                        ((!CompTimeDto.lAllowUOT) && (_timeRecord?.cUnauthorizedOT?.CompareTo("TRUE")) == 0)
                     ) {
                         IsButtonEnabled = false;
                     }
@@ -150,6 +150,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -200,6 +201,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsButtonEnabled = true;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
