@@ -736,7 +736,7 @@ namespace CommonUI.ViewModels
 
                             // alter value for readonly for SSN 
                             int ssnLength = 0;
-                            if (!string.IsNullOrEmpty(dependent.Data.SSN.Trim()))
+                            if (!string.IsNullOrWhiteSpace(dependent.Data.SSN))
                             {
                                 ssnLength = dependent.Data.SSN.Length;
                             }
@@ -783,7 +783,7 @@ namespace CommonUI.ViewModels
                             field.OptionItemSource = new ObservableCollection<PickerItem>(listOfOptions);
                         }
 
-                        var selectedOption = field.OptionItemSource.Where(x => x.Description.ToLower() == field.FieldValue.ToLower()).FirstOrDefault();
+                        var selectedOption = field.OptionItemSource.Where(x => x.Description.ToLower() == field.FieldValue?.ToLower()).FirstOrDefault();
                         if (selectedOption != null)
                         {
                             field.SelectedOption = selectedOption;
@@ -826,7 +826,7 @@ namespace CommonUI.ViewModels
                             field.OptionItemSource = new ObservableCollection<PickerItem>(listOfOptions);
                         }
 
-                        var selectedOption = field.OptionItemSource.Where(x => x.Description.ToLower() == field.FieldValue.ToLower()).FirstOrDefault();
+                        var selectedOption = field.OptionItemSource.Where(x => x.Description.ToLower() == field.FieldValue?.ToLower()).FirstOrDefault();
                         if (selectedOption != null)
                         {
                             field.SelectedOption = selectedOption;
@@ -844,7 +844,7 @@ namespace CommonUI.ViewModels
                             field.OptionItemSource = new ObservableCollection<PickerItem>(GetCountryPickerItemList());
                         }
 
-                        var selectedOption = field.OptionItemSource.Where(x => x.Description.ToLower() == field.FieldValue.ToLower()).FirstOrDefault();
+                        var selectedOption = field.OptionItemSource.Where(x => x.Description.ToLower() == field.FieldValue?.ToLower()).FirstOrDefault();
                         if (selectedOption != null)
                         {
                             field.SelectedOption = selectedOption;
@@ -934,7 +934,7 @@ namespace CommonUI.ViewModels
                 var _firstName = FieldList.SingleOrDefault(x => x.FieldName == "FirstName");
                 if (_firstName != null)
                 {
-                    if (_firstName.FieldValue == "")
+                    if (string.IsNullOrEmpty(_firstName.FieldValue))
                     {
                         isSaveAvailable = false;
                     }
@@ -943,7 +943,7 @@ namespace CommonUI.ViewModels
                 var _lastName = FieldList.SingleOrDefault(x => x.FieldName == "LastName");
                 if (_lastName != null)
                 {
-                    if (_lastName.FieldValue == "")
+                    if (string.IsNullOrEmpty(_lastName.FieldValue))
                     {
                         isSaveAvailable = false;
                     }
@@ -1077,11 +1077,11 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (pFieldName == "Country")
+                if (dependent != null && pFieldName == "Country")
                 {
                     dependent.OptionItemSource = new ObservableCollection<PickerItem>(GetCountryPickerItemList());
 
-                    var selectedOption = dependent.OptionItemSource.Where(x => x.Description.ToLower() == dependent.FieldValue.ToLower()).FirstOrDefault();
+                    var selectedOption = dependent.OptionItemSource.Where(x => x.Description.ToLower() == dependent.FieldValue?.ToLower()).FirstOrDefault();
                     if (selectedOption != null)
                     {
                         dependent.SelectedOption = selectedOption;
@@ -1092,7 +1092,10 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                FieldList.Add(dependent);
+                if (dependent != null)
+                {
+                    FieldList.Add(dependent);
+                }
             }
         }
 
