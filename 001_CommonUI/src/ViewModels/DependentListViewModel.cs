@@ -182,6 +182,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -296,6 +297,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
