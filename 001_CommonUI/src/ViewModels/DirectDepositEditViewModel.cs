@@ -72,7 +72,7 @@ namespace CommonUI.ViewModels
                 {
                     Boolean duplicateExists = _directDepositList.Count(
                         x => x.cRoutingNumber == cRoutingNumber.Value &&
-                        x.cAccountNumber == cAccountNumber &&
+                        x.cAccountNumber == (IsNewRecord ? cAccountNumber : SelectedDirectDepost.cAccountNumber) &&
                         x.iAccountType == SelectedAccountType.ID &&
                         x.iDirectDepositSeq != SelectedDirectDepost.iDirectDepositSeq) > 0;
                     if (duplicateExists)
@@ -93,7 +93,7 @@ namespace CommonUI.ViewModels
                         pPercentage /= 100;
                         if (IsNewRecord) // New account
                         {
-                            int pNextDirectDepositeSeq = _directDepositList.Min(x => x.iDirectDepositSeq) - 1;
+                            int pNextDirectDepositeSeq = _directDepositList.Select(x => x.iDirectDepositSeq).DefaultIfEmpty(0).Min() - 1;
                             if (pNextDirectDepositeSeq == 0)
                             {
                                 pNextDirectDepositeSeq = -1;
@@ -220,7 +220,7 @@ namespace CommonUI.ViewModels
         {
             try
             {
-                if (cRoutingNumber.Value != "" && cRoutingNumber != null &&
+                if (cRoutingNumber != null && !String.IsNullOrEmpty(cRoutingNumber.Value) &&
                    cAccountNumber != "" && cAccountNumber != null)
                 {
                     if (SelectedDirectDepost.iDirectDepositSeq == 0) // New Direct Deposit
@@ -230,11 +230,11 @@ namespace CommonUI.ViewModels
                             EnableNext = true;
                         }
                         else if (iDirectDepositDistributuionType == 1 && !String.IsNullOrEmpty(AmountString.Value)
-                                 && decimal.Parse(AmountString.Value) > 0)
+                                 && ParseDecimalOrZero(AmountString.Value) > 0)
                         {
                             EnableNext = true;
                         }
-                        else if (iDirectDepositDistributuionType == 2 && PercentString != "" && decimal.Parse(PercentString) > 0)
+                        else if (iDirectDepositDistributuionType == 2 && PercentString != "" && ParseDecimalOrZero(PercentString) > 0)
                         {
                             EnableNext = true;
                         }
@@ -253,11 +253,11 @@ namespace CommonUI.ViewModels
                                 EnableNext = true;
                             }
                             else if (iDirectDepositDistributuionType == 1 && !String.IsNullOrEmpty(AmountString.Value)
-                                     && decimal.Parse(AmountString.Value) > 0)
+                                     && ParseDecimalOrZero(AmountString.Value) > 0)
                             {
                                 EnableNext = true;
                             }
-                            else if (iDirectDepositDistributuionType == 2 && PercentString != "" && decimal.Parse(PercentString) > 0)
+                            else if (iDirectDepositDistributuionType == 2 && PercentString != "" && ParseDecimalOrZero(PercentString) > 0)
                             {
                                 EnableNext = true;
                             }
@@ -267,13 +267,13 @@ namespace CommonUI.ViewModels
                             }
                         }
                         else if (iDirectDepositDistributuionType == 1 && !String.IsNullOrEmpty(AmountString.Value) &&
-                                 SelectedDirectDepost.nAmount != decimal.Parse(AmountString.Value))
+                                 SelectedDirectDepost.nAmount != ParseDecimalOrZero(AmountString.Value))
                         {
                             EnableNext = true;
                         }
                         else if (iDirectDepositDistributuionType == 2 && PercentString != "" &&
-                                 decimal.Parse(PercentString) > 0 &&
-                                 SelectedDirectDepost.nPercentage * 100 != decimal.Parse(PercentString))
+                                 ParseDecimalOrZero(PercentString) > 0 &&
+                                 SelectedDirectDepost.nPercentage * 100 != ParseDecimalOrZero(PercentString))
                         {
                             EnableNext = true;
                         }
@@ -293,6 +293,12 @@ namespace CommonUI.ViewModels
                 this.DisplayError(AppResources.UnexpectedErrorMsg);
                 this.PostError(ex);
             }
+        }
+        private static decimal ParseDecimalOrZero(string pValue)
+        {
+            decimal pResult;
+            decimal.TryParse(pValue, out pResult);
+            return pResult;
         }
         private void AddValidations()
         {
