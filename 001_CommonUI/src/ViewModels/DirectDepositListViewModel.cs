@@ -525,7 +525,7 @@ namespace CommonUI.ViewModels
             SetWarnings();
         }
 
-        private void AddDirectDeposit()
+        private async void AddDirectDeposit()
         {
             if (!MenuNavigationInProgress)
             {
@@ -538,7 +538,7 @@ namespace CommonUI.ViewModels
                 }
                 else
                 {
-                    _navigation.PushAsync(new DirectDepositEditView(null, DirectDepositList));
+                    await _navigation.PushAsync(new DirectDepositEditView(null, DirectDepositList));
                 }
 
                 MenuNavigationInProgress = false;
@@ -585,6 +585,12 @@ namespace CommonUI.ViewModels
                         ObservableCollection<DirectDeposit> ddList = response.DataList;
                         InitializeListProperties(ddList);
                     }
+                    else
+                    {
+                        DisplayError(Resx.AppResources.UnexpectedErrorMsg);
+                        IsBusy = false;
+                        return;
+                    }
                 }
 
                 SetMessages();
@@ -598,6 +604,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(Resx.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -780,6 +787,9 @@ namespace CommonUI.ViewModels
 
         private void SetWarnings()
         {
+            WarningText = "";
+            ShowWarning = false;
+
             if (!ChangeOrderMode)
             {
                 if (!SubmitMode)
