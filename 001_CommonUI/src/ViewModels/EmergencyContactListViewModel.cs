@@ -131,6 +131,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
