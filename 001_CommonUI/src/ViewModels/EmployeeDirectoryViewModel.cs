@@ -55,7 +55,7 @@ namespace CommonUI.ViewModels
 
                 LoadMoreCommand = new Command(() =>
                 {
-                    if (AllowLoadMoreData)
+                    if (AllowLoadMoreData && !IsBusy)
                     {
                         LoadMoreData();
                     }
@@ -130,13 +130,22 @@ namespace CommonUI.ViewModels
 
         public async void LoadMoreData()
         {
-            if (_terminatePage)
+            try
             {
-                // Synch got executed before page was fully loaded. Stop Current function immediately
-                return;
-            }
+                if (_terminatePage)
+                {
+                    // Synch got executed before page was fully loaded. Stop Current function immediately
+                    return;
+                }
 
-            await GetData(false);
+                await GetData(false);
+            }
+            catch (Exception ex)
+            {
+                IsBusy = false;
+                this.DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
+                this.PostError(ex);
+            }
         }
 
         public string SearchText
@@ -155,6 +164,7 @@ namespace CommonUI.ViewModels
 
         public async Task GetData(bool pFirstTime)
         {
+            string searchText = SearchText;
             IsBusy = true;
             
             ShowPicture = false;
@@ -195,7 +205,12 @@ namespace CommonUI.ViewModels
                 _pageNumber = EmployeeList.Count / PageSize + 1;
             }
 
-            DataResponse<PagedResponse<EmployeeHRProfile>> confirmResult2 = await App.Context.GetEmployeeDirectory(_pageNumber, PageSize, SearchText);
+            DataResponse<PagedResponse<EmployeeHRProfile>> confirmResult2 = await App.Context.GetEmployeeDirectory(_pageNumber, PageSize, searchText);
+
+            if (searchText != SearchText)
+            {
+                return;
+            }
 
 
             if (confirmResult2._errorCode == ErrorCodes.Success)
