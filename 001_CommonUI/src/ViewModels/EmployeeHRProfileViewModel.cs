@@ -51,6 +51,8 @@ namespace CommonUI.ViewModels
 
                 PersonalInformationExpandCommand = new Command(async () =>
                 {
+                    try
+                    {
                     PersonalInformationExpanded = !PersonalInformationExpanded;
                     if (_personalInformationDto == null && PersonalInformationAccess)
                     {
@@ -129,10 +131,19 @@ namespace CommonUI.ViewModels
                         }
                         IsBusy = false;
                     }
+                    }
+                    catch (Exception e)
+                    {
+                        IsBusy = false;
+                        DisplayError(AppResources.UnexpectedErrorMsg);
+                        PostError(e);
+                    }
                 });
 
                 EmploymentInformationExpandCommand = new Command(async () =>
                 {
+                    try
+                    {
                     EmploymentInformationExpanded = !EmploymentInformationExpanded;
                     if (EmploymentInformation == null && EmploymentAccess)
                     {
@@ -157,9 +168,18 @@ namespace CommonUI.ViewModels
                         }
                         IsBusy = false;
                     }
+                    }
+                    catch (Exception e)
+                    {
+                        IsBusy = false;
+                        DisplayError(AppResources.UnexpectedErrorMsg);
+                        PostError(e);
+                    }
                 });
                 CompensationInformationExpandCommand = new Command(async () =>
                 {
+                    try
+                    {
                     CompensationInformationExpanded = !CompensationInformationExpanded;
                     if (CompensationInformationList == null && CompensationAccess)
                     {
@@ -170,8 +190,8 @@ namespace CommonUI.ViewModels
                         if (dataTask.Result._errorCode == ErrorCodes.Successful)
                         {
                             CompensationFieldConfigList = fieldTask.Result.DataList?.ToList();
-                            var compPlanFieldConfiguration = _compensationFieldConfigList.SingleOrDefault(x => x.Name == "CompPlanID" && x.Enabled);
-                            var payGradeFieldConfiguration = _compensationFieldConfigList.SingleOrDefault(x => x.Name == "PayGradeID" && x.Enabled);
+                            var compPlanFieldConfiguration = _compensationFieldConfigList?.SingleOrDefault(x => x.Name == "CompPlanID" && x.Enabled);
+                            var payGradeFieldConfiguration = _compensationFieldConfigList?.SingleOrDefault(x => x.Name == "PayGradeID" && x.Enabled);
                             foreach (var ci in dataTask.Result.DataList)
                             {
                                 if(compPlanFieldConfiguration != null && payGradeFieldConfiguration != null)
@@ -239,10 +259,19 @@ namespace CommonUI.ViewModels
                         }
                         IsBusy = false;
                     }
+                    }
+                    catch (Exception e)
+                    {
+                        IsBusy = false;
+                        DisplayError(AppResources.UnexpectedErrorMsg);
+                        PostError(e);
+                    }
                 });
 
                 EmergencyContactsExpandCommand = new Command(async () =>
                 {
+                    try
+                    {
                     EmergencyContactsExpanded = !EmergencyContactsExpanded;
                     if (EmergencyContactList == null && EmergencyContactAccess)
                     {
@@ -335,10 +364,19 @@ namespace CommonUI.ViewModels
                         }
                         IsBusy = false;
                     }
+                    }
+                    catch (Exception e)
+                    {
+                        IsBusy = false;
+                        DisplayError(AppResources.UnexpectedErrorMsg);
+                        PostError(e);
+                    }
                 });
 
                 JobInformationExpandCommand = new Command(async () =>
                 {
+                    try
+                    {
                     JobInformationExpanded = !JobInformationExpanded;
                     if (JobInformation == null && JobAccess)
                     {
@@ -358,6 +396,7 @@ namespace CommonUI.ViewModels
                             }
 
                             var jobInformation = dataTask.Result.Data;
+                            if (jobInformation?.Jobs != null)
                             foreach (var job in jobInformation?.Jobs)
                             {
                                 job.LastModifiedMessage = string.Format(AppResources.LastChangedMsg, job.LastModifiedDate?.ToString("MM/dd/yyyy"), job.LastModifiedBy);
@@ -429,7 +468,8 @@ namespace CommonUI.ViewModels
                                 job.displayList = displayList;
                             }
 
-                            jobInformation.Supervisor = jobInformation.currentSupervisor.name;
+                            if (jobInformation != null)
+                                jobInformation.Supervisor = jobInformation.currentSupervisor?.name;
                             JobInformation = jobInformation;
                         }
                         else
@@ -437,6 +477,13 @@ namespace CommonUI.ViewModels
                             JobAccess = false;
                         }
                         IsBusy = false;
+                    }
+                    }
+                    catch (Exception e)
+                    {
+                        IsBusy = false;
+                        DisplayError(AppResources.UnexpectedErrorMsg);
+                        PostError(e);
                     }
                 });
             }
@@ -490,18 +537,18 @@ namespace CommonUI.ViewModels
                 {
                     var order = DataContext.MyCompanyConfig.EmployeeHRProfile.Order.Split(',');
                     EmployeeProfile = empHRProfileResult.Data;
-                    EmpFullName = EmployeeProfile.cFullName.Trim();
-                    EmpID = EmployeeProfile.cID.Trim();
+                    EmpFullName = EmployeeProfile.cFullName?.Trim();
+                    EmpID = EmployeeProfile.cID?.Trim();
                     if (string.IsNullOrEmpty(EmpID))
                         ShowEmployeeID = false;
-                    WorkPhone = EmployeeProfile.cWorkPhone.Trim();
-                    WorkEmail = EmployeeProfile.cWorkEmail.Trim();
-                    CellPhone = EmployeeProfile.cCellPhone.Trim();
-                    JobTitle = EmployeeProfile.cJobTitle.Trim();
-                    Division = EmployeeProfile.cDivision.Trim();
-                    Department = EmployeeProfile.cDepartment.Trim();
-                    Location = EmployeeProfile.cLocation.Trim();
-                    Supervisor = EmployeeProfile.cSupervisorName.Trim();
+                    WorkPhone = EmployeeProfile.cWorkPhone?.Trim();
+                    WorkEmail = EmployeeProfile.cWorkEmail?.Trim();
+                    CellPhone = EmployeeProfile.cCellPhone?.Trim();
+                    JobTitle = EmployeeProfile.cJobTitle?.Trim();
+                    Division = EmployeeProfile.cDivision?.Trim();
+                    Department = EmployeeProfile.cDepartment?.Trim();
+                    Location = EmployeeProfile.cLocation?.Trim();
+                    Supervisor = EmployeeProfile.cSupervisorName?.Trim();
 
                     //Replace if HR profile image data is not null
                     if (empHRProfileResult.Data.ImageData != null)
@@ -514,7 +561,7 @@ namespace CommonUI.ViewModels
                         var flag = false;
                         HRProfileListItem item = new HRProfileListItem();
                         item.cField = htmlDivID;
-                        if (!htmlDivID.StartsWith("ACI_"))
+                        if (!htmlDivID.StartsWith("ACI_") || htmlDivID == "ACI_CELL")
                         {
                             switch (htmlDivID)
                             {
