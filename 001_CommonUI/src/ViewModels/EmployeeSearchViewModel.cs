@@ -80,6 +80,7 @@ namespace CommonUI.ViewModels
             catch (Exception e)
             {
 
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(e);
             }
@@ -103,7 +104,7 @@ namespace CommonUI.ViewModels
                 {
                     _searchText = value;
                     
-                    if (_searchText == "" || _searchText == null)
+                    if ((_searchText == "" || _searchText == null) && _allEmployeeList != null)
                     {
                         EmployeeList = new ObservableCollection<Employee>(_allEmployeeList);
                     }
