@@ -466,6 +466,8 @@ namespace CommonUI.ViewModels
             }
             catch (Exception pEx)
             {
+                IsBusy = false;
+
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(pEx);
             }
