@@ -145,6 +145,7 @@ namespace CommonUI.ViewModels
                                 else
                                 {
                                     cascadeGrpValueList = new ObservableCollection<GroupValue>();
+                                    IsBusy = false;
                                     DisplayError(av2._errorCode);
                                     return;
                                 }
@@ -171,8 +172,8 @@ namespace CommonUI.ViewModels
 
                                 if (find2 != null)
                                 {
-                                    find2.iGroupValueSeq = find2.iGroupValueSeq;
-                                    find2.cGroupValue = find2.cGroupValue;
+                                    GrpsItem.iGroupValueSeq = find2.iGroupValueSeq;
+                                    GrpsItem.cGroupValue = find2.cGroupValue;
 
 
                                     if (GrpsItem.iGroupNumber == 1) SelectedGroupItem1 = find2;
@@ -304,83 +305,83 @@ namespace CommonUI.ViewModels
                                                         switch (grpNum)
                                                         {
                                                             case 1:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem1;
                                                                 SelectedGroupItem1 = item;
                                                                 break;
                                                             case 2:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem2;
                                                                 SelectedGroupItem2 = item;
                                                                 break;
                                                             case 3:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem3;
                                                                 SelectedGroupItem3 = item;
                                                                 break;
                                                             case 4:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem4;
                                                                 SelectedGroupItem4 = item;
                                                                 break;
                                                             case 5:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem5;
                                                                 SelectedGroupItem5 = item;
                                                                 break;
                                                             case 6:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem6;
                                                                 SelectedGroupItem6 = item;
                                                                 break;
                                                             case 7:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem7;
                                                                 SelectedGroupItem7 = item;
                                                                 break;
                                                             case 8:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem8;
                                                                 SelectedGroupItem8 = item;
                                                                 break;
                                                             case 9:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem9;
                                                                 SelectedGroupItem9 = item;
                                                                 break;
                                                             case 10:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem10;
                                                                 SelectedGroupItem10 = item;
                                                                 break;
                                                             case 11:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem11;
                                                                 SelectedGroupItem11 = item;
                                                                 break;
                                                             case 12:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem12;
                                                                 SelectedGroupItem12 = item;
                                                                 break;
                                                             case 13:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem13;
                                                                 SelectedGroupItem13 = item;
                                                                 break;
                                                             case 14:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem14;
                                                                 SelectedGroupItem14 = item;
                                                                 break;
                                                             case 15:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem15;
                                                                 SelectedGroupItem15 = item;
                                                                 break;
                                                             case 16:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem16;
                                                                 SelectedGroupItem16 = item;
                                                                 break;
                                                             case 17:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem17;
                                                                 SelectedGroupItem17 = item;
                                                                 break;
                                                             case 18:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem18;
                                                                 SelectedGroupItem18 = item;
                                                                 break;
                                                             case 19:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem19;
                                                                 SelectedGroupItem19 = item;
                                                                 break;
                                                             case 20:
-                                                                item = await GetGroup(gData, grpNum);
+                                                                item = await GetGroup(gData, grpNum) ?? SelectedGroupItem20;
                                                                 SelectedGroupItem20 = item;
                                                                 break;
                                                         }
