@@ -2,6 +2,7 @@ namespace CommonUI.ViewModels
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Threading.Tasks;
@@ -1101,7 +1102,7 @@ namespace CommonUI.ViewModels
                 if (timesheetDetail != null && timesheetDetail.iTimeSeq > 0)
                 {
 
-                    var expPeriodResult = await App.Context.GetExpPeriod<ExpensePeriod>(timesheetDetail.dWorkDate.ToString("MM/dd/yyyy"));
+                    var expPeriodResult = await App.Context.GetExpPeriod<ExpensePeriod>(timesheetDetail.dWorkDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
 
                     if (expPeriodResult._errorCode == ErrorCodes.Success && expPeriodResult.Data != null && expPeriodResult.Data.dStartDate != null && expPeriodResult.Data.dEndDate != null)
                     {
