@@ -52,8 +52,11 @@ namespace CommonUI.ViewModels
                         if (Response._errorCode == Enumerations.ErrorCodes.OK)
                         {
                             objExpensePeroid = new ExpensePeriod();
-                            objExpensePeroid.dStartDate = Response.Data.dStartDate;
-                            objExpensePeroid.dEndDate = Response.Data.dEndDate;
+                            if (Response.Data != null)
+                            {
+                                objExpensePeroid.dStartDate = Response.Data.dStartDate;
+                                objExpensePeroid.dEndDate = Response.Data.dEndDate;
+                            }
                             if (Response.Data != null 
                                 && Response.Data.dStartDate != null && Response.Data.dEndDate != null)
                             {
