@@ -274,7 +274,8 @@ namespace CommonUI.ViewModels
                                 ID = p.iTimeSeq,
                                 Description = " In: " + (!p.dIn.HasValue ? "  " : p.dIn.Value.ToString("hh:mm tt", PortableResources.Resources.AppResources.Culture)) + "  -  Out: " + (!p.dOut.HasValue ? "  " : p.dOut.Value.ToString("hh:mm tt", PortableResources.Resources.AppResources.Culture)) + " (" + p.iTimeSeq.ToString() + ")"
                             }).ToList());
-                            TimeRecordPickerItemList.Add(TrIdCollection[0]);
+                            foreach (PickerItem tr in TrIdCollection)
+                                TimeRecordPickerItemList.Add(tr);
                         }
                     }
                     IsNew = true; AllowEdit = true; AllowDelete = false;
