@@ -153,6 +153,7 @@ namespace CommonUI.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        IsBusy = false;
                         DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                         PostError(ex);
                     }
