@@ -349,6 +349,7 @@ namespace CommonUI.ViewModels
                     {
                         _groupList = new ObservableCollection<Group>();
                         DisplayError(apiResponse._errorCode);
+                        IsBusy = false;
                         return;
                     }
                 }
