@@ -74,7 +74,7 @@ namespace CommonUI.ViewModels
                     _selectedReasonCodePickerItem = value;
                     if (_reasonCodeList != null)
                     {
-                        SelectedReasonCode = _reasonCodeList.SingleOrDefault(r => r.iReasonSeq == _selectedReasonCodePickerItem.ID);
+                        SelectedReasonCode = _selectedReasonCodePickerItem == null ? null : _reasonCodeList.SingleOrDefault(r => r.iReasonSeq == _selectedReasonCodePickerItem.ID);
                     }
 
                     OnPropertyChanged("SelectedReasonCodePickerItem");
@@ -351,7 +351,7 @@ namespace CommonUI.ViewModels
 
                 var IsRecordVariant = false;
                 
-                if (value != null)
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -367,7 +367,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT2Hours != null)
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -383,7 +383,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT3Hours != null)
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -399,7 +399,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT4Hours != null)
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -415,7 +415,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT5Hours != null)
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -456,7 +456,7 @@ namespace CommonUI.ViewModels
                 _ot2Hours = value;
                 var IsRecordVariant = false;
 
-                if (value != null)
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -472,7 +472,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT1Hours != null)
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -488,7 +488,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT3Hours != null)
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -504,7 +504,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT4Hours != null)
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -520,7 +520,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT5Hours != null)
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -562,7 +562,7 @@ namespace CommonUI.ViewModels
                 _ot3Hours = value;
                 var IsRecordVariant = false;
 
-                if (value != null)
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -578,7 +578,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT1Hours != null)
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -594,7 +594,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT2Hours != null)
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -610,7 +610,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT4Hours != null)
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -626,7 +626,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT5Hours != null)
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -668,7 +668,7 @@ namespace CommonUI.ViewModels
                 _ot4Hours = value;
                 var IsRecordVariant = false;
 
-                if (value != null)
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -684,7 +684,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT1Hours != null)
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -700,7 +700,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT2Hours != null)
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -716,7 +716,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT3Hours != null)
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -732,7 +732,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT5Hours != null)
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -774,7 +774,7 @@ namespace CommonUI.ViewModels
                 _ot5Hours = value;
                 var IsRecordVariant = false;
 
-                if (value != null)
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -790,7 +790,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT1Hours != null)
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -806,7 +806,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT2Hours != null)
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -822,7 +822,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT3Hours != null)
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -838,7 +838,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (OT4Hours != null)
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
