@@ -78,6 +78,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception error)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(error);
             }
@@ -95,7 +96,7 @@ namespace CommonUI.ViewModels
             set
             {
                 _searchText = value;
-                if (_searchText == "" || _searchText == null)
+                if ((_searchText == "" || _searchText == null) && _allExpenseCSList != null)
                 {
                     this.ExpenseCSList = new ObservableCollection<ExpenseChargeSource>(_allExpenseCSList);
                 }
