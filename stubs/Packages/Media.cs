@@ -68,6 +68,7 @@ namespace Plugin.Media.Abstractions
 		Task<bool> Initialize();
 		bool IsCameraAvailable { get; }
 		bool IsTakePhotoSupported { get; }
+		bool IsPickPhotoSupported { get; }
 		Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
 		Task<MediaFile> PickPhotoAsync();
 	}
@@ -116,6 +117,9 @@ namespace Plugin.Media
 		public bool IsCameraAvailable => true;
 
 		public bool IsTakePhotoSupported => true;
+
+		/// <summary>The phone's gallery: the folder.</summary>
+		public bool IsPickPhotoSupported => true;
 
 		public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
 		{

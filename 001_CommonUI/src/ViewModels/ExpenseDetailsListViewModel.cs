@@ -400,7 +400,7 @@ namespace CommonUI.ViewModels
                         return;
                     }
                 }
-                if (pickerList != null)
+                if (pickerList != null && pickerList.Count > 0)
                 {
                     ExpensePeriodList = new ObservableCollection<PickerItem>(pickerList);
                     SelectedExpensePeriod = ExpensePeriodList[0];
@@ -681,7 +681,7 @@ namespace CommonUI.ViewModels
                 }
 
                 InitGroupValueList();
-                if (_expenseDetailObj.cExpenseType.ToUpper().Contains("MIL"))
+                if (_expenseDetailObj.cExpenseType != null && _expenseDetailObj.cExpenseType.ToUpper().Contains("MIL"))
                 {
                     lblExpAmount = AppResources.Mileage + ":";
                 }
@@ -1100,6 +1100,10 @@ namespace CommonUI.ViewModels
                     return await (await CrossMedia.Current.TakePhotoAsync(mediaOptions).ContinueWith(async t =>
                     {
                         var mediaFile = t.Result;
+                        if (mediaFile == null)
+                        {
+                            return null;
+                        }
 
                         ImageSource RotatedImage = await DependencyService.Get<IImageProcess>().rotateBitmap(t.Result.Path);
                         ImageByte = await DependencyService.Get<IImageProcess>().BitmapTo64(t.Result.Path);
@@ -1135,11 +1139,15 @@ namespace CommonUI.ViewModels
             try
             {
                 await CrossMedia.Current.Initialize();
-                if (CrossMedia.Current.IsCameraAvailable && CrossMedia.Current.IsTakePhotoSupported)
+                if (CrossMedia.Current.IsPickPhotoSupported)
                 {
                     return await (await CrossMedia.Current.PickPhotoAsync().ContinueWith(async t =>
                     {
                         var mediaFile = t.Result;
+                        if (mediaFile == null)
+                        {
+                            return null;
+                        }
 
                         ImageSource RotatedImage = await DependencyService.Get<IImageProcess>().rotateBitmap(t.Result.Path);
                         ImageByte = await DependencyService.Get<IImageProcess>().BitmapTo64(t.Result.Path);
@@ -2990,7 +2998,7 @@ namespace CommonUI.ViewModels
                                 FieldValidation = false;
                                 FieldError = "TYPE";
                             }
-                            else if (_displayEXPNVALUE && ExpAmountTemp == "")
+                            else if (_displayEXPNVALUE && string.IsNullOrEmpty(ExpAmountTemp))
                             {
                                 FieldValidation = false;
                                 FieldError = "AMOUNT";
@@ -3036,7 +3044,7 @@ namespace CommonUI.ViewModels
                                 FieldValidation = false;
                                 FieldError = "TYPE";
                             }
-                            else if (_displayEXPNVALUE && ExpAmountTemp == "")
+                            else if (_displayEXPNVALUE && string.IsNullOrEmpty(ExpAmountTemp))
                             {
                                 FieldValidation = false;
                                 FieldError = "AMOUNT";
