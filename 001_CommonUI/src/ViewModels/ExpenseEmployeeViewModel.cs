@@ -34,6 +34,8 @@ namespace CommonUI.ViewModels
 
                 SearchAction = new Command(() =>
                 {
+                    if (_allEmployeeList == null || _searchText == null)
+                        return;
                     EmployeeList = new ObservableCollection<Employee>(_allEmployeeList.Where(g => g.cEmployeeDisplayText.ToUpper().Contains(_searchText.ToUpper())));
                     UnopenedTimesheetCount = EmployeeList.Count;
                 });
@@ -88,6 +90,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(Resources.AppResources.UnexpectedErrorMsg);
 
                 PostError(ex);
@@ -108,7 +111,7 @@ namespace CommonUI.ViewModels
 
                 if (_searchText == "" || _searchText == null)
                 {
-                    EmployeeList = new ObservableCollection<Employee>(_allEmployeeList);
+                    EmployeeList = _allEmployeeList == null ? new ObservableCollection<Employee>() : new ObservableCollection<Employee>(_allEmployeeList);
                     if (EmployeeList != null)
                     {
                         UnopenedTimesheetCount = EmployeeList.Count;
@@ -171,6 +174,7 @@ namespace CommonUI.ViewModels
             });
 
             _selectedEmployee = null;
+            OnPropertyChanged("SelectedEmployee");
         }
 
         public int UnopenedTimesheetCount
