@@ -39,6 +39,8 @@ namespace CommonUI.ViewModels
 
                 SearchAction = new Command(() =>
                 {
+                    if (_allExpenseCatList == null || _searchText == null)
+                        return;
                     ExpenseCatList = new ObservableCollection<ExpenseCategory>(_allExpenseCatList.Where(g => g.cDescription.ToUpper().Contains(_searchText.ToUpper())));
                 });
 
@@ -82,6 +84,8 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
+
                 DisplayError(Resources.AppResources.UnexpectedErrorMsg);
 
                 PostError(ex);
@@ -97,7 +101,7 @@ namespace CommonUI.ViewModels
 
 
 
-                if (_searchText == "" || _searchText == null)
+                if ((_searchText == "" || _searchText == null) && _allExpenseCatList != null)
                 {
                     ExpenseCatList = new ObservableCollection<ExpenseCategory>(_allExpenseCatList);
                 }
