@@ -160,6 +160,7 @@ namespace CommonUI.ViewModels
             {
                 var msg = ex.Message;
 
+                DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
 
