@@ -138,7 +138,7 @@ namespace CommonUI.ViewModels
                 {
                     DateTime dtWorkDate = _objTimesheetDetail.dWorkDate;
                     var result = await App.Context.GetExpPeriod<ExpensePeriod>(_objTimesheetDetail.dWorkDate.ToString("MM/dd/yyyy"));
-                    if (result._errorCode == ErrorCodes.NoError)
+                    if (result._errorCode == ErrorCodes.NoError && result.Data != null && result.Data.dStartDate != null && result.Data.dEndDate != null)
                     {
                         StartDate = (DateTime)result.Data.dStartDate;
                         EndDate = (DateTime)result.Data.dEndDate;
