@@ -61,7 +61,7 @@ namespace CommonUI.ViewModels
                 }
             }
 
-            if (FeedPost.PostAttachments?.Any() == true)
+            if (FeedPost?.PostAttachments?.Any() == true)
             {
                 ImageButtonText = AppResources.RemoveImage;
             }
@@ -111,16 +111,21 @@ namespace CommonUI.ViewModels
                 // If a new image is added via image picker.
                 if (_addImage && !String.IsNullOrEmpty(_feedImagePath))
                 {
-                    var feedImageStream = new FileStream(_feedImagePath, FileMode.Open, FileAccess.Read);
-
+                    using (var feedImageStream = new FileStream(_feedImagePath, FileMode.Open, FileAccess.Read))
+                    {
                     var fileResponse = await DataContext.UploadFile(feedImageStream, _feedImageName);
 
                     if (fileResponse._errorCode == ErrorCodes.Success)
                     {
                         FeedPost.PostAttachments = new List<PostAttachment>() { new PostAttachment() { FileId = fileResponse.Data.LinkId.Value } };
                     }
-
-                    feedImageStream.Dispose();
+                    else
+                    {
+                        MessagingCenter.Send(this, "SaveError");
+                        IsBusy = false;
+                        return;
+                    }
+                    }
                 }
 
                 var pinnedPostExists = false;
