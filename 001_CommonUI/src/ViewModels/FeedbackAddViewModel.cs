@@ -105,11 +105,16 @@ namespace CommonUI.ViewModels
 
                     
                 }
+                else
+                {
+                    DisplayError(res._errorCode);
+                }
 
                 IsBusy = false;
             }
             catch(Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
