@@ -296,12 +296,12 @@ namespace CommonUI.ViewModels
                 App.ShowAnnouncement = false;
             });
 
-            CreateFeedCommand = new Command(() =>
+            CreateFeedCommand = new Command(async () =>
             {
                 if (!IsBusy)
                 {
                     IsBusy = true;
-                    _navigation.PushAsync(new FeedEditView());
+                    await _navigation.PushAsync(new FeedEditView());
                     IsBusy = false;
                 }
             });
@@ -408,6 +408,10 @@ namespace CommonUI.ViewModels
                             {
                                 RefreshFeedItem(feed.Id);
                             }
+                            else
+                            {
+                                feed.IsLiked = false;
+                            }
                         }
                         else
                         {
@@ -420,7 +424,13 @@ namespace CommonUI.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    if (feed != null)
+                    {
+                        feed.IsLiked = GetLikeId(feed.PostLikes).HasValue;
+                    }
                     IsBusy = false;
+                    DisplayError(AppResources.UnexpectedErrorMsg);
+                    PostError(ex);
                 }
             });
         }
@@ -430,7 +440,7 @@ namespace CommonUI.ViewModels
             var feedItem = FeedList.SingleOrDefault(x => x.Id == feedId);
             var feedResult = await DataContext.GetFeed(feedId);
 
-            if (feedResult._errorCode == Data.Enumerations.ErrorCodes.Success)
+            if (feedResult._errorCode == Data.Enumerations.ErrorCodes.Success && feedItem != null)
             {
                 var feedData = feedResult.Data;
                 feedItem.LikesCount = feedData.LikesCount;
@@ -461,6 +471,7 @@ namespace CommonUI.ViewModels
                 if (IsOnline)
                 {
                     FeedList = new ObservableCollection<FeedWithImages>();
+                    CurrentPage = 1;
 
                     if (DataContext.Provisioning.hrEnabled && App.ShowAnnouncement)
                     {
@@ -487,6 +498,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
