@@ -291,8 +291,8 @@ namespace CommonUI.ViewModels
                     Description = p.cPaycodeDisplayText
                 }).ToList();
                 // "All" uses ID -1 and always sits at index 0. The count is therefore at least
-                // one, and the selection is reset to "All", replacing any paycode copied in by
-                // CopyFromExisting.
+                // one. A paycode copied in by CopyFromExisting is kept when it is still listed;
+                // otherwise "All" is selected.
                 paycodePickerItemList.Insert(0, new PickerItem()
                 {
                     ID = -1,
@@ -302,7 +302,8 @@ namespace CommonUI.ViewModels
 
                 if (paycodePickerItemList.Count > 0)
                 {
-                    this.SelectedPaycodePickerItem = paycodePickerItemList[0];
+                    var copiedPaycode = _selectedPaycodePickerItem;
+                    this.SelectedPaycodePickerItem = (copiedPaycode != null ? paycodePickerItemList.FirstOrDefault(p => p.ID == copiedPaycode.ID) : null) ?? paycodePickerItemList[0];
                 }
 
                 ObservableCollection<Group> groupList = new ObservableCollection<Group>();
@@ -311,9 +312,9 @@ namespace CommonUI.ViewModels
                 // and a failed server call leaves an empty list with no error shown.
                 if (App.Context.Groups != null && App.Context.Groups.Count > 0)
                 {
-                    // groupList becomes the same collection object as App.Context.Groups, so the
-                    // trimming below also shortens the cached list.
-                    groupList = App.Context.Groups;
+                    // groupList is a copy of App.Context.Groups, so the trimming below leaves the
+                    // cached list intact.
+                    groupList = new ObservableCollection<Group>(App.Context.Groups);
                     isGetGroupsFromServer = false;
                 }
                 if (isGetGroupsFromServer == true)
@@ -417,12 +418,12 @@ namespace CommonUI.ViewModels
                     SelectedEmp = EmpList[0];
                 }
 
-                // Not reached when an exception is thrown, because the catch below leaves IsBusy
-                // as it is.
+                // Not reached when an exception is thrown; the catch below clears IsBusy then.
                 IsBusy = false;
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -489,12 +490,17 @@ namespace CommonUI.ViewModels
                                 }
                             }
                         }
-                    }                    
+                    }
+                    else
+                    {
+                        SelectedGroupValuePickerItem = null;
+                    }
                 }              
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                DisplayError(AppResources.UnexpectedErrorMsg);
+                PostError(ex);
             }
             // Reached after a fetch or an exception, but not after the early return for "All".
             IsBusy = false;            
