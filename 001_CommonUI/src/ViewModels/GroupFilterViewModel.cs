@@ -244,13 +244,16 @@ namespace CommonUI.ViewModels {
                     }
                 }
                 Group TmpGrp = groupList.SingleOrDefault(s => s.iGroupNumber == App.Context.Settings.nGroupNumberToGroupBy);
-                PaycodePickerItemList.Add(new PickerItem()
+                if (TmpGrp != null)
                 {
-                    ID = TmpGrp.iGroupNumber,
-                    Description = TmpGrp.cGroupCaption
-                });
-                DisplayGroupField1 = true;
-                GroupItem1Caption = TmpGrp.cGroupCaption;
+                    PaycodePickerItemList.Add(new PickerItem()
+                    {
+                        ID = TmpGrp.iGroupNumber,
+                        Description = TmpGrp.cGroupCaption
+                    });
+                    DisplayGroupField1 = true;
+                    GroupItem1Caption = TmpGrp.cGroupCaption;
+                }
                 _selectedGroupValueList1.Add(new GroupValue { iGroupNumber = App.Context.Settings.nGroupNumberToGroupBy, iGroupValueSeq = 0 });
                 SelectedGroupItem1 = _selectedGroupValueList1[0];
             }
