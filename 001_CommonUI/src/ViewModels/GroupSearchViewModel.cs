@@ -208,6 +208,10 @@ namespace CommonUI.ViewModels
                             {
                                 _allGroupList = output.DataList;
                             }
+                            else
+                            {
+                                _allGroupList = new ObservableCollection<GroupValue>();
+                            }
                         }
                         else
                         {
@@ -292,6 +296,10 @@ namespace CommonUI.ViewModels
             {
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
