@@ -801,6 +801,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -913,7 +914,8 @@ namespace CommonUI.ViewModels
                 }
                 catch (Exception ex)
                 {
-
+                    DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
+                    PostError(ex);
                 }
             }
         }
@@ -947,7 +949,8 @@ namespace CommonUI.ViewModels
                 }
                 catch (Exception ex)
                 {
-
+                    DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
+                    PostError(ex);
                 }
             }
         }
