@@ -676,11 +676,16 @@ namespace CommonUI.ViewModels
 
         private async void SaveClicked()
         {
-            if (SelectedStatusPickerItem.ID == (int)PTORequestStatus.Approved)
+            if (SelectedStatusPickerItem == null)
+                return;
+
+            int iSelectedStatus = GetSelectedStatusId();
+
+            if (iSelectedStatus == (int)PTORequestStatus.Approved)
             {
                  MessagingCenter.Send(this, "ConfirmApprove", 1);
             }
-            else if (SelectedStatusPickerItem.ID == (int)PTORequestStatus.Declined)
+            else if (iSelectedStatus == (int)PTORequestStatus.Declined)
             {
                  MessagingCenter.Send(this, "ConfirmDecline", 1);
             }
@@ -690,11 +695,29 @@ namespace CommonUI.ViewModels
             }
             return;
         }
+
+        private int GetSelectedStatusId()
+        {
+            string[] tmpDescription = (SelectedStatusPickerItem.Description ?? "").Split('-');
+            if (tmpDescription.Length > 1)
+            {
+                if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Approved) >= 0)
+                    return (int)PTORequestStatus.Approved;
+                if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Declined) >= 0)
+                    return (int)PTORequestStatus.Declined;
+                if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Pending) >= 0)
+                    return (int)PTORequestStatus.Pending;
+            }
+            return SelectedStatusPickerItem.ID;
+        }
         
         public async void SaveClickedConfirm()
         {
             try
             {
+                if (SelectedStatusPickerItem == null)
+                    return;
+
                 IsBusy = true;
 
                 int status = 0;
@@ -719,6 +742,10 @@ namespace CommonUI.ViewModels
                                 if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Approved) >= 0)
                                 {
                                     iStatus = ((int)PTORequestStatus.Approved);
+                                }
+                                else if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Declined) >= 0)
+                                {
+                                    iStatus = ((int)PTORequestStatus.Declined);
                                 }
                                 else if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Pending) >= 0)
                                 {
@@ -751,7 +778,7 @@ namespace CommonUI.ViewModels
                 }
 
                 DataResponseList<PostResponseObject> TimeOffrequestsResult = await App.Context.SaveTimeOffRequest(_scheduleSeq.ToString(),
-                    CheckNetworkConnection(), iStatus, RequestObj.cSupervisorComment, iApprovalLevel, false);
+                    CheckNetworkConnection(), iStatus, RequestObj != null ? RequestObj.cSupervisorComment : null, iApprovalLevel, false);
                 
                 #region Check for Error
                 if (TimeOffrequestsResult._errorCode == ErrorCodes.OK)
@@ -808,6 +835,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
