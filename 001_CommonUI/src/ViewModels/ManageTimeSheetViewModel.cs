@@ -1070,6 +1070,7 @@ namespace CommonUI.ViewModels
                     IsBusy = true;
                     response = await App.Context.ApproveTimesheets(cTimeSheetNumber, CheckNetworkConnection(), "");
                     IsBusy = false;
+                    cTimeSheetNumber = "";
 
                     if (response._errorCode == ErrorCodes.OK)
                     {
@@ -1224,6 +1225,7 @@ namespace CommonUI.ViewModels
             {
                 
 
+                CurrentPage = 1;
                 DataResponse<PagedResponse<TimesheetSummary>> response = await App.Context.GetPagedTimesheetSummary<TimesheetSummary>(
                     CurrentPage, PageSize, GetSortBy(), SelectedPeriodEnum, selectedPayCycleDesc, 0, GetGroupFilterList(), 0,
                     _filterViewModel.FirstName, _filterViewModel.LastName, GetPayTypeList(),
@@ -1773,7 +1775,7 @@ namespace CommonUI.ViewModels
                                     item2.sortByException = "No Exception";
                                     if (item2.lMissPunchException == true)
                                     {
-                                        item2.icon2Source = ImagePath + "Missing";
+                                        item2.icon2Source = ImagePath + "Missing.png";
                                         item2.sortByException = "Missing Punch";
                                     }
                                     if (item2.lAbsenceException == true)
@@ -2122,7 +2124,7 @@ namespace CommonUI.ViewModels
                             item2.sortByException = "No Exception";
                             if (item2.lMissPunchException == true)
                             {
-                                item2.icon2Source = ImagePath + "Missing";
+                                item2.icon2Source = ImagePath + "Missing.png";
                                 item2.sortByException = "Missing Punch";
                             }
                             if (item2.lAbsenceException == true)
