@@ -188,11 +188,13 @@ namespace CommonUI.ViewModels
                                 }
                                 else if (st.CompareTo("1") == 0)
                                 {
-                                    ScheduleRequestStatus = 1;
+                                    if (iScheduleSeq.Length == 0)
+                                        ScheduleRequestStatus = 1;
                                 }
                                 else if (st.CompareTo("-1") == 0)
                                 {
-                                    ScheduleRequestStatus = -1;
+                                    if (iScheduleSeq.Length == 0)
+                                        ScheduleRequestStatus = -1;
                                 }
                                 else
                                 {
@@ -298,6 +300,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -316,6 +319,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
