@@ -346,6 +346,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -353,24 +354,33 @@ namespace CommonUI.ViewModels
 
         private async void TestNotification()
         {
-            IsBusy = true;
-            if (ShowMyMessages)
+            try
             {
-                var testNotific = await App.Context.SendNotification("Employee Message Title", 
-                    "Employee Message Body", 
-                    701, 
-                    UserType.Employee);
-            }
-            else
-            {
-                var testNotific = await App.Context.SendNotification("User Message Title", 
-                    "User Message Body", 
-                    43, 
-                    UserType.User);
-            }
+                IsBusy = true;
+                if (ShowMyMessages)
+                {
+                    var testNotific = await App.Context.SendNotification("Employee Message Title", 
+                        "Employee Message Body", 
+                        701, 
+                        UserType.Employee);
+                }
+                else
+                {
+                    var testNotific = await App.Context.SendNotification("User Message Title", 
+                        "User Message Body", 
+                        43, 
+                        UserType.User);
+                }
 
-            LoadData();
-            IsBusy = false;
+                IsBusy = false;
+                LoadData();
+            }
+            catch (Exception ex)
+            {
+                IsBusy = false;
+                DisplayError(Resources.AppResources.UnexpectedErrorMsg);
+                PostError(ex);
+            }
         }
 
         private async void NavigateToDetail(Message pSelectedRecord)
