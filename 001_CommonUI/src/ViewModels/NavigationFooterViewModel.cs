@@ -34,6 +34,8 @@ namespace CommonUI.ViewModels
                     return;
                 }
                 IsBusy = true;
+                try
+                {
 
                 NavigationList.ForEach(item => item.IsSelected = false);
                 param.IsSelected = true;
@@ -107,6 +109,11 @@ namespace CommonUI.ViewModels
                             break;
                     }
 
+                    IsBusy = false;
+                }
+                }
+                finally
+                {
                     IsBusy = false;
                 }
             });
