@@ -49,6 +49,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception e)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(e);
             }
