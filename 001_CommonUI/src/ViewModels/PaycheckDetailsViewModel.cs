@@ -140,7 +140,7 @@ namespace CommonUI.ViewModels
 
                     if (lastPaycheckResponse._errorCode == ErrorCodes.Success)
                     {
-                        var paycheckObject = lastPaycheckResponse.Data.PagedList.First();
+                        var paycheckObject = lastPaycheckResponse.Data.PagedList.FirstOrDefault();
                         if (paycheckObject != null)
                         {
                             App.LastPaycheckSeq = paycheckObject.iPaycheckSeq;
@@ -148,13 +148,14 @@ namespace CommonUI.ViewModels
                     }
                     else
                     {
-                        App.LastPaycheckSeq = 0;
+                        App.LastPaycheckSeq = null;
                     }
                 }
 
                 if (App.LastPaycheckSeq.GetValueOrDefault() == 0)
                 {
                     HasPaycheck = false;
+                    IsBusy = false;
                     return;
                 }
 
@@ -403,7 +404,7 @@ namespace CommonUI.ViewModels
                             {
                                 cDescription = deduction.description,
                                 cPayee = deduction.id.ToString(),
-                                lIsPreTax = deduction.afterTax,
+                                lIsPreTax = !deduction.afterTax,
                                 nAmount = deduction.current,
                                 nYTDAmount = deduction.ytd
                             };
@@ -415,7 +416,7 @@ namespace CommonUI.ViewModels
                             {
                                 cDescription = deduction.description,
                                 cPayee = deduction.id.ToString(),
-                                lIsPreTax = deduction.afterTax,
+                                lIsPreTax = !deduction.afterTax,
                                 nAmount = deduction.current,
                                 nYTDAmount = deduction.ytd
                             };
@@ -523,6 +524,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
