@@ -38,7 +38,7 @@ namespace CommonUI.ViewModels
 
             LoadMoreCommand = new Command(() =>
             {
-                if (AllowLoadMoreData)
+                if (AllowLoadMoreData && !IsBusy)
                 {
                     LoadMoreData();
                 }
@@ -171,6 +171,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception e)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(e);
             }
@@ -229,6 +230,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception e)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(e);
             }
