@@ -355,6 +355,8 @@ namespace CommonUI.ViewModels
 
                 request.CustomFieldTextChangedList = customFieldTextChangedList;
                 
+                try
+                {
                 var response = await App.Context.SavePersonalInformation(request);
 
                 if (response.Data)
@@ -367,6 +369,14 @@ namespace CommonUI.ViewModels
                 }
                 else
                 {
+                    IsBusy = false;
+                    MessagingCenter.Send(this, "SaveError");
+                }
+                }
+                catch (Exception ex)
+                {
+                    IsBusy = false;
+                    PostError(ex);
                     MessagingCenter.Send(this, "SaveError");
                 }
              });
@@ -410,6 +420,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -526,7 +537,7 @@ namespace CommonUI.ViewModels
                             break;
                         
                         case "Sex":
-                            value = personalInfo.Data.Sex;
+                            value = personalInfo.Data.Sex ?? "";
                             if (field.FieldText == "Sex")
                                 field.FieldText = AppResources.Gender;
                             break;
@@ -537,19 +548,19 @@ namespace CommonUI.ViewModels
                             else if (personalInfo.Data.Smoker == "N")
                                 value = AppResources.No;
                              else
-                                 value = personalInfo.Data.Smoker;
+                                 value = personalInfo.Data.Smoker ?? "";
                             if (field.FieldText == "Smoker")
                                 field.FieldText = AppResources.Smoker;
                             break;
                         
                         case "MarStatus": 
-                            value = personalInfo.Data.MaritalStatus;
+                            value = personalInfo.Data.MaritalStatus ?? "";
                             if (field.FieldText == "Marital Status")
                                 field.FieldText = AppResources.MaritalStatus;
                             break;
                         
                         case "EmpCntry": 
-                            value = personalInfo.Data.Country;
+                            value = personalInfo.Data.Country ?? "";
                             if (field.FieldText == "Country")
                                 field.FieldText = AppResources.Country;
                             break;
@@ -991,6 +1002,11 @@ namespace CommonUI.ViewModels
 
                     if (field.FieldName.StartsWith("PhoneNbr"))
                     {
+                        var customFieldText = field.FieldName == "PhoneNbr1" ? ogCustomField1Text
+                            : field.FieldName == "PhoneNbr2" ? ogCustomField2Text
+                            : field.FieldName == "PhoneNbr3" ? ogCustomField3Text
+                            : field.FieldText;
+
                         if (field.CustomFieldItemSource == null)
                         {
                             var phoneTypeOptionList = new List<PickerItem>();
@@ -1002,12 +1018,13 @@ namespace CommonUI.ViewModels
                             phoneTypeOptionList.Add(new PickerItem() { ID = 4, Description = AppResources.Pager });
                             phoneTypeOptionList.Add(new PickerItem() { ID = 5, Description = AppResources.SecondHome });
                             phoneTypeOptionList.Add(new PickerItem() { ID = 6, Description = AppResources.Cell });
+                            phoneTypeOptionList.Add(new PickerItem() { ID = 7, Description = AppResources.Mobile });
 
                             field.CustomFieldItemSource = new ObservableCollection<PickerItem>(phoneTypeOptionList);                                
                         }
                         
                         var selectedOption =
-                            (from x in field.CustomFieldItemSource let y = x.Description where y.ToLower() == field.FieldText.ToLower() select x).FirstOrDefault();
+                            (from x in field.CustomFieldItemSource let y = x.Description where y.ToLower() == (customFieldText ?? "").ToLower() select x).FirstOrDefault();
                         
                         if (selectedOption != null)
                             field.SelectedCustomField = selectedOption;
@@ -1034,7 +1051,7 @@ namespace CommonUI.ViewModels
             if (field != null)
             {
                 //if value is empty, then it needs to be disabled
-                if (field.FieldValue == "") 
+                if (string.IsNullOrEmpty(field.FieldValue)) 
                     enabled = false;
             }
             
@@ -1042,9 +1059,14 @@ namespace CommonUI.ViewModels
 
             if (field != null)
             {
-                if (field.FieldValue == "") 
+                if (string.IsNullOrEmpty(field.FieldValue)) 
                     enabled = false;
             }
+
+            field = FieldList.SingleOrDefault(x => x.FieldName == "BirthDate");
+
+            if (field != null && field.SelectedDate == null)
+                enabled = false;
             
             IsSaveEnabled = enabled;
         }
