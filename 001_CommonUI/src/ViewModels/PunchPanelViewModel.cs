@@ -174,7 +174,7 @@ namespace CommonUI.ViewModels
                     foreach (var item in listSchedule)
                     {
                         // Check employee have schedule or not.
-                        if (item.dWorkDate.Date == CurrentDateTime.Value.Date)
+                        if (item.dWorkDate.Date == CurrentDateTime.Value.Date || item.dWorkDate.Date == CurrentDateTime.Value.Date.AddDays(-1))
                         {
                             if (item.tStartTime.Value.AddMinutes((double)-shiftRounding) <= CurrentDateTime.Value) // Matched StartTime.
                             {
