@@ -180,7 +180,7 @@ namespace CommonUI.ViewModels
                 {
                     IsBusy = true;
 
-                    if (!String.IsNullOrEmpty(Amount) && SelectedStartDate.HasValue && SelectedEndDate.HasValue)
+                    if (SelectedOption != null && !String.IsNullOrEmpty(Amount) && SelectedStartDate.HasValue && SelectedEndDate.HasValue)
                     {
                         var leaveRequest = new LeaveRequestHR
                         {
@@ -323,7 +323,7 @@ namespace CommonUI.ViewModels
                         }
 
                         OptionItemSource = new ObservableCollection<PickerItem>(itemSourceList);
-                        SelectedOption = OptionItemSource[0];
+                        SelectedOption = OptionItemSource.Count > 0 ? OptionItemSource[0] : null;
                     }
 
                     Unit = request.LeaveUnits;
