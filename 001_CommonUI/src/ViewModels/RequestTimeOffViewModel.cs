@@ -100,7 +100,7 @@ namespace CommonUI.ViewModels
         private bool _IsMessage;
         private string _cMessage1;
         private string _cMessage2;
-        private Color _bgColor = Color.FromHex("FFFFF");
+        private Color _bgColor = Color.FromHex("FFFFFF");
 
         private double _nHourFMLA;
 
@@ -1349,7 +1349,7 @@ namespace CommonUI.ViewModels
                 this.CheckNetworkStatus();
             }
             _navigation = Navigation;
-            isIOS = Device.OnPlatform<bool>(true, true, true);
+            isIOS = Device.OnPlatform<bool>(true, false, false);
 
             ReInitializeFMLAData = false;
             if (DataContext != null && DataContext.Profile != null && DataContext.Profile.Employee != null)
@@ -2165,7 +2165,7 @@ namespace CommonUI.ViewModels
                                 int i = 1;
                                 foreach (KeyValuePair<string, string> pair1 in FMLAExistingCases)
                                 {
-                                    if (pair.Trim() == pair1.Value.Trim())
+                                    if (FMLACasesList.Count(x => x == pair) > 1 && pair.Trim() == pair1.Value.Split('|')[0].Trim())
                                     {
                                         CaseKeyEmp.Add(pair1.Key.ToString() + "," + i);
                                         i = i + 1;
@@ -2177,7 +2177,11 @@ namespace CommonUI.ViewModels
                             }
                             foreach (string pair in CaseKeyEmp)
                             {
-                                FMLAExistingCases[pair.Split(',')[0].Trim()] = FMLAExistingCases[pair.Split(',')[0].Trim()] + " - " + pair.Split(',')[1].Trim();
+                                string caseKey = pair.Split(',')[0].Trim();
+                                string caseValue = FMLAExistingCases[caseKey];
+                                int bar = caseValue.IndexOf('|');
+                                FMLAExistingCases[caseKey] = bar < 0 ? caseValue + " - " + pair.Split(',')[1].Trim()
+                                    : caseValue.Substring(0, bar).TrimEnd() + " - " + pair.Split(',')[1].Trim() + " " + caseValue.Substring(bar);
                             }
                            
 
@@ -2203,7 +2207,7 @@ namespace CommonUI.ViewModels
                             cExistingFMLARequestList = new ObservableCollection<PickerItem>(existingFMLARequestList);
 
                             SelectedExistFMLARequest = new PickerItem();
-                            SelectedExistFMLARequest = cExistingFMLARequestList[0];
+                            SelectedExistFMLARequest = cExistingFMLARequestList.FirstOrDefault();
                             IsExistingRequestExtended = (nSelectedFMLARequestType>0);
 
                         }
