@@ -56,7 +56,7 @@ namespace CommonUI.ViewModels
         public int nMealMinutes { get; set; }
         public TimeSpan tMealStartTime { get; set; }
         public TimeSpan tMealEndTime { get; set; }
-        private Color _bgColor = Color.FromHex("FFFFF");
+        private Color _bgColor = Color.FromHex("FFFFFF");
         public int nPayCode { get; set; }
         public int ActiveFmlaRuleId = -1;
         private FMLARequestFields FMLARequestFields = new FMLARequestFields();
