@@ -371,6 +371,12 @@ namespace TalvaFen.Tests
 				s.Phone.Tap("[button] Out");
 				s.Phone.WaitFor(() => s.Phone.Phone.Screen.CurrentPage is TalvaFen.Views.PunchPanelView);
 			}
+			// A day without a schedule shows the balances all the same.
+			using (var s = new Session("1003", "3333", () => new CommonUI.Views.TimeDashboardView()))
+			{
+				s.Phone.See("0.00 / 40.00 Hrs");
+				Assert.Contains("80.00 Hrs", s.Screen);
+			}
 		}
 
 		// ---- Accruals and points ----

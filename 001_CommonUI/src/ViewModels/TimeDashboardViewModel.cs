@@ -289,6 +289,8 @@ namespace CommonUI.ViewModels
 
         private async Task LoadProgressBars()
         {
+            try
+            {
             if (DataContext.Profile.Employee != null)
             {
                 int employeeSeq = DataContext.Profile.Employee.iSeq;
@@ -319,7 +321,7 @@ namespace CommonUI.ViewModels
 
                     #region to compute the approaching break
                     // GET THE MEAL BREAK  --- START ---
-                    var lunches = timesheets.Where(x => x.dWorkDate.Date == DateTime.Today && x.nPayCode == schedule.nPayCode).ToList();
+                    var lunches = (timesheets ?? new List<TimesheetDetail>()).Where(x => x.dWorkDate.Date == DateTime.Today && x.nPayCode == schedule?.nPayCode).ToList();
                     int mealBreakCount = 1;
 
                     foreach (var item in lunches) // count the number of meal break deductions
@@ -351,19 +353,19 @@ namespace CommonUI.ViewModels
                     decimal mealBreakHours = 0;
                     if (mealBreakCount == 1)
                     {
-                        mealBreakHours = shift.NLUCH1HR ?? 0;
+                        mealBreakHours = shift?.NLUCH1HR ?? 0;
                     }
                     else if (mealBreakCount == 2)
                     {
-                        mealBreakHours = shift.NLUCH2HR ?? 0;
+                        mealBreakHours = shift?.NLUCH2HR ?? 0;
                     }
                     else if (mealBreakCount == 3)
                     {
-                        mealBreakHours = shift.NLUCH3HR ?? 0;
+                        mealBreakHours = shift?.NLUCH3HR ?? 0;
                     }
                     else if (mealBreakCount == 4)
                     {
-                        mealBreakHours = shift.NLUCH4HR ?? 0;
+                        mealBreakHours = shift?.NLUCH4HR ?? 0;
                     }
 
                     // GET THE APPROACHING BREAK -- END --
@@ -388,7 +390,7 @@ namespace CommonUI.ViewModels
 
                     decimal totalWorkedHours = lunches.Sum(x => x.nTotalHours);
 
-                    decimal scheduleHours = schedule.nScheduleHours;
+                    decimal scheduleHours = schedule?.nScheduleHours ?? 0;
                     if (scheduleHours != 0)
                     {
                         ScheduleWorkHoursProgressWidth = (double)(totalWorkedHours / scheduleHours) * ProgressBarWidth;
@@ -407,7 +409,7 @@ namespace CommonUI.ViewModels
 
                     #region to compute the approaching weekly ot
 
-                    decimal approachingWeeklyOTHours = timesheets.LastOrDefault()?.nWeeklyHours ?? 0;
+                    decimal approachingWeeklyOTHours = timesheets?.LastOrDefault()?.nWeeklyHours ?? 0;
                     
                     decimal maximumWorkedHours = policyOvertime?.nMaxWkReg ?? 0;
                     if (maximumWorkedHours == 0)
@@ -424,6 +426,12 @@ namespace CommonUI.ViewModels
                     }
                     #endregion
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
+                PostError(ex);
             }
         }
 
