@@ -669,6 +669,7 @@ namespace CommonUI.ViewModels
 
                         List<AvailableLeaveAmountHR> vTempAvailableLeaveList = new List<AvailableLeaveAmountHR>();
 
+                        if (availableLeaveList != null)
                         foreach (var item in availableLeaveList)
                         {
                             vTempAvailableLeaveList.Add(new AvailableLeaveAmountHR
@@ -725,8 +726,9 @@ namespace CommonUI.ViewModels
                                 });
                             }
 
-                            PendingLeaveList = new ObservableCollection<PendingLeaveItemHR>(vTempPendingLeaveList);
                         }
+
+                        PendingLeaveList = new ObservableCollection<PendingLeaveItemHR>(vTempPendingLeaveList);
 
                         if(PendingLeaveList.Count > 0)
                         {
@@ -747,6 +749,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -777,6 +780,10 @@ namespace CommonUI.ViewModels
             {
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
