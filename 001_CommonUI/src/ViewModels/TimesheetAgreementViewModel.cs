@@ -168,11 +168,11 @@ namespace CommonUI.ViewModels
         {
             get
             {
-                return _disagreeMessage;
+                return _disagreeNotes;
             }
             set
             {
-                _disagreeMessage = value;
+                _disagreeNotes = value;
                 OnPropertyChanged("DisagreeNotes");
             }
         }
@@ -704,7 +704,7 @@ namespace CommonUI.ViewModels
                     App.EntryFromMenu = false;
                 }
 
-                if (success >= 0 && failed == 0)
+                if (success > 0 && failed == 0)
                 {
                     MessagingCenter.Send(this, "ApproveSuccess", cMessage);
                 }
@@ -715,6 +715,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
 
@@ -765,6 +766,8 @@ namespace CommonUI.ViewModels
                     else
                     {
                         DisplayError(iRes._errorCode);
+                        IsBusy = false;
+                        return;
                     }
                 }
                 int success = 0;
@@ -840,7 +843,7 @@ namespace CommonUI.ViewModels
                     App.EntryFromMenu = false;
                 }
 
-                if (success >= 0 && failed == 0)
+                if (success > 0 && failed == 0)
                 {
                     MessagingCenter.Send(this, "SubmitSuccess", cMessage);
                 }
@@ -851,6 +854,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
 
