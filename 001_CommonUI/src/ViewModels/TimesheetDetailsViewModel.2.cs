@@ -200,6 +200,7 @@ namespace CommonUI.ViewModels
                     {
                         this._groupList = new System.Collections.ObjectModel.ObservableCollection<FenteRio.Data.Models.GroupModel.Group>();
                         this.DisplayError(result._errorCode);
+                        IsBusy = false;
                         return;
                     }
                 }
@@ -273,7 +274,7 @@ namespace CommonUI.ViewModels
                     }
                     else
                     {
-                        this.SelectedPaycodePickerItem = this.PaycodePickerItemList[0];
+                        this.SelectedPaycodePickerItem = this.PaycodePickerItemList.FirstOrDefault();
                     }
                 }
 
@@ -370,7 +371,6 @@ namespace CommonUI.ViewModels
                         else
                         {
                             this._groupList = new System.Collections.ObjectModel.ObservableCollection<FenteRio.Data.Models.GroupModel.Group>();
-                            return;
                         }
                     }
                     else
@@ -392,6 +392,7 @@ namespace CommonUI.ViewModels
                             {
                                 this._groupList = new System.Collections.ObjectModel.ObservableCollection<FenteRio.Data.Models.GroupModel.Group>();
                                 this.DisplayError(result._errorCode);
+                                IsBusy = false;
                                 return;
                             }
                         }
