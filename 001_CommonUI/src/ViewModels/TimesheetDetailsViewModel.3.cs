@@ -163,7 +163,7 @@ namespace CommonUI.ViewModels
 
                     if (_reasonCodeList != null)
                     {
-                        SelectedReasonCode = _reasonCodeList.SingleOrDefault(r => r.iReasonSeq == _selectedReasonCodePickerItem.ID);
+                        SelectedReasonCode = _reasonCodeList.SingleOrDefault(r => r.iReasonSeq == _selectedReasonCodePickerItem?.ID);
                     }
 
                     OnPropertyChanged(nameof(SelectedReasonCodePickerItem));
