@@ -170,6 +170,7 @@ namespace CommonUI.ViewModels
 			{
 				DisplayError (AppResources.UnexpectedErrorMsg);
 				PostError (exception);
+				IsBusy = false;
 			}	
 		}
 
@@ -198,7 +199,7 @@ namespace CommonUI.ViewModels
 								{
 									if (existingDetail.dIn != null && existingDetail.dOut != null)
 									{
-										if (inTime >= existingDetail.dIn && outTime < existingDetail.dOut)
+										if (inTime >= existingDetail.dIn && inTime < existingDetail.dOut)
 										{
 											MessagingCenter.Send(this, "PunchOverlapped", inTime.ToString());
 											return;
@@ -401,6 +402,7 @@ namespace CommonUI.ViewModels
 			{
 				DisplayError (AppResources.UnexpectedErrorMsg);
 				PostError (exception);
+				IsBusy = false;
 			}	
 		}
 
