@@ -68,7 +68,7 @@ namespace CommonUI.ViewModels
                     var filteredDef = _cascadeGroupLinkageDefinition.Where(x => GrpsFilterArr.Contains(x.iSecondaryGroupNumber.ToString().Trim())).ToList();
                     foreach (var item2 in filteredDef)
                     {
-                        if (item2.iPrimaryGroupNumber == find.iGroupNumber)
+                        if (find != null && item2.iPrimaryGroupNumber == find.iGroupNumber)
                         {
                             var cascadeGroupIndex = item2.iSecondaryGroupNumber;
                             ObservableCollection<GroupValue> filteredGroupValueList = null;
@@ -90,6 +90,7 @@ namespace CommonUI.ViewModels
                                 {
                                     filteredGroupValueList = new ObservableCollection<GroupValue>();
                                     DisplayError(resultGrp._errorCode);
+                                    IsBusy = false;
 									return;
                                 }
                                 filteredGroupValueList = new ObservableCollection<GroupValue>(filteredGroupValueList);
@@ -113,8 +114,8 @@ namespace CommonUI.ViewModels
 								var newGroup = SelectedGroupList.SingleOrDefault(s => s.iGroupNumber == GrpsItem.iGroupNumber);
 								if (newGroup != null)
 								{
-									newGroup.iGroupValueSeq = newGroup.iGroupValueSeq;
-									newGroup.cGroupValue = newGroup.cGroupValue;
+									GrpsItem.iGroupValueSeq = newGroup.iGroupValueSeq;
+									GrpsItem.cGroupValue = newGroup.cGroupValue;
 									switch (resetGroupCount)
 									{
 										case 0: SelectedGroupItem1 = newGroup; break;
@@ -146,7 +147,7 @@ namespace CommonUI.ViewModels
                     else if (App.Context.CurrentProfileType == ProfileType.User)
                     {
                         if (App.Context.Profile.User.nEnabledGroupLinkageType.HasValue && App.Context.Profile.User.nEnabledGroupLinkageType == 1) linkageFilter = true;
-                        if (App.Context.Profile.Employee.nEnabledGroupLinkageType.HasValue && App.Context.Profile.Employee.nEnabledGroupLinkageType == 2) employeeFilter = true;
+                        if (App.Context.Profile.User.nEnabledGroupLinkageType.HasValue && App.Context.Profile.User.nEnabledGroupLinkageType == 2) employeeFilter = true;
                     }
                     if (linkageFilter && _selectedGroupValueList != null)
                     {
