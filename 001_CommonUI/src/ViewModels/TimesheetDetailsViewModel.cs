@@ -605,6 +605,12 @@ namespace CommonUI.ViewModels
                      UnauthorizedPaycode = true;
                 }
             }
+            else
+            {
+                AllowPartialEdit = true;
+                AllowDelete = false;
+                UnauthorizedPaycode = true;
+            }
         }
 
         public void LoadTitle(string Title){
