@@ -524,7 +524,7 @@ namespace CommonUI.ViewModels
                     }
                     else if (_selectedGroupBy.ID == 1)
                     {
-                        lstSummaryList = _timesheetList.Where(x => x.iTimeSeq > 0).GroupBy(h => h.dWorkDate).Select(x => new TimesheetHoursSummary()
+                        lstSummaryList = _timesheetList.Where(x => x.iTimeSeq > 0).GroupBy(h => h.dWorkDate).OrderBy(g => g.Key).Select(x => new TimesheetHoursSummary()
                         {
                             GroupedKey = x.Key.ToString("MM/dd/yyyy"),
                             nWorkHours = x.Sum(a => a.nWorkHours),
@@ -588,13 +588,13 @@ namespace CommonUI.ViewModels
                             SummaryIsShowCompOT5 = IsShowCompOT5,
                             SummaryIsShowCompTotalOT = IsShowCompTotalOT,
                             rowColor = "#FFFFFF"
-                        }).OrderBy(a => a.GroupedKey).ToList(); //end lstSummaryList = _timesheetList
+                        }).ToList(); //end lstSummaryList = _timesheetList
                     }
                     else if (_selectedGroupBy.ID == 2)
                     {
                         //get day of week from startdate
                         int startDayOffset = (int)new DateTime(_startDate.Year, 1, 1).DayOfWeek + (7 - 1);
-                        lstSummaryList = _timesheetList.Where(x => x.iTimeSeq > 0).GroupBy(h => (h.dWorkDate.DayOfYear + startDayOffset) / 7).Select(x => new TimesheetHoursSummary()
+                        lstSummaryList = _timesheetList.Where(x => x.iTimeSeq > 0).GroupBy(h => ((h.dWorkDate.Date - new DateTime(_startDate.Year, 1, 1)).Days + 1 + startDayOffset) / 7).OrderBy(g => g.Key).Select(x => new TimesheetHoursSummary()
                         {
                             GroupedKey = PortableResources.Resources.AppResources.Week_of + " " + new DateTime(_startDate.Year, 1, 1).AddDays(-1).AddDays(x.Key * 7).AddDays(0 - startDayOffset).ToString("MM/dd/yyyy"),
                             nWorkHours = x.Sum(a => a.nWorkHours),
@@ -658,7 +658,7 @@ namespace CommonUI.ViewModels
                             SummaryIsShowCompOT5 = IsShowCompOT5,
                             SummaryIsShowCompTotalOT = IsShowCompTotalOT,
                             rowColor = "#FFFFFF"
-                        }).OrderBy(a => a.GroupedKey).ToList(); //end lstSummaryList = _timesheetList
+                        }).ToList(); //end lstSummaryList = _timesheetList
                     }
 
 
