@@ -29,6 +29,7 @@ namespace CommonUI.ViewModels
         public ObservableCollection<PickerItem> _filterList;
         PickerItem _selectedFilter;
         int _unopenedTimesheetCount;
+        int _loadVersion;
         bool _isIOS;
         private string _MenuTitle;
         #endregion
@@ -54,6 +55,8 @@ namespace CommonUI.ViewModels
 
                 SearchAction = new Command(() =>
                 {
+                    if (_allEmployeeList == null)
+                        return;
                     EmployeeList = new ObservableCollection<Employee>(_allEmployeeList.Where(g => string.IsNullOrEmpty(_searchText) || g.cEmployeeDisplayText.ToUpper().Contains(_searchText.ToUpper())));
                     UnopenedTimesheetCount = EmployeeList.Count;
                 });
@@ -71,6 +74,7 @@ namespace CommonUI.ViewModels
 
         public async Task InitData()
         {
+            int loadVersion = ++_loadVersion;
             try
             {
                 IsBusy = true;
@@ -97,6 +101,8 @@ namespace CommonUI.ViewModels
                 ObservableCollection<TimesheetSummary> tsEmployees = new ObservableCollection<TimesheetSummary>();
 
                 var response = await App.Context.GetTimesheetSummary<TimesheetSummary>(_selectedPeriodEnum, "", 0, null, 0);                
+                if (loadVersion != _loadVersion)
+                    return;
                 if (response._errorCode == ErrorCodes.Success)
                 {
                     tsEmployees = response.DataList;
@@ -104,6 +110,8 @@ namespace CommonUI.ViewModels
                 else
                 {
                     DisplayError(response._errorCode);  
+                    if (SelectedFilter.ID == 0)
+                        return;
                 }
 
 
@@ -117,7 +125,10 @@ namespace CommonUI.ViewModels
                     await Task.Delay(1000);
                 }
 
-                _allEmployeeList = await App.Context.GetEmployeeListFromLocal(EmployeeKeyType.Seq);
+                var employees = await App.Context.GetEmployeeListFromLocal(EmployeeKeyType.Seq);
+                if (loadVersion != _loadVersion)
+                    return;
+                _allEmployeeList = employees;
 
                 if (SelectedFilter.ID == 0)
                 {
@@ -142,6 +153,11 @@ namespace CommonUI.ViewModels
             {
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
+            }
+            finally
+            {
+                if (loadVersion == _loadVersion)
+                    IsBusy = false;
             }
         }
 
@@ -169,7 +185,7 @@ namespace CommonUI.ViewModels
                     _searchText = value;
                     if (_searchText == "" || _searchText == null)
                     {
-                        EmployeeList = new ObservableCollection<Employee>(_allEmployeeList);
+                        EmployeeList = _allEmployeeList != null ? new ObservableCollection<Employee>(_allEmployeeList) : new ObservableCollection<Employee>();
                         if (EmployeeList != null)
                         {
                             UnopenedTimesheetCount = EmployeeList.Count;
