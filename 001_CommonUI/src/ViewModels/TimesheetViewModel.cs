@@ -126,7 +126,7 @@ namespace CommonUI.ViewModels
                         return;
                     foreach (TimesheetModel.TimesheetDetail ts in TimesheetList)
                     {
-                        if (ts.cPaycode.CompareTo("Absent") != 0 && ts.nDailyTSApprovalStatus <= 1)
+                        if (ts.cPaycode.CompareTo(AppResources.Absent) != 0 && ts.nDailyTSApprovalStatus <= 1)
                         {
                             SelectMax += 1;
                         }
@@ -142,7 +142,7 @@ namespace CommonUI.ViewModels
                         return;
                     foreach (TimesheetModel.TimesheetDetail ts in TimesheetList)
                     {
-                        if (ts.cPaycode.CompareTo("Absent") != 0 && ts.nDailyTSApprovalStatus <= 1)
+                        if (ts.cPaycode.CompareTo(AppResources.Absent) != 0 && ts.nDailyTSApprovalStatus <= 1)
                         {
                             SelectMax += 1;
                         }
@@ -631,6 +631,7 @@ namespace CommonUI.ViewModels
                 else
                 {
                     string timeSeqs = "";
+                    IsBusy = false;
                     SubmitTimesheet(timeSeqs);
                 }
             }
@@ -739,6 +740,7 @@ namespace CommonUI.ViewModels
                         WorkTotalHours = 0.0M;
                         WorkTotalHours = 0.0M;
                         OTTotalHours = 0.0M;
+                        DailyTotalHrs = 0.0M;
                         if (temp.Count > 0)
                         {
                             TotalHours = temp.Where(x => x.iTimeSeq > 0).Sum(x => x.nWorkHours + x.nOT1Hours + x.nOT2Hours + x.nOT3Hours + x.nOT4Hours + x.nOT5Hours);
@@ -1322,6 +1324,10 @@ namespace CommonUI.ViewModels
                     MessagingCenter.Send<TimesheetViewModel, string>(this, "DailySubmittal", cMessage);
                 }
             }
+            else
+            {
+                DisplayError(postResponse._errorCode);
+            }
         }
 
         private async void NavigateToTimesheetDetail(TimesheetModel.TimesheetDetail pSelectedRecord)
@@ -1431,7 +1437,7 @@ namespace CommonUI.ViewModels
                 if (tsSummaryData._errorCode == ErrorCodes.Service_NoError)
                 {
                     tsSummary = tsSummaryData.DataList;
-                    absentCount = tsSummary[0].nAbsenceException;
+                    absentCount = tsSummary.Count > 0 ? tsSummary[0].nAbsenceException : 0;
                 }
                 else
                 {
@@ -1575,6 +1581,7 @@ namespace CommonUI.ViewModels
                     }
                     else
                     {
+                        IsBusy = false;
                         DisplayError(openResponse._errorCode);
                         return;
                     }
@@ -1718,6 +1725,7 @@ namespace CommonUI.ViewModels
                     }
                     else
                     {
+                        IsBusy = false;
                         DisplayError(openResponse._errorCode);
                         return;
                     }
@@ -1916,7 +1924,7 @@ namespace CommonUI.ViewModels
                 {
                     DateTime TSStartDate = _timesheetList[0].dPayPeriodStart;
                     double totalDays = (_timesheetList[0].dPayPeriodEnd - TSStartDate).TotalDays;
-                    for (int i = 0; i < totalDays; i++)
+                    for (int i = 0; i <= totalDays; i++)
                     {
                         bool hasCheckBox = false;
                         List<TimesheetModel.TimesheetDetail> tsList = _timesheetList.Where(x => x.dPunchDate == TSStartDate.AddDays(i)).ToList();
@@ -2722,10 +2730,10 @@ namespace CommonUI.ViewModels
             else if (IsUser==false)
             {
                 DashBoardMissingColor = (App.Context.Access.Employee.cMissingPunchExceptionColor.Trim() != "" && App.Context.Access.Employee.cMissingPunchExceptionColor.Trim().ToUpper() != "#FFFFFF") ? App.Context.Access.Employee.cMissingPunchExceptionColor : "#f0f0f0";
-                DashBoardAbsentColor = (App.Context.Access.Employee.cAbsentExceptionColor.Trim() != "" && App.Context.Access.Employee.cAbsentExceptionColor.Trim() != "#FFFFFF") ? App.Context.Access.Employee.cAbsentExceptionColor : "#f0f0f0";
-                DashBoardTardyColor = (App.Context.Access.Employee.cTardyExceptionColor.Trim() != "" && App.Context.Access.Employee.cTardyExceptionColor.Trim() != "#FFFFFF") ? App.Context.Access.Employee.cTardyExceptionColor : "#f0f0f0";
-                DashBoardEarlyOutColor = (App.Context.Access.Employee.cEarlyOutExceptionColor.Trim() != "" && App.Context.Access.Employee.cEarlyOutExceptionColor.Trim() != "#FFFFFF") ? App.Context.Access.Employee.cEarlyOutExceptionColor : "#f0f0f0";
-                DashBoardOvertimeColor = (App.Context.Access.Employee.cOvertimeExceptionColor.Trim() != "" && App.Context.Access.Employee.cOvertimeExceptionColor.Trim() != "#FFFFFF") ? App.Context.Access.Employee.cOvertimeExceptionColor : "#f0f0f0";
+                DashBoardAbsentColor = (App.Context.Access.Employee.cAbsentExceptionColor.Trim() != "" && App.Context.Access.Employee.cAbsentExceptionColor.Trim().ToUpper() != "#FFFFFF") ? App.Context.Access.Employee.cAbsentExceptionColor : "#f0f0f0";
+                DashBoardTardyColor = (App.Context.Access.Employee.cTardyExceptionColor.Trim() != "" && App.Context.Access.Employee.cTardyExceptionColor.Trim().ToUpper() != "#FFFFFF") ? App.Context.Access.Employee.cTardyExceptionColor : "#f0f0f0";
+                DashBoardEarlyOutColor = (App.Context.Access.Employee.cEarlyOutExceptionColor.Trim() != "" && App.Context.Access.Employee.cEarlyOutExceptionColor.Trim().ToUpper() != "#FFFFFF") ? App.Context.Access.Employee.cEarlyOutExceptionColor : "#f0f0f0";
+                DashBoardOvertimeColor = (App.Context.Access.Employee.cOvertimeExceptionColor.Trim() != "" && App.Context.Access.Employee.cOvertimeExceptionColor.Trim().ToUpper() != "#FFFFFF") ? App.Context.Access.Employee.cOvertimeExceptionColor : "#f0f0f0";
             }
         }
         public async Task SetExceptionCounts()
@@ -2793,7 +2801,7 @@ namespace CommonUI.ViewModels
 
 
                 //overtime count
-                List<TimesheetModel.TimesheetDetail> tsList = tsData.Where(x => x.nPayCode == 0).ToList();
+                List<TimesheetModel.TimesheetDetail> tsList = tsData?.Where(x => x.nPayCode == 0).ToList();
                 if (tsList != null)
                 {
                     foreach (TimesheetModel.TimesheetDetail td in tsList)
@@ -3110,7 +3118,7 @@ namespace CommonUI.ViewModels
                     {
                         if (s.ToString().CompareTo(tsDetail.iTimeSeq.ToString()) == 0)
                         {
-                            if(tsDetail.cPaycode.CompareTo("Absent")== 0)
+                            if(tsDetail.cPaycode.CompareTo(AppResources.Absent)== 0)
                             {
                                 break;
                             }
