@@ -45,7 +45,8 @@ namespace CommonUI.ViewModels
 
                 SearchAction = new Command(() =>
                 {
-                    EmployeeList = new ObservableCollection<Employee>(_allEmployeeList.Where(g => g.cEmployeeDisplayText.ToUpper().Contains(_searchText.ToUpper())));
+                    if (_allEmployeeList != null)
+                        EmployeeList = new ObservableCollection<Employee>(_allEmployeeList.Where(g => g.cEmployeeDisplayText.ToUpper().Contains((_searchText ?? "").ToUpper())));
                 });
             }
             catch (Exception exc)
@@ -80,6 +81,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception exc)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(exc);
             }
@@ -100,7 +102,7 @@ namespace CommonUI.ViewModels
                 try
                 {
                     this._searchText = value;
-                    if(_searchText == "" || _searchText == null)
+                    if((_searchText == "" || _searchText == null) && _allEmployeeList != null)
                     {
                         EmployeeList = new ObservableCollection<Employee>(_allEmployeeList);
                     }
