@@ -95,7 +95,7 @@ namespace CommonUI.ViewModels
                 await RefreshAccrualList(IsForecastEnabled);
 
                 //Get count of forecasted
-                count = AccrualList.Count(x => x.isForecast);
+                count = AccrualList == null ? 0 : AccrualList.Count(x => x.isForecast);
                 ShowForecast = (count > 0);
 
             }
@@ -250,7 +250,20 @@ namespace CommonUI.ViewModels
         public bool IsForecastEnabled
         {
             get { return this._isForecastEnabled; }
-            set { this._isForecastEnabled = value; OnPropertyChanged("IsForecastEnabled"); RefreshAccrualList(this._isForecastEnabled); }
+            set { this._isForecastEnabled = value; OnPropertyChanged("IsForecastEnabled"); RefreshAccrualListAndReport(this._isForecastEnabled); }
+        }
+
+        private async void RefreshAccrualListAndReport(bool includeForecast)
+        {
+            try
+            {
+                await RefreshAccrualList(includeForecast);
+            }
+            catch (Exception exc)
+            {
+                DisplayError(AppResources.UnexpectedErrorMsg);
+                PostError(exc);
+            }
         }
 
 
