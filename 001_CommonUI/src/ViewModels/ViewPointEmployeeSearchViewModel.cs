@@ -48,6 +48,8 @@ namespace CommonUI.ViewModels
 
                 SearchAction = new Command(() =>
                 {
+                    if (_allEmployeeList == null || _searchText == null)
+                        return;
                     EmployeeList = new ObservableCollection<Employee>(_allEmployeeList.Where(g => g.cEmployeeDisplayText.ToUpper().Contains(_searchText.ToUpper())));
                 });
             }
@@ -85,6 +87,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 this.DisplayError(AppResources.UnexpectedErrorMsg);
                 this.PostError(ex);
             }
@@ -112,7 +115,7 @@ namespace CommonUI.ViewModels
                 {
                     _searchText = value;
 
-                    if (_searchText == "" || _searchText == null)
+                    if ((_searchText == "" || _searchText == null) && _allEmployeeList != null)
                     {
                         EmployeeList = new ObservableCollection<Employee>(_allEmployeeList);
                     }
