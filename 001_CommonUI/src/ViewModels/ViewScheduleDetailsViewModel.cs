@@ -219,6 +219,10 @@ namespace CommonUI.ViewModels
                 await this._navigation.PopAsync();
                 MessagingCenter.Send(Xamarin.Forms.Application.Current, "RefreshData");
             }
+            else if (response._errorCode != ErrorCodes.None)
+                DisplayError(response._errorCode);
+            else
+                DisplayError(AppResources.UnexpectedErrorMsg);
         }
 
         #region Properties
