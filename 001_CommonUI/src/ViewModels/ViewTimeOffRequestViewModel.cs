@@ -372,6 +372,7 @@ namespace CommonUI.ViewModels
             {
                 if (!AlreadyClicked)
                 {
+                    AlreadyClicked = true;
                     if (_filterViewModel.PaycodePickerItemList == null)
                     {
                         await _filterViewModel.InitData();
