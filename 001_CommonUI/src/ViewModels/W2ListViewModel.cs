@@ -48,7 +48,7 @@ namespace CommonUI.ViewModels
 
                 if (dataResult._errorCode == FenteRio.Data.Enumerations.ErrorCodes.Success)
                 {
-                    List<int> years = dataResult.DataList?.Select(x => x.year).ToList();
+                    List<int> years = dataResult.DataList?.Select(x => x.year).ToList() ?? new List<int>();
                     W2YearList = new ObservableCollection<int>(years);
                 }
 
@@ -56,6 +56,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
