@@ -39,15 +39,23 @@ namespace CommonUI.ViewModels
 
                 _accountOptions.onlineOnlyW2 = OnlineOnlyW2;
 
-                var dataResult = await DataContext.SavePayrollAccountOptions(_accountOptions);
+                try
+                {
+                    var dataResult = await DataContext.SavePayrollAccountOptions(_accountOptions);
 
-                if (dataResult._errorCode == FenteRio.Data.Enumerations.ErrorCodes.Success)
-                {
-                    MessagingCenter.Send(this, "SaveSuccess");
+                    if (dataResult._errorCode == FenteRio.Data.Enumerations.ErrorCodes.Success)
+                    {
+                        MessagingCenter.Send(this, "SaveSuccess");
+                    }
+                    else
+                    {
+                        MessagingCenter.Send(this, "SaveError");
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
-                    MessagingCenter.Send(this, "SaveError");
+                    DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
+                    PostError(ex);
                 }
 
                 IsBusy = false;
@@ -84,6 +92,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
