@@ -68,7 +68,7 @@ namespace CommonUI.Views {
             }
             else {
                 if (Device.Idiom == TargetIdiom.Phone)
-                    MainGrid.FlowDirection = FlowDirection.RightToLeft;
+                    MainGrid.FlowDirection = FlowDirection.LeftToRight;
             }
         }
 
