@@ -52,7 +52,7 @@ namespace CommonUI.Views
             }
             catch (Exception e)
             {
-                _viewModel.PostError(e);
+                _viewModel?.PostError(e);
                 Appearing += delegate
                 {
                     DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK);
