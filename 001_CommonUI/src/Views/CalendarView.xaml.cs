@@ -233,6 +233,7 @@ namespace CommonUI.Views
             Color cBG = _BGColor;
             Color cFG = _FGColor;
             int InitialWidth = _BorderThickness;
+            Color cBr = _BrColor;
 
             if (selection)
             {
@@ -286,14 +287,14 @@ namespace CommonUI.Views
             if (CellDate.Date == DateTime.Today.Date - tsBug)
             {
                 cFG = Color.Black;
-                _BrColor = Color.Black;
+                cBr = Color.Black;
                 InitialWidth += 2;
                 if (Device.Idiom == TargetIdiom.Tablet)
                 {
                     if (Device.OS == TargetPlatform.Android)
-                        fSize = _BigFont + 8;
+                        fSize = _BigFont;
                     else
-                        fSize = _BigFont + 2;
+                        fSize = _BigFont;
                 }
                 else
                     fSize = _BigFont;
@@ -304,7 +305,7 @@ namespace CommonUI.Views
                 BorderWidth = InitialWidth,
                 BackgroundColor = cBG,
                 TextColor = cFG,
-                BorderColor = _BrColor,
+                BorderColor = cBr,
                 Selectable = true,
                 FontSize = Device.Idiom == TargetIdiom.Tablet ? Device.OS == TargetPlatform.Android ? fSize + 8 : fSize + 2 : fSize,
             };
