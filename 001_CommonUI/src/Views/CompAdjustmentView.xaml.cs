@@ -25,8 +25,8 @@ namespace CommonUI.Views
             InitializeComponent();
 
             _viewModel = new CompAdjustmentViewModel(Navigation, EmpSeq, TimeRecord);
-            // The platform bar is hidden only for the General OS type.
-            if (_viewModel.GetDeviceOSType() == DeviceOSType.General)
+            // The platform bar is hidden only for the iOS OS type.
+            if (_viewModel.GetDeviceOSType() == DeviceOSType.iOS)
             {
                  NavigationPage.SetHasNavigationBar(this, false);
             }
