@@ -48,12 +48,15 @@ namespace CommonUI.Views
                     await _viewModel.LoadData(pDirectDeposit);
 
                     RemainderRadioButton.BindingContext = _viewModel.DistributionTypeList[0];
+                    RemainderRadioButton.SelectionChanged -= RadioButton_SelectionChanged;
                     RemainderRadioButton.SelectionChanged += RadioButton_SelectionChanged;
 
                     AmountRadioButton.BindingContext = _viewModel.DistributionTypeList[1];
+                    AmountRadioButton.SelectionChanged -= RadioButton_SelectionChanged;
                     AmountRadioButton.SelectionChanged += RadioButton_SelectionChanged;
 
                     PercentRadioButton.BindingContext = _viewModel.DistributionTypeList[2];
+                    PercentRadioButton.SelectionChanged -= RadioButton_SelectionChanged;
                     PercentRadioButton.SelectionChanged += RadioButton_SelectionChanged;
                 }
 
