@@ -44,7 +44,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 Appearing += (object sender, EventArgs e) => 
                 {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
