@@ -35,7 +35,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                pViewModel?.PostError(ex);
                 Appearing += (sender, e) =>
                 {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
