@@ -57,7 +57,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                pViewModel?.PostError(ex);
                 // The page is not on screen during construction, so the alert for a failed setup
                 // waits for the first Appearing.
                 this.Appearing += delegate
