@@ -59,6 +59,10 @@ namespace CommonUI.Views
                     App.LoadTitle(this.Title);
                     SubscribeMessages();
 
+                    search.TextChanged -= Search_TextChanged;
+                    search.TextChanged -= TextChanged;
+                    search.Unfocused -= Search_Unfocused;
+
                     if (App.IsClock)
                     {
                         _viewModel.EnableTimer();
