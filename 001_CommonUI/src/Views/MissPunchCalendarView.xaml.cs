@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using CommonUI.ViewModels;
 using FenteRio.DataAccess;
 using CommonUI.Controls;
@@ -253,7 +254,7 @@ namespace CommonUI.Views
                                 string DateValue = _viewModel.CalendarDate[SelectedButton];
 
                                 DateTime StartDate = DateTime.MinValue;
-                                DateTime.TryParse(DateValue, out StartDate);
+                                DateTime.TryParseExact(DateValue, "MM/dd/yy", CultureInfo.CurrentCulture, DateTimeStyles.None, out StartDate);
                                 _viewModel.selectedMissPunchDate = StartDate;
                                 if (_viewModel.SelectedDateDict.ContainsKey(DateValue))
                                 {
@@ -321,7 +322,7 @@ namespace CommonUI.Views
             await _viewModel.InitData(_defaultSelectedDate, _TimeSeq, _payCodeSelected, _payCodeStr);
             var myDate = _defaultSelectedDate.HasValue ? _defaultSelectedDate.Value.ToString("MM/dd/yy") : "";
             DateTime myDateTime;
-            if (!DateTime.TryParse(myDate, out myDateTime))
+            if (!DateTime.TryParseExact(myDate, "MM/dd/yy", CultureInfo.CurrentCulture, DateTimeStyles.None, out myDateTime))
             {
                 myDateTime = DateTime.Today;
             }
