@@ -73,7 +73,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 this.Appearing += (sender, e) =>
                 {
                     this.DisplayAlert(Uid.Error, Uid.UnexpectedErrorMsg, Uid.OK);
@@ -127,7 +127,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 this.Appearing += (sender, e) =>
                 {
                     this.DisplayAlert(Uid.Error, Uid.UnexpectedErrorMsg, Uid.OK);
