@@ -48,7 +48,7 @@ namespace CommonUI.ViewModels
                 {
                     if (timesheetDetail.iTimeSeq > 0)
                     {
-                        var Response = await App.Context.GetExpPeriod<FenteRio.Data.Models.Base.ExpenseModel.ExpensePeriod>(timesheetDetail.dWorkDate.ToString("MM/dd/yyyy"));
+                        var Response = await App.Context.GetExpPeriod<FenteRio.Data.Models.Base.ExpenseModel.ExpensePeriod>(timesheetDetail.dWorkDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                         if (Response._errorCode == Enumerations.ErrorCodes.OK)
                         {
                             objExpensePeroid = new ExpensePeriod();

@@ -121,7 +121,7 @@ namespace CommonUI.ViewModels
                     LoadFormData(pExpenseDetailObj);
                     Date = _expenseDetailObj.dExpenseDate.Value;
                     DateTemp = _expenseDetailObj.dExpenseDate.Value;
-                    GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy"));
+                    GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else if (pExpenseSheetObj.iExpenseSheetSeq > 0 && pExpenseDetailObj.iExpenseSeq == 0)
                 {
@@ -141,7 +141,7 @@ namespace CommonUI.ViewModels
                         Date = _pExpenseSheetObj.dExpensePeriodStart.Value;
                         DateTemp = _pExpenseSheetObj.dExpensePeriodStart.Value;
                     }
-                    GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy"));
+                    GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                     InitExpenseCategory();
                     InitExpenseType();
                 }
@@ -195,7 +195,7 @@ namespace CommonUI.ViewModels
                 {
                     Date = timesheetDetail.dWorkDate;
                     DateTemp = timesheetDetail.dWorkDate;
-                    await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy"));
+                    await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch (System.Exception exc)
@@ -301,7 +301,7 @@ namespace CommonUI.ViewModels
                         {
                             DateTemp = dResponse.Data.dStartDate.Value;
                             Date = DateTemp;
-                            await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy"));
+                            await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                         }
                     }
                 }
@@ -429,7 +429,7 @@ namespace CommonUI.ViewModels
                         }
                     }
                     Date = DateTemp;
-                    await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy"));
+                    await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch (System.Exception exc)
@@ -454,7 +454,7 @@ namespace CommonUI.ViewModels
                 {
                     if (dt < PeriodStartTime || dt > PeriodEndTime)
                     {
-                        await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy"));
+                        await GetExpensePeriod(DateTemp.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
 
                     }
                 }

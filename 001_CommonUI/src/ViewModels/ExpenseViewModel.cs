@@ -137,7 +137,7 @@ namespace CommonUI.ViewModels
                 if (_objTimesheetDetail != null)
                 {
                     DateTime dtWorkDate = _objTimesheetDetail.dWorkDate;
-                    var result = await App.Context.GetExpPeriod<ExpensePeriod>(_objTimesheetDetail.dWorkDate.ToString("MM/dd/yyyy"));
+                    var result = await App.Context.GetExpPeriod<ExpensePeriod>(_objTimesheetDetail.dWorkDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
                     if (result._errorCode == ErrorCodes.NoError && result.Data != null && result.Data.dStartDate != null && result.Data.dEndDate != null)
                     {
                         StartDate = (DateTime)result.Data.dStartDate;
