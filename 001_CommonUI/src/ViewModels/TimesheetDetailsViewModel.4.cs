@@ -351,7 +351,7 @@ namespace CommonUI.ViewModels
                 // Records whether any of the five OT values is above zero. It is set as soon as
                 // one value qualifies, and if none does the flag is cleared after the last check.
                 bool bUnauth = false;
-                if (!(value is null))
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -370,7 +370,7 @@ namespace CommonUI.ViewModels
                 // The other four values are read through their getters, which return the stored
                 // fields, so the result depends on all five fields. Example: setting OT1Hours to
                 // "0" while OT3Hours holds "2.5" still leaves AllowUnauthorizedOTEdit true.
-                if (!(OT2Hours is null))
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -385,7 +385,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT3Hours is null))
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -401,7 +401,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (!(OT4Hours is null))
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -417,7 +417,7 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                if (!(OT5Hours is null))
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -433,7 +433,7 @@ namespace CommonUI.ViewModels
                     }
                 }
                 // Reached with bUnauth false only when no field parsed above zero, for example
-                // when all five are null, "0" or unparsable. The edit flag is then turned off.
+                // when all five are null, empty, "0" or unparsable. The edit flag is then turned off.
                 if (bUnauth == false)
                 {
                     AllowUnauthorizedOTEdit = false;
@@ -454,7 +454,7 @@ namespace CommonUI.ViewModels
             {
                 _ot2Hours = value;
                 bool bUnauth = false;
-                if (!(value is null))
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -469,7 +469,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT1Hours is null))
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -484,7 +484,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT3Hours is null))
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -499,7 +499,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT4Hours is null))
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -514,7 +514,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT5Hours is null))
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -551,7 +551,7 @@ namespace CommonUI.ViewModels
             {
                 _ot3Hours = value;
                 bool bUnauth = false;
-                if (!(value is null))
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -566,7 +566,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT1Hours is null))
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -581,7 +581,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT2Hours is null))
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -596,7 +596,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT4Hours is null))
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -611,7 +611,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT5Hours is null))
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -646,7 +646,7 @@ namespace CommonUI.ViewModels
             {
                 _ot4Hours = value;
                 bool bUnauth = false;
-                if (!(value is null))
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -661,7 +661,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT1Hours is null))
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -676,7 +676,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT2Hours is null))
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -691,7 +691,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT3Hours is null))
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -706,7 +706,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT5Hours is null))
+                if (!string.IsNullOrEmpty(OT5Hours))
                 {
                     try
                     {
@@ -743,7 +743,7 @@ namespace CommonUI.ViewModels
             {
                 _ot5Hours = value;
                 bool bUnauth = false;
-                if (!(value is null))
+                if (!string.IsNullOrEmpty(value))
                 {
                     try
                     {
@@ -758,7 +758,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT1Hours is null))
+                if (!string.IsNullOrEmpty(OT1Hours))
                 {
                     try
                     {
@@ -773,7 +773,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT2Hours is null))
+                if (!string.IsNullOrEmpty(OT2Hours))
                 {
                     try
                     {
@@ -788,7 +788,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT3Hours is null))
+                if (!string.IsNullOrEmpty(OT3Hours))
                 {
                     try
                     {
@@ -803,7 +803,7 @@ namespace CommonUI.ViewModels
                         PostError(ex);
                     }
                 }
-                if (!(OT4Hours is null))
+                if (!string.IsNullOrEmpty(OT4Hours))
                 {
                     try
                     {
@@ -859,9 +859,8 @@ namespace CommonUI.ViewModels
                 OnPropertyChanged("IsOT1HoursFocused");
 
                 decimal decValue;
-                // Clearing through OT1Hours runs that setter's scan with "". The empty string goes
-                // to its catch and PostError, and AllowUnauthorizedOTEdit then depends only on the
-                // other four OT values.
+                // Clearing through OT1Hours runs that setter's scan with "". The empty string is
+                // skipped, and AllowUnauthorizedOTEdit then depends only on the other four OT values.
                 if ((_isOT1HoursFocused && decimal.TryParse(_ot1Hours, out decValue) && decValue == decimal.Zero))
                 {
                     OT1Hours = "";
