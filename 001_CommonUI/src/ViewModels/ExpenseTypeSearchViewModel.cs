@@ -71,6 +71,7 @@ namespace CommonUI.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -85,7 +86,7 @@ namespace CommonUI.ViewModels
             set
             {
                 _searchText = value;
-                if (_searchText == "" || _searchText == null)
+                if ((_searchText == "" || _searchText == null) && _allExpenseTypeList != null)
                 {
                     ExpenseTypeList = new ObservableCollection<ExpenseType>(_allExpenseTypeList);
                 }
