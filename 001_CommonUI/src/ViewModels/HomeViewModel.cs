@@ -894,7 +894,7 @@ namespace CommonUI.ViewModels
                             List<Schedule> orderedSchList = schList.Where(x => x.nPayCode == MenuItem.FunctionKeyObject.nPayCode).OrderBy(y => y.dWorkDate).ToList();
                             foreach (Schedule sch in orderedSchList)
                             {
-                                if (sch.dWorkDate.Date == CurrentDateTime.Value.Date)
+                                if (sch.dWorkDate.Date == CurrentDateTime.Value.Date || sch.dWorkDate.Date == CurrentDateTime.Value.Date.AddDays(-1))
                                 {
                                     if (sch.tStartTime.Value.AddMinutes(-(double)BeforeScheduleStart) <= CurrentDateTime.Value)
                                     {
