@@ -186,6 +186,7 @@ namespace CommonUI.Views
             var _FG = _FGColor;
             var _BG = _BGColor;
             var _BT = _BorderThickness;
+            var _Br = _BrColor;
             if (selection)
             {
                 _BG = Color.FromHex("#E3E3E3");
@@ -232,7 +233,7 @@ namespace CommonUI.Views
             if (CellDate.Date == DateTime.Today.Date - tsBug)
             {
                 _FG = Color.Black;
-                _BrColor = Color.Black;
+                _Br = Color.Black;
                 _BT += 2;
 
 
@@ -240,11 +241,11 @@ namespace CommonUI.Views
                 {
                     if (Device.OS == TargetPlatform.Android)
                     {
-                        Fs = _BigFont + 8;
+                        Fs = _BigFont;
                     }
                     else
                     {
-                        Fs = _BigFont + 2;
+                        Fs = _BigFont;
                     }
                 }
                 else
@@ -259,7 +260,7 @@ namespace CommonUI.Views
                 BorderWidth = _BT,
                 BackgroundColor = _BG,
                 TextColor = _FG,
-                BorderColor = _BrColor,
+                BorderColor = _Br,
                 Selectable = true,
                 FontSize = Device.Idiom == TargetIdiom.Tablet ? (Device.OS == TargetPlatform.Android ? Fs + 8 : Fs + 2) : Fs
             };
