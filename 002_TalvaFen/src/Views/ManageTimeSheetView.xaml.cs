@@ -59,7 +59,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
                 this.Appearing += (sender, e) => DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
             }
         }
@@ -76,7 +76,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
                 this.DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
             }
         }
