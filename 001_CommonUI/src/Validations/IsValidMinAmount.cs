@@ -13,13 +13,13 @@ namespace CommonUI.Validations
                 return false;
             }
 
-            decimal amount;
+            decimal amount = 0;
             if ((value as string) != null && !Decimal.TryParse((value as string), out amount))
             {
                 return false;
             }
 
-            return Convert.ToDecimal((value as string))>= MinAmount;
+            return amount >= MinAmount;
         }
     }
 }

@@ -397,7 +397,7 @@ namespace CommonUI.ViewModels
 
                             var jobInformation = dataTask.Result.Data;
                             if (jobInformation?.Jobs != null)
-                            foreach (var job in jobInformation?.Jobs)
+                            foreach (var job in jobInformation.Jobs)
                             {
                                 job.LastModifiedMessage = string.Format(AppResources.LastChangedMsg, job.LastModifiedDate?.ToString("MM/dd/yyyy"), job.LastModifiedBy);
                                 var displayList = new List<HRProfileListItem>();

@@ -52,11 +52,8 @@ namespace CommonUI.ViewModels
                         if (Response._errorCode == Enumerations.ErrorCodes.OK)
                         {
                             objExpensePeroid = new ExpensePeriod();
-                            if (Response.Data != null)
-                            {
-                                objExpensePeroid.dStartDate = Response.Data.dStartDate;
-                                objExpensePeroid.dEndDate = Response.Data.dEndDate;
-                            }
+                            objExpensePeroid.dStartDate = Response.Data?.dStartDate;
+                            objExpensePeroid.dEndDate = Response.Data?.dEndDate;
                             if (Response.Data != null 
                                 && Response.Data.dStartDate != null && Response.Data.dEndDate != null)
                             {

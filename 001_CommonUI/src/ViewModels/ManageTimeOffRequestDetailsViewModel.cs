@@ -738,19 +738,7 @@ namespace CommonUI.ViewModels
                             if (tmpDescription.Count > 1)
                             {
                                 iApprovalLevel = Math.Abs(SelectedStatusPickerItem.ID);
-
-                                if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Approved) >= 0)
-                                {
-                                    iStatus = ((int)PTORequestStatus.Approved);
-                                }
-                                else if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Declined) >= 0)
-                                {
-                                    iStatus = ((int)PTORequestStatus.Declined);
-                                }
-                                else if (tmpDescription[0].IndexOf(PortableResources.Resources.AppResources.Pending) >= 0)
-                                {
-                                    iStatus = ((int)PTORequestStatus.Pending);
-                                }
+                                iStatus = GetSelectedStatusId();
                             }
                         }
                     }

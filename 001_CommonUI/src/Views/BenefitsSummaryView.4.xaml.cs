@@ -62,14 +62,8 @@ namespace CommonUI.Views {
         protected override void OnSizeAllocated(double width, double height) {
             base.OnSizeAllocated(width, height);
 
-            if (width > height) {
-                if (Device.Idiom == TargetIdiom.Phone)
-                    MainGrid.FlowDirection = FlowDirection.LeftToRight;
-            }
-            else {
-                if (Device.Idiom == TargetIdiom.Phone)
-                    MainGrid.FlowDirection = FlowDirection.LeftToRight;
-            }
+            if (Device.Idiom == TargetIdiom.Phone)
+                MainGrid.FlowDirection = FlowDirection.LeftToRight;
         }
 
         #endregion

@@ -289,15 +289,7 @@ namespace CommonUI.Views
                 cFG = Color.Black;
                 cBr = Color.Black;
                 InitialWidth += 2;
-                if (Device.Idiom == TargetIdiom.Tablet)
-                {
-                    if (Device.OS == TargetPlatform.Android)
-                        fSize = _BigFont;
-                    else
-                        fSize = _BigFont;
-                }
-                else
-                    fSize = _BigFont;
+                fSize = _BigFont;
             }
 
             return new SpecialDate(CellDate)

@@ -235,23 +235,7 @@ namespace CommonUI.Views
                 _FG = Color.Black;
                 _Br = Color.Black;
                 _BT += 2;
-
-
-                if (Device.Idiom == TargetIdiom.Tablet)
-                {
-                    if (Device.OS == TargetPlatform.Android)
-                    {
-                        Fs = _BigFont;
-                    }
-                    else
-                    {
-                        Fs = _BigFont;
-                    }
-                }
-                else
-                {
-                    Fs = _BigFont;
-                }
+                Fs = _BigFont;
 
             }
 
