@@ -350,7 +350,7 @@ namespace CommonUI.Views
             EndDayOfWeekLabel.Text = date.ToString("dddd");
             EndYearLabel.Text = date.ToString("yyyy");
 
-            CommentsEditor.BindingContext = viewModel;
+            BindingContext = viewModel;
         }
 
         void StartDateFrame_Tapped(object sender, EventArgs e) => ShowDatePicker(true);
@@ -361,6 +361,7 @@ namespace CommonUI.Views
         {
             SetDateLabels(EndDateLabel, EndDayOfWeekLabel, EndYearLabel, e.NewDate);
             SetDateLabelsVisibility(false);
+            StartDatePicker.IsEnabled = true;
             CalculateTimeOffAmount();
         }
 
@@ -368,6 +369,7 @@ namespace CommonUI.Views
         {
             SetDateLabels(StartDateLabel, StartDayOfWeekLabel, StartYearLabel, e.NewDate);
             SetDateLabelsVisibility(true);
+            EndDatePicker.IsEnabled = true;
 
             //Sync the Start Date with End Date, if End Date value lesser than Start Date value
             var hrViewModel = StartDatePicker.BindingContext as RequestHrTimeOffViewModel;
@@ -376,9 +378,9 @@ namespace CommonUI.Views
             {
                 EndDatePicker.Date = e.NewDate;
                 SetDateLabels(EndDateLabel, EndDayOfWeekLabel, EndYearLabel, e.NewDate);
-
-                CalculateTimeOffAmount();
             }
+
+            CalculateTimeOffAmount();
         }
 
         private void CalculateTimeOffAmount()
@@ -393,6 +395,7 @@ namespace CommonUI.Views
             if (isStart)
             {
                 //Disable EndDatePicker
+                StartDatePicker.IsEnabled = true;
                 EndDatePicker.IsEnabled = false;
 
                 //Focus on StartDatePicker
@@ -416,6 +419,7 @@ namespace CommonUI.Views
             else
             {
                 //Disable StartDatePicker
+                EndDatePicker.IsEnabled = true;
                 StartDatePicker.IsEnabled = false;
 
                 //Focus on EndDatePicker
