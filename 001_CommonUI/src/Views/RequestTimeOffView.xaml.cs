@@ -170,6 +170,7 @@ namespace CommonUI.Views
                     if (index >= 0 && curEntry.Length - index > 3)
                     {
                         curEntry = curEntry.Remove(curEntry.Length - 1);
+                        entry.Text = curEntry;
                     }
                     double d = 0;
                     if (double.TryParse(curEntry, out d))
@@ -196,7 +197,7 @@ namespace CommonUI.Views
                 {
                     string curEntry = entry.Text;
                     index = curEntry.LastIndexOf(".");
-                    if (index > 0)
+                    if (index > 0 || (index == 0 && curEntry.Length > 1))
                     {
                         if (curEntry.Length - index > 3)
                         {
