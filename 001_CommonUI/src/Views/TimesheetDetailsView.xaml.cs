@@ -191,6 +191,7 @@ namespace CommonUI.Views
                 string punchOutTime = "";
 
                 GPSMap.Pins.Clear();
+                GPSMap.NOVAPins = new System.Collections.Generic.List<NOVAMap.NOVAPin>();
 
                 //Pin
                 if (_viewModel.GPSIn != null && _viewModel.GPSIn != "" && _viewModel.GPSIn != "0")
@@ -257,9 +258,9 @@ namespace CommonUI.Views
                         double lLatitude;
                         double lLongitude;
 
-                        if (!double.TryParse(lPoints[0].Trim(), out lLatitude))
+                        if (!double.TryParse(lPoints[0].Trim(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out lLatitude))
                             lOk = false;
-                        if (!double.TryParse(lPoints[1].Trim(), out lLongitude))
+                        if (!double.TryParse(lPoints[1].Trim(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out lLongitude))
                             lOk = false;
 
                         if (lOk)
@@ -293,7 +294,8 @@ namespace CommonUI.Views
                     {
                         Position lPin = (Position)lPos;
                         NOVAMap.NOVAPin lPinMap = new NOVAMap.NOVAPin() { Pin = new Pin { Type = PinType.Place, Position = lPin, Label = pLabel, Address = pAddress }, Id=pLabel };
-                        GPSMap.NOVAPins = new System.Collections.Generic.List<NOVAMap.NOVAPin>();
+                        if (GPSMap.NOVAPins == null)
+                            GPSMap.NOVAPins = new System.Collections.Generic.List<NOVAMap.NOVAPin>();
                         GPSMap.NOVAPins.Add(lPinMap);
                         GPSMap.Pins.Add(lPinMap.Pin);
                     }
@@ -316,7 +318,7 @@ namespace CommonUI.Views
                 {
                     double latitude;
                     double longitude;
-                    if (double.TryParse(lCoords[0], out latitude) && double.TryParse(lCoords[1], out longitude))
+                    if (double.TryParse(lCoords[0], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out latitude) && double.TryParse(lCoords[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out longitude))
                     {
                         Position position = new Position(latitude, longitude);
                         var possibleAddresses = await new Geocoder().GetAddressesForPositionAsync(position);
@@ -345,7 +347,7 @@ namespace CommonUI.Views
                                 Address = tempRedo[0];
                             else
                             {
-                                Address = await GetAddressesFromHttp(latitude.ToString(), longitude.ToString());
+                                Address = await GetAddressesFromHttp(latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
                                 if (Address.Length <= 0)
                                 {
                                     Address = PortableResources.Resources.AppResources.TranslateGPSCoordinateError;
@@ -388,7 +390,7 @@ namespace CommonUI.Views
             string address = "";
             try
             {
-                string requestUriBase = string.Format("http://maps.googleapis.com/maps/api/geocode/xml?latlng={0},{1}&sensor=false", lat, lon);
+                string requestUriBase = string.Format("https://maps.googleapis.com/maps/api/geocode/xml?latlng={0},{1}&sensor=false", lat, lon);
                 System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
                 System.Xml.Linq.XElement xmlElm = System.Xml.Linq.XElement.Parse(await http.GetStringAsync(requestUriBase));
                 var data_From_Xml_Status = from add in xmlElm.Elements("status")
