@@ -135,9 +135,9 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                // A construction failure is posted, and the error alert is deferred to Appearing
-                // so that it shows once the page is displayed.
-                _viewModel.PostError(ex);
+                // A construction failure is posted when the view model exists, and the error alert
+                // is deferred to Appearing so that it shows once the page is displayed.
+                _viewModel?.PostError(ex);
 
                 this.Appearing += (sender, e) =>
                 {
@@ -326,7 +326,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
 
                 this.Appearing += (sender, e) =>
                 {
