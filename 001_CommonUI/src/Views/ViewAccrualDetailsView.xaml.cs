@@ -52,7 +52,7 @@ namespace CommonUI.Views
             catch (Exception ex)
             {
                 // The error alert is deferred until the page appears.
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
 
                 this.Appearing += (sender, e) =>
                 {
