@@ -79,7 +79,7 @@ namespace CommonUI.Views {
             }
             catch(Exception ex)
             {
-                ViewModel.PostError(ex);
+                ViewModel?.PostError(ex);
                 this.Appearing += (sender, e) =>
                 {
                     DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK);
