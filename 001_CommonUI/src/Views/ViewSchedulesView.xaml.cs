@@ -68,7 +68,7 @@ namespace CommonUI.Views
 			}
 			catch (Exception ex)
 			{
-				_viewModel.PostError(ex);
+				_viewModel?.PostError(ex);
 				this.Appearing += (sender, e) =>
 				{
 					DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK); 
@@ -145,7 +145,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 this.Appearing += (sender, e) =>
                 {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
@@ -268,6 +268,7 @@ namespace CommonUI.Views
 			MessagingCenter.Unsubscribe<ViewSchedulesViewModel>(this, "ExportScheduleDone");
 			MessagingCenter.Unsubscribe<ViewSchedulesViewModel>(this, "ExportScheduleConfirm");
             MessagingCenter.Unsubscribe<ViewSchedulesViewModel>(this, "Hamburger");
+            MessagingCenter.Unsubscribe<ViewSchedulesViewModel>(this, "CloseActiveControls");
             MessagingCenter.Unsubscribe<Application>(Application.Current, "RefreshData");
             MessagingCenter.Unsubscribe<BaseViewModel, string>(this, "PostOfflinePunchSuccess");
             MessagingCenter.Unsubscribe<BaseViewModel>(this, "PostOfflinePunchError");
