@@ -78,7 +78,7 @@ namespace CommonUI.Views
             catch (Exception ex)
             {
                 // The alert is attached to Appearing so that it shows once the page is displayed.
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
                 Appearing += (sender, e) => {
                     DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK);
                 };
@@ -86,7 +86,7 @@ namespace CommonUI.Views
 
             Appearing += (sender, e) =>
             {
-                viewModel.MenuTitle = Title;
+                if (viewModel != null) viewModel.MenuTitle = Title;
                 // EntryFromMenu is a one-shot flag: when it is set, the title load is skipped and
                 // the flag is cleared, so later appearances do load the title.
                 if (!App.EntryFromMenu)
