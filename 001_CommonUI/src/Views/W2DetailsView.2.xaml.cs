@@ -57,7 +57,7 @@ namespace CommonUI.Views
                 sequenceLabel.SetBinding(Label.TextProperty,
                     new Binding("sequence", converter: FindConverter("Box12SeqToLetterConverter"), stringFormat: "12{0}."));
                 sequenceLabel.SetBinding(Element.AutomationIdProperty,
-                    new Binding("code", stringFormat: "aid_sequence{0}code{1}SequenceBox12_label"));
+                    new MultiBinding { Bindings = { new Binding("sequence"), new Binding("code") }, StringFormat = "aid_sequence{0}code{1}SequenceBox12_label" });
                 grid.Children.Add(sequenceLabel, 0, 0);
 
                 var codeLabel = new NOVALabel
@@ -69,7 +69,7 @@ namespace CommonUI.Views
                 };
                 codeLabel.SetBinding(Label.TextProperty, new Binding("code"));
                 codeLabel.SetBinding(Element.AutomationIdProperty,
-                    new Binding("code", stringFormat: "aid_sequence{0}code{1}CodeBox12_label"));
+                    new MultiBinding { Bindings = { new Binding("sequence"), new Binding("code") }, StringFormat = "aid_sequence{0}code{1}CodeBox12_label" });
                 grid.Children.Add(codeLabel, 1, 0);
 
                 var amountLabel = new NOVALabel
@@ -80,7 +80,7 @@ namespace CommonUI.Views
                 };
                 amountLabel.SetBinding(Label.TextProperty, new Binding("amount", stringFormat: "{0:N}"));
                 amountLabel.SetBinding(Element.AutomationIdProperty,
-                    new Binding("code", stringFormat: "aid_sequence{0}code{1}AmountBox12_label"));
+                    new MultiBinding { Bindings = { new Binding("sequence"), new Binding("code") }, StringFormat = "aid_sequence{0}code{1}AmountBox12_label" });
                 grid.Children.Add(amountLabel, 2, 0);
 
                 return grid;
