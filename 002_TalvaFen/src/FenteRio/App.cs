@@ -156,6 +156,7 @@ namespace TalvaFen
 			}
 			catch (Exception exc)
 			{
+				Tools.PostError(exc);
 			}
 		}
 
