@@ -96,6 +96,11 @@ namespace TalvaFen
             catch (Exception ex)
             {
                 Tool.PostError(ex);
+                if (dataContex?.ClockProfile?.lLocationLockout == true)
+                {
+                    cMessage1 = AppResources.Error;
+                    cMessage2 = AppResources.GPSTrackingErrorMessage_LocationLockout;
+                }
             }
             ReturnList.Add(cMessage1);
             ReturnList.Add(cMessage2);
