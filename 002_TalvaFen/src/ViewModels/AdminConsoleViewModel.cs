@@ -384,6 +384,7 @@ namespace TalvaFen.ViewModels
                                 {
                                     if ((DateTime.Now - LastSelectedPickItemTime).TotalMilliseconds < 3000)
                                     {
+                                        lock_DisplayData.ReleaseMutex();
                                         return;
                                     }
                                 }
@@ -634,6 +635,7 @@ namespace TalvaFen.ViewModels
                     }
                     catch(Exception ex)
                     {
+                        IsBusy = false;
                         MessagingCenter.Send<AdminConsoleViewModel, string>(this, "ErrorMessage", PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                         PostError(ex);
                     }
@@ -1092,6 +1094,7 @@ namespace TalvaFen.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    SendLogStatus = PortableResources.Resources.AppResources.SendLogFailed;
                     Tools.PostError(ex);
                 }
                 System.Threading.Thread.Sleep(1500);
