@@ -38,6 +38,7 @@ namespace TalvaFen.ViewModels
 				});
 
 				BackTap = new Command(() => {
+					App.Context.PropertyChange -= Context_PropertyChange;
 					CloseScreen();
 				});
 				App.Context.PropertyChange += Context_PropertyChange;
@@ -80,6 +81,7 @@ namespace TalvaFen.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 PostError(ex);
             }
@@ -156,6 +158,7 @@ namespace TalvaFen.ViewModels
         {
             try
             {
+                App.Context.PropertyChange -= Context_PropertyChange;
                 CloseScreen();
                 PageDisplayTimer.StopTiming();
 
@@ -267,11 +270,11 @@ namespace TalvaFen.ViewModels
                     ClearStatusTextTimer.Dispose();
                     ClearStatusTextTimer = null;
 
-                    ClearStatusTextTimer = new Timer(new TimerCallback(ClearSynchStatusText), null, fifteenSeconds, fifteenSeconds);
+                    ClearStatusTextTimer = new Timer(new TimerCallback(ClearSynchStatusText), null, fifteenSeconds, Timeout.Infinite);
                 }
                 else
                 {
-                    ClearStatusTextTimer = new Timer(new TimerCallback(ClearSynchStatusText), null, fifteenSeconds, fifteenSeconds);
+                    ClearStatusTextTimer = new Timer(new TimerCallback(ClearSynchStatusText), null, fifteenSeconds, Timeout.Infinite);
                 }
 
 
