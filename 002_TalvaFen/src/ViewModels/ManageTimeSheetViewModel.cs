@@ -506,7 +506,7 @@ namespace TalvaFen.ViewModels
         public void OnSwiped(object s)
         {
             string id = s.ToString();
-            int iSeq = Convert.ToInt16(id);
+            int iSeq = Convert.ToInt32(id);
 
             int iId = _timesheetSummaryList.IndexOf(_timesheetSummaryList.Where(q => q.iEmployeeSeq == iSeq).FirstOrDefault());
 
@@ -531,7 +531,7 @@ namespace TalvaFen.ViewModels
         void OnTapped1(object s)
         {
             string id = s.ToString();
-            int iSeq = Convert.ToInt16(id);
+            int iSeq = Convert.ToInt32(id);
 
             int iId = _timesheetSummaryList.IndexOf(_timesheetSummaryList.Where(q => q.iEmployeeSeq == iSeq).FirstOrDefault());
 
@@ -557,7 +557,7 @@ namespace TalvaFen.ViewModels
         void OnTapped2(object s)
         {
             string id = s.ToString();
-            int iSeq = Convert.ToInt16(id);
+            int iSeq = Convert.ToInt32(id);
 
             int iId = 0;
             if (RecordFound)
@@ -854,6 +854,11 @@ namespace TalvaFen.ViewModels
             {
                 foreach (var Timesheet in EmployeeGroup.GroupItems)
                 {
+                    if (Timesheet.Checked == false)
+                    {
+                        continue;
+                    }
+
                     if (cTimeSheetNumber == "")
                     {
                         cTimeSheetNumber = Timesheet.iTimesheetSeq.ToString();
@@ -912,6 +917,8 @@ namespace TalvaFen.ViewModels
                 {
                     this.DisplayError(Response._errorCode);
                 }
+
+                cTimeSheetNumber = "";
             }
         }
 
@@ -1104,6 +1111,7 @@ namespace TalvaFen.ViewModels
             }
             catch (Exception ex)
             {
+                this.IsBusy = false;
                 this.DisplayError(PortableResources.Resources.AppResources.UnexpectedErrorMsg);
                 this.PostError(ex);
             }
@@ -1500,6 +1508,14 @@ namespace TalvaFen.ViewModels
                 {
                     try
                     {
+                        foreach (TimesheetSummary Timesheet in _timesheetSummaryList)
+                        {
+                            Timesheet.sortByException = "No Exception";
+                            if (Timesheet.lMissPunchException == true)
+                                Timesheet.sortByException = "Missing Punch";
+                            else if (Timesheet.lAbsenceException == true)
+                                Timesheet.sortByException = "Absent";
+                        }
                         string cFN = _filterViewModel.FirstName;
                         string cLN = _filterViewModel.LastName;
                         if (cFN != null && cFN.Length > 0)
