@@ -288,11 +288,11 @@ namespace TalvaFen.ViewModels
 				App.Context.Profile.Employee.cPassword = App.Context.Password;
 			}
 
-			if (lIsUser)
+			if (pLoginMethod == LoginMethod.Passcode && lIsUser)
 			{
 				App.Context.Profile.User.cLocalPassPin = FenteRio.DataAccess.Tools.HashPassword(_passcodeString);
 			}
-			else
+			else if (pLoginMethod == LoginMethod.Passcode)
 			{
 				App.Context.Profile.Employee.cLocalPassPin = FenteRio.DataAccess.Tools.HashPassword(_passcodeString);
 			}
