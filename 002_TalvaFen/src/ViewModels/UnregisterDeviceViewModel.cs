@@ -77,6 +77,7 @@ namespace TalvaFen.ViewModels
             }
             catch (Exception e)
             {
+                IsBusy = false;
                 DisplayError(AppResources.UnexpectedErrorMsg);
                 PostError(e);
             }
