@@ -196,7 +196,8 @@ namespace TalvaFen.ViewModels
                         FenteRio.DataAccess.Tools.SaveText("Admin console event - Upload " + _SelectedUploadList.DisplayItemName + " clicked in Database Management");
                         Uploading(_SelectedUploadList.ItemID);
                     }
-                EnableTimer();
+                    else
+                        EnableTimer();
                 }
                 catch (Exception e)
                 {
@@ -305,6 +306,12 @@ namespace TalvaFen.ViewModels
             {
                 if ( this != null)
                 {
+                    App.Context.PropertyChange -= Context_PropertyChange;
+                    if (ClearStatusTextTimer != null)
+                    {
+                        ClearStatusTextTimer.Dispose();
+                        ClearStatusTextTimer = null;
+                    }
                     await CloseScreen4Clock();
                     if (PageDisplayTimer != null)
                         PageDisplayTimer.StopTiming();
@@ -493,6 +500,7 @@ namespace TalvaFen.ViewModels
         public async void Uploading(UploadData UploadDataName)
         {
             UPView = true;
+            DisableTimer();
             try
             {
                 await App.Context.UploadToServer(UploadDataName);
@@ -501,6 +509,7 @@ namespace TalvaFen.ViewModels
             {
                 PostError(e);
             }
+            EnableTimer();
             UPView = false;
         }
 
