@@ -50,6 +50,7 @@ namespace TalvaFen.ViewModels
         private string _MenuTitle;
         private int _EmpSeq;
         private ObservableCollection<ViewOfflinePunches> _ViewOfflinePunchesLists;
+        private int _activeLoads;
         public ICommand FilterDate { get; protected set; }
 
         public ObservableCollection<FenteRio.Data.Models.ExpenseModel.ExpenseSheet> ExpSummary
@@ -457,13 +458,18 @@ namespace TalvaFen.ViewModels
 
         /// <summary>
         /// Async void so the date setters can start it without awaiting. InitData catches its own
-        /// exceptions, so IsBusy is reset to false even when loading fails.
+        /// exceptions, so IsBusy is reset to false once the last running load ends, even when
+        /// loading fails.
         /// </summary>
         public async void LoadData()
         {
+            _activeLoads++;
             IsBusy = true;
             await InitData();
-            IsBusy = false;
+            if (--_activeLoads == 0)
+            {
+                IsBusy = false;
+            }
         }
 
         #endregion
