@@ -39,7 +39,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                pViewModel.PostError(ex);
 
                 this.Appearing += delegate (object sender, EventArgs e)
                 {
