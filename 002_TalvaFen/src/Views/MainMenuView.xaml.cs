@@ -93,7 +93,7 @@ namespace TalvaFen.Views
             }
             catch (Exception e)
             {
-                _viewModel.PostError(e);
+                _viewModel?.PostError(e);
 
                 Appearing += (sender, e2) => {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
