@@ -336,6 +336,7 @@ namespace TalvaFen.Views
             App.bSubscribeGTMessages = false;
 
             MessagingCenter.Unsubscribe<CommonUI.ViewModels.BaseViewModel, string>(this, "Error");
+            MessagingCenter.Unsubscribe<PunchPanelViewModel>(this, "Error");
             MessagingCenter.Unsubscribe<CommonUI.ViewModels.BaseViewModel, string>(this, "ErrorMessage");
             MessagingCenter.Unsubscribe<MultiEmpGroupTransferViewModel, string>(this, "SCANGROUP");
             MessagingCenter.Unsubscribe<MultiEmpGroupTransferViewModel, List<string>>(this, "GROUPDESCRIPTION");
