@@ -46,13 +46,14 @@ namespace TalvaFen.Views
             BindingContext = _viewModel;
 
             // Subscriptions live only while the page is shown, so each appearance adds exactly one
-            // handler per message. The logout alert runs on every appearance, not just the first.
+            // handler per message. The logout alert runs only on the first appearance.
             Appearing += (sender, e) =>
             {
                 SubscribeMessages();
 
                 if(pFromLogout)
                 {
+                    pFromLogout = false;
                     LoadFromLogout();
                 }
             };
