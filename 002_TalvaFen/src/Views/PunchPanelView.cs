@@ -33,7 +33,7 @@ namespace TalvaFen.Views
                 _viewModel = new ViewModels.PunchPanelViewModel(Navigation, _functionKeyObj, IsDisplayOnly, DisplayContext);
                 BindingContext = _viewModel;
 
-                //subscribe to screen msgs, need to be performed once per screen
+                //subscribe to screen msgs before the screen is first displayed
                 SubscribeMessageInit();
 
                 _viewModel.FunckeyID = Funckey;
@@ -45,6 +45,8 @@ namespace TalvaFen.Views
                     App.Context.Active_Punch = true;
 
                     //subscribe to screen msgs, need to be re-performed each time this screen is displayed
+                    UnsubscribeMessages();
+                    SubscribeMessageInit();
                     SubscribeMessages();
 
                     _viewModel.EnableClockTimer();
@@ -267,7 +269,7 @@ namespace TalvaFen.Views
                 try
                 {
                     InputTxtBoxSingle.IsEnabled = arg;
-                    InputTxtBoxSingle.IsEnabled = arg;
+                    InputTxtBoxAll.IsEnabled = arg;
                 }
                 catch
                 (Exception ex)
