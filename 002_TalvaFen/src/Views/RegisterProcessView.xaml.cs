@@ -23,7 +23,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
                 Appearing += (sender, e) => {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
                 };
