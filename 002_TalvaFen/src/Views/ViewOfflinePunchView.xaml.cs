@@ -44,7 +44,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 this.Appearing += (sender, e) =>
                 {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
@@ -90,7 +90,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 this.Appearing += (sender, e) =>
                 {
                     DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
