@@ -58,6 +58,7 @@ namespace TalvaFen.Droid.Interface
                     }
                     catch (Exception ex)
                     {
+                        Android.Util.Log.Error("AppUpdate", ex.ToString());
                     }
                 }
             }
@@ -66,6 +67,7 @@ namespace TalvaFen.Droid.Interface
             }
         }
         static Android.App.ProgressDialog ProDialog = new Android.App.ProgressDialog(MainActivity.activity);
+        private static EventHandler cancelHandler;
 
         public void DownloadFile(string m_uri)
         {
@@ -73,7 +75,8 @@ namespace TalvaFen.Droid.Interface
             try
             {
                 webClient = new WebClient();
-                ProDialog.CancelEvent += (sender, e) =>
+                if (cancelHandler != null) ProDialog.CancelEvent -= cancelHandler;
+                cancelHandler = (sender, e) =>
                 {
                     if (webClient != null)
                     {
@@ -81,6 +84,7 @@ namespace TalvaFen.Droid.Interface
                     }
                     RemoveUpdateFile();
                 };
+                ProDialog.CancelEvent += cancelHandler;
                 ProDialog.SetMessage("Downloading. Please wait...");
                 ProDialog.SetProgressStyle(Android.App.ProgressDialogStyle.Horizontal);
                 ProDialog.SetCancelable(true);
@@ -136,6 +140,12 @@ namespace TalvaFen.Droid.Interface
             }
             catch (WebException e)
             {
+                ProDialog.Hide();
+                Android.App.AlertDialog alert = new Android.App.AlertDialog.Builder(MainActivity.activity).Create();
+                alert.SetTitle("Error");
+                alert.SetMessage("File download unsuccessful. Please try again.");
+                alert.SetCanceledOnTouchOutside(true);
+                alert.Show();
             }
         }
 
