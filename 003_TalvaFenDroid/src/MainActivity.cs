@@ -141,9 +141,10 @@ namespace TalvaFen.Droid
                 PlayFailSound = MediaPlayer.Create(MainActivity.activity, Resource.Raw.fail);
                 RequestActionManageSettings(Android.Manifest.Permission.ReadExternalStorage, 1);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // suppress
+                Tools.PostError(e, "");
+                Finish();
             }
         }
 
@@ -230,6 +231,8 @@ namespace TalvaFen.Droid
 
                     if (mifareClassicTag.IsConnected)
                     {
+                        try
+                        {
                         byte[] blargh = new byte[6];
                         MifareClassic.KeyDefault.CopyTo(blargh, 0);
 
@@ -258,7 +261,11 @@ namespace TalvaFen.Droid
                                 }
                             }
                         }
-                        mifareClassicTag.Close();
+                        }
+                        finally
+                        {
+                            mifareClassicTag.Close();
+                        }
                     }
                 }
             }
@@ -306,7 +313,7 @@ namespace TalvaFen.Droid
                     {
                         RequestActionManageSettings(Android.Manifest.Permission.WriteExternalStorage, 2);
                     }
-                    else
+                    else if (ActivityCompat.ShouldShowRequestPermissionRationale(this, Android.Manifest.Permission.ReadExternalStorage))
                     {
 
                         RequestActionManageSettings(Android.Manifest.Permission.ReadExternalStorage, 1);
