@@ -40,6 +40,8 @@ namespace TalvaFen.Droid
                     intent.SetFlags(ActivityFlags.SingleTop);
                     var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.CancelCurrent);
                 }
+                if (body.Length == 0)
+                    return;
                 ISharedPreferencesEditor editor = GetSharedPreferences(PackageName, FileCreationMode.Private).Edit();
                 editor.PutString("last_msg", body.ToString());
                 editor.Commit();
