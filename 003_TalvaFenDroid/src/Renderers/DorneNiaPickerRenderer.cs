@@ -17,7 +17,10 @@ namespace TalvaFen.Droid.Renderers
         {
             float TextSize = 0;
             base.OnElementChanged(e);
-            TextSize = (float)(((DorneNiaPicker)e.NewElement).FontSize * 1.80);
+            if (e.NewElement != null)
+            {
+                TextSize = (float)(((DorneNiaPicker)e.NewElement).FontSize * 1.80);
+            }
             if (Control != null)
             {
                 Control.SetTextColor(Android.Graphics.Color.Black);
