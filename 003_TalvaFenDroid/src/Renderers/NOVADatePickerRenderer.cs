@@ -17,7 +17,8 @@ namespace TalvaFen.Droid.Renderers
         {
             float TextSize = 0;
             base.OnElementChanged(e);
-            TextSize = (float)(((NOVADatePicker)e.NewElement).FontSize * 1.80);
+            if (e.NewElement != null)
+                TextSize = (float)(((NOVADatePicker)e.NewElement).FontSize * 1.80);
             if (Control != null)
             {
                 Control.SetTextColor(Android.Graphics.Color.Black);
