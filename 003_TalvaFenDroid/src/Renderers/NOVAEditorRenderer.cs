@@ -18,6 +18,8 @@ namespace TalvaFen.Droid.Renderers
             float TextSize = 0;
             float PlusFontSize = 0;
             base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
             NOVAEditor uControl = (NOVAEditor)e.NewElement;
             TextSize = (float)(uControl.FontSize * 1.10);
             if (uControl.IsTablet)
