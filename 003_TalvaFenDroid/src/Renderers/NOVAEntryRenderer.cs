@@ -24,6 +24,8 @@ namespace TalvaFen.Droid.Renderers
             float TextSize = 0;
             float PlusFontSize = 0;
             base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
             NOVAEntry uControl = (NOVAEntry)e.NewElement;
             if (uControl.FontSize == 0)
             {
@@ -39,6 +41,7 @@ namespace TalvaFen.Droid.Renderers
             }
             if (Control != null)
             {
+                Control.EditorAction -= Control_EditorAction;
                 Control.EditorAction += Control_EditorAction;
                 Control.SetTextColor(Android.Graphics.Color.Black);
                 float modifier = Resources.System.Configuration.FontScale;
