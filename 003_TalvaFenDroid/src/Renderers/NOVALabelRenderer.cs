@@ -14,6 +14,8 @@ namespace TalvaFen.Droid.Renderers
             float TextSize = 0;
             float PlusFontSize = 0;
             base.OnElementChanged(e);
+            if (e.NewElement == null)
+                return;
             NOVALabel uControl = (NOVALabel)e.NewElement;
             TextSize = (float)(uControl.FontSize * 1.10);
             if (uControl.IsTablet)
