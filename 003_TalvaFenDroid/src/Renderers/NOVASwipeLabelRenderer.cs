@@ -23,6 +23,7 @@ namespace TalvaFen.Droid.Renderers
             if (e.NewElement == null) // Unsubscribe
             {
                 this.GenericMotion -= HandleGenericMotion;
+                this.Touch -= HandleTouch;
             }
 
             if (e.OldElement == null) // Subscribe
