@@ -74,6 +74,7 @@ namespace TalvaFen.Droid.Renderers
                 else if (e.PropertyName.Equals("SelectedIndex"))
                 {
                     ControlIndex = picker.SelectedIndex;
+                    Control?.SetSelection(ControlIndex);
                 }
             }
             catch (Exception ex) { }
