@@ -433,6 +433,7 @@ namespace CommonUI.Views
                     Calendar.MaxDate = _viewModel.fendDate;
                 }
                 list = list.OrderBy(r => r.dWorkDate).ThenBy(r => r.iStatus).ToList();
+                requestArray.Clear();
                 for (int i = 0; i < list.Count(); i++)
                 {
                     requestArray.Add(list[i].dWorkDate.Date);
