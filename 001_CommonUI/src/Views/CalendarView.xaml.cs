@@ -114,7 +114,7 @@ namespace CommonUI.Views
             }
             catch (Exception eNew)
             {
-                _viewModel.PostError(eNew);
+                _viewModel?.PostError(eNew);
                 Appearing += (sender, e) =>
                 {
                     this.DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);

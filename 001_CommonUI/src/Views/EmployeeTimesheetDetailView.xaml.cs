@@ -97,7 +97,7 @@ namespace CommonUI.Views
 			}
 			catch (Exception objEx)
 			{
-				_viewModel.PostError(objEx);
+				_viewModel?.PostError(objEx);
 			}
 		}
 
@@ -144,7 +144,7 @@ namespace CommonUI.Views
 			}
 			catch (Exception objEx)
 			{
-				_viewModel.PostError(objEx);
+				_viewModel?.PostError(objEx);
 			}
 		}
 

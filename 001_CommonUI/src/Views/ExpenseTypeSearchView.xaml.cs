@@ -40,7 +40,7 @@ namespace CommonUI.Views
             }
             catch (Exception e)
             {
-                _viewModel.PostError(e);
+                _viewModel?.PostError(e);
                 this.Appearing += (sender, eventArgs) => DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK);
             }
         }

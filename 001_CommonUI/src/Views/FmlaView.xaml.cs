@@ -54,7 +54,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
             }
 		}
 

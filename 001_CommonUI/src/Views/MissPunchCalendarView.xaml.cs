@@ -58,7 +58,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 Appearing += (sender, e) =>
                 {
                     DisplayAlert(

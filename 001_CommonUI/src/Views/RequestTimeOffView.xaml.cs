@@ -48,7 +48,7 @@ namespace CommonUI.Views
             }
             catch (Exception e)
             {
-                viewModel.PostError(e);
+                viewModel?.PostError(e);
                 this.Appearing += delegate {
                     this.DisplayAlert(AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK);
                 };

@@ -56,7 +56,7 @@ namespace CommonUI.Views
             }
             catch (System.Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 Appearing += (sender, e) =>
                 {
                     DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK);
@@ -107,7 +107,7 @@ namespace CommonUI.Views
             }
             catch (System.Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 Appearing += (sender, e) =>
                 {
                     DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK);

@@ -46,7 +46,7 @@ namespace TalvaFen.Views
             }
             catch (Exception exp)
             {
-                _viewModel.PostError(exp);
+                _viewModel?.PostError(exp);
                 // The alert waits for Appearing so it shows once the page is on screen rather than
                 // during construction.
                 this.Appearing += (sender, e) => {

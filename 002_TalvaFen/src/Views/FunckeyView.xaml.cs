@@ -37,7 +37,7 @@ namespace TalvaFen.Views
             catch (Exception ex)
             {
 
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
 
                 this.Appearing += delegate (object sender, EventArgs e)
                 {

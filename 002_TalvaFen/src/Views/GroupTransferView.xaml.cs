@@ -56,7 +56,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
 
                 this.Appearing += (sender, e) =>
                 {

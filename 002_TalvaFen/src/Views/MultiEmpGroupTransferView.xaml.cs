@@ -58,7 +58,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
                 this.Appearing += (sender, e) => { DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK); };
             }
 

@@ -24,7 +24,7 @@ namespace TalvaFen.Views {
                 this.Appearing += (sender, e) => { this.SubscribeMessages (); };
                 this.Disappearing += (sender, e) => { this.UnsubscribeMessages (); };
             } catch (Exception ex) {
-                _viewModel.PostError (ex);
+                _viewModel?.PostError (ex);
                 this.Appearing += (sender, e) => { this.DisplayAlert (AppResources.Error, AppResources.UnexpectedErrorMsg, AppResources.OK); };
             }
         }
