@@ -824,7 +824,7 @@ namespace TalvaFen.Views
                 for (int i = 0; i < LabelList.Count; i++)
                 {
                     LabelList[i].FontSize = 15;
-                    LabelList[i].FontSize = 15;
+                    EntryList[i].BackgroundColor = Color.Transparent;
                     LabelList[i].BackgroundColor = Color.Transparent;
                     EntryList[i].FontSize = 15;
                 }
