@@ -42,6 +42,7 @@ namespace TalvaFen.Views
 
                 if (pFromLogout)
                 {
+                    pFromLogout = false;
                     DisplayAlert(AppResources.Success, AppResources.LogoutSuccessfulMsg, AppResources.OK);
                 }
 
