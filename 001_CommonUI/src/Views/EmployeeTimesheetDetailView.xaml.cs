@@ -365,6 +365,7 @@ namespace CommonUI.Views
 				string punchInTime = "";
 				string punchOutTime = "";
 				GPSMap.Pins.Clear();
+				GPSMap.NOVAPins = new List<NOVAMap.NOVAPin>();
 
                 if (_viewModel.GPSIn != null && _viewModel.GPSIn != "" && _viewModel.GPSIn != "0")
                 {
@@ -487,7 +488,9 @@ namespace CommonUI.Views
 							},
 							Id = pLabel
 						};
-						GPSMap.NOVAPins = new List<NOVAMap.NOVAPin> { pin };
+						if (GPSMap.NOVAPins == null)
+							GPSMap.NOVAPins = new List<NOVAMap.NOVAPin>();
+						GPSMap.NOVAPins.Add(pin);
 						GPSMap.Pins.Add(pin.Pin);
 					}
 				}
@@ -559,7 +562,7 @@ namespace CommonUI.Views
 								}
 								else
 								{
-									Address = await GetAddressesFromHttp(latitude.ToString(), longitude.ToString());
+									Address = await GetAddressesFromHttp(latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
 									if (Address.Length <= 0)
                                     {
                                         Address = AppResources.TranslateGPSCoordinateError;
@@ -571,7 +574,7 @@ namespace CommonUI.Views
 						}
 						else
 						{
-							Address = await GetAddressesFromHttp(latitude.ToString(), longitude.ToString());
+							Address = await GetAddressesFromHttp(latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
 							if (Address.Length <= 0)
                             {
                                 Address = AppResources.TranslateGPSCoordinateError;
@@ -603,7 +606,7 @@ namespace CommonUI.Views
 			string address = "";
 			try
 			{
-				string requestUri = string.Format("http://maps.googleapis.com/maps/api/geocode/xml?latlng={0},{1}&sensor=false", lat, lon);
+				string requestUri = string.Format("https://maps.googleapis.com/maps/api/geocode/xml?latlng={0},{1}&sensor=false", lat, lon);
 				var httpClient = new HttpClient();
 				var data = await httpClient.GetStringAsync(requestUri);
 				XElement searchResult = XElement.Parse(data);
