@@ -1734,6 +1734,18 @@ namespace CommonUI.ViewModels
                     {
                         try
                         {
+                            foreach (TimesheetSummary item2 in _timesheetSummaryList)
+                            {
+                                item2.sortByException = "No Exception";
+                                if (item2.lMissPunchException == true)
+                                {
+                                    item2.sortByException = "Missing Punch";
+                                }
+                                else if (item2.lAbsenceException == true)
+                                {
+                                    item2.sortByException = "Absent";
+                                }
+                            }
                             sorted =
                                 (from timesheetSummary in _timesheetSummaryList
                                  orderby timesheetSummary.sortByException + timesheetSummary.cExceptionDesc2 + timesheetSummary.cExceptionDesc1 + timesheetSummary.cFullName
