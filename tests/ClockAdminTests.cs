@@ -254,6 +254,12 @@ namespace TalvaFen.Tests
 				phone.Tap("[button] " + AppResources.CleanPunch);
 				Assert.Contains("Lee, Ann", phone.Screen);
 				Assert.DoesNotContain("Ray, Bob", phone.Screen);
+				// The row's check box (the stand-in phone lists the row as text): unchecked, nothing is approved.
+				((ManageTimeSheetViewModel)phone.Phone.Screen.CurrentPage.BindingContext).EmployeesGrouped.Single().Single().Checked = false;
+				phone.Tap("[button] " + AppResources.Submit);
+				Assert.False((bool)Timesheet(1)["lApprovalStatus"]);
+
+				phone.Tap("[button] " + AppResources.CleanPunch);
 				phone.Tap("[button] " + AppResources.Submit);
 				phone.See("! alert: " + AppResources.Success + " | " + AppResources.ApprovalUpdated);
 				Assert.True((bool)Timesheet(1)["lApprovalStatus"]);

@@ -245,6 +245,7 @@ namespace TalvaFen.Tests
 					Pin(phone, "1111");
 				WaitForPage<LoginRegView>(phone);
 				Assert.Equal((int)LoginMethod.BiometricID, App.Context.Settings.nLoginMethod);
+				Assert.True(Tools.ValidatePassword("2468", App.Context.Profile.User.cLocalPassPin));
 			}
 		}
 
@@ -270,6 +271,21 @@ namespace TalvaFen.Tests
 				Pin(phone, "2468");
 				phone.WaitFor(() => App.Current.MainPage.Navigation.ModalStack.Count == 0);
 				Assert.Contains("[row] Punch In", phone.Screen);
+
+				// The punch panel hears its messages again after the passcode covered it.
+				phone.Tap("[button] ≡");
+				phone.Tap("[button] Function key list");
+				phone.Tap("[row] Punch In");
+				WaitForPage<PunchPanelView>(phone);
+				phone.Phone.Screen.Execute("sleep");
+				App.lastSleepTime = DateTime.Now.AddSeconds(-31);
+				phone.Phone.Screen.Execute("resume");
+				phone.Settle();
+				Clear(phone);
+				Pin(phone, "2468");
+				phone.WaitFor(() => App.Current.MainPage.Navigation.ModalStack.Count == 0);
+				phone.Type("Enter emp id", "9999");
+				phone.See("Msg invalidemployee id");
 			}
 		}
 

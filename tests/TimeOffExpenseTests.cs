@@ -197,6 +197,15 @@ namespace TalvaFen.Tests
 				phone.Answer("Yes");
 				phone.See("! alert: Error");
 				Assert.Single(Stored("timeoffrequests", new { iEmployeeSeq = 2 }).Where(r => ((DateTime)r["dWorkDate"]).ToString("yyyy-MM-dd") == "2026-12-17"));
+
+				// Half an hour typed as ".5" is not zero hours.
+				phone.Do("answer OK");
+				On(phone, "type", "[entry]", ".5");
+				PickDates(phone, Day1);
+				On(phone, "tap", "[button] Submit");
+				phone.Answer("Yes");
+				phone.See("Success");
+				Assert.Equal(0.5, (double)Stored("timeoffrequests", new { iEmployeeSeq = 2 }).Single(r => ((DateTime)r["dWorkDate"]).ToString("yyyy-MM-dd") == Day1)["nHoursRequested"]);
 			}
 		}
 

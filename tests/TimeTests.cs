@@ -96,6 +96,11 @@ namespace TalvaFen.Tests
 				Assert.Equal(1, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
 				Assert.Contains(Stored("timesheetapprovals"), a => (int)a["iTimesheetSeq"] == 5 && (string)a["cAction"] == "Submit");
 			}
+			// A user without an employee record gets the page's error alert.
+			using (var s = new Session("super", "super123", () => new CommonUI.Views.TimesheetView()))
+			{
+				s.Phone.See("! alert: Error | Unexpected error msg");
+			}
 		}
 
 		[Fact]
