@@ -130,7 +130,7 @@ namespace CommonUI.Views
             }
             catch (Exception ex)
             {
-                _viewModel.PostError(ex);
+                _viewModel?.PostError(ex);
                 Appearing += (sender, e) =>
                 {
 
@@ -433,6 +433,7 @@ namespace CommonUI.Views
                     Calendar.MaxDate = _viewModel.fendDate;
                 }
                 list = list.OrderBy(r => r.dWorkDate).ThenBy(r => r.iStatus).ToList();
+                requestArray.Clear();
                 for (int i = 0; i < list.Count(); i++)
                 {
                     requestArray.Add(list[i].dWorkDate.Date);

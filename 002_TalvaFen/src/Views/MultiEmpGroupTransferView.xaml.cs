@@ -58,7 +58,7 @@ namespace TalvaFen.Views
             }
             catch (Exception ex)
             {
-                viewModel.PostError(ex);
+                viewModel?.PostError(ex);
                 this.Appearing += (sender, e) => { DisplayAlert(PortableResources.Resources.AppResources.Error, PortableResources.Resources.AppResources.UnexpectedErrorMsg, PortableResources.Resources.AppResources.OK); };
             }
 
@@ -336,6 +336,7 @@ namespace TalvaFen.Views
             App.bSubscribeGTMessages = false;
 
             MessagingCenter.Unsubscribe<CommonUI.ViewModels.BaseViewModel, string>(this, "Error");
+            MessagingCenter.Unsubscribe<PunchPanelViewModel>(this, "Error");
             MessagingCenter.Unsubscribe<CommonUI.ViewModels.BaseViewModel, string>(this, "ErrorMessage");
             MessagingCenter.Unsubscribe<MultiEmpGroupTransferViewModel, string>(this, "SCANGROUP");
             MessagingCenter.Unsubscribe<MultiEmpGroupTransferViewModel, List<string>>(this, "GROUPDESCRIPTION");
@@ -823,7 +824,7 @@ namespace TalvaFen.Views
                 for (int i = 0; i < LabelList.Count; i++)
                 {
                     LabelList[i].FontSize = 15;
-                    LabelList[i].FontSize = 15;
+                    EntryList[i].BackgroundColor = Color.Transparent;
                     LabelList[i].BackgroundColor = Color.Transparent;
                     EntryList[i].FontSize = 15;
                 }
