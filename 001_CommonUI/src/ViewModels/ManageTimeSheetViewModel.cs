@@ -1784,19 +1784,13 @@ namespace CommonUI.ViewModels
                                         item2.icon1Source = ImagePath + "approval2_1b.png";
                                     }
 
-                                    item2.sortByException = "No Exception";
                                     if (item2.lMissPunchException == true)
                                     {
                                         item2.icon2Source = ImagePath + "Missing.png";
-                                        item2.sortByException = "Missing Punch";
                                     }
                                     if (item2.lAbsenceException == true)
                                     {
                                         item2.icon3Source = ImagePath + "Absent.png";
-                                        if (item2.sortByException != "Missing Punch")
-                                        {
-                                            item2.sortByException = "Absent";
-                                        }
                                     }
                                     if (item2.lTardyException == true)
                                     {

@@ -488,8 +488,6 @@ namespace CommonUI.Views
 							},
 							Id = pLabel
 						};
-						if (GPSMap.NOVAPins == null)
-							GPSMap.NOVAPins = new List<NOVAMap.NOVAPin>();
 						GPSMap.NOVAPins.Add(pin);
 						GPSMap.Pins.Add(pin.Pin);
 					}

@@ -294,8 +294,6 @@ namespace CommonUI.Views
                     {
                         Position lPin = (Position)lPos;
                         NOVAMap.NOVAPin lPinMap = new NOVAMap.NOVAPin() { Pin = new Pin { Type = PinType.Place, Position = lPin, Label = pLabel, Address = pAddress }, Id=pLabel };
-                        if (GPSMap.NOVAPins == null)
-                            GPSMap.NOVAPins = new System.Collections.Generic.List<NOVAMap.NOVAPin>();
                         GPSMap.NOVAPins.Add(lPinMap);
                         GPSMap.Pins.Add(lPinMap.Pin);
                     }

@@ -1573,19 +1573,14 @@ namespace TalvaFen.ViewModels
                                     Timesheet.icon1Source = ImagePath + "approval2.png";
                                 }
 
-                                Timesheet.sortByException = "No Exception";
-
                                 if (Timesheet.lMissPunchException == true)
                                 {
                                     Timesheet.icon2Source = ImagePath + "Missing.png";
-                                    Timesheet.sortByException = "Missing Punch";
                                 }
 
                                 if (Timesheet.lAbsenceException == true)
                                 {
                                     Timesheet.icon3Source = ImagePath + "Absent.png";
-                                    if (Timesheet.sortByException != "Missing Punch")
-                                        Timesheet.sortByException = "Absent";
                                 }
 
 
