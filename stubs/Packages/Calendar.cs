@@ -1,6 +1,6 @@
 // Stand-in for the calendar control (XamForms.Controls.Calendar: a month grid of date buttons with
 // special dates) that CalendarView and ViewTimeOffRequestView drive, and CalendarPickerView's XAML
-// binds. Those views reach it through `using CommonUI.Controls;` alone (001 also keeps the control's
+// binds. Those views reach it through `using CommonUI.Controls;` alone (CommonUI also keeps the control's
 // NOVACalandarChanges enum there), so it is declared in that namespace. It lives in this assembly:
 // XAML must name it with xmlns "clr-namespace:CommonUI.Controls;assembly=Syncfusion.SfChart.XForms".
 // It is a plain view that keeps what is set on it and draws nothing; TapDate does what a tap on a

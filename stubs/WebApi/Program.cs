@@ -1,4 +1,4 @@
-// Stand-in for the company web server that the data library (005_FenteRio, DataContext) calls.
+// Stand-in for the company web server that the data library (FenteRio, DataContext) calls.
 // It keeps JSON records in a working copy of data/ and serves them by collection:
 //   GET    /api/{collection}?field=value   the matching records
 //   POST   /api/{collection}?key=field     store a record (a key of 0 gets the next number)
