@@ -6,7 +6,7 @@ using PortableResources.Resources;
 namespace CommonUI.ViewModels
 {
     /// <summary>
-    /// The two helpers GetGroup (EmployeeTimesheetDetailViewModel.13.cs) calls when a cascading group has no linked value.
+    /// The two helpers GetGroup (EmployeeTimesheetDetailViewModel.GroupSelectionAndGetGroup.cs) calls when a cascading group has no linked value.
     /// </summary>
     public partial class EmployeeTimesheetDetailViewModel : BaseViewModel
     {

@@ -5,7 +5,7 @@ using FenteRio.Data.Models.TimesheetModel;
 namespace CommonUI.ViewModels
 {
     /// <summary>
-    /// The reload LoadFormData (TimesheetDetailsViewModel.2.cs) makes when it is forced.
+    /// The reload LoadFormData (TimesheetDetailsViewModel.InitViewData.cs) makes when it is forced.
     /// </summary>
     public partial class TimesheetDetailsViewModel : BaseViewModel
     {

@@ -30,7 +30,7 @@ namespace CommonUI.ViewModels
         private ObservableCollection<Group> _groupList;
         private List<EmployeeGroup> EmpHomeGrp;
 
-#if false // declared again beside their properties in TimesheetDetailsViewModel.3.cs/.4.cs
+#if false // declared again beside their properties in TimesheetDetailsViewModel.HeaderAndPickerProperties.cs and .EntryProperties.cs
         private bool _IsShowTitle;
         private string _MenuTitle;
 #endif
@@ -40,14 +40,14 @@ namespace CommonUI.ViewModels
 		#region attributes
 
 		#region control attributes
-#if false // declared again beside their properties in TimesheetDetailsViewModel.3.cs/.4.cs
+#if false // declared again beside their properties in TimesheetDetailsViewModel.HeaderAndPickerProperties.cs and .EntryProperties.cs
 		private DateTime _payPeriodStartDate;
         private DateTime _payPeriodEndDate;
 #endif
 		#endregion control attributes
 
 		#region data attributes
-#if false // declared again beside their properties in TimesheetDetailsViewModel.3.cs/.4.cs
+#if false // declared again beside their properties in TimesheetDetailsViewModel.HeaderAndPickerProperties.cs and .EntryProperties.cs
 		private DateTime _punchDate;
 		private DateTime? _punchDateNullable;
 

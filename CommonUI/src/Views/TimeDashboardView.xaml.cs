@@ -15,7 +15,7 @@ namespace CommonUI.Views
         public TimeDashboardView()
         {
             InitializeComponent();
-            // The item templates of the More keys and of the balances are built in code (TimeDashboardView.2/.3).
+            // The item templates of the More keys and of the balances are built in code (TimeDashboardView.FunctionKeyItemTemplate.cs and .AccrualItemTemplate.cs).
             BindableLayout.SetItemTemplate(MoreNavigationLayout, CreateFunctionKeyItemTemplate());
             BindableLayout.SetItemTemplate(AccrualLayout, new DataTemplate(LoadAccrualItemTemplate));
 

@@ -113,7 +113,7 @@ namespace CommonUI.Views
 		/// </summary>
 		partial void LoadPendingLeaveTemplate(ref object template) => template = LoadDataTemplate();
 
-#if false // TimeOffHRView.2.xaml.cs holds Translate
+#if false // TimeOffHRView.InitializeComponent.cs holds Translate
 		static string Translate(string key)
 		{
 			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);

@@ -18,7 +18,7 @@ namespace CommonUI.ViewModels
 {
     public partial class TimesheetDetailsViewModel : BaseViewModel
     {
-#if false // declared again in TimesheetDetailsViewModel.3.cs/.6.cs
+#if false // declared again in TimesheetDetailsViewModel.HeaderAndPickerProperties.cs and .GroupItemsAndCancelDelete.cs
         /// <summary>
         /// Pay code read by the AllowEditHours and AllowEditOTHours getters. Both getters
         /// dereference it with no null check, so it must be assigned before a bound view reads
@@ -115,7 +115,7 @@ namespace CommonUI.ViewModels
         /// </summary>
         private bool _unauthorizedPaycode;
 
-#if false // declared again in TimesheetDetailsViewModel.3.cs/.6.cs
+#if false // declared again in TimesheetDetailsViewModel.HeaderAndPickerProperties.cs and .GroupItemsAndCancelDelete.cs
         /// <summary>
         /// Group flags read by the In, Out and UnauthorizedPaycode setters. These auto-properties
         /// raise no notification and trigger no recompute. They must therefore be set before those
