@@ -5,7 +5,7 @@ namespace CommonUI.Views
 {
     public partial class HomeView : ContentPage
     {
-        private sealed partial class el
+        private sealed partial class CaptionValueCellTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -5,7 +5,7 @@ namespace CommonUI.Views
 {
     public partial class PaycheckDetailsView
     {
-        private sealed partial class gn
+        private sealed partial class EarningAmountsTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -7,74 +7,74 @@ namespace CommonUI.Views
 {
     public partial class PaycheckDetailsView : ContentPage
     {
-        private sealed partial class gs
+        private sealed partial class PostTaxDeductionAmountsTemplate
         {
             internal object LoadDataTemplate()
             {
-                CommonUI.Controls.NOVAGrid __rootElement = new CommonUI.Controls.NOVAGrid();
-                __rootElement.VerticalOptions = LayoutOptions.FillAndExpand;
-                __rootElement.HorizontalOptions = LayoutOptions.FillAndExpand;
-                __rootElement.SetDynamicResource(VisualElement.BackgroundColorProperty, "TableBackground");
-                __rootElement.Padding = new Thickness(0.0);
-                __rootElement.Margin = new Thickness(0.0);
-                __rootElement.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
-                __rootElement.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
-                __rootElement.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
-                __rootElement.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
-                __rootElement.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
-                __rootElement.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+                CommonUI.Controls.NOVAGrid grid = new CommonUI.Controls.NOVAGrid();
+                grid.VerticalOptions = LayoutOptions.FillAndExpand;
+                grid.HorizontalOptions = LayoutOptions.FillAndExpand;
+                grid.SetDynamicResource(VisualElement.BackgroundColorProperty, "TableBackground");
+                grid.Padding = new Thickness(0.0);
+                grid.Margin = new Thickness(0.0);
+                grid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
 
-                CommonUI.Controls.NOVALabel __Label1 = new CommonUI.Controls.NOVALabel();
-                __Label1.SetValue(Grid.RowProperty, 0);
-                __Label1.SetValue(Grid.ColumnProperty, 0);
-                __Label1.SetBinding(Label.TextProperty, new Binding("nAmount", stringFormat: "{0:C}"));
-                __Label1.VerticalOptions = LayoutOptions.Center;
-                __Label1.HorizontalOptions = LayoutOptions.End;
-                __Label1.FontSize = 12;
-                __Label1.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionCurrent_label"));
-                __rootElement.Children.Add(__Label1);
+                CommonUI.Controls.NOVALabel currentLabel = new CommonUI.Controls.NOVALabel();
+                currentLabel.SetValue(Grid.RowProperty, 0);
+                currentLabel.SetValue(Grid.ColumnProperty, 0);
+                currentLabel.SetBinding(Label.TextProperty, new Binding("nAmount", stringFormat: "{0:C}"));
+                currentLabel.VerticalOptions = LayoutOptions.Center;
+                currentLabel.HorizontalOptions = LayoutOptions.End;
+                currentLabel.FontSize = 12;
+                currentLabel.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionCurrent_label"));
+                grid.Children.Add(currentLabel);
 
-                CommonUI.Controls.NOVALabel __Label2 = new CommonUI.Controls.NOVALabel();
-                __Label2.SetValue(Grid.RowProperty, 0);
-                __Label2.SetValue(Grid.ColumnProperty, 1);
-                __Label2.SetBinding(Label.TextProperty, new Binding("nYTDAmount", stringFormat: "{0:C}"));
-                __Label2.VerticalOptions = LayoutOptions.Center;
-                __Label2.HorizontalOptions = LayoutOptions.End;
-                __Label2.FontSize = 12;
-                __Label2.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionYTD_label"));
-                __rootElement.Children.Add(__Label2);
+                CommonUI.Controls.NOVALabel ytdLabel = new CommonUI.Controls.NOVALabel();
+                ytdLabel.SetValue(Grid.RowProperty, 0);
+                ytdLabel.SetValue(Grid.ColumnProperty, 1);
+                ytdLabel.SetBinding(Label.TextProperty, new Binding("nYTDAmount", stringFormat: "{0:C}"));
+                ytdLabel.VerticalOptions = LayoutOptions.Center;
+                ytdLabel.HorizontalOptions = LayoutOptions.End;
+                ytdLabel.FontSize = 12;
+                ytdLabel.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionYTD_label"));
+                grid.Children.Add(ytdLabel);
 
-                CommonUI.Controls.NOVALabel __Label3 = new CommonUI.Controls.NOVALabel();
-                __Label3.SetValue(Grid.RowProperty, 0);
-                __Label3.SetValue(Grid.ColumnProperty, 2);
-                __Label3.SetBinding(Label.TextProperty, new Binding("nLimit", stringFormat: "{0:C}"));
-                __Label3.VerticalOptions = LayoutOptions.Center;
-                __Label3.HorizontalOptions = LayoutOptions.End;
-                __Label3.FontSize = 12;
-                __Label3.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionLimit_label"));
-                __rootElement.Children.Add(__Label3);
+                CommonUI.Controls.NOVALabel limitLabel = new CommonUI.Controls.NOVALabel();
+                limitLabel.SetValue(Grid.RowProperty, 0);
+                limitLabel.SetValue(Grid.ColumnProperty, 2);
+                limitLabel.SetBinding(Label.TextProperty, new Binding("nLimit", stringFormat: "{0:C}"));
+                limitLabel.VerticalOptions = LayoutOptions.Center;
+                limitLabel.HorizontalOptions = LayoutOptions.End;
+                limitLabel.FontSize = 12;
+                limitLabel.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionLimit_label"));
+                grid.Children.Add(limitLabel);
 
-                CommonUI.Controls.NOVALabel __Label4 = new CommonUI.Controls.NOVALabel();
-                __Label4.SetValue(Grid.RowProperty, 0);
-                __Label4.SetValue(Grid.ColumnProperty, 3);
-                __Label4.SetBinding(Label.TextProperty, new Binding("nLimitAmount", stringFormat: "{0:C}"));
-                __Label4.VerticalOptions = LayoutOptions.Center;
-                __Label4.HorizontalOptions = LayoutOptions.End;
-                __Label4.FontSize = 12;
-                __Label4.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionLimitAmount_label"));
-                __rootElement.Children.Add(__Label4);
+                CommonUI.Controls.NOVALabel limitAmountLabel = new CommonUI.Controls.NOVALabel();
+                limitAmountLabel.SetValue(Grid.RowProperty, 0);
+                limitAmountLabel.SetValue(Grid.ColumnProperty, 3);
+                limitAmountLabel.SetBinding(Label.TextProperty, new Binding("nLimitAmount", stringFormat: "{0:C}"));
+                limitAmountLabel.VerticalOptions = LayoutOptions.Center;
+                limitAmountLabel.HorizontalOptions = LayoutOptions.End;
+                limitAmountLabel.FontSize = 12;
+                limitAmountLabel.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionLimitAmount_label"));
+                grid.Children.Add(limitAmountLabel);
 
-                CommonUI.Controls.NOVALabel __Label5 = new CommonUI.Controls.NOVALabel();
-                __Label5.SetValue(Grid.RowProperty, 0);
-                __Label5.SetValue(Grid.ColumnProperty, 4);
-                __Label5.SetBinding(Label.TextProperty, new Binding("cPayee"));
-                __Label5.VerticalOptions = LayoutOptions.Center;
-                __Label5.HorizontalOptions = LayoutOptions.Start;
-                __Label5.FontSize = 12;
-                __Label5.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionPayee_label"));
-                __rootElement.Children.Add(__Label5);
+                CommonUI.Controls.NOVALabel payeeLabel = new CommonUI.Controls.NOVALabel();
+                payeeLabel.SetValue(Grid.RowProperty, 0);
+                payeeLabel.SetValue(Grid.ColumnProperty, 4);
+                payeeLabel.SetBinding(Label.TextProperty, new Binding("cPayee"));
+                payeeLabel.VerticalOptions = LayoutOptions.Center;
+                payeeLabel.HorizontalOptions = LayoutOptions.Start;
+                payeeLabel.FontSize = 12;
+                payeeLabel.SetBinding(Element.AutomationIdProperty, new Binding("cDescription", stringFormat: "aid_{0}PostTaxDeductionPayee_label"));
+                grid.Children.Add(payeeLabel);
 
-                return __rootElement;
+                return grid;
             }
         }
     }
