@@ -6,6 +6,7 @@ namespace FenteRio.DataAccess
 	using System.Threading.Tasks;
 	using Newtonsoft.Json.Linq;
 	using FenteRio.Data.Enumerations;
+	using FenteRio.Data.Enums;
 	using FenteRio.Data.Models.WebApiModel;
 	using FenteRio.Data.Models.FMLAModel;
 	using FenteRio.Data.Models.TimeOffRequestModel;
@@ -73,7 +74,7 @@ namespace FenteRio.DataAccess
 				request.iEmployeeSeq = Profile?.Employee?.iSeq ?? request.iEmployeeSeq;
 				request.cEmployeeFullName = name;
 				request.dRequestedDate = DateTime.Now;
-				request.iStatus = 0;
+				request.iStatus = (int)TimeOffRequestStatus.Pending;
 			}
 			return await TimeCall<int>("addtimeoff", new { requests = requests.Where(r => r != null) });
 		}
