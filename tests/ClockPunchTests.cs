@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using FenteRio.Data.Operation;
 using FenteRio.DataAccess;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
@@ -180,7 +181,7 @@ namespace TalvaFen.Tests
 				// Out punches are locked after the end of every day (-1 minutes); Bob is locked by his
 				// schedule and has none.
 				Call(() => WebApi.Patch("globallockouts", new { iSeq = 1 }, new { nGraceOut = 0, nSunEndMinutes = -1, nMonEndMinutes = -1, nTueEndMinutes = -1, nWedEndMinutes = -1, nThuEndMinutes = -1, nFriEndMinutes = -1, nSatEndMinutes = -1 }));
-				Call(() => WebApi.Save("employeelockouts", JObject.FromObject(new { iEmployeeSeq = 2, cClientID = "DEMO", lLockIn = true, lLockOut = false, nLockoutType = 1 }), "iEmployeeSeq"));
+				Call(() => WebApi.Save("employeelockouts", JObject.FromObject(new { iEmployeeSeq = 2, cClientID = "DEMO", lLockIn = true, lLockOut = false, nLockoutType = PunchRules.BySchedule }), "iEmployeeSeq"));
 				Call(() => WebApi.Delete("lockoutschedules", new { iEmployeeSeq = 2 }));
 			}))
 			{
