@@ -205,7 +205,7 @@ namespace TalvaFen
 							{
 								// Only login method 2, which also leads to PasscodeView at launch,
 								// asks again on resume; with no Settings loaded, no check is made.
-								if (Context.Settings.nLoginMethod == 2)
+								if (Context.Settings.nLoginMethod == (int)LoginMethod.Passcode)
 								{
 									MainPage.Navigation.PushModalAsync(new PasscodeView(null, PasscodeViewModel.PageType.CheckPasscode_Resume));
 								}
@@ -279,7 +279,7 @@ namespace TalvaFen
 			// Unlike OnResume, this reads Settings without a null check, so settings must be
 			// loaded first. Method 2 leads to the passcode page and any other value to the
 			// password page.
-			if (Context.Settings.nLoginMethod == 2)
+			if (Context.Settings.nLoginMethod == (int)LoginMethod.Passcode)
 			{
 				_SetLogoutPage = new NavigationPage(new PasscodeView(ILM, PasscodeViewModel.PageType.CheckPasscode_Login, true))
 				{

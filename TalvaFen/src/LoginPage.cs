@@ -57,7 +57,7 @@ namespace TalvaFen
 			}
 			AppResources.Culture = Xamarin.Forms.DependencyService.Get<ILocalize>().GetCurrentCultureInfo();
 
-			if (App.Context.Settings.nLoginMethod == 2)
+			if (App.Context.Settings.nLoginMethod == (int)LoginMethod.Passcode)
 			{
 				ilm.ShowPasscodePage();
 				return;
