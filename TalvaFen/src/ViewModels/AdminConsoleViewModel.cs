@@ -392,7 +392,7 @@ namespace TalvaFen.ViewModels
                             LastSelectedPickItem = SelectedViewDataPickerItem;
                             LastSelectedPickItemTime = DateTime.Now;
 
-                            if (SelectedViewDataPickerItem.ID == 5) //Employee
+                            if (SelectedViewDataPickerItem.ID == (int)ViewTableName.EMPLOYEES)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -408,7 +408,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 0) //PUNCH
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.PUNCH)
                             {
 
                                 IsBusy = true;
@@ -425,7 +425,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 2) //FUNCTION KEY
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.FUNCTIONKEY)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -441,7 +441,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 1) //Profile
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.CLOCKPROFILE)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -457,7 +457,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 6) //GlobalLockout
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.GLOBALLOCKOUT)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -473,7 +473,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 9) //PayPolicy
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.PAYPOLICY)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -489,7 +489,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 3) //Group
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.GROUP)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -505,7 +505,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 4) //GroupValue
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.GROUPVALUE)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -521,7 +521,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 7) //LockoutSchedule
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.LOCKOUTSCHEDULE)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
@@ -537,7 +537,7 @@ namespace TalvaFen.ViewModels
                                 IsGridVisible = true;
                                 IsBusy = false;
                             }
-                            else if (SelectedViewDataPickerItem.ID == 8) //EmployeeLockout
+                            else if (SelectedViewDataPickerItem.ID == (int)ViewTableName.EMPLOYEELOCKOUT)
                             {
                                 IsBusy = true;
                                 EnableTimer_CloseOnePage();
