@@ -119,7 +119,7 @@ namespace TalvaFen.ViewModels
 
         public void EnableTimer()
         {
-            int TimeSpan = 1000 * ((FenteRio.Data.Models.Base.ProfileModel.ClockProfile)App.Context.ClockProfile).iKeyPressTimeout;
+            int TimeSpan = 1000 * App.Context.ClockProfile.iKeyPressTimeout;
             try
             {
                 if (this.PageDisplayTimer != null)

@@ -114,7 +114,7 @@ namespace TalvaFen.ViewModels
                     PageDisplayTimer = new Timer_PageDisplay();
                 }
                 PageDisplayTimer.TimerEnabled = true;
-                PageDisplayTimer.IntervalInMilliSeconds = 6000 * ((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout;
+                PageDisplayTimer.IntervalInMilliSeconds = 6000 * App.Context.ClockProfile.iKeyPressTimeout;
                 PageDisplayTimer.DelayStartInMilliSeconds = 500;
                 PageDisplayTimer.Timing(new TimerCallback2(OnTick), null);
 

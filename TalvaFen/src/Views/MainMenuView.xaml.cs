@@ -73,7 +73,7 @@ namespace TalvaFen.Views
                 };
                 LoadData();
 
-                ((ListView)FunckeyLists).ItemAppearing += FunckeyLists_ItemAppearing;
+                FunckeyLists.ItemAppearing += FunckeyLists_ItemAppearing;
 
 
                 if (App.DeviceModel != "CipherLab RS30" && App.DeviceModel != "RS50" && !App.DeviceModel.Contains("RS51"))
@@ -295,7 +295,7 @@ namespace TalvaFen.Views
 
         private void InputTxtBoxSingle_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _viewModel.EnableDisplayTimer(((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout);
+            _viewModel.EnableDisplayTimer(App.Context.ClockProfile.iKeyPressTimeout);
         }
 
         private async void InputTxtBoxSingle_Completed(object sender, EventArgs e)
@@ -349,7 +349,7 @@ namespace TalvaFen.Views
 
         private void txtBoxDollarHours_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _viewModel.EnableDisplayTimer(((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout);
+            _viewModel.EnableDisplayTimer(App.Context.ClockProfile.iKeyPressTimeout);
         }
 
         private async void txtBoxDollarHours_Completed(object sender, EventArgs e)

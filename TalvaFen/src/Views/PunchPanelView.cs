@@ -50,7 +50,7 @@ namespace TalvaFen.Views
                     SubscribeMessages();
 
                     _viewModel.EnableClockTimer();
-                    _viewModel.EnableTimer(((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout);
+                    _viewModel.EnableTimer(App.Context.ClockProfile.iKeyPressTimeout);
                     //read any mifare data if user have not presented their badge
                     App.MifareBlockData = "";
                     Device.StartTimer(new TimeSpan(0, 0, 0, 0, 100), _viewModel.CheckMifareBlockData); //days, hours, minutes, seconds, milliseconds
@@ -208,7 +208,7 @@ namespace TalvaFen.Views
         }
         void InputTxtBoxSingle_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _viewModel.EnableTimer(((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout); //reset the starting time 
+            _viewModel.EnableTimer(App.Context.ClockProfile.iKeyPressTimeout); //reset the starting time 
         }
         async void InputTxtBoxSingle_Completed(object sender, EventArgs e)
         {
@@ -220,7 +220,7 @@ namespace TalvaFen.Views
         }
         void InputTxtBoxAll_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _viewModel.EnableTimer(((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout); //reset the starting time 
+            _viewModel.EnableTimer(App.Context.ClockProfile.iKeyPressTimeout); //reset the starting time 
         }
         async void InputTxtBoxAll_Completed(object sender, EventArgs e)
         {
@@ -232,7 +232,7 @@ namespace TalvaFen.Views
         }
         void txtBoxDollarHours_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _viewModel.EnableTimer(((ClockProfile)App.Context.ClockProfile).iKeyPressTimeout); //reset the starting time 
+            _viewModel.EnableTimer(App.Context.ClockProfile.iKeyPressTimeout); //reset the starting time 
         }
         async void txtBoxDollarHours_Completed(object sender, EventArgs e)
         {
