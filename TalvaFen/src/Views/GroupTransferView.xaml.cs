@@ -254,18 +254,12 @@ namespace TalvaFen.Views
 
             MessagingCenter.Subscribe<TalvaFen.ViewModels.GroupTransferViewModel>(this, "Message", async (sender) =>
             {
-                var Message1 = viewModel.cMessage1;
-                var Message2 = viewModel.cMessage2;
-
-                await DisplayAlert(Message1, Message2, PortableResources.Resources.AppResources.OK);
+                await DisplayAlert(viewModel.cMessage1, viewModel.cMessage2, PortableResources.Resources.AppResources.OK);
             });
 
             MessagingCenter.Subscribe<TalvaFen.ViewModels.GroupTransferViewModel>(this, "Confirm", async (sender) =>
             {
-                var Message1 = viewModel.cMessage1;
-                var Message2 = viewModel.cMessage2;
-
-                bool answer = await DisplayAlert(Message1, Message2, PortableResources.Resources.AppResources.Yes, PortableResources.Resources.AppResources.No);
+                bool answer = await DisplayAlert(viewModel.cMessage1, viewModel.cMessage2, PortableResources.Resources.AppResources.Yes, PortableResources.Resources.AppResources.No);
 
                 if (answer == true)
                 {

@@ -252,16 +252,12 @@ namespace TalvaFen.Views
 
             MessagingCenter.Subscribe<MultiEmpGroupTransferViewModel>(this, "Message", async (sender) =>
             {
-                var msg1 = viewModel.cMessage1;
-                var msg2 = viewModel.cMessage2;
-                await DisplayAlert(msg1, msg2, PortableResources.Resources.AppResources.OK);
+                await DisplayAlert(viewModel.cMessage1, viewModel.cMessage2, PortableResources.Resources.AppResources.OK);
             });
 
             MessagingCenter.Subscribe<MultiEmpGroupTransferViewModel>(this, "Confirm", async (sender) =>
             {
-                var msg1 = viewModel.cMessage1;
-                var msg2 = viewModel.cMessage2;
-                var result = await DisplayAlert(msg1, msg2, PortableResources.Resources.AppResources.Yes, PortableResources.Resources.AppResources.No);
+                var result = await DisplayAlert(viewModel.cMessage1, viewModel.cMessage2, PortableResources.Resources.AppResources.Yes, PortableResources.Resources.AppResources.No);
                 if (result)
                 {
                     await viewModel.RealPunch("");
