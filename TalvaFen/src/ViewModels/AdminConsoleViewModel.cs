@@ -1051,8 +1051,7 @@ namespace TalvaFen.ViewModels
         {
             try
             {
-                object msg = Message;
-                OnViewDataSelect(msg, EventArgs.Empty);
+                OnViewDataSelect(Message, EventArgs.Empty);
             }
             catch (Exception ex)
             {

@@ -480,8 +480,7 @@ namespace TalvaFen.ViewModels
                 var selectedpayperiod = PayPeriodList.Where(x => x.ID == _selectedPayPeriod.ID && x.Code == _selectedPayPeriod.Code).FirstOrDefault();
                 App.nPeriodSession = PayPeriodList.IndexOf(selectedpayperiod);
 
-                int PeriodId = _selectedPayPeriod.ID;
-                this.SelectedPeriodEnum = (PeriodId < 0) ? FenteRio.Data.Enumerations.PayPeriod.Previous : FenteRio.Data.Enumerations.PayPeriod.Current;
+                this.SelectedPeriodEnum = (_selectedPayPeriod.ID < 0) ? FenteRio.Data.Enumerations.PayPeriod.Previous : FenteRio.Data.Enumerations.PayPeriod.Current;
                 selectedPayCycleDesc = _selectedPayPeriod.Code;
 
                 if(nType > 0)

@@ -381,8 +381,7 @@ namespace TalvaFen.ViewModels
             {
                 // The employee supplies the group key. A null result fails only when at least one
                 // punch falls in range, because the key is computed per punch while grouping.
-                var thisemployee = await Tools.GetEmployeeByEmpSeq(App.Context, EmpSeq);
-                var EmployeeInfo = thisemployee;
+                var EmployeeInfo = await Tools.GetEmployeeByEmpSeq(App.Context, EmpSeq);
                 ObservableCollection<FenteRio.Data.Models.PunchModel.MobilePunch> punchList = new ObservableCollection<FenteRio.Data.Models.PunchModel.MobilePunch>();
 
                    // Reads only punches stored as offline for this employee. On null the error is
