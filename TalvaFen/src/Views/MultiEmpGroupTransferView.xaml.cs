@@ -206,22 +206,22 @@ namespace TalvaFen.Views
             {
                 if (arg != null)
                 {
-                    int aa = 0;
+                    int iIndex = 0;
                     if (arg.Count > 1)
                     {
-                        if (Int32.TryParse(arg[0], out aa))
+                        if (Int32.TryParse(arg[0], out iIndex))
                         {
-                            LabelGrpDescList[aa].Text = arg[1];
+                            LabelGrpDescList[iIndex].Text = arg[1];
                         }
                     }
                     if (arg.Count > 2)
                     {
-                        int ab = 0;
-                        if (Int32.TryParse(arg[2], out ab))
+                        int intValue = 0;
+                        if (Int32.TryParse(arg[2], out intValue))
                         {
-                            if (ab > 0)
+                            if (intValue > 0)
                             {
-                                EntryList[aa].IsEnabled = false;
+                                EntryList[iIndex].IsEnabled = false;
                             }
                         }
                     }
@@ -505,20 +505,20 @@ namespace TalvaFen.Views
 
         private void GroupEntryEdibility()
         {
-            int demoCnt;
+            int iEnableCount;
             for (int i = 0; i < EntryList.Count; i++)
             {
                 EntryList[i].IsEnabled = true;
             }
 
-            demoCnt = viewModel.TransferGrpList.Count;
+            iEnableCount = viewModel.TransferGrpList.Count;
             if (viewModel.TransferGrpValueList != null && viewModel.TransferGrpValueList.Count > 0)
             {
-                if (viewModel.TransferGrpValueList.Count < demoCnt)
+                if (viewModel.TransferGrpValueList.Count < iEnableCount)
                 {
-                    demoCnt = viewModel.TransferGrpValueList.Count;
+                    iEnableCount = viewModel.TransferGrpValueList.Count;
                 }
-                for (int i = 0; i < demoCnt; i++)
+                for (int i = 0; i < iEnableCount; i++)
                 {
                     int nTransferID = 0;
                     if (Int32.TryParse(viewModel.TransferGrpList[i], out nTransferID))
