@@ -430,7 +430,7 @@ namespace CommonUI.ViewModels
 
             ClockInOutCommand = new Command<object>( async (object obj) =>
             {
-                var SelectedBtn = (string)obj.ToString().Trim();
+                var SelectedBtn = obj.ToString().Trim();
                 if(!MenuNavigationInProgress)
                 {
                     IsBusy = true;

@@ -2625,8 +2625,8 @@ namespace CommonUI.ViewModels
 
                 PageDisplayTimer.TimerEnabled = true;
                 //iKeyPressTimeout config at limited in 10 to 30 seconds on ClockProfile.
-                PageDisplayTimer.IntervalInMilliSeconds = 1000 * (int)App.Context.ClockProfile.iKeyPressTimeout;
-                PageDisplayTimer.DelayStartInMilliSeconds = 1000 * (int)App.Context.ClockProfile.iKeyPressTimeout;
+                PageDisplayTimer.IntervalInMilliSeconds = 1000 * App.Context.ClockProfile.iKeyPressTimeout;
+                PageDisplayTimer.DelayStartInMilliSeconds = 1000 * App.Context.ClockProfile.iKeyPressTimeout;
                 PageDisplayTimer.Timing(new TimerCallback2(OnTick), null);
             }
             catch (Exception ex)
