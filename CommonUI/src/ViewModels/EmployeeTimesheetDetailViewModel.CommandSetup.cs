@@ -128,7 +128,7 @@ namespace CommonUI.ViewModels
                         var expenseSheets = await GetExpenseSheetsFromTimeRecord(_timesheetDetailObj);
                         IsBusy = false;
                         
-                        ObservableCollection<ExpenseSheet> eSheets = (ObservableCollection<ExpenseSheet>)expenseSheets;
+                        ObservableCollection<ExpenseSheet> eSheets = expenseSheets;
 
                         if (eSheets != null)
                         {

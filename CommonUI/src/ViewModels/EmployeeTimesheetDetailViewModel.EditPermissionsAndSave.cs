@@ -326,7 +326,7 @@ namespace CommonUI.ViewModels
 					foreach (TimesheetDetail s in similarList)
 					{
 						//If edit time (new rec below _timesheetDetailObj.iTimeSeq=0 or not same)-> to validate
-						if (IsNew || s.iTimeSeq != ((TimesheetDetail)_timesheetDetailObj).iTimeSeq)
+						if (IsNew || s.iTimeSeq != _timesheetDetailObj.iTimeSeq)
 						{
 							if (s.cPaycode.CompareTo("Absent") != 0)
 							{
@@ -424,7 +424,7 @@ namespace CommonUI.ViewModels
 
 				timesheetDetailObj.dPayPeriodStart = PPStartDate;
 				timesheetDetailObj.dPayPeriodEnd = PPEndDate;
-				if (((TimesheetDetail)_timesheetDetailObj).iTimeSeq <= 1)
+				if (_timesheetDetailObj.iTimeSeq <= 1)
 				{
 					IsNew = true;
 				}
@@ -436,10 +436,10 @@ namespace CommonUI.ViewModels
 				}
 				else
 				{
-					timesheetDetailObj.iTimeSeq = ((TimesheetDetail)_timesheetDetailObj).iTimeSeq;
-					timesheetDetailObj.nApprovalStatus = ((TimesheetDetail)_timesheetDetailObj).nApprovalStatus;
+					timesheetDetailObj.iTimeSeq = _timesheetDetailObj.iTimeSeq;
+					timesheetDetailObj.nApprovalStatus = _timesheetDetailObj.nApprovalStatus;
 
-					timesheetDetailObj.nPayRate = ((TimesheetDetail)_timesheetDetailObj).nPayRate;
+					timesheetDetailObj.nPayRate = _timesheetDetailObj.nPayRate;
 				}
 				timesheetDetailObj.dIn = _punchDate + _in;
 				timesheetDetailObj.dOut = _punchDate + _out;
@@ -482,15 +482,15 @@ namespace CommonUI.ViewModels
                 }
 				timesheetDetailObj.nPayAmount = amount;
 
-				timesheetDetailObj.iEmployeeSeq = ((TimesheetDetail)_timesheetDetailObj).iEmployeeSeq;
-				timesheetDetailObj.cEmployeeID = ((TimesheetDetail)_timesheetDetailObj).cEmployeeID;
+				timesheetDetailObj.iEmployeeSeq = _timesheetDetailObj.iEmployeeSeq;
+				timesheetDetailObj.cEmployeeID = _timesheetDetailObj.cEmployeeID;
 				timesheetDetailObj.dPunchDate = _punchDate;
 				timesheetDetailObj.dWorkDate = _punchDate;
 
-				timesheetDetailObj.nPayCode = ((PayCode)_selectedPaycode).nPayCode;
+				timesheetDetailObj.nPayCode = _selectedPaycode.nPayCode;
 				if (_selectedReasonCode != null)
 				{
-					timesheetDetailObj.cReasonCode = ((Reason)_selectedReasonCode).cReasonCode;
+					timesheetDetailObj.cReasonCode = _selectedReasonCode.cReasonCode;
 				}
 				else
 				{
@@ -502,7 +502,7 @@ namespace CommonUI.ViewModels
 				timesheetDetailObj.cNotes = _notes;
 				if (_in != null)
 				{
-					timesheetDetailObj.cInGPS = ((TimesheetDetail)_timesheetDetailObj).cInGPS;
+					timesheetDetailObj.cInGPS = _timesheetDetailObj.cInGPS;
 				}
 				else
 				{
@@ -510,7 +510,7 @@ namespace CommonUI.ViewModels
 				}
 				if (_out != null)
 				{
-					timesheetDetailObj.cOutGPS = ((TimesheetDetail)_timesheetDetailObj).cOutGPS;
+					timesheetDetailObj.cOutGPS = _timesheetDetailObj.cOutGPS;
 				}
 				else
 				{
@@ -632,7 +632,7 @@ namespace CommonUI.ViewModels
 
 				if (status > 0)
 				{
-					if (((TimesheetDetail)_timesheetDetailObj).iTimeSeq > 0)
+					if (_timesheetDetailObj.iTimeSeq > 0)
 					{
 						await RefreshData();
 					}
