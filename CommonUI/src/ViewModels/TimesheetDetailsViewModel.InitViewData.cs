@@ -28,28 +28,28 @@ namespace CommonUI.ViewModels
 
                 IsBusy = true;
 
-                this.PunchDate = (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).dPunchDate);
-                this.PunchDateNullable = (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).dPunchDate);
+                this.PunchDate = (_timesheetDetailObj.dPunchDate);
+                this.PunchDateNullable = (_timesheetDetailObj.dPunchDate);
                 if (pForceReload)
                 {
-                    var tTimesheet = await this.LoadTimesheetObject(((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iTimeSeq);
+                    var tTimesheet = await this.LoadTimesheetObject(_timesheetDetailObj.iTimeSeq);
                     if (tTimesheet != null) { _timesheetDetailObj = tTimesheet; }
-                    else { ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).lPendingCalc = true; }
+                    else { _timesheetDetailObj.lPendingCalc = true; }
                 }
 
                 if (_timesheetDetailObj != null)
                 {
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).dIn != null) this.In = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).dIn.Value.TimeOfDay;
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).dOut != null) this.Out = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).dOut.Value.TimeOfDay;
+                    if (_timesheetDetailObj.dIn != null) this.In = _timesheetDetailObj.dIn.Value.TimeOfDay;
+                    if (_timesheetDetailObj.dOut != null) this.Out = _timesheetDetailObj.dOut.Value.TimeOfDay;
                     this.nInPunchException = _timesheetDetailObj.nInPunchException;
                     this.nOutPunchException = _timesheetDetailObj.nOutPunchException;
-                    this.Amount = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nPayAmount.ToString("N2");
-                    this.IsCalcOverride = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).lCalcOverride;
+                    this.Amount = _timesheetDetailObj.nPayAmount.ToString("N2");
+                    this.IsCalcOverride = _timesheetDetailObj.lCalcOverride;
 
                     // checking for unauthorized overtime
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cUnauthorizedOT != null)
+                    if (_timesheetDetailObj.cUnauthorizedOT != null)
                     {
-                        if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cUnauthorizedOT.CompareTo("TRUE") == 0)
+                        if (_timesheetDetailObj.cUnauthorizedOT.CompareTo("TRUE") == 0)
                         {
                             UnauthorizedOTText = AppResources.Yes;
                             IsUnauthorizedOT = true;
@@ -66,25 +66,25 @@ namespace CommonUI.ViewModels
                         IsUnauthorizedOT = false;
                     }
 
-                    this.QuantityGood = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nQuantityGoodDL.ToString();
-                    this.QuantityScrap = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nQuantityBadDL.ToString();
-                    this.Notes = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cNotes;
+                    this.QuantityGood = _timesheetDetailObj.nQuantityGoodDL.ToString();
+                    this.QuantityScrap = _timesheetDetailObj.nQuantityBadDL.ToString();
+                    this.Notes = _timesheetDetailObj.cNotes;
 
                     FenteRio.Data.Models.PayCodeModel.PayCode paycode = new FenteRio.Data.Models.PayCodeModel.PayCode();
-                    paycode.nPayCode = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nPayCode;
-                    paycode.cExpCode = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cExpCode;
-                    paycode.nCodeType = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nCodeType;
+                    paycode.nPayCode = _timesheetDetailObj.nPayCode;
+                    paycode.cExpCode = _timesheetDetailObj.cExpCode;
+                    paycode.nCodeType = _timesheetDetailObj.nCodeType;
                     this.SelectedPaycode = paycode;
-                    this.GPSIn = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cInGPS;
-                    this.GPSOut = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cOutGPS;
-                    this.PendingCalc = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).lPendingCalc;
+                    this.GPSIn = _timesheetDetailObj.cInGPS;
+                    this.GPSOut = _timesheetDetailObj.cOutGPS;
+                    this.PendingCalc = _timesheetDetailObj.lPendingCalc;
 
-                    this.RegHours = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nWorkHours.ToString("N2");
-                    this.OT1Hours = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nOT1Hours.ToString("N2");
-                    this.OT2Hours = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nOT2Hours.ToString("N2");
-                    this.OT3Hours = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nOT3Hours.ToString("N2");
-                    this.OT4Hours = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nOT4Hours.ToString("N2");
-                    this.OT5Hours = ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nOT5Hours.ToString("N2");
+                    this.RegHours = _timesheetDetailObj.nWorkHours.ToString("N2");
+                    this.OT1Hours = _timesheetDetailObj.nOT1Hours.ToString("N2");
+                    this.OT2Hours = _timesheetDetailObj.nOT2Hours.ToString("N2");
+                    this.OT3Hours = _timesheetDetailObj.nOT3Hours.ToString("N2");
+                    this.OT4Hours = _timesheetDetailObj.nOT4Hours.ToString("N2");
+                    this.OT5Hours = _timesheetDetailObj.nOT5Hours.ToString("N2");
 
                     this.AllowUnauthorizedOTEdit = false;
                     if (OT1Hours != null && Convert.ToDouble(OT1Hours) > 0.0)
@@ -99,7 +99,7 @@ namespace CommonUI.ViewModels
                         this.AllowUnauthorizedOTEdit = true;
 
                     //Employee Home Group Integration
-                    var tResult = await App.Context.GetEmployeeGroups<FenteRio.Data.Models.GroupModel.EmployeeGroup>(((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iEmployeeSeq);
+                    var tResult = await App.Context.GetEmployeeGroups<FenteRio.Data.Models.GroupModel.EmployeeGroup>(_timesheetDetailObj.iEmployeeSeq);
                     if (tResult._errorCode == ErrorCodes.OK)
                         this.EmpHomeGrp = tResult.DataList.ToList();
                 }
@@ -239,7 +239,7 @@ namespace CommonUI.ViewModels
             {
                 if (_paycodeList == null)
                 {
-                    var result = await App.Context.GetPayCodes<FenteRio.Data.Models.PayCodeModel.PayCode>(((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iEmployeeSeq);
+                    var result = await App.Context.GetPayCodes<FenteRio.Data.Models.PayCodeModel.PayCode>(_timesheetDetailObj.iEmployeeSeq);
 
                     if (result._errorCode == ErrorCodes.OK)
                     {
@@ -253,9 +253,9 @@ namespace CommonUI.ViewModels
                     }
 
                     //check for unauthorized paycode
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iTimeSeq > 0)
+                    if (_timesheetDetailObj.iTimeSeq > 0)
                     {
-                        if (_paycodeList.SingleOrDefault(p => p.nPayCode == ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nPayCode) == null)
+                        if (_paycodeList.SingleOrDefault(p => p.nPayCode == _timesheetDetailObj.nPayCode) == null)
                         {
                             this.UnauthorizedPaycode = true;
                             this.AllowDelete = false;  //cannot delete unauthorized paycode
@@ -268,9 +268,9 @@ namespace CommonUI.ViewModels
                     var tItemList = _paycodeList.Select(p => new PickerItem { ID = p.nPayCode, Description = p.cPaycodeDisplayText }).ToList();
                     PaycodePickerItemList = new System.Collections.ObjectModel.ObservableCollection<PickerItem>(tItemList);
 
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iTimeSeq > 0)
+                    if (_timesheetDetailObj.iTimeSeq > 0)
                     {
-                        this.SelectedPaycodePickerItem = tItemList.SingleOrDefault(p => p.ID == ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).nPayCode);
+                        this.SelectedPaycodePickerItem = tItemList.SingleOrDefault(p => p.ID == _timesheetDetailObj.nPayCode);
                     }
                     else
                     {
@@ -294,7 +294,7 @@ namespace CommonUI.ViewModels
                         return;
                     }
 
-                    this._grpViewModel = new GroupSearchViewModel(_navigation, false, ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)this._timesheetDetailObj).dWorkDate.ToString("MM/dd/yyyy"));
+                    this._grpViewModel = new GroupSearchViewModel(_navigation, false, this._timesheetDetailObj.dWorkDate.ToString("MM/dd/yyyy"));
                     this._grpViewModel.SelectedGroupClicked += new EventHandler(_grpViewModel_SelectedGroupClicked);
                 }
 
@@ -318,9 +318,9 @@ namespace CommonUI.ViewModels
 
                     ReasonCodePickerItemList = new System.Collections.ObjectModel.ObservableCollection<PickerItem>(tItemList);
 
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iTimeSeq > 0)
+                    if (_timesheetDetailObj.iTimeSeq > 0)
                     {
-                        var tReasonCode = this._reasonCodeList.SingleOrDefault(r => r.cReasonCode == ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cReasonCode);
+                        var tReasonCode = this._reasonCodeList.SingleOrDefault(r => r.cReasonCode == _timesheetDetailObj.cReasonCode);
 
                         if (tReasonCode != null)
                         {
@@ -428,9 +428,9 @@ namespace CommonUI.ViewModels
                     tItemList.Insert(0, new PickerItem { ID = 0, Description = "" });       //add blank reasoncode
                     this.ReasonCodePickerItemList = new System.Collections.ObjectModel.ObservableCollection<PickerItem>(tItemList);
                         
-                    if (((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).iTimeSeq > 0)
+                    if (_timesheetDetailObj.iTimeSeq > 0)
                     {
-                        var tReasonCode = this._reasonCodeList.SingleOrDefault(r => r.cReasonCode == ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).cReasonCode);
+                        var tReasonCode = this._reasonCodeList.SingleOrDefault(r => r.cReasonCode == _timesheetDetailObj.cReasonCode);
 
                         if (tReasonCode == null)
                         {
@@ -582,7 +582,7 @@ namespace CommonUI.ViewModels
 
         private bool HasAccessToGroup(int pGroupNumber)
         {
-            return ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).AccessibleGroupList == null || ((FenteRio.Data.Models.TimesheetModel.TimesheetDetail)_timesheetDetailObj).AccessibleGroupList.Contains(pGroupNumber);
+            return _timesheetDetailObj.AccessibleGroupList == null || _timesheetDetailObj.AccessibleGroupList.Contains(pGroupNumber);
         }
     }
 }
