@@ -544,7 +544,7 @@ namespace CommonUI.ViewModels
                     IsUnSelectedAll = false;
                     foreach (TimesheetDetail timesheetDetail in ConfirmPunchList)
                     {
-                        TimesheetDetail item = (TimesheetDetail)timesheetDetail;
+                        TimesheetDetail item = timesheetDetail;
                         item.lUnconfirmedInException = false;
                         item.lUnconfirmedOutException = false;
                     }
@@ -559,7 +559,7 @@ namespace CommonUI.ViewModels
                     IsUnSelectedAll = true;
                     foreach (TimesheetDetail timesheetDetail in ConfirmPunchList)
                     {
-                        TimesheetDetail item = (TimesheetDetail)timesheetDetail;
+                        TimesheetDetail item = timesheetDetail;
                         item.lUnconfirmedInException = true;
                         item.lUnconfirmedOutException = true;
                     }

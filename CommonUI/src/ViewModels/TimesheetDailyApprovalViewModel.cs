@@ -378,8 +378,8 @@ namespace CommonUI.ViewModels
 
                 if (TimesheetList.Count > 0)
                 {
-                    _IEMPSEQ = ((TimesheetDetail)TimesheetList[0]).iEmployeeSeq;
-                    _CEMPID = ((TimesheetDetail)TimesheetList[0]).cEmployeeID;
+                    _IEMPSEQ = TimesheetList[0].iEmployeeSeq;
+                    _CEMPID = TimesheetList[0].cEmployeeID;
                 }
 
                 if (SelectedPayPeriod == null && _IEMPSEQ > 0)
@@ -474,7 +474,7 @@ namespace CommonUI.ViewModels
 
                     if (SummaryList.Count > 0)
                     {
-                        if (((TimesheetSummary)SummaryList[0]).lApprovalStatus == true)
+                        if (SummaryList[0].lApprovalStatus == true)
                         {
                             AllowApprove = false;
                             AllowSubmit = false;
@@ -499,7 +499,7 @@ namespace CommonUI.ViewModels
                             }
 
                         }
-                        _timesheetSeq = ((TimesheetSummary)SummaryList[0]).iTimesheetSeq;
+                        _timesheetSeq = SummaryList[0].iTimesheetSeq;
                     }
                     else
                     {
@@ -805,7 +805,7 @@ namespace CommonUI.ViewModels
                         Title = Tpage.Title;
                     }
 
-                    var response3 = await App.Context.GetPayPeriods<PayPeriod>(((TimesheetDetail)TimesheetList[0]).iEmployeeSeq);
+                    var response3 = await App.Context.GetPayPeriods<PayPeriod>(TimesheetList[0].iEmployeeSeq);
                     if (response3._errorCode == ErrorCodes.Valid)
                     {
                         List<PayPeriod> payPeriodObjList = response3.DataList.ToList();
@@ -1041,7 +1041,7 @@ namespace CommonUI.ViewModels
                 if (response2._errorCode == ErrorCodes.Valid)
                 {
                     SummaryList = response2.DataList;
-                    nabcount = ((TimesheetSummary)SummaryList[0]).nAbsenceException;
+                    nabcount = SummaryList[0].nAbsenceException;
                 }
                 else
                 {
@@ -1054,11 +1054,11 @@ namespace CommonUI.ViewModels
                 {
                     if (TimesheetList.Count > 0)
                     {
-                        currentStatus = ((TimesheetDetail)TimesheetList[0]).nApprovalStatus;
+                        currentStatus = TimesheetList[0].nApprovalStatus;
                     }
                     else if (SummaryList.Count > 0)
                     {
-                        currentStatus = ((TimesheetSummary)SummaryList[0]).nApprovalStatus;
+                        currentStatus = SummaryList[0].nApprovalStatus;
                     }
 
                     int approvalLevel = 0;
