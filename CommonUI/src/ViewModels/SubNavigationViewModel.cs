@@ -47,7 +47,7 @@ namespace CommonUI.ViewModels
 
                 Page page = null;
 
-                FunctionKey functionkeyObject = (FunctionKey)param.FunctionKey;
+                FunctionKey functionkeyObject = param.FunctionKey;
 
                 if (functionkeyObject != null)
                 {
@@ -234,15 +234,15 @@ namespace CommonUI.ViewModels
 
             navList.ForEach(item =>
             {
-                if ((item.FunctionKey as FunctionKey).nCode != (int)Enumeration.Menu.PUNCH
-                        && (item.FunctionKey as FunctionKey).nCode != (int)Enumeration.Menu.TIMESUMMARY
-                        && (item.FunctionKey as FunctionKey).nCode != (int)Enumeration.Menu.TIMEOFFBALANCE
-                        && (item.FunctionKey as FunctionKey).nCode != (int)Enumeration.Menu.TIMEOFFREQUEST
-                        && (item.FunctionKey as FunctionKey).nCode != (int)Enumeration.Menu.TEAMTIMEOFFREQUEST)
+                if (item.FunctionKey.nCode != (int)Enumeration.Menu.PUNCH
+                        && item.FunctionKey.nCode != (int)Enumeration.Menu.TIMESUMMARY
+                        && item.FunctionKey.nCode != (int)Enumeration.Menu.TIMEOFFBALANCE
+                        && item.FunctionKey.nCode != (int)Enumeration.Menu.TIMEOFFREQUEST
+                        && item.FunctionKey.nCode != (int)Enumeration.Menu.TEAMTIMEOFFREQUEST)
                     item.IsEnabled = isOnline;
                 else
 
-                    item.IsEnabled = isOnline || (item.FunctionKey as FunctionKey).nTemplateType == 0;
+                    item.IsEnabled = isOnline || item.FunctionKey.nTemplateType == 0;
             });
 
             if (functionKeyList.Count > 0)
