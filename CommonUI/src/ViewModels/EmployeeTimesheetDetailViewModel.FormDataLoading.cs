@@ -264,8 +264,7 @@ namespace CommonUI.ViewModels
 
         private async Task<TimesheetDetail> LoadTimesheetObject(int pTimeSeq)
         {
-                TimesheetDetail item = await App.Context.GetTimesheet<TimesheetDetail>(_IEMPSEQ, pTimeSeq);
-                return item;
+                return await App.Context.GetTimesheet<TimesheetDetail>(_IEMPSEQ, pTimeSeq);
         }
 
         
