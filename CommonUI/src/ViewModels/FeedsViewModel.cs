@@ -561,9 +561,9 @@ namespace CommonUI.ViewModels
                     funcKeyMenuItems = funcKeyMenuItems.Where(x => x.FunctionKeyObject.nTemplateType == 0).ToList();
                 }
 
-                return funcKeyMenuItems.Any(f => f.FunctionKeyObject.nCode == 52
-                    || f.FunctionKeyObject.nCode == 53
-                    || f.FunctionKeyObject.nCode == 51);
+                return funcKeyMenuItems.Any(f => f.FunctionKeyObject.nCode == (int)Data.Enumerations.EmployeeFuncKeyCode.ClockIn
+                    || f.FunctionKeyObject.nCode == (int)Data.Enumerations.EmployeeFuncKeyCode.ClockOut
+                    || f.FunctionKeyObject.nCode == (int)Data.Enumerations.EmployeeFuncKeyCode.BreakOut);
             }
 
             return false;
@@ -628,7 +628,7 @@ namespace CommonUI.ViewModels
                             TotalAvailablePTO = items.Sum(x => x.nAvailableHours);
                         }
 
-                        HasRequestTimeOffLink = App.Context.FunctionKeyList.Employee.Any(f => f.nCode == 58);
+                        HasRequestTimeOffLink = App.Context.FunctionKeyList.Employee.Any(f => f.nCode == (int)Data.Enumerations.EmployeeFuncKeyCode.RequestTimeOff);
                     }
                 }
                 else

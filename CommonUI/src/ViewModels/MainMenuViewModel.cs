@@ -311,7 +311,7 @@ namespace CommonUI.ViewModels
 
                 funcKeyList.ForEach(f =>
                 {
-                    if ((f.FunctionKeyObject.nCode == 51 || f.FunctionKeyObject.nCode == 52 || f.FunctionKeyObject.nCode == 53 || f.FunctionKeyObject.nCode == 54))
+                    if ((f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.BreakOut || f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.ClockIn || f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.ClockOut || f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.BreakIn))
                     {
                         f.IsEnabled = IsOnline || f.FunctionKeyObject.nTemplateType == 0;
                         punchList.Add(f);
@@ -439,7 +439,7 @@ namespace CommonUI.ViewModels
 
                 funcKeyList.ForEach(f =>
                 {
-                    if (f.FunctionKeyObject.nCode == 71)//IN/OUT punch for managers
+                    if (f.FunctionKeyObject.nCode == (int)FunctionKeyCode.MobilePunch)//IN/OUT punch for managers
                     {
                         f.IsEnabled = IsOnline || f.FunctionKeyObject.nTemplateType == 0;
                     }

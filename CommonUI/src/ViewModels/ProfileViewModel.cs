@@ -115,7 +115,7 @@ namespace CommonUI.ViewModels
             {
                 navigationItems.Add(new NavigationItem { Index = 2, Text = AppResources.EmergencyContacts, IsEnabled = isOnline, AutomationId = "aid_emergencyContacts_layout" });
             }
-            _wfmProfileFunctionKey = App.Context.Auth?.MobileFunctionKey?.Employee?.FirstOrDefault(x => x.nCode == 78);
+            _wfmProfileFunctionKey = App.Context.Auth?.MobileFunctionKey?.Employee?.FirstOrDefault(x => x.nCode == (int)FenteRio.Data.Enumerations.FunctionKeyCode.MyInfo);
             if (_wfmProfileFunctionKey != null && App.Context.Profile?.Employee?.lAccessProfile == true)
             {
                 navigationItems.Add(new NavigationItem { Index = 3, Text = AppResources.TimeProfile, IsEnabled = isOnline, AutomationId = "aid_timeProfile_layout" });

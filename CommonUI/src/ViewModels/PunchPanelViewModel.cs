@@ -44,7 +44,7 @@ namespace CommonUI.ViewModels
 
                     if (this.DataContext.FunctionKeyList.Employee != null)
                     {
-                        var wFunctionKeys = this.DataContext.FunctionKeyList.Employee.Where(a => a.nCode == 51 || a.nCode == 52 || a.nCode == 53 || a.nCode == 54).OrderBy(a => a.cOrder);
+                        var wFunctionKeys = this.DataContext.FunctionKeyList.Employee.Where(a => a.nCode == (int)EmployeeFuncKeyCode.BreakOut || a.nCode == (int)EmployeeFuncKeyCode.ClockIn || a.nCode == (int)EmployeeFuncKeyCode.ClockOut || a.nCode == (int)EmployeeFuncKeyCode.BreakIn).OrderBy(a => a.cOrder);
                         List<MenuItem> menuData = wFunctionKeys.Select(a => new MenuItem { FunctionKeyObject = a, PageLabel = a.cDescription }).ToList();
                         if (!Tools.IsOnline())
                         {
@@ -84,14 +84,14 @@ namespace CommonUI.ViewModels
                         FenteRio.Data.Models.Base.FunctionKeyModel.FunctionKey functionKey = null;
                         if (trimmedParam == "ClockIn")
                         {
-                            var workfunction52 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == 52).FirstOrDefault();
+                            var workfunction52 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.ClockIn).FirstOrDefault();
                             if (workfunction52 != null)
                             {
                                 functionKey = workfunction52.FunctionKeyObject;
                             }
                             else
                             {
-                                var workfunction51 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == 51).FirstOrDefault();
+                                var workfunction51 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.BreakOut).FirstOrDefault();
                                 if (workfunction51 != null)
                                 {
                                     functionKey = workfunction51.FunctionKeyObject;
@@ -100,14 +100,14 @@ namespace CommonUI.ViewModels
                         }
                         else if (trimmedParam == "ClockOut")
                         {
-                            var workfunction53 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == 53).FirstOrDefault();
+                            var workfunction53 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.ClockOut).FirstOrDefault();
                             if (workfunction53 != null)
                             {
                                 functionKey = workfunction53.FunctionKeyObject;
                             }
                             else
                             {
-                                var workfunction51 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == 51).FirstOrDefault();
+                                var workfunction51 = menuData.Where(x => x.IsEnabled && x.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.BreakOut).FirstOrDefault();
                                 if (workfunction51 != null)
                                 {
                                     functionKey = workfunction51.FunctionKeyObject;

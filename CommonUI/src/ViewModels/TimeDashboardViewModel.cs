@@ -184,9 +184,9 @@ namespace CommonUI.ViewModels
             {
                 list.Insert(0, new NavigationItem()
                 {
-                    Index = -889,
+                    Index = (int)FunctionKeyCode.BeaconPunch,
                     Text = PortableResources.Resources.AppResources.PunchWithBeacons,
-                    FunctionKey = new FunctionKey() { nCode = -889 },
+                    FunctionKey = new FunctionKey() { nCode = (int)FunctionKeyCode.BeaconPunch },
                     IsEnabled = true
                 });
             }
