@@ -313,7 +313,7 @@ namespace CommonUI.ViewModels
                 {
                     if ((f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.BreakOut || f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.ClockIn || f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.ClockOut || f.FunctionKeyObject.nCode == (int)EmployeeFuncKeyCode.BreakIn))
                     {
-                        f.IsEnabled = IsOnline || f.FunctionKeyObject.nTemplateType == 0;
+                        f.IsEnabled = IsOnline || f.FunctionKeyObject.nTemplateType == (int)FunctionKeyProfileTemplateType.OfflineEnabled;
                         punchList.Add(f);
                     }
                     else
@@ -441,7 +441,7 @@ namespace CommonUI.ViewModels
                 {
                     if (f.FunctionKeyObject.nCode == (int)FunctionKeyCode.MobilePunch)//IN/OUT punch for managers
                     {
-                        f.IsEnabled = IsOnline || f.FunctionKeyObject.nTemplateType == 0;
+                        f.IsEnabled = IsOnline || f.FunctionKeyObject.nTemplateType == (int)FunctionKeyProfileTemplateType.OfflineEnabled;
                     }
                     else
                     {

@@ -242,7 +242,7 @@ namespace CommonUI.ViewModels
                     item.IsEnabled = isOnline;
                 else
 
-                    item.IsEnabled = isOnline || item.FunctionKey.nTemplateType == 0;
+                    item.IsEnabled = isOnline || item.FunctionKey.nTemplateType == (int)FunctionKeyProfileTemplateType.OfflineEnabled;
             });
 
             if (functionKeyList.Count > 0)
