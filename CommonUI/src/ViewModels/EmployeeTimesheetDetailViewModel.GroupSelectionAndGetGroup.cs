@@ -137,16 +137,16 @@ namespace CommonUI.ViewModels
                             if (secGroupValue != null && secGroupValue.Trim() != "")
                             {
                                 IsBusy = true;
-                                var av2 = await App.Context.GetCurrentGroupValues<GroupValue>(cascadeGroupIndex, App.Context.CurrentProfileType != ProfileType.Kiosk && CheckNetworkConnection(), 0, 0, false, false, App.Context.CurrentProfileType == ProfileType.Employee ? App.Context.Profile.Employee.iSeq : 0);
-                                if (av2._errorCode == ErrorCodes.OK)
+                                var cascadeValuesResponse = await App.Context.GetCurrentGroupValues<GroupValue>(cascadeGroupIndex, App.Context.CurrentProfileType != ProfileType.Kiosk && CheckNetworkConnection(), 0, 0, false, false, App.Context.CurrentProfileType == ProfileType.Employee ? App.Context.Profile.Employee.iSeq : 0);
+                                if (cascadeValuesResponse._errorCode == ErrorCodes.OK)
                                 {
-                                    cascadeGrpValueList = av2.DataList;
+                                    cascadeGrpValueList = cascadeValuesResponse.DataList;
                                 }
                                 else
                                 {
                                     cascadeGrpValueList = new ObservableCollection<GroupValue>();
                                     IsBusy = false;
-                                    DisplayError(av2._errorCode);
+                                    DisplayError(cascadeValuesResponse._errorCode);
                                     return;
                                 }
                                 cascadeGrpValueList = new ObservableCollection<GroupValue>(cascadeGrpValueList);
@@ -244,11 +244,11 @@ namespace CommonUI.ViewModels
                                 if (SecGroupNum[0].iSecondaryGroupNumber != 0)
                                 {
                                     ObservableCollection<GroupValue> gData = null;
-                                    var av = await App.Context.GetCurrentGroupValues<GroupValue>(SecGroupNum[0].iSecondaryGroupNumber, App.Context.CurrentProfileType != ProfileType.Kiosk && CheckNetworkConnection(), item.iGroupNumber, item.iGroupValueSeq, false, false, App.Context.CurrentProfileType == ProfileType.Employee ? App.Context.Profile.Employee.iSeq : 0);
+                                    var secondaryValuesResponse = await App.Context.GetCurrentGroupValues<GroupValue>(SecGroupNum[0].iSecondaryGroupNumber, App.Context.CurrentProfileType != ProfileType.Kiosk && CheckNetworkConnection(), item.iGroupNumber, item.iGroupValueSeq, false, false, App.Context.CurrentProfileType == ProfileType.Employee ? App.Context.Profile.Employee.iSeq : 0);
 
-                                    if (av._errorCode == ErrorCodes.OK)
+                                    if (secondaryValuesResponse._errorCode == ErrorCodes.OK)
                                     {
-                                        gData = av.DataList;
+                                        gData = secondaryValuesResponse.DataList;
                                     }
                                     else
                                     {
@@ -416,10 +416,10 @@ namespace CommonUI.ViewModels
                             }
                         }
                         IsBusy = true;
-                        var av4 = await App.Context.GetAllGroupSecondaryValues(curGrp.iGroupNumber, 0, GrpsIterate, 0, 0, 0, 0, 0, false);
-                        if (av4._errorCode == ErrorCodes.OK)
+                        var allSecondaryValuesResponse = await App.Context.GetAllGroupSecondaryValues(curGrp.iGroupNumber, 0, GrpsIterate, 0, 0, 0, 0, 0, false);
+                        if (allSecondaryValuesResponse._errorCode == ErrorCodes.OK)
                         {
-                            var grpsFiltered = av4.DataList.ToList<GroupValue>();
+                            var grpsFiltered = allSecondaryValuesResponse.DataList.ToList<GroupValue>();
                             if (grpsFiltered.Count > 0)
                             {
                                 string GrpsFilter = "";

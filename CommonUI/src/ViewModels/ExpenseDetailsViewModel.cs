@@ -190,30 +190,30 @@ namespace CommonUI.ViewModels
 
                 if (_groupList == null)
                 {
-                    DataResponseList<Group> o2 = await App.Context.GetGroups<Group>();
+                    DataResponseList<Group> groupResponse = await App.Context.GetGroups<Group>();
 
-                    if (o2._errorCode == ErrorCodes.SUCCESS)
+                    if (groupResponse._errorCode == ErrorCodes.SUCCESS)
                     {
-                        _groupList = o2.DataList;
+                        _groupList = groupResponse.DataList;
                     }
                     else
                     {
                         _groupList = new ObservableCollection<Group>();
-                        DisplayError(o2._errorCode);
+                        DisplayError(groupResponse._errorCode);
                     }
                 }
 
-                DataResponseList<ExpenseDetail> o3 = await App.Context.GetExpenseDetail<ExpenseDetail>(_pExpenseSheetSeq);
+                DataResponseList<ExpenseDetail> expenseDetailResponse = await App.Context.GetExpenseDetail<ExpenseDetail>(_pExpenseSheetSeq);
 
-                if (o3._errorCode == ErrorCodes.SUCCESS)
+                if (expenseDetailResponse._errorCode == ErrorCodes.SUCCESS)
                 {
-                    var expenseDetailList = o3.DataList.Where(x => x.dExpenseDate.Value >= _pExpenseSheet.dExpensePeriodStart.Value && x.dExpenseDate.Value <= _pExpenseSheet.dExpensePeriodEnd.Value).ToList();
+                    var expenseDetailList = expenseDetailResponse.DataList.Where(x => x.dExpenseDate.Value >= _pExpenseSheet.dExpensePeriodStart.Value && x.dExpenseDate.Value <= _pExpenseSheet.dExpensePeriodEnd.Value).ToList();
                     ExpDetail = new ObservableCollection<ExpenseDetail>(expenseDetailList);
                 }
                 else
                 {
                     ExpDetail = new ObservableCollection<ExpenseDetail>();
-                    DisplayError(o3._errorCode);
+                    DisplayError(expenseDetailResponse._errorCode);
                 }
 
                 string cCurrColour = "";
