@@ -696,7 +696,7 @@ namespace CommonUI.ViewModels
 
                 MissPunchDateTimeList = new ObservableCollection<MissPunchDateTime>();
                 #region --- Get Approval List ---
-                var __TimesheetList = new ObservableCollection<TimesheetDetail>();
+                var timesheetList = new ObservableCollection<TimesheetDetail>();
 
                 if (SelectedPayPeriod == null)
                 {
@@ -768,17 +768,17 @@ namespace CommonUI.ViewModels
                     }
                 }
 
-                __TimesheetList = new ObservableCollection<TimesheetDetail>();
+                timesheetList = new ObservableCollection<TimesheetDetail>();
                 PayPeriodType _PayPeriod = (PayPeriodType)Enum.ToObject(typeof(PayPeriodType), _selectedPayPeriod.ID);
                 var response = await App.Context.GetTimesheetDetailWithoutGroup<TimesheetDetail>(_IEMPSEQ, _PayPeriod);
                 #endregion
                 #region --- Build Timesheet List ---
                 if (response._errorCode == ErrorCodes.OK)
                 {
-                    __TimesheetList = response.DataList;
-                    if (__TimesheetList != null && __TimesheetList.Count > 0)
+                    timesheetList = response.DataList;
+                    if (timesheetList != null && timesheetList.Count > 0)
                     {
-                        var TList = __TimesheetList.Where(x => x.iTimeSeq > 0
+                        var TList = timesheetList.Where(x => x.iTimeSeq > 0
                             && (x.lMissingInPunch || x.lMissingOutPunch) && x.dWorkDate.Date < DateTime.Now.Date);
                         DateTime? _oldPunchDate = null;
                         string _rowColor = "";
@@ -818,9 +818,9 @@ namespace CommonUI.ViewModels
                             item.rowColor = _rowColor;
                             item.IsChecked = !item.lPendingCalc;
                         }
-                        __TimesheetList = new ObservableCollection<TimesheetDetail>(TList);
+                        timesheetList = new ObservableCollection<TimesheetDetail>(TList);
                     }
-                    TimesheetList = __TimesheetList;
+                    TimesheetList = timesheetList;
                     MessagingCenter.Send(this, "RefreshMissPunchMainList");
                 }
                 else
