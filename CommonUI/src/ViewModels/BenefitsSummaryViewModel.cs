@@ -210,10 +210,10 @@ namespace CommonUI.ViewModels
                             // Logic for show a message of volume reducing.
                             if (item.HasMessage)
                             {
-                                if (item.Enrollment.IsCoverageReducedDueToNoEOI == true) //VW-8437 Adding the string when the IsCoverageReducedDueToNoEOI is true
+                                if (item.Enrollment.IsCoverageReducedDueToNoEOI == true) //Adding the string when the IsCoverageReducedDueToNoEOI is true
                                     item.Message = string.Format(AppResources.CoverageReducedMsg, item.Enrollment.Volume?.ToString("C"));
 
-                                else if (item.Enrollment.IsCoverageReducedDueToNoEOI == false && item.Enrollment.ProofOfGoodHealth != null) //VW-8437 Adding the proof of good health and Amount aprroved value when the IsCoverageReducedDueToNoEOI is false
+                                else if (item.Enrollment.IsCoverageReducedDueToNoEOI == false && item.Enrollment.ProofOfGoodHealth != null) //Adding the proof of good health and Amount aprroved value when the IsCoverageReducedDueToNoEOI is false
                                     item.Message = string.Format(AppResources.GoodHealthReceivedMsg, item.Enrollment.ProofOfGoodHealth?.ToString("MM/dd/yyyy"), item.Enrollment.AmountApproved?.ToString("C"));
                             }
 
