@@ -18,7 +18,7 @@ namespace CommonUI.Controls
         /// Bindable so Command can come from a view model. It defaults to null, and then a tap only
         /// animates.
         /// </summary>
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create<NOVAImageCircle, ICommand>((Expression<Func<NOVAImageCircle, ICommand>>)(p => p.Command), (ICommand)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangedDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangingDelegate<ICommand>)null, (BindableProperty.CoerceValueDelegate<ICommand>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAImageCircle, ICommand>)null);
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create<NOVAImageCircle, ICommand>(p => p.Command, null, BindingMode.OneWay, null, null, null, null, null);
         public ICommand Command
         {
             get
@@ -27,16 +27,16 @@ namespace CommonUI.Controls
             }
             set
             {
-                SetValue(NOVAImageCircle.CommandProperty, (object)value);
+                SetValue(NOVAImageCircle.CommandProperty, value);
             }
         }
 
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create<NOVAImageCircle, object>((Expression<Func<NOVAImageCircle, object>>)(p => p.CommandParameter), (object)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<object>)null, (BindableProperty.BindingPropertyChangedDelegate<object>)null, (BindableProperty.BindingPropertyChangingDelegate<object>)null, (BindableProperty.CoerceValueDelegate<object>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAImageCircle, object>)null);
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create<NOVAImageCircle, object>(p => p.CommandParameter, null, BindingMode.OneWay, null, null, null, null, null);
         public object CommandParameter
         {
             get
             {
-                return (object)this.GetValue(NOVAImageCircle.CommandParameterProperty);
+                return this.GetValue(NOVAImageCircle.CommandParameterProperty);
             }
             set
             {
@@ -54,7 +54,7 @@ namespace CommonUI.Controls
         {
             get
             {
-                return (ICommand)new Xamarin.Forms.Command((Action)(async () =>
+                return new Xamarin.Forms.Command(async () =>
                 {
                     this.AnchorX = 0.48;
                     this.AnchorY = 0.48;
@@ -64,7 +64,7 @@ namespace CommonUI.Controls
                     if (this.Command == null)
                         return;
                     this.Command.Execute(this.CommandParameter);
-                }));
+                });
             }
         }
 
@@ -79,7 +79,7 @@ namespace CommonUI.Controls
         /// </summary>
         public void Initialize()
         {
-            this.GestureRecognizers.Add((IGestureRecognizer)new Xamarin.Forms.TapGestureRecognizer()
+            this.GestureRecognizers.Add(new Xamarin.Forms.TapGestureRecognizer()
             {
                 Command = this.TransitionCommand
             });

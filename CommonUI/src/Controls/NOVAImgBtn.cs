@@ -18,7 +18,7 @@ namespace CommonUI.Controls
         /// Null by default. With no command bound, the image still animates on tap but does nothing
         /// else.
         /// </summary>
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create<NOVAImgBtn, ICommand>((Expression<Func<NOVAImgBtn, ICommand>>)(p => p.Command), (ICommand)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangedDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangingDelegate<ICommand>)null, (BindableProperty.CoerceValueDelegate<ICommand>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAImgBtn, ICommand>)null);
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create<NOVAImgBtn, ICommand>(p => p.Command, null, BindingMode.OneWay, null, null, null, null, null);
         public ICommand Command
         {
             get
@@ -27,19 +27,19 @@ namespace CommonUI.Controls
             }
             set
             {
-                SetValue(NOVAImgBtn.CommandProperty, (object)value);
+                SetValue(NOVAImgBtn.CommandProperty, value);
             }
         }
 
         /// <summary>
         /// Passed unchanged to Command.Execute; it is null unless bound or set.
         /// </summary>
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create<NOVAImgBtn, object>((Expression<Func<NOVAImgBtn, object>>)(p => p.CommandParameter), (object)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<object>)null, (BindableProperty.BindingPropertyChangedDelegate<object>)null, (BindableProperty.BindingPropertyChangingDelegate<object>)null, (BindableProperty.CoerceValueDelegate<object>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAImgBtn, object>)null);
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create<NOVAImgBtn, object>(p => p.CommandParameter, null, BindingMode.OneWay, null, null, null, null, null);
         public object CommandParameter
         {
             get
             {
-                return (object)this.GetValue(NOVAImgBtn.CommandParameterProperty);
+                return this.GetValue(NOVAImgBtn.CommandParameterProperty);
             }
             set
             {
@@ -57,7 +57,7 @@ namespace CommonUI.Controls
         {
             get
             {
-                return (ICommand)new Xamarin.Forms.Command((Action)(async () =>
+                return new Xamarin.Forms.Command(async () =>
                 {
                     this.AnchorX = 0.48;
                     this.AnchorY = 0.48;
@@ -67,7 +67,7 @@ namespace CommonUI.Controls
                     if (this.Command == null)
                         return;
                     this.Command.Execute(this.CommandParameter);
-                }));
+                });
             }
         }
 
@@ -82,7 +82,7 @@ namespace CommonUI.Controls
         /// </summary>
         public void Initialize()
         {
-            this.GestureRecognizers.Add((IGestureRecognizer)new Xamarin.Forms.TapGestureRecognizer()
+            this.GestureRecognizers.Add(new Xamarin.Forms.TapGestureRecognizer()
             {
                 Command = this.TransitionCommand
             });

@@ -23,13 +23,13 @@ namespace CommonUI.Controls
         /// Stored and bindable, but nothing in this class invokes it.
         /// </summary>
         public static BindableProperty ItemClickCommandProperty = BindableProperty.Create<NOVAListView, ICommand>
-            ((Expression<Func<NOVAListView, ICommand>>)(x => x.ItemClickCommand), (ICommand)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangedDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangingDelegate<ICommand>)null, (BindableProperty.CoerceValueDelegate<ICommand>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAListView, ICommand>)null);
+            (x => x.ItemClickCommand, null, BindingMode.OneWay, null, null, null, null, null);
         /// <summary>
         /// Executed with a null parameter, and only when CanExecute(null) returns true. CanExecute
         /// is the only guard against repeat calls, because the event fires again whenever the last
         /// row reappears.
         /// </summary>
-        public static readonly BindableProperty LoadMoreCommandProperty = BindableProperty.Create<NOVAListView, ICommand>((Expression<Func<NOVAListView, ICommand>>)(bp => bp.LoadMoreCommand), (ICommand)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangedDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangingDelegate<ICommand>)null, (BindableProperty.CoerceValueDelegate<ICommand>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAListView, ICommand>)null);
+        public static readonly BindableProperty LoadMoreCommandProperty = BindableProperty.Create<NOVAListView, ICommand>(bp => bp.LoadMoreCommand, null, BindingMode.OneWay, null, null, null, null, null);
 
         public NOVAListView()
         {

@@ -44,7 +44,7 @@ namespace CommonUI.Controls
         }
 
         public static BindableProperty ItemClickCommandProperty = BindableProperty.Create<NOVAListView, ICommand>
-            ((Expression<Func<NOVAListView, ICommand>>)(x => x.ItemClickCommand), (ICommand)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangedDelegate<ICommand>)null, (BindableProperty.BindingPropertyChangingDelegate<ICommand>)null, (BindableProperty.CoerceValueDelegate<ICommand>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAListView, ICommand>)null);
+            (x => x.ItemClickCommand, null, BindingMode.OneWay, null, null, null, null, null);
         public ICommand ItemClickCommand
         {
             get

@@ -13,7 +13,7 @@ namespace CommonUI.Controls
 {
     public class NOVAMap : Map
     {
-        public static readonly BindableProperty SelectedPinProperty = BindableProperty.Create<NOVAMap, NOVAMap.NOVAPin>((Expression<Func<NOVAMap, NOVAMap.NOVAPin>>)(x => x.SelectedPin), (NOVAMap.NOVAPin)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<NOVAMap.NOVAPin>)null, (BindableProperty.BindingPropertyChangedDelegate<NOVAMap.NOVAPin>)null, (BindableProperty.BindingPropertyChangingDelegate<NOVAMap.NOVAPin>)null, (BindableProperty.CoerceValueDelegate<NOVAMap.NOVAPin>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAMap, NOVAMap.NOVAPin>)null);
+        public static readonly BindableProperty SelectedPinProperty = BindableProperty.Create<NOVAMap, NOVAMap.NOVAPin>(x => x.SelectedPin, null, BindingMode.OneWay, null, null, null, null, null);
 
         public NOVAMap.NOVAPin SelectedPin
         {
@@ -26,12 +26,12 @@ namespace CommonUI.Controls
             // extra notice.
             set
             {
-                this.SetValue(NOVAMap.SelectedPinProperty, (object)value);
+                this.SetValue(NOVAMap.SelectedPinProperty, value);
                 this.OnPropertyChanged("SelectedPin");
             }
         }
 
-        public static readonly BindableProperty NOVAPinsProperty = BindableProperty.Create<NOVAMap, List<NOVAMap.NOVAPin>>((Expression<Func<NOVAMap, List<NOVAMap.NOVAPin>>>)(x => x.NOVAPins), (List<NOVAMap.NOVAPin>)null, BindingMode.OneWay, (BindableProperty.ValidateValueDelegate<List<NOVAMap.NOVAPin>>)null, (BindableProperty.BindingPropertyChangedDelegate<List<NOVAMap.NOVAPin>>)null, (BindableProperty.BindingPropertyChangingDelegate<List<NOVAMap.NOVAPin>>)null, (BindableProperty.CoerceValueDelegate<List<NOVAMap.NOVAPin>>)null, (BindableProperty.CreateDefaultValueDelegate<NOVAMap, List<NOVAMap.NOVAPin>>)null);
+        public static readonly BindableProperty NOVAPinsProperty = BindableProperty.Create<NOVAMap, List<NOVAMap.NOVAPin>>(x => x.NOVAPins, null, BindingMode.OneWay, null, null, null, null, null);
 
         /// <summary>
         /// Changes are announced only when the list itself is replaced. Adding or removing pins in
@@ -45,7 +45,7 @@ namespace CommonUI.Controls
             }
             set
             {
-                this.SetValue(NOVAMap.NOVAPinsProperty, (object)value);
+                this.SetValue(NOVAMap.NOVAPinsProperty, value);
                 this.OnPropertyChanged("NOVAPins");
             }
         }
