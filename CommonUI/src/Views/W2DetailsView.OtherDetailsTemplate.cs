@@ -49,8 +49,8 @@ namespace CommonUI.Views
 				FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold")
 			};
 			var description1LabelIdBinding = new Binding{ StringFormat = "aid_{0}otherDescription1_label", Path = "Id" };
-			((BindableObject)description1Label).SetBinding(Element.AutomationIdProperty, description1LabelIdBinding);
-			((BindableObject)description1Label).SetBinding(Label.TextProperty, description1TextBinding);
+			description1Label.SetBinding(Element.AutomationIdProperty, description1LabelIdBinding);
+			description1Label.SetBinding(Label.TextProperty, description1TextBinding);
 			// Thickness(0, 3) means no horizontal margin and 3 units above and below. Visibility
 			// is bound on this wrapper rather than on the label, so hiding it removes the label
 			// and its margin together.
@@ -59,9 +59,9 @@ namespace CommonUI.Views
 			// children are added does not decide where they appear.
 			Grid.SetRow(description1View, 0);
 			Grid.SetColumn(description1View, 1);
-			((BindableObject)description1View).SetBinding(VisualElement.IsVisibleProperty, description1VisibleBinding);
-			((BindableObject)description1View).SetBinding(Element.AutomationIdProperty, description1LayoutIdBinding);
-			root.Children.Add((View)description1View);
+			description1View.SetBinding(VisualElement.IsVisibleProperty, description1VisibleBinding);
+			description1View.SetBinding(Element.AutomationIdProperty, description1LayoutIdBinding);
+			root.Children.Add(description1View);
 
 			// This binding reads description1, not amount1, so the amount cell is shown or hidden
 			// together with its description, whatever the amount holds.
@@ -78,16 +78,16 @@ namespace CommonUI.Views
 				FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("16")
 			};
 			var amount1LabelIdBinding = new Binding{ StringFormat = "aid_{0}otherAmount1_label", Path = "Id" };
-			((BindableObject)amount1Label).SetBinding(Element.AutomationIdProperty, amount1LabelIdBinding);
-			((BindableObject)amount1Label).SetBinding(Label.TextProperty, amount1TextBinding);
+			amount1Label.SetBinding(Element.AutomationIdProperty, amount1LabelIdBinding);
+			amount1Label.SetBinding(Label.TextProperty, amount1TextBinding);
 			// Same 3-unit vertical margin as the description wrapper, so both cells of a row stay
 			// level.
 			var amount1View = new CommonUI.Controls.NOVAContentView { Margin = new Thickness(0, 3), Content = amount1Label };
 			Grid.SetRow(amount1View, 0);
 			Grid.SetColumn(amount1View, 2);
-			((BindableObject)amount1View).SetBinding(VisualElement.IsVisibleProperty, amount1VisibleBinding);
-			((BindableObject)amount1View).SetBinding(Element.AutomationIdProperty, amount1LayoutIdBinding);
-			root.Children.Add((View)amount1View);
+			amount1View.SetBinding(VisualElement.IsVisibleProperty, amount1VisibleBinding);
+			amount1View.SetBinding(Element.AutomationIdProperty, amount1LayoutIdBinding);
+			root.Children.Add(amount1View);
 
 			// The second row repeats the first row's pattern with description2 and amount2 in row
 			// 1. Its ids end in "2", so each row's ids stay distinct within one entry.
@@ -101,14 +101,14 @@ namespace CommonUI.Views
 				FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold")
 			};
 			var description2LabelIdBinding = new Binding{ StringFormat = "aid_{0}otherDescription2_label", Path = "Id" };
-			((BindableObject)description2Label).SetBinding(Element.AutomationIdProperty, description2LabelIdBinding);
-			((BindableObject)description2Label).SetBinding(Label.TextProperty, description2TextBinding);
+			description2Label.SetBinding(Element.AutomationIdProperty, description2LabelIdBinding);
+			description2Label.SetBinding(Label.TextProperty, description2TextBinding);
 			var description2View = new CommonUI.Controls.NOVAContentView { Margin = new Thickness(0, 3), Content = description2Label };
 			Grid.SetRow(description2View, 1);
 			Grid.SetColumn(description2View, 1);
-			((BindableObject)description2View).SetBinding(VisualElement.IsVisibleProperty, description2VisibleBinding);
-			((BindableObject)description2View).SetBinding(Element.AutomationIdProperty, description2LayoutIdBinding);
-			root.Children.Add((View)description2View);
+			description2View.SetBinding(VisualElement.IsVisibleProperty, description2VisibleBinding);
+			description2View.SetBinding(Element.AutomationIdProperty, description2LayoutIdBinding);
+			root.Children.Add(description2View);
 
 			// As in the first row, the amount's visibility follows description2.
 			var amount2VisibleBinding = new Binding{ Converter = (IValueConverter)Application.Current.Resources["DescriptionToVisibilityConverter"], Path = "description2" };
@@ -120,14 +120,14 @@ namespace CommonUI.Views
 				FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("16")
 			};
 			var amount2LabelIdBinding = new Binding{ StringFormat = "aid_{0}otherAmount2_label", Path = "Id" };
-			((BindableObject)amount2Label).SetBinding(Element.AutomationIdProperty, amount2LabelIdBinding);
-			((BindableObject)amount2Label).SetBinding(Label.TextProperty, amount2TextBinding);
+			amount2Label.SetBinding(Element.AutomationIdProperty, amount2LabelIdBinding);
+			amount2Label.SetBinding(Label.TextProperty, amount2TextBinding);
 			var amount2View = new CommonUI.Controls.NOVAContentView { Margin = new Thickness(0, 3), Content = amount2Label };
 			Grid.SetRow(amount2View, 1);
 			Grid.SetColumn(amount2View, 2);
-			((BindableObject)amount2View).SetBinding(VisualElement.IsVisibleProperty, amount2VisibleBinding);
-			((BindableObject)amount2View).SetBinding(Element.AutomationIdProperty, amount2LayoutIdBinding);
-			root.Children.Add((View)amount2View);
+			amount2View.SetBinding(VisualElement.IsVisibleProperty, amount2VisibleBinding);
+			amount2View.SetBinding(Element.AutomationIdProperty, amount2LayoutIdBinding);
+			root.Children.Add(amount2View);
 
 			// The third row uses description3 and amount3 and goes in row 2, the last of the three
 			// row definitions.
@@ -141,14 +141,14 @@ namespace CommonUI.Views
 				FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold")
 			};
 			var description3LabelIdBinding = new Binding{ StringFormat = "aid_{0}otherDescription3_label", Path = "Id" };
-			((BindableObject)description3Label).SetBinding(Element.AutomationIdProperty, description3LabelIdBinding);
-			((BindableObject)description3Label).SetBinding(Label.TextProperty, description3TextBinding);
+			description3Label.SetBinding(Element.AutomationIdProperty, description3LabelIdBinding);
+			description3Label.SetBinding(Label.TextProperty, description3TextBinding);
 			var description3View = new CommonUI.Controls.NOVAContentView { Margin = new Thickness(0, 3), Content = description3Label };
 			Grid.SetRow(description3View, 2);
 			Grid.SetColumn(description3View, 1);
-			((BindableObject)description3View).SetBinding(VisualElement.IsVisibleProperty, description3VisibleBinding);
-			((BindableObject)description3View).SetBinding(Element.AutomationIdProperty, description3LayoutIdBinding);
-			root.Children.Add((View)description3View);
+			description3View.SetBinding(VisualElement.IsVisibleProperty, description3VisibleBinding);
+			description3View.SetBinding(Element.AutomationIdProperty, description3LayoutIdBinding);
+			root.Children.Add(description3View);
 
 			// Again keyed on the description, so a blank description3 hides amount3 as well.
 			var amount3VisibleBinding = new Binding{ Converter = (IValueConverter)Application.Current.Resources["DescriptionToVisibilityConverter"], Path = "description3" };
@@ -160,14 +160,14 @@ namespace CommonUI.Views
 				FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("16")
 			};
 			var amount3LabelIdBinding = new Binding{ StringFormat = "aid_{0}otherAmount3_label", Path = "Id" };
-			((BindableObject)amount3Label).SetBinding(Element.AutomationIdProperty, amount3LabelIdBinding);
-			((BindableObject)amount3Label).SetBinding(Label.TextProperty, amount3TextBinding);
+			amount3Label.SetBinding(Element.AutomationIdProperty, amount3LabelIdBinding);
+			amount3Label.SetBinding(Label.TextProperty, amount3TextBinding);
 			var amount3View = new CommonUI.Controls.NOVAContentView { Margin = new Thickness(0, 3), Content = amount3Label };
 			Grid.SetRow(amount3View, 2);
 			Grid.SetColumn(amount3View, 2);
-			((BindableObject)amount3View).SetBinding(VisualElement.IsVisibleProperty, amount3VisibleBinding);
-			((BindableObject)amount3View).SetBinding(Element.AutomationIdProperty, amount3LayoutIdBinding);
-			root.Children.Add((View)amount3View);
+			amount3View.SetBinding(VisualElement.IsVisibleProperty, amount3VisibleBinding);
+			amount3View.SetBinding(Element.AutomationIdProperty, amount3LayoutIdBinding);
+			root.Children.Add(amount3View);
 			// The grid is returned without a binding context. Every path above, including Id,
 			// resolves only once the caller or the list assigns the entry's item.
 			return root;
