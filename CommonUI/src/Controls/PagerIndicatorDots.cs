@@ -219,7 +219,7 @@ namespace CommonUI.Controls
 										// the selected one is enlarged.
 										foreach (StackLayout stackItem in innerLayout)
 										{
-											var innerButton = ((Layout<View>)stackItem).Children.Cast<Button>().ToList();
+											var innerButton = stackItem.Children.Cast<Button>().ToList();
 											if (innerButton[0].GetType() == typeof(Button))
 											{
 												stackItem.Padding = new Thickness(3, 3, 3, 3);
@@ -235,13 +235,13 @@ namespace CommonUI.Controls
 										// page and makes it fully opaque.
 										if (para.SelectID >= 0)
 										{
-											var inButton = ((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Children.Cast<Button>().ToList();
-											((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Padding = new Thickness(0, 0, 0, 0);
+											var inButton = innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Children.Cast<Button>().ToList();
+											innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Padding = new Thickness(0, 0, 0, 0);
 											inButton[0].HeightRequest = 10;
 											inButton[0].WidthRequest = 10;
 											inButton[0].BorderRadius = 5;
 
-											SelectDot((Button)((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Children.ToList()[0]);
+											SelectDot((Button)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Children.ToList()[0]);
 										}
 									}
 									else  //總數大於等總跟數之最後頁數
@@ -274,7 +274,7 @@ namespace CommonUI.Controls
 											// only restyled.
 											foreach (StackLayout stackItem in innerLayout)
 											{
-												var innerButton = ((Layout<View>)stackItem).Children.Cast<Button>().ToList();
+												var innerButton = stackItem.Children.Cast<Button>().ToList();
 												if (innerButton[0].GetType() == typeof(Button))
 												{
 													stackItem.Padding = new Thickness(3, 3, 3, 3);
@@ -287,13 +287,13 @@ namespace CommonUI.Controls
 											}
 											if (para.SelectID >= 0)
 											{
-												var inButton = ((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Children.Cast<Button>().ToList();
-												((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Padding = new Thickness(0, 0, 0, 0);
+												var inButton = innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Children.Cast<Button>().ToList();
+												innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Padding = new Thickness(0, 0, 0, 0);
 												inButton[0].HeightRequest = 10;
 												inButton[0].WidthRequest = 10;
 												inButton[0].BorderRadius = 5;
 
-												SelectDot((Button)((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Children.ToList()[0]);
+												SelectDot((Button)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Children.ToList()[0]);
 											}
 										}
 									}
@@ -340,7 +340,7 @@ namespace CommonUI.Controls
 									// small style.
 									foreach (StackLayout stackItem in innerLayout)
 									{
-										var innerButton = ((Layout<View>)stackItem).Children.Cast<Button>().ToList();
+										var innerButton = stackItem.Children.Cast<Button>().ToList();
 										if (innerButton[0].GetType() == typeof(Button))
 										{
 											stackItem.Padding = new Thickness(3, 3, 3, 3);
@@ -354,13 +354,13 @@ namespace CommonUI.Controls
 
 									if (para.SelectID >= 0)
 									{
-										var inButton = ((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Children.Cast<Button>().ToList();
-										((Layout<View>)innerLayout[para.SelectID - (MaxDotsNum * (PageNum))]).Padding = new Thickness(0, 0, 0, 0);
+										var inButton = innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Children.Cast<Button>().ToList();
+										innerLayout[para.SelectID - (MaxDotsNum * (PageNum))].Padding = new Thickness(0, 0, 0, 0);
 										inButton[0].HeightRequest = 10;
 										inButton[0].WidthRequest = 10;
 										inButton[0].BorderRadius = 5;
 
-										SelectDot((Button)((Layout<View>)innerLayout[para.SelectID]).Children.ToList()[0]);
+										SelectDot((Button)innerLayout[para.SelectID].Children.ToList()[0]);
 									}
 								}
 

@@ -47,8 +47,8 @@ namespace CommonUI.Views
                     if (!App.EntryFromMenu) App.LoadTitle(Title);
                     else App.EntryFromMenu = false;
                     RefreshScreen();
-                    if (viewModel.FilterStatus) ((MenuItem)ToolbarItems.ElementAt(0)).Text = AppResources.UnFiltered;
-                    else ((MenuItem)ToolbarItems.ElementAt(0)).Text = AppResources.Filter;
+                    if (viewModel.FilterStatus) ToolbarItems.ElementAt(0).Text = AppResources.UnFiltered;
+                    else ToolbarItems.ElementAt(0).Text = AppResources.Filter;
                     SubscribeMessages();
                     viewModel.SetHamburgerOrBackVisibility(this);
                 };
@@ -227,11 +227,11 @@ namespace CommonUI.Views
             });
             MessagingCenter.Subscribe<ManageTimeSheetViewModel>(this, "ChangeText", (sender) =>
             {
-                ((MenuItem)ToolbarItems.ElementAt(0)).Text = AppResources.UnFiltered;
+                ToolbarItems.ElementAt(0).Text = AppResources.UnFiltered;
             });
             MessagingCenter.Subscribe<ManageTimeSheetViewModel>(this, "UnFiltered", (sender) =>
             {
-                ((MenuItem)ToolbarItems.ElementAt(0)).Text = AppResources.Filter;
+                ToolbarItems.ElementAt(0).Text = AppResources.Filter;
             });
             MessagingCenter.Subscribe<ManageTimeSheetViewModel, int>(this, "Confirm", async (sender, counter) =>
             {
