@@ -128,7 +128,7 @@ namespace CommonUI.Controls
         /// </summary>
         private static void OnNullableTimeChanged(BindableObject bindable, TimeSpan? oldvalue, TimeSpan? newvalue)
         {
-            ((DorneNiaPicker)bindable).NullableTime = (TimeSpan?)newvalue;
+            ((DorneNiaPicker)bindable).NullableTime = newvalue;
         }
 
 

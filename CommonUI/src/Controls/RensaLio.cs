@@ -39,12 +39,12 @@ namespace CommonUI.Controls
                     if (screensize < 8 && screensize > 6)
                     {
                         pickerheight = Device.OnPlatform<int>(45, 45, 45);
-                        PlusFontSize = (float)3;
+                        PlusFontSize = 3;
                     }
                     else if (screensize > 8)
                     {
                         pickerheight = Device.OnPlatform<int>(47, 47, 47);
-                        PlusFontSize = (float)4;
+                        PlusFontSize = 4;
                     }
                 }
             }
