@@ -165,8 +165,7 @@ namespace CommonUI.Controls
                         // then reads "12:00 AM" in an English culture.
                         if (_ogTime.Length == 0)
                         {
-                            TimeSpan ts = new TimeSpan(0, 0, 0);
-                            this._Picker.Time = ts;
+                            this._Picker.Time = new TimeSpan(0, 0, 0);
                             this.Time = _Picker.Time;
                             this._UpdateText();
                         }

@@ -14,8 +14,7 @@ namespace CommonUI.Controls
 
         public NOVANumberButton()
         {
-            var screenSize = App.ScreenSize;
-            this.ScreenSize = screenSize;
+            this.ScreenSize = App.ScreenSize;
 
             BorderWidth = 1;
             BorderColor = Color.FromHex("#474646");

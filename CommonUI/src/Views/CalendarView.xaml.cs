@@ -164,8 +164,7 @@ namespace CommonUI.Views
             }
             catch (Exception exPop)
             {
-                var strMessage = exPop.Message;
-                this.DisplayAlert("Error:", strMessage, AppResources.OK);
+                this.DisplayAlert("Error:", exPop.Message, AppResources.OK);
                 _viewModel.PostError(exPop);
             }
 
@@ -221,8 +220,7 @@ namespace CommonUI.Views
             }
             catch (Exception exPop)
             {
-                var strMessage = exPop.Message;
-                this.DisplayAlert("Error:", strMessage, AppResources.OK);
+                this.DisplayAlert("Error:", exPop.Message, AppResources.OK);
                 _viewModel.PostError(exPop);
             }
         }

@@ -323,8 +323,7 @@ namespace CommonUI.Views
                         string locationType = "";
                         if (possibleAddresses.Count() > 0)
                         {
-                            var taskAddresses = possibleAddresses.FirstOrDefault();
-                            locationType = taskAddresses;
+                            locationType = possibleAddresses.FirstOrDefault();
                         }
                         System.Collections.Generic.List<string> tempRedo = locationType.Split('\n').ToList();
                         if (tempRedo.Count > 0)
