@@ -56,7 +56,7 @@ namespace CommonUI.Converters.ManageTimeOffRequestsConverters
                 return PortableResources.Resources.AppResources.CancelPending;
             else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.ModifyPending)
                 return PortableResources.Resources.AppResources.ModifyPending;
-            else if ((int)value == -999)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.PendingMe)
                 return PortableResources.Resources.AppResources.Pending;
 
             return "";

@@ -13,21 +13,21 @@ namespace CommonUI.Converters.MenuMDConverters
                 return "";
 
 
-            if ((int)value == 0)
+            if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Pending)
                 return PortableResources.Resources.AppResources.Pending;
-            else if ((int)value == 1)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Approved)
                 return PortableResources.Resources.AppResources.Approved;
-            else if ((int)value == -1)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Declined)
                 return PortableResources.Resources.AppResources.Declined;
-            else if ((int)value == -100)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Removed)
                 return PortableResources.Resources.AppResources.Remove;
-            else if ((int)value == -3)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Canceled)
                 return PortableResources.Resources.AppResources.Canceled;
-            else if ((int)value == -2)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.CancelPending)
                 return PortableResources.Resources.AppResources.CancelPending;
-            else if ((int)value == -4)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.ModifyPending)
                 return PortableResources.Resources.AppResources.ModifyPending;
-            else if ((int)value == -999)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.PendingMe)
                 return PortableResources.Resources.AppResources.Pending;
             return "";
         }
@@ -47,17 +47,17 @@ namespace CommonUI.Converters.MenuMDConverters
             if (value == null)
                 return Color.Default;
 
-            if ((int)value == 0)
+            if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Pending)
                 return Color.FromHex("#EEB200");
-            else if ((int)value == 1)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Approved)
                 return Color.Green;
-            else if ((int)value == -1)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Declined)
                 return Color.Red;
-            else if ((int)value == -3)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.Canceled)
                 return Color.FromHex("#0080FF");
-            else if ((int)value == -2)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.CancelPending)
                 return Color.FromHex("#EE7600");
-            else if ((int)value == -4)
+            else if ((int)value == (int)FenteRio.Data.Enums.TimeOffRequestStatus.ModifyPending)
                 return Color.FromHex("#885EAD");
 
             return Color.Default;
