@@ -84,9 +84,9 @@ namespace CommonUI.Views
                     _viewModel.LoadData(
                             );
 
-                    // Only for app type 1 is the view model's title replaced with the timesheets
-                    // text.
-                    if (App.Context.Registration.nAppType == 1)
+                    // Only for the timesheet app is the view model's title replaced with the
+                    // timesheets text.
+                    if (App.Context.Registration.nAppType == (int)EmployeeAppType.CTimesheet)
                         _viewModel.LoadTitle(
                             PortableResources.Resources.AppResources.timesheets);
 
