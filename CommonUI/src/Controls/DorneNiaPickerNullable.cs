@@ -99,9 +99,9 @@ namespace CommonUI.Controls
             // On iOS only, a blank label is added as a third child after the Clear button.
             if (Device.RuntimePlatform == "iOS")
             {
-                var xx = new Label();
-                xx.Text = " ";
-                this.Children.Add(xx);
+                var blankLabel = new Label();
+                blankLabel.Text = " ";
+                this.Children.Add(blankLabel);
             }
 
             // Created hidden and not added to this stack; tapGesture_Tapped puts it in the parent

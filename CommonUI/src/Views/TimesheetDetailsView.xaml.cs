@@ -320,28 +320,28 @@ namespace CommonUI.Views
                     {
                         Position position = new Position(latitude, longitude);
                         var possibleAddresses = await new Geocoder().GetAddressesForPositionAsync(position);
-                        string locationType = "";
+                        string firstAddress = "";
                         if (possibleAddresses.Count() > 0)
                         {
-                            locationType = possibleAddresses.FirstOrDefault();
+                            firstAddress = possibleAddresses.FirstOrDefault();
                         }
-                        System.Collections.Generic.List<string> tempRedo = locationType.Split('\n').ToList();
-                        if (tempRedo.Count > 0)
+                        System.Collections.Generic.List<string> addressLines = firstAddress.Split('\n').ToList();
+                        if (addressLines.Count > 0)
                         {
-                            if (tempRedo.Count == 3)
+                            if (addressLines.Count == 3)
                             {
-                                Address += tempRedo[0];
+                                Address += addressLines[0];
                                 Address += ", ";
-                                Address += tempRedo[1];
+                                Address += addressLines[1];
                             }
-                            else if (tempRedo.Count == 2)
+                            else if (addressLines.Count == 2)
                             {
-                                Address += tempRedo[0];
+                                Address += addressLines[0];
                                 Address += ", ";
-                                Address += tempRedo[1];
+                                Address += addressLines[1];
                             }
-                            else if (tempRedo[0].Length > 0)
-                                Address = tempRedo[0];
+                            else if (addressLines[0].Length > 0)
+                                Address = addressLines[0];
                             else
                             {
                                 Address = await GetAddressesFromHttp(latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
