@@ -769,13 +769,13 @@ namespace CommonUI.Views
 						{
 							if (gridChildren[i] is Xamarin.Forms.Button)
 							{
-								Xamarin.Forms.Button bttn1 = (Xamarin.Forms.Button)gridChildren[i];
-								DateTime bparam = (DateTime)bttn1.CommandParameter;
+								Xamarin.Forms.Button dayButton = (Xamarin.Forms.Button)gridChildren[i];
+								DateTime bparam = (DateTime)dayButton.CommandParameter;
 								DateTime? dParam = bparam;
 								DateTime dDate = (DateTime)bDate;
 								if ((dParam) == (dDate))
 								{
-									bttn = bttn1;
+									bttn = dayButton;
 									break;
 								}
 							}

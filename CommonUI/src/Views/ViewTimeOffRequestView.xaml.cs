@@ -255,13 +255,13 @@ namespace CommonUI.Views
         void OnGroupHeaderCellBindingContextChanged(object sender, EventArgs a)
         {
             var cell = (Xamarin.Forms.ViewCell)sender;
-            NOVALabel label1 = cell.View.FindByName<NOVALabel>("upcomingStatus");
-            if (label1 != null)
+            NOVALabel upcomingStatusLabel = cell.View.FindByName<NOVALabel>("upcomingStatus");
+            if (upcomingStatusLabel != null)
             {
                 DateTime trydate;
-                if (!DateTime.TryParse(label1.Text, out trydate))
+                if (!DateTime.TryParse(upcomingStatusLabel.Text, out trydate))
                 {
-                    if ((label1.Text.Trim() == PortableResources.Resources.AppResources.Upcoming) || (label1.Text.Trim() == PortableResources.Resources.AppResources.Previous))
+                    if ((upcomingStatusLabel.Text.Trim() == PortableResources.Resources.AppResources.Upcoming) || (upcomingStatusLabel.Text.Trim() == PortableResources.Resources.AppResources.Previous))
                     {
                         if (Device.Idiom == TargetIdiom.Tablet)
                         {
