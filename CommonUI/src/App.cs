@@ -67,7 +67,6 @@ namespace CommonUI
 
         }
         // Boolean to identify the timesheet details page, to stop pulling data while user is on this page
-        // Implement for BUID-12238
         // Called when on the Timesheet Detail page, false when pop out to the main page
         public static bool PageActive_TimesheetDetail { get; set; }
 
@@ -237,7 +236,6 @@ namespace CommonUI
         /// Check whether the user login is for Ac_Times or not.
         /// </summary>
         public static bool IsClock = false;//Can't use App.Context.CurrentProfileType =  DataAccess.Enumerations.ProfileType.Ac_Times as it may change the WS_Version too
-        //BUID-5579
         /// <summary>
         /// Status of the Touch Id
         /// </summary>
