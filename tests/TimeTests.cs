@@ -313,7 +313,8 @@ namespace TalvaFen.Tests
 		[Fact]
 		public void EmployeeReportsAMissedOutPunch()
 		{
-			using (var s = new Session("1002", "2222", Timesheet))
+			// The sick day of 12/17 also lacks its in punch.
+			using (var s = new Session("1002", "2222", Timesheet, () => Patch("timesheetdetails", new { iTimeSeq = 1020 }, new { lMissingInPunch = true })))
 			{
 				s.Phone.Do("pick " + s.Phone.Item("[picker]") + " 1");
 				s.Phone.Tap("[button] Missed punch");
@@ -323,8 +324,21 @@ namespace TalvaFen.Tests
 				s.Set("Time", "15:30");
 				s.Phone.Tap("[button] Done");
 				s.Phone.See("12/16/2026, Paycode: REG, 03:30 PM");
+				// A punch of another day keeps that day's pay code, after the list is rebuilt by an added and a removed punch.
+				for (int i = 0; i < 2; i++)
+				{
+					s.Phone.Do("tap " + s.Phone.Item("[row] Thu 12/17") + " Thu 12/17");
+					s.Phone.See("Dec 2026");
+					s.Phone.Tap("[tap] 17");
+					s.Set("Time", "08:00");
+					s.Phone.Tap("[button] Done");
+					s.Phone.See("12/17/2026, Paycode: SICK, 08:00 AM");
+					if (i == 0)
+						s.Phone.Do("tap " + s.Phone.Item("12/17/2026, Paycode") + " Remove");
+				}
 				s.Phone.Tap("[button] Submit");
 				s.Phone.See("Missed punch success");
+				Assert.Equal(11, (int)Stored("timesheetdetails").Single(r => (DateTime?)r["dIn"] == new DateTime(2026, 12, 17, 8, 0, 0))["nPayCode"]);
 				var record = Record("timesheetdetails", "iTimeSeq", 1019);
 				Assert.Equal(new DateTime(2026, 12, 16, 15, 30, 0), (DateTime)record["dOut"]);
 				Assert.True((bool)record["lUnconfirmedOutPunch"]);

@@ -230,10 +230,13 @@ namespace CommonUI.ViewModels
                             nDailyHours = item.nDailyHours,
                             nDailyTotalHours = item.nDailyTotalHours,
                             nDailyTSApprovalStatus = item.nDailyTSApprovalStatus,
+                            nPayCode = item.nPayCode,
                             PendingCalc = item.PendingCalc,
                             rowColor = item.rowColor,
                             showDate = item.showDate,
-                            TimeRecordStatus = item.TimeRecordStatus
+                            TimeRecordStatus = item.TimeRecordStatus,
+                            lPCType = item.lPCType,
+                            lCalculate = item.lCalculate
                         });
                     }
                     TimesheetList = null;
@@ -661,6 +664,7 @@ namespace CommonUI.ViewModels
                         nDailyHours = item.nDailyHours,
                         nDailyTotalHours = item.nDailyTotalHours,
                         nDailyTSApprovalStatus = item.nDailyTSApprovalStatus,
+                        nPayCode = item.nPayCode,
                         PendingCalc = item.PendingCalc,
                         rowColor = item.rowColor,
                         showDate = item.showDate,
