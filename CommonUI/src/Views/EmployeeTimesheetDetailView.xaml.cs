@@ -660,6 +660,7 @@ namespace CommonUI.Views
 		{
 			try
 			{
+				GridPayPeriodDate.Children.Clear();
 				GridPayPeriodDate.RowDefinitions = new RowDefinitionCollection();
 				GridPayPeriodDate.ColumnDefinitions = new ColumnDefinitionCollection();
 				GridPayPeriodDate.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
