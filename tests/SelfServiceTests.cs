@@ -319,6 +319,18 @@ namespace TalvaFen.Tests
 		}
 
 		[Fact]
+		public void ReconnectSignsInAgainAsThisPhone()
+		{
+			using (var phone = Open(() => new FeedsView(false)))
+			{
+				// The person's own registration, as on a phone of the mobile app.
+				TalvaFen.App.Context.Registration.cRegisterUserID = "1001";
+				new CommonUI.ViewModels.MainMenuViewModel(Application.Current.MainPage.Navigation).ReconnectCommand.Execute(null);
+				phone.WaitFor(() => Stored("clocksessions", new { cMode = "mobile", cDeviceOS = "Android" }).Count > 0);
+			}
+		}
+
+		[Fact]
 		public void CoursesAreListed()
 		{
 			using (var phone = Open(() => new CourseListView()))

@@ -781,7 +781,7 @@ namespace CommonUI.ViewModels
                 if (App.Context.Registration.IsSSOEnable)
                     App.Context.Password = App.Context.Registration.cVerifyToken;
 
-                var mobileAuth = await App.Context.GetMobileAuthentication<MobileAuthentication>(App.Context.Registration.cRegisterUserID, App.Context.Password, CheckNetworkConnection(), GetNotificationToken(), "", "", "", App.AppType, DeviceOSType.iOS);
+                var mobileAuth = await App.Context.GetMobileAuthentication<MobileAuthentication>(App.Context.Registration.cRegisterUserID, App.Context.Password, CheckNetworkConnection(), GetNotificationToken(), "", "", "", App.AppType, GetDeviceOSType());
 
                 if (mobileAuth != null)
                 {
