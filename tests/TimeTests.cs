@@ -265,6 +265,16 @@ namespace TalvaFen.Tests
 				s.Phone.See("Approval updated | 1 Success");
 				Assert.Equal(2, (int)Record("timesheets", "iTimesheetSeq", 5)["nApprovalStatus"]);
 			}
+			// On the employee's timesheet, approve all takes the days the employee submitted.
+			using (var s = new Session("super", "super123", Manage, () => Patch("users", new { cUserID = "super" }, new { iApproveType = 2 })))
+			{
+				s.Phone.Tap("[row] Doe, Cy");
+				s.Phone.Tap("[button] Select");
+				s.Phone.Tap("[button] Approve all");
+				s.Phone.See("Approving 2 Records ?");
+				s.Phone.Answer("Yes");
+				s.Phone.WaitFor(() => (int)Record("timesheetdetails", "iTimeSeq", 1010)["nDailyTSApprovalStatus"] == 2);
+			}
 		}
 
 		// ---- Manage timesheets ----

@@ -504,7 +504,7 @@ namespace CommonUI.ViewModels
 
             foreach (TimesheetModel.TimesheetDetail tsDetail in TimesheetList)
             {
-                if (tsDetail.nDailyTSApprovalStatus == 0)
+                if (tsDetail.nDailyTSApprovalStatus <= 1)
                 {
                     if (strTimeSeqs == "")
                     {
