@@ -306,6 +306,9 @@ namespace TalvaFen.Tests
 			using (var phone = Open(() => new FeedbackListView()))
 			{
 				phone.See("Jordan Blake");
+				// Thirteen more names before "Cy Doe" put him past the directory's first page of fifteen.
+				for (int i = 1; i <= 13; i++)
+					Call(() => FenteRio.DataAccess.WebApi.Save("employeehrprofiles", new JObject { ["iSeq"] = 0, ["cFullName"] = "Aa " + i }, "iSeq"));
 				phone.Tap("[button] Give");
 				WaitForPage<FeedbackAddView>(phone);
 				phone.See("Cy Doe");

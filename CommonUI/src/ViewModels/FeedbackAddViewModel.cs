@@ -87,6 +87,8 @@ namespace CommonUI.ViewModels
                 IsBusy = true;
 
                 var res = await App.Context.GetEmployeeDirectory(1, PageSize, "");
+                if (res._errorCode == FenteRio.Data.Enumerations.ErrorCodes.NoError && res.Data.ItemTotal > PageSize)
+                    res = await App.Context.GetEmployeeDirectory(1, res.Data.ItemTotal, "");
                 var tempList = new List<PickerItem>();
                 tempList.Add(new PickerItem() { ID = 0, Description = "" });
 
