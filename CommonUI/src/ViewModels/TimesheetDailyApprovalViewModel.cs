@@ -1156,6 +1156,10 @@ namespace CommonUI.ViewModels
                         TimesheetSummaryMessage = App.Context.Access.User.lTimesheetMessage;
                     }
 
+                    // A timesheet not open yet is opened for the dates of the employee's period.
+                    if (_timesheetSeq == 0)
+                        _selectedPayPeriodObj = (await App.Context.GetPayPeriods<PayPeriod>(_IEMPSEQ)).DataList.First(p => p.PayPeriodEnum == this.selectedPeriodEnum);
+
                     if (TimesheetSummaryMessage)
                     {
 
